@@ -1,0 +1,37 @@
+using SMCoreContracts;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace SnapMgrContracts
+{
+    public static class SmActivityResultExtension
+    {
+        public static string GetActivityNames(this List<SmActivityResult> self)
+        {
+            return "The following activities failed: " + string.Join(",", self.Select(item => item.ActivityName)) + ". Please check the activities for detailed error message.";
+        }
+
+        public static string GetFormattedErrorMessage(this List<SmActivityResult> self)
+        {
+            // Entries with error code 109 are left out. If none remain, the result is an empty
+            // string.
+            return string.Join(Environment.NewLine, self.Where(item => item._errorCode != 109).Select(item => string.Format("Activity '{0}' failed with error: {1}", item.ActivityName, item._message)));
+        }
+        
+        public static SmJobStatus GetJobStatus(this List<SmActivityResult> self)
+        {
+            // All is true for an empty list, so no entries yields COMPLETED_WITH_WARNING. A single
+            // non-warning entry yields FAILED.
+            if (self.All(item => item.IsWarning))
+            {
+                return SmJobStatus.COMPLETED_WITH_WARNING;
+            }
+            else
+            {
+                return SmJobStatus.FAILED;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace SnapMgrContracts
+{
+    public static class SnapManagerLicense
+    {
+        public static string smhv_licence = "snapmanager_hyperv";
+    }
+}

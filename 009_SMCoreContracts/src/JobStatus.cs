@@ -1,0 +1,15 @@
+using System;
+
+namespace SMCoreContracts
+{
+    [Serializable()]
+    [System.Xml.Serialization.XmlTypeAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]
+    public enum JobStatus
+    {
+        running,
+        completed,
+        aborting,
+        aborted
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using System.Runtime.Serialization;
+
+namespace SMCoreContracts
+{
+    [DataContract]
+    [Serializable]
+    public class SDGetRemoveCIFSShareRequest : SmRequestBase
+    {
+        [DataMember]
+        public List<SCore.CDM.SDStorageResource> CIFSShares { get; set; }
+
+        /// <summary>
+        /// CIFSShares stays null until set, because no empty list is created here.
+        /// </summary>
+        public SDGetRemoveCIFSShareRequest() { }
+    }
+}

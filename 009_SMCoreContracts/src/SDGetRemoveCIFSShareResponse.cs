@@ -1,0 +1,23 @@
+using System;
+using System.Xml.Serialization;
+using System.Runtime.Serialization;
+
+namespace SMCoreContracts
+{
+    /// <summary>
+    /// Unlike the other responses, this type does not derive from SmResponseBase. It carries only
+    /// Result.
+    /// </summary>
+    [DataContract]
+    [Serializable]
+    public class SDGetRemoveCIFSShareResponse
+    {
+        [DataMember]
+        public SCore.CDM.SDMessage Result { get; set; }
+
+        public SDGetRemoveCIFSShareResponse()
+        {
+            Result = new SCore.CDM.SDMessage();
+        }
+    }
+}

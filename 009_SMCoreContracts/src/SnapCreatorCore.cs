@@ -1,0 +1,9 @@
+namespace SMCoreContracts
+{
+    /// <summary>
+    /// Declares no members and is internal to its assembly.
+    /// </summary>
+    class SnapCreatorCore
+    {
+    }
+}

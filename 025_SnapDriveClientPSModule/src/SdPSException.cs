@@ -1,0 +1,6 @@
+using SnapDrive.Pelnetia.Common.Infrastructure;
+using SnapDrive.Resources.Infrastructure;
+
+namespace SnapDrive.Client.PSModule
+{
+}

@@ -1,0 +1,30 @@
+using SMCoreContracts;
+using SnapMgrContracts.Workflow;
+using SnapMgrCoreService.Workflows.Common.Verification;
+
+namespace SnapMgrCoreService.Workflows
+{
+    public class SmVerificationWorkflowFactory
+    {
+        public static SmWorkflow Create(SMCoreContracts.SmVerifyBackupRequest request)
+        {
+            // The plugin code is fixed to SC_SQL, so only the SQL branch can run. The other cases
+            // would return null.
+            var pluginCode = SmPluginCode.SC_SQL;
+            SmWorkflow workflow = null;
+            switch(pluginCode)
+            {
+                case SmPluginCode.SC_SQL:
+                    workflow = new SmSqlVerificationWorkflow();
+                    break;
+                case SmPluginCode.SC_SCW:
+                    break;
+                case SmPluginCode.SC_SPE:
+                    break;
+                case SmPluginCode.SC_SMO:
+                    break;
+            }
+            return workflow;
+        }
+    }
+}
