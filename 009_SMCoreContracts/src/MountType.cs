@@ -17,6 +17,8 @@ namespace SMCoreContracts
         [EnumMember(Value = "CIFS")]
         CIFS,
         [EnumMember(Value = "LUN")]
-        LUN
+        LUN,
+        [EnumMember(Value = "HOSTINFO")]
+        HOSTINFO
     }
 }

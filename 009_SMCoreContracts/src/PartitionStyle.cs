@@ -16,6 +16,12 @@ namespace SMCoreContracts
         [EnumMember]
         RAW,
         [EnumMember]
-        UNKNOWN
+        UNKNOWN,
+        [System.Xml.Serialization.XmlIgnore]
+        Mbr = MBR,
+        [System.Xml.Serialization.XmlIgnore]
+        Gpt = GPT,
+        [System.Xml.Serialization.XmlIgnore]
+        Default = UNKNOWN
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 
-using SCore.CDM;
 
 namespace SMCoreContracts
 {
@@ -18,7 +17,7 @@ namespace SMCoreContracts
         public SDMessage Result { get; set; }
 
         [DataMember]
-        public SCore.CDM.SDCIFSShare Share { get; set; }
+        public SDCIFSShare Share { get; set; }
 
         /// <summary>
         /// DataContractSerializer does not run this constructor, so only instances built in code
@@ -37,13 +36,13 @@ namespace SMCoreContracts
             Result = result;
         }
 
-        public ProvisionCIFSShareResponse(SCore.CDM.SDCIFSShare share)
+        public ProvisionCIFSShareResponse(SDCIFSShare share)
         {
             Result = new SDMessage();
             Share = share;
         }
 
-        public ProvisionCIFSShareResponse(SDMessage result, SCore.CDM.SDCIFSShare share)
+        public ProvisionCIFSShareResponse(SDMessage result, SDCIFSShare share)
         {
             Result = result;
             Share = share;

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 
-using SCore.CDM;
 
 namespace SMCoreContracts
 {
@@ -18,7 +17,7 @@ namespace SMCoreContracts
         public SDMessage Result { get; set; }
 
         [DataMember]
-        public SCore.CDM.SDStorageVolume Volume { get; set; }
+        public SDStorageVolume Volume { get; set; }
 
         /// <summary>
         /// Only instances created in code get the empty Result. DataContractSerializer bypasses
@@ -37,13 +36,13 @@ namespace SMCoreContracts
             Result = result;
         }
 
-        public ProvisionVolumeResponse(SCore.CDM.SDStorageVolume volume)
+        public ProvisionVolumeResponse(SDStorageVolume volume)
         {
             Result = new SDMessage();
             Volume = volume;
         }
 
-         public ProvisionVolumeResponse(SDMessage result, SCore.CDM.SDStorageVolume volume)
+         public ProvisionVolumeResponse(SDMessage result, SDStorageVolume volume)
         {
             Result = result;
             Volume = volume;

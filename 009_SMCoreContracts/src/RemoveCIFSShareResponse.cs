@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 
-using SCore.CDM;
 
 namespace SMCoreContracts
 {
@@ -10,7 +9,7 @@ namespace SMCoreContracts
         public SDMessage Result { get; set; }
 
         [DataMember]
-        public SCore.CDM.SDCIFSShare Share { get; set; }
+        public SDCIFSShare Share { get; set; }
 
         public RemoveCIFSShareResponse()
         {
@@ -26,13 +25,13 @@ namespace SMCoreContracts
         /// Pairs the share with a fresh empty Result. Use the two-argument form to report a
         /// specific outcome.
         /// </summary>
-        public RemoveCIFSShareResponse(SCore.CDM.SDCIFSShare share)
+        public RemoveCIFSShareResponse(SDCIFSShare share)
         {
             Result = new SDMessage();
             Share = share;
         }
 
-        public RemoveCIFSShareResponse(SDMessage result, SCore.CDM.SDCIFSShare share)
+        public RemoveCIFSShareResponse(SDMessage result, SDCIFSShare share)
         {
             Result = result;
             Share = share;

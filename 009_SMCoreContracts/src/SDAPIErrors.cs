@@ -266,7 +266,67 @@ namespace SMCoreContracts
         /// <summary>
         /// SnapDrive License Not Found
         /// </summary>
-        SDAPI_SDW_NOT_LICENSED = 1002
+        SDAPI_SDW_NOT_LICENSED = 1002,
+        #endregion
+
+        #region Names the callers use for the codes above
+        Success = SDAPI_SUCCESS,
+        SUCCESS = SDAPI_SUCCESS,
+        SD_SUCCESS = SDAPI_SUCCESS,
+        S_OK = SDAPI_SUCCESS,
+        OK = SDAPI_SUCCESS,
+        SUCCEEDED = SDAPI_SUCCESS,
+        ACCESS_DENIED = SDAPI_ACCESS_DENIED,
+        BadInput = SDAPI_INVALID_INPUT,
+        INVALID_INPUT = SDAPI_INVALID_INPUT,
+        EINVALIDINPUT = SDAPI_INVALID_INPUT,
+        DoConnectFailsisBadInput = SDAPI_INVALID_INPUT,
+        InternalError = SDAPI_INTERNAL_ERROR,
+        EINTERNAL = SDAPI_INTERNAL_ERROR,
+        FAILURE = SDAPI_INTERNAL_ERROR,
+        SNAPDRIVE_INTERNAL_ERROR = SDAPI_INTERNAL_ERROR,
+        SPECIFIED_HOST_NOT_FOUND = SDAPI_NO_HOST_ENTITY,
+        SPECIFIED_OBJECT_NOT_FOUND = SDAPI_OBJECT_DOES_NOT_EXIST,
+        DFM_IS_NOT_CONFIGURED = SDAPI_DFM_NOT_CONFIGURED,
+        DFM_IS_NOT_PRESENT = SDAPI_DFM_NOT_PRESENT,
+        MOUNTPOINT_ERROR = SDAPI_MOUNTPOINT_DOES_NOT_EXISTS,
+        INVALID_STORAGE = SDAPI_INVALID_STORAGE_RESOURCE,
+        NO_HOST_INITIATOR = SDAPI_NO_HOST_INITIATORS,
+        DATASET_NOT_FOUND = SDAPI_DATASET_NOT_PRESENT,
+        DATASET_MEMBER_ERROR = SDAPI_DATASET_MEMBER_ALREADY_EXISTS,
+        ILLEGAL_DATASET = SDAPI_DATASET_ILLEGAL_OPERATION,
+        LUN_ALREADY_EXISTS = SDAPI_PROVISION_LUN_ALREADY_EXIST,
+        INVALID_LUN = SDAPI_PROVISION_INVALID_LUN_SIZE,
+        SNAPSHOT_NAME_ERROR = SDAPI_SNAP_NAME_ALREADY_EXISTS,
+        CreateSnapshotFailed = SDAPI_SNAP_CREATE_FAILED,
+        SnapshotCreateFailed = SDAPI_SNAP_CREATE_FAILED,
+        REMOVE_STORAGE_FAILED = SDAPI_LEGACY_REMOVE_STORAGE_CONNECTION_FAILED,
+        #endregion
+
+        #region Codes the callers use that have no SDAPI_ name
+        NOT_IMPLEMENTED = 2000,
+        OPERATION_PENDING = 2001,
+        UNSUPPORTED_OPERATION = 2002,
+        NOT_SUPPORTED = 2003,
+        SD_WARNING_API_NOT_SUPPORTED = 2004,
+        USER_SETTINGS_NOT_SUPPORTED = 2005,
+        NoSettingsConfigured = 2006,
+        SuccessRebootRequired = 2007,
+        FILER_UP = 2008,
+        SM_iSCSI_TARGET_ALREADY_CONNECTED = 2009,
+        CloneFailed = 2010,
+        CloneStartFailed = 2011,
+        CifsServersStatus_GetStatus_Failed = 2012,
+        GetStorageResourceInfoError = 2013,
+        GetVolFailed = 2014,
+        SessionExec_PostConnect_ScriptFailed = 2015,
+        MountClonesFailed = 2016,
+        DismountClonesFailed = 2017,
+        RenameSnapshotFailed = 2018,
+        SnapshotRemoveFailed = 2019,
+        SnapshotRetrieveFailed = 2020,
+        SnapshotSFSRFailed = 2021,
+        QuiesceApplicationFailedNojobselected1006005 = 1006005
         #endregion
     }
 }

@@ -3,7 +3,6 @@ namespace SMCoreContracts
     using System;
     using System.Runtime.Serialization;
     using System.Xml.Serialization;
-    using Snapmanager.Utilities;
 
     /// <summary>
     /// Base class for NAS Filesystems that are statically exported eg NFS Export and CIFS Share.

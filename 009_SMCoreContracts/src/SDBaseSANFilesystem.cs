@@ -4,7 +4,6 @@ namespace SMCoreContracts
     using System.Collections.Generic;
     using System.Xml.Serialization;
     using System.Runtime.Serialization;
-    using Snapmanager.Utilities;
 
     /// <summary>
     /// Base class for SAN FS /Disk.

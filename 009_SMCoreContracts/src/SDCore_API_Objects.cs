@@ -388,7 +388,7 @@ namespace SMCoreContracts
         /// </summary>
         public static bool IsSDResultValid(this SDMessage result)
         {
-            if ((result == null) || (result.SDError != SdErr.Success))
+            if ((result == null) || (result.SDError != SDError.Success))
             {
                 return false;
             }

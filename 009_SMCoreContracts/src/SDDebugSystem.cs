@@ -1,4 +1,5 @@
 namespace SMCoreContracts {
+    using SDDebugSystemContracts = SMCoreContracts;
     /// <summary>
     /// With no Name set, the interface name is the wire contract name.
     /// </summary>

@@ -1,5 +1,7 @@
 namespace SMCoreContracts {
     using System;
+    using SDDiscovery_v10SchemaTypes = SMCoreContracts;
+    using SDDiscoverySchemaTypes = SMCoreContracts;
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "3.0.0.0")]

@@ -1,4 +1,5 @@
 namespace SMCoreContracts {
+    using SDEmsAutoSupportManagementContracts = SMCoreContracts;
     using System;
     
     

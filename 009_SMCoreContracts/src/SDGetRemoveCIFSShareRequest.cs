@@ -10,7 +10,7 @@ namespace SMCoreContracts
     public class SDGetRemoveCIFSShareRequest : SmRequestBase
     {
         [DataMember]
-        public List<SCore.CDM.SDStorageResource> CIFSShares { get; set; }
+        public List<SDStorageResource> CIFSShares { get; set; }
 
         /// <summary>
         /// CIFSShares stays null until set, because no empty list is created here.

@@ -13,11 +13,11 @@ namespace SMCoreContracts
     public class SDGetRemoveCIFSShareResponse
     {
         [DataMember]
-        public SCore.CDM.SDMessage Result { get; set; }
+        public SDMessage Result { get; set; }
 
         public SDGetRemoveCIFSShareResponse()
         {
-            Result = new SCore.CDM.SDMessage();
+            Result = new SDMessage();
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 
-using SCore.CDM;
 
 namespace SMCoreContracts
 {
@@ -15,7 +14,7 @@ namespace SMCoreContracts
         public SDMessage Result { get; set; }
 
         [DataMember]
-        public SCore.CDM.SDStorageVolume Volume { get; set; }
+        public SDStorageVolume Volume { get; set; }
 
         /// <summary>
         /// Result is an empty message only for instances built in code. Deserialization skips
@@ -34,13 +33,13 @@ namespace SMCoreContracts
         /// <summary>
         /// Pairs the removed volume with a fresh empty Result.
         /// </summary>
-        public SDGetRemoveVolumeResponse(SCore.CDM.SDStorageVolume volume)
+        public SDGetRemoveVolumeResponse(SDStorageVolume volume)
         {
             Result = new SDMessage();
             Volume = volume;
         }
 
-         public SDGetRemoveVolumeResponse(SDMessage result, SCore.CDM.SDStorageVolume volume)
+         public SDGetRemoveVolumeResponse(SDMessage result, SDStorageVolume volume)
         {
             Result = result;
             Volume = volume;

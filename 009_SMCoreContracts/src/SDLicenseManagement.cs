@@ -1,4 +1,5 @@
 namespace SMCoreContracts {
+    using SDLicenseManagementContracts = SMCoreContracts;
     [System.ServiceModel.ServiceContractAttribute()]
     public interface SDLicenseManagement {
 

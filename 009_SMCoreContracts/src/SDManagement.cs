@@ -1,4 +1,5 @@
 namespace SMCoreContracts {
+    using SDManagementContracts = SMCoreContracts;
     [System.ServiceModel.ServiceContractAttribute()]
     public interface SDManagement {
 

@@ -1,4 +1,5 @@
 namespace SMCoreContracts {
+    using SDPortSetManagementContracts = SMCoreContracts;
     /// <summary>
     /// There are no fault contracts here, so service faults reach clients as untyped faults, unlike
     /// the SD faults declared on the discovery and provision contracts.

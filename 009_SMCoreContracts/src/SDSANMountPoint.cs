@@ -3,7 +3,6 @@ namespace SMCoreContracts
     using System;
     using System.Collections.Generic;
     using System.Runtime.Serialization;
-    using Snapmanager.Utilities;
 
     /// <summary>
     /// No constructor, so both link lists start null, unlike SDNFSMountPoint. Order values follow

@@ -1288,11 +1288,11 @@ namespace SMCoreContracts
 		}
 
 		/// <summary>
-		/// Explicit operator to convert a PELNETIA exception into an SDMessage
+		/// Implicit operator to convert a PELNETIA exception into an SDMessage
 		/// </summary>
 		/// <param name="pelnetiaError"></param>
 		/// <returns></returns>
-		public static explicit operator SDMessage(PelnetiaException pelnetiaError)
+		public static implicit operator SDMessage(PelnetiaException pelnetiaError)
 		{
 			// The argument must not be null. An unset code of 0 is sent as -1, so the message
 			// never carries 0.

@@ -162,7 +162,7 @@ namespace SMCoreContracts {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Order=1)]
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
-        public BackupVersionInfo1[] BackupVersions;
+        public BackupVersionInfo[] BackupVersions;
         
         [System.ServiceModel.MessageBodyMemberAttribute(Order=2)]
         public int Records;
@@ -170,7 +170,7 @@ namespace SMCoreContracts {
         public SDDatasetBackupVersionIterNextResponse1() {
         }
         
-        public SDDatasetBackupVersionIterNextResponse1(SDMessage Message, BackupVersionInfo1[] BackupVersions, int Records) {
+        public SDDatasetBackupVersionIterNextResponse1(SDMessage Message, BackupVersionInfo[] BackupVersions, int Records) {
             this.Message = Message;
             this.BackupVersions = BackupVersions;
             this.Records = Records;

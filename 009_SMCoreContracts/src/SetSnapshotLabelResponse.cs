@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Snapmanager.Utilities;
-using SnapDrive;
 
 namespace SMCoreContracts
 {

@@ -1,5 +1,4 @@
 using System;
-using SCore.CDM;
 using System.Runtime.Serialization;
 
 namespace SMCoreContracts
@@ -16,7 +15,7 @@ namespace SMCoreContracts
         /// Gets or Sets the Result of the SpaceReclamation Operation
         /// </summary>
         [DataMember]
-        public SCore.CDM.SDMessage Result { get; set; }
+        public SDMessage Result { get; set; }
 
         /// <summary>
         /// Result is empty only for instances built in code, because deserialization does not call

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Xml.Serialization;
 using SMCoreContracts;
-using CommonCore.DataContracts.UMS;
 #endregion Common Includes
 
 namespace SMCoreContracts

@@ -10,7 +10,7 @@ namespace SMCoreContracts {
         
         private string descriptionField;
         
-        private PolicyConnectionInfo1[] policyConnectionsField;
+        private PolicyConnectionInfo[] policyConnectionsField;
         
         private PolicyNodeInfo1[] policyNodesField;
         
@@ -44,7 +44,7 @@ namespace SMCoreContracts {
         
         [System.Xml.Serialization.XmlArrayAttribute(Order=2)]
         [System.Xml.Serialization.XmlArrayItemAttribute(IsNullable=false)]
-        public PolicyConnectionInfo1[] PolicyConnections {
+        public PolicyConnectionInfo[] PolicyConnections {
             get {
                 return this.policyConnectionsField;
             }

@@ -88,25 +88,25 @@ namespace GaldaLor.SnapManager.Log
             {
                 switch (settings.LogLevel.GetValueOrDefault())
                 {
-                    case LogLevel.ALL:
+                    case LogLevel.All:
                         level = Level.All;
                         break;
-                    case LogLevel.DEBUG:
+                    case LogLevel.Debug:
                         level = Level.Debug;
                         break;
-                    case LogLevel.INFO:
+                    case LogLevel.Info:
                         level = Level.Info;
                         break;
-                    case LogLevel.WARN:
+                    case LogLevel.Warn:
                         level = Level.Warn;
                         break;
-                    case LogLevel.ERROR:
+                    case LogLevel.Error:
                         level = Level.Error;
                         break;
-                    case LogLevel.FATAL:
+                    case LogLevel.Fatal:
                         level = Level.Fatal;
                         break;
-                    case LogLevel.OFF:
+                    case LogLevel.Off:
                         level = Level.Off;
                         break;
                 }
@@ -142,7 +142,7 @@ namespace GaldaLor.SnapManager.Log
 
             // Options take effect only after ActivateOptions, and the layout must be active before
             // the appender uses it.
-            result.Layout.ActivateOptions();
+            ((IOptionHandler)result.Layout).ActivateOptions();
             result.ActivateOptions();
 
             return result;

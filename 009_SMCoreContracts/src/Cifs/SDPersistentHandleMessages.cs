@@ -1,5 +1,4 @@
 using System;
-using CommonCore.DataContracts.Private;
 
 namespace SMCoreContracts.Cifs
 {

@@ -43,9 +43,9 @@ namespace SMCoreContracts.Logs
     /// </summary>
     public enum LogSettingsType
     {
-        Server = 1,
-        Agent = 2,
-        Plugin = 3
+        SERVER = 1,
+        AGENT = 2,
+        PLUGIN = 3
     }
 
     /// <summary>

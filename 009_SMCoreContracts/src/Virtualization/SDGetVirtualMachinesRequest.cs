@@ -5,7 +5,6 @@ namespace SMCoreContracts.Virtualization
     using System.ServiceModel;
     using System.ServiceModel.Web;
     using System.Text;
-    using SMCoreContracts.SdService.SdObjects;
 
     [Serializable]
     [DataContract]

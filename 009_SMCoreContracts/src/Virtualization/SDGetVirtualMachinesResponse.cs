@@ -4,7 +4,6 @@ namespace SMCoreContracts.Virtualization
     using System.Collections.Generic;
     using System.Runtime.Serialization;
     using System.ServiceModel;
-    using SMCoreContracts.SdService.SdObjects;
 
     /// <summary>
     /// VirtualMachines is null after the parameterless constructor. The other constructor stores

@@ -3,7 +3,6 @@ namespace SMCoreContracts.Virtualization
     using System;
     using System.Runtime.Serialization;
     using System.ServiceModel;
-    using SMCoreContracts.SdService.SdObjects;
 
     [Serializable]
     [DataContract]

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace SMCoreContracts
+{
+    /// <summary>
+    /// Base of the host and storage resources: its kind, its name (path), and the block ranges
+    /// it covers.
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "")]
+    [KnownType(typeof(SDFilesystem))]
+    [KnownType(typeof(SDStorageVolume))]
+    [KnownType(typeof(SDStorageSystemLUN))]
+    [KnownType(typeof(SDStorageSystemDirectory))]
+    [KnownType(typeof(SDNASDir))]
+    [KnownType(typeof(SDBaseNASFilesystem))]
+    [KnownType(typeof(SDBaseSANFilesystem))]
+    [KnownType(typeof(SMCoreContracts.Virtualization.SdVirtualDisk))]
+    public class SDStorageResource
+    {
+        [DataMember(Order = 0)]
+        public ResourceType ResourceType { get; set; }
+
+        [DataMember(Order = 1)]
+        public string ResourceName { get; set; }
+
+        [DataMember(Order = 2)]
+        public string Name { get; set; }
+
+        [DataMember(Order = 3)]
+        public List<Range> Ranges { get; set; }
+
+        /// <summary>
+        /// Two resources are the same when both are given and their type and name match.
+        /// </summary>
+        public static bool CompareResources(SDStorageResource first, SDStorageResource second)
+        {
+            if (first == null || second == null)
+            {
+                return false;
+            }
+            return first.ResourceType == second.ResourceType &&
+                string.Equals(first.ResourceName, second.ResourceName);
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace SMCoreContracts
+{
+    /// <summary>
+    /// Common base of the SnapManager resources: identity, owning host, credentials, and the
+    /// files and storage footprint that the derived resources fill in.
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "")]
+    public class SmObject
+    {
+        [DataMember(Order = 0)]
+        public string Id { get; set; }
+
+        [DataMember(Order = 1)]
+        public string Name { get; set; }
+
+        [DataMember(Order = 2)]
+        public string Type { get; set; }
+
+        [DataMember(Order = 3)]
+        public string Host { get; set; }
+
+        [DataMember(Order = 4)]
+        public SmAuth Auth { get; set; }
+
+        public virtual List<SmAppFile> GetFileList(SmGetFileListOption option = SmGetFileListOption.ALL)
+        {
+            return new List<SmAppFile>();
+        }
+
+        public virtual void SetStorageFootprint(List<SmAppFileStorageGroup> appFileStorageGroups, SmGetFileListOption option = SmGetFileListOption.ALL)
+        {
+        }
+
+        public virtual List<SDStorageFootprint> GetStorageFootprint()
+        {
+            return new List<SDStorageFootprint>();
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace SMCoreContracts
+{
+    /// <summary>
+    /// A SnapManager request: the base request plus the plug-in it addresses and the workflow
+    /// context that travels with it.
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "")]
+    public class SmRequest : SmRequestBase
+    {
+        public SmRequest()
+        {
+        }
+
+        public SmRequest(SmRequestBase smRequestBase)
+            : base(smRequestBase)
+        {
+        }
+
+        [DataMember(Order = 0)]
+        public SmPluginCode PluginCode { get; set; }
+
+        [DataMember(Order = 1)]
+        public SmContext Context { get; set; }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace SMCoreContracts
+{
+    /// <summary>
+    /// What every request carries: the calling host, the job it runs under, the user, and the
+    /// server it is meant for.
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "")]
+    public class SmRequestBase
+    {
+        public SmRequestBase()
+        {
+            HostEx = new SmHost();
+            Job = new SmJob();
+            UserOperationContext = new SmUserOperationContext();
+        }
+
+        /// <summary>
+        /// Takes over host, job, user and target server of another request; a null one leaves the defaults.
+        /// </summary>
+        public SmRequestBase(SmRequestBase smRequestBase)
+            : this()
+        {
+            if (smRequestBase == null)
+            {
+                return;
+            }
+            HostEx = smRequestBase.HostEx;
+            Job = smRequestBase.Job;
+            UserOperationContext = smRequestBase.UserOperationContext;
+            TargetServerUrl = smRequestBase.TargetServerUrl;
+        }
+
+        [DataMember(Order = 0)]
+        public SmHost HostEx { get; set; }
+
+        [DataMember(Order = 1)]
+        public SmJob Job { get; set; }
+
+        [DataMember(Order = 2)]
+        public SmUserOperationContext UserOperationContext { get; set; }
+
+        [DataMember(Order = 3)]
+        public string TargetServerUrl { get; set; }
+    }
+}
