@@ -13,6 +13,8 @@ public enum ALUATransitionSupport : ushort
     AluaExplicitOnly = 2,
     
     AluaImplicitAndExplicit = 3,
+    [System.Xml.Serialization.XmlIgnore]
+    ALUATransition_NotSupported = AluaNotSupported
 }
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]
@@ -77,6 +79,9 @@ public enum CFShcheduleChoice {
     
     [System.Runtime.Serialization.EnumMemberAttribute]
     EverySixMonths = 2,
+
+    [System.Runtime.Serialization.EnumMemberAttribute]
+    AUTO = -1,
 }
 
 
@@ -86,7 +91,13 @@ public enum Category
         SMB,
         Hyper_V, 
         SAN,
-        SQL
+        SQL,
+        Access,
+        Connection,
+        Export,
+        SMB_SHARE,
+        STORAGE_CONNECTIONS,
+        EXPORT_POLICY
     }
 [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]
 [System.SerializableAttribute()]
@@ -171,6 +182,10 @@ public enum ConnectProtocol {
     
     [System.Runtime.Serialization.EnumMemberAttribute()]
     Https = 1,
+    [System.Xml.Serialization.XmlIgnore]
+    HTTP = Http,
+    [System.Xml.Serialization.XmlIgnore]
+    HTTPS = Https
 }
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]
@@ -206,6 +221,8 @@ public enum FileLevelRestore {
     yes,
     
     continueonerror,
+
+    SingleFile,
 }
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]

@@ -16,6 +16,14 @@ namespace SMCoreContracts
         [EnumMember]
         physical,
         [EnumMember]
-        guest
+        guest,
+        [System.Xml.Serialization.XmlIgnore]
+        PHYSICAL_MACHINE = physical,
+        [System.Xml.Serialization.XmlIgnore]
+        VirtualHost = guest,
+        [EnumMember]
+        Esx_HostType,
+        [EnumMember]
+        unknown
     }
 }

@@ -19,6 +19,12 @@ namespace SMCoreContracts
         [EnumMember]
         xen,
         [EnumMember]
-        kvm
+        kvm,
+        [System.Xml.Serialization.XmlIgnore]
+        HyperV = hyperv,
+        [System.Xml.Serialization.XmlIgnore]
+        VMWARE = esx,
+        [System.Xml.Serialization.XmlIgnore]
+        VMware = esx
     }
 }

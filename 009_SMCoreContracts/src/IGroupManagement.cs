@@ -78,7 +78,13 @@ namespace SMCoreContracts
         /// Member hyper_v serializes as "hyper_v" exactly, underscore included.
         /// </summary>
         [EnumMember(Value = "hyper_v")]
-        hyper_v
+        hyper_v,
+        [System.Xml.Serialization.XmlIgnore]
+        ESX = vmware,
+        [System.Xml.Serialization.XmlIgnore]
+        WINDOWS = windows,
+        [System.Runtime.Serialization.EnumMember]
+        windows_2008
     }
 
     /// <summary>

@@ -18,6 +18,15 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         NFS_IN_PLACE = 3,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        FullRestore = 4,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        VerifyOnlyRestore = 5,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Completed = 6,
     }
     
     [System.Runtime.Serialization.DataContractAttribute(Name="SmRetentionType", Namespace="")]
@@ -41,6 +50,9 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Unlimited = 5,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        SmUnknownRetentionType = 6,
     }
     
     [System.Runtime.Serialization.DataContractAttribute(Name="SmSchedulerType", Namespace="")]
@@ -64,6 +76,12 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Monthly = 5,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        DailyMinutes = 6,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        RECURRING = 7,
     }
     
     [System.Runtime.Serialization.DataContractAttribute(Name="SmScriptType", Namespace="")]
@@ -129,6 +147,9 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         All = 2,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        AUTO_REPLICA = 3,
     }
     
     [System.Runtime.Serialization.DataContractAttribute(Name="SmSqlBackupType", Namespace="")]
@@ -143,6 +164,21 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         FullBackupAndLogBackup = 2,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        CopyOnly = 3,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Clone = 4,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        MigrateBackup = 5,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Auto = 6,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        UNKNOWN = 7,
     }
     
     [System.Runtime.Serialization.DataContractAttribute(Name="SmSqlCopyToShareType", Namespace="")]
@@ -193,6 +229,9 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         ByTransactionLogs = 3,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        FromLogDirectory = 4,
     }
     
     [System.Runtime.Serialization.DataContractAttribute(Name="SmSqlRecoveryModel", Namespace="")]
@@ -286,6 +325,12 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         eRetry = 18,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        OkToDelete = 19,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        SmMaxSnapMirrorTransferReached = 20,
     }
     
     [System.Runtime.Serialization.DataContractAttribute(Name="SmStorageResource", Namespace="")]
@@ -433,6 +478,9 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         ConfigureService = 33,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        SmProcessVms = 34,
     }
     
     [System.Runtime.Serialization.DataContractAttribute(Name="SmTrigger", Namespace="")]
@@ -514,6 +562,20 @@ namespace SMCoreContracts {
         
         [System.Xml.Serialization.XmlEnumAttribute("source")]
         source,
+        [System.Xml.Serialization.XmlIgnore]
+        SNAPMIRRORED = snapmirrored,
+        [System.Xml.Serialization.XmlIgnore]
+        SNAPMIRRORSTATE_UNKNOWN = unknown,
+        [System.Xml.Serialization.XmlIgnore]
+        SNAPMIRRORSTATE_UNINITIALIZED = uninitialized,
+        [System.Xml.Serialization.XmlIgnore]
+        SNAPMIRRORSTATE_SNAPMIRRORED = snapmirrored,
+        [System.Xml.Serialization.XmlIgnore]
+        SNAPMIRRORSTATE_BROKEN_OFF = brokenoff,
+        [System.Xml.Serialization.XmlIgnore]
+        SNAPMIRRORSTATE_QUIESCED = quiesced,
+        [System.Xml.Serialization.XmlIgnore]
+        SNAPMIRRORSTATE_SOURCE = source
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]
@@ -565,6 +627,21 @@ namespace SMCoreContracts {
         
         [System.Xml.Serialization.XmlEnumAttribute("Paused")]
         Paused,
+        [System.Xml.Serialization.XmlIgnore]
+        IDLE = Idle,
+        [System.Xml.Serialization.XmlIgnore]
+        TRANSFERRING = Transfering,
+        [System.Xml.Serialization.XmlIgnore]
+        SNAPMIRRORSTATUS_UNKNOWN = Unknown,
+        [System.Xml.Serialization.XmlIgnore]
+        SNAPMIRRORSTATUS_IDLE_ALL = Idle,
+        [System.Xml.Serialization.XmlIgnore]
+        SNAPMIRRORSTATUS_TRANSFERRING = Transfering,
+        [System.Xml.Serialization.XmlIgnore]
+        SNAPMIRRORSTATUS_CHECKING = Checking,
+        [System.Xml.Serialization.XmlIgnore]
+        SNAPMIRRORSTATUS_QUIESCING = Quiescing,
+        SNAPMIRRORSTATUS_QUIESCED
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]
@@ -807,6 +884,16 @@ namespace SMCoreContracts {
         
         [System.Xml.Serialization.XmlEnumAttribute("restricted")]
         restricted,
+        [System.Xml.Serialization.XmlIgnore]
+        Offline = offline,
+        [System.Xml.Serialization.XmlIgnore]
+        SDVolumeOffline = offline,
+        [System.Xml.Serialization.XmlIgnore]
+        SDVolumeStateOffline = offline,
+        [System.Xml.Serialization.XmlIgnore]
+        Online = online,
+        [System.Xml.Serialization.XmlIgnore]
+        Restricted = restricted
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]
@@ -998,6 +1085,16 @@ namespace SMCoreContracts {
         max32K,
         
         max64K,
+
+        baaas_512,
+
+        baaas_4K,
+
+        baaas_8K,
+
+        baaas_64K,
+
+        extentBased_1M,
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.33440")]
@@ -1073,6 +1170,12 @@ namespace SMCoreContracts {
         ERROR,
         
         PARTIALSUCCESS,
+        failed,
+        inprocess,
+        FAILURE,
+        REJECTED,
+        BEGIN_UNSPECIFIED_FAILURE,
+        TOTAL_FAILURE
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.33440")]
@@ -1146,6 +1249,26 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Eseries = 2,
+        [System.Xml.Serialization.XmlIgnore]
+        DATAONTAP = DataOntap,
+        [System.Xml.Serialization.XmlIgnore]
+        DataOnTap = DataOntap,
+        [System.Xml.Serialization.XmlIgnore]
+        ONTAP = DataOntap,
+        [System.Xml.Serialization.XmlIgnore]
+        CMode = DataOntap,
+        [System.Xml.Serialization.XmlIgnore]
+        Default = DataOntap,
+        [System.Xml.Serialization.XmlIgnore]
+        None = DataOntap,
+        [System.Xml.Serialization.XmlIgnore]
+        FLASHRAY = Flashray,
+        [System.Xml.Serialization.XmlIgnore]
+        FlashRay = Flashray,
+        [System.Xml.Serialization.XmlIgnore]
+        GaldalorFlashblade = Flashray,
+        [System.Xml.Serialization.XmlIgnore]
+        ESeries = Eseries
     }
     
     [System.Runtime.Serialization.DataContractAttribute(Namespace="")]
@@ -1169,6 +1292,10 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Transitioning = 16,
+        [System.Xml.Serialization.XmlIgnore]
+        TargetPortGroup_AAS_OPTIMIZED = ActiveOptimized,
+        [System.Xml.Serialization.XmlIgnore]
+        TargetPortGroup_AAS_NONOPTIMIZED = ActiveUnoptimized
     }
 }
 namespace SMCoreContracts {
@@ -1238,6 +1365,10 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Unix = 4,
+        [System.Xml.Serialization.XmlIgnore]
+        mixed = Mixed,
+        [System.Xml.Serialization.XmlIgnore]
+        unknown = Unknown
     }
     
     [System.Runtime.Serialization.DataContractAttribute(Namespace="")]
@@ -1328,6 +1459,8 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         VSS_TXF_BACKUP = 4,
+        [System.Runtime.Serialization.EnumMember]
+        SMSnapFull
     }
     
     [System.Runtime.Serialization.DataContractAttribute()]
@@ -1345,6 +1478,8 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         eSnapManagerExchange = 3,
+        [System.Runtime.Serialization.EnumMember]
+        Afs
     }
     
     [System.Runtime.Serialization.DataContractAttribute()]

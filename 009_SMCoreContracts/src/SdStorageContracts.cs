@@ -50,7 +50,10 @@ namespace SMCoreContracts
     {
         Info,
         Warning,
-        Error
+        Error,
+        [System.Xml.Serialization.XmlIgnore]
+        WARNING = Warning,
+        CRITICAL
     }
 
     [GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]

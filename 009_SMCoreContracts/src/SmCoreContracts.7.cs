@@ -18,7 +18,9 @@ namespace SMCoreContracts
         [EnumMemberAttribute()]
         Windows,
         [EnumMemberAttribute()]
-        SQL
+        SQL,
+        [EnumMemberAttribute()]
+        Server
     }
 
     [SerializableAttribute()]
@@ -81,7 +83,11 @@ namespace SMCoreContracts
         [EnumMemberAttribute()]
         New,
         [EnumMemberAttribute()]
-        Edit
+        Edit,
+        [EnumMemberAttribute()]
+        Sync,
+        [EnumMemberAttribute()]
+        force
     }
 
     /// <summary>
@@ -376,7 +382,19 @@ namespace SMCoreContracts
         [EnumMemberAttribute()]
         Clone,
         [EnumMemberAttribute()]
-        Verification
+        Verification,
+        [EnumMemberAttribute()]
+        ONDEMAND,
+        [EnumMemberAttribute()]
+        Scheduler,
+        [EnumMemberAttribute()]
+        Scheduled,
+        [EnumMemberAttribute()]
+        Dataset,
+        [EnumMemberAttribute()]
+        SingleDataset,
+        [EnumMemberAttribute()]
+        Sql
     }
 
     /// <summary>
@@ -391,6 +409,10 @@ namespace SMCoreContracts
         [EnumMemberAttribute()]
         Clone,
         [EnumMemberAttribute()]
-        All
+        All,
+        [EnumMemberAttribute()]
+        VERIFICATION,
+        [EnumMemberAttribute()]
+        exchange
     }
 }

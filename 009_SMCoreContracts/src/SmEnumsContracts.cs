@@ -101,6 +101,8 @@ namespace SMCoreContracts
         Storage,
         [EnumMemberAttribute()]
         Server,
+        [EnumMemberAttribute()]
+        LICENSE_USER_SPECIFIED,
     }
 
     [SerializableAttribute()]
@@ -161,7 +163,11 @@ namespace SMCoreContracts
         [EnumMemberAttribute()]
         Validating,
         [EnumMemberAttribute()]
-        CompletedWithVerificationPending
+        CompletedWithVerificationPending,
+        [EnumMemberAttribute()]
+        New,
+        [EnumMemberAttribute()]
+        RunningWithErrors
     }
 
     [SerializableAttribute()]
@@ -233,6 +239,68 @@ namespace SMCoreContracts
         SDW,
         [EnumMemberAttribute()]
         SMSQL,
+        [EnumMemberAttribute()]
+        SMCore,
+        [EnumMemberAttribute()]
+        SMO,
+        [EnumMemberAttribute()]
+        Server,
+        [EnumMemberAttribute()]
+        DPCore,
+        [EnumMemberAttribute()]
+        SdDataOntap,
+        [EnumMemberAttribute()]
+        SqlPluginDataOntap,
+        [EnumMemberAttribute()]
+        DB2,
+        [EnumMemberAttribute()]
+        DOMINO,
+        [EnumMemberAttribute()]
+        SAP_HANA,
+        [EnumMemberAttribute()]
+        HANACLI,
+        [EnumMemberAttribute()]
+        PowerShell,
+        [EnumMemberAttribute()]
+        RemoteRepoPlugin,
+        [EnumMemberAttribute()]
+        FileSystem,
+        [EnumMemberAttribute()]
+        Exchange,
+        [EnumMemberAttribute()]
+        ExchangeDatabase,
+        [EnumMemberAttribute()]
+        SC_SPE,
+        [EnumMemberAttribute()]
+        SCC,
+        [EnumMemberAttribute()]
+        SC,
+        [EnumMemberAttribute()]
+        SMS,
+        [EnumMemberAttribute()]
+        Common,
+        [EnumMemberAttribute()]
+        Generic,
+        [EnumMemberAttribute()]
+        All,
+        [EnumMemberAttribute()]
+        SnapCreator,
+        [EnumMemberAttribute()]
+        SnapVault,
+        [EnumMemberAttribute()]
+        SmPostScriptPlugin,
+        [EnumMemberAttribute()]
+        LAUNCH_DEVICE_PLUGIN_ID,
+        [EnumMemberAttribute()]
+        VssPluginCode,
+        [EnumMemberAttribute()]
+        OnCommandPluginCode,
+        [EnumMemberAttribute()]
+        Smhd,
+        [EnumMemberAttribute()]
+        eManageddPlugIn_FilerPreserve,
+        [EnumMemberAttribute()]
+        Xen,
     }
 
     /// <summary>

@@ -5,8 +5,8 @@ using System.Runtime.Serialization;
 namespace SMCoreContracts
 {
     /// <summary>
-    /// Base of the host and storage resources: its kind, its name (path), and the block ranges
-    /// it covers.
+    /// Base of the host and storage resources: a SnapManager object with its resource kind, its
+    /// name (path), and the block ranges it covers.
     /// </summary>
     [Serializable]
     [DataContract(Namespace = "")]
@@ -17,8 +17,11 @@ namespace SMCoreContracts
     [KnownType(typeof(SDNASDir))]
     [KnownType(typeof(SDBaseNASFilesystem))]
     [KnownType(typeof(SDBaseSANFilesystem))]
+    [KnownType(typeof(SDCIFSShare))]
+    [KnownType(typeof(SDNFSMountPoint))]
+    [KnownType(typeof(SDSANMountPoint))]
     [KnownType(typeof(SMCoreContracts.Virtualization.SdVirtualDisk))]
-    public class SDStorageResource
+    public class SDStorageResource : SmObject
     {
         [DataMember(Order = 0)]
         public ResourceType ResourceType { get; set; }
@@ -27,9 +30,6 @@ namespace SMCoreContracts
         public string ResourceName { get; set; }
 
         [DataMember(Order = 2)]
-        public string Name { get; set; }
-
-        [DataMember(Order = 3)]
         public List<Range> Ranges { get; set; }
 
         /// <summary>

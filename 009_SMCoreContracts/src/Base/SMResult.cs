@@ -16,6 +16,26 @@ namespace SMCoreContracts
         [DataMember(Order = 1)]
         public string _message;
 
+        /// <summary>
+        /// The error code under its property name.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public int ErrorCode
+        {
+            get { return _errorCode; }
+            set { _errorCode = value; }
+        }
+
+        /// <summary>
+        /// The message under its property name.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public string Message
+        {
+            get { return _message; }
+            set { _message = value; }
+        }
+
         public SMResult()
         {
         }

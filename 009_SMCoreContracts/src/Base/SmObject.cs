@@ -12,6 +12,16 @@ namespace SMCoreContracts
     [DataContract(Namespace = "")]
     public class SmObject
     {
+        public SmObject()
+        {
+        }
+
+        public SmObject(string name, string type)
+        {
+            Name = name;
+            Type = type;
+        }
+
         [DataMember(Order = 0)]
         public string Id { get; set; }
 
@@ -26,6 +36,11 @@ namespace SMCoreContracts
 
         [DataMember(Order = 4)]
         public SmAuth Auth { get; set; }
+
+        public virtual string GetDescription()
+        {
+            return Name;
+        }
 
         public virtual List<SmAppFile> GetFileList(SmGetFileListOption option = SmGetFileListOption.ALL)
         {

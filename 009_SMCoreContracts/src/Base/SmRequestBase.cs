@@ -32,6 +32,7 @@ namespace SMCoreContracts
             Job = smRequestBase.Job;
             UserOperationContext = smRequestBase.UserOperationContext;
             TargetServerUrl = smRequestBase.TargetServerUrl;
+            RequestID = smRequestBase.RequestID;
         }
 
         [DataMember(Order = 0)]
@@ -45,5 +46,11 @@ namespace SMCoreContracts
 
         [DataMember(Order = 3)]
         public string TargetServerUrl { get; set; }
+
+        /// <summary>
+        /// Id of the job the request is sent for.
+        /// </summary>
+        [DataMember(Order = 4)]
+        public long RequestID { get; set; }
     }
 }

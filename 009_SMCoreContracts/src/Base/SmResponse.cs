@@ -15,6 +15,20 @@ namespace SMCoreContracts
             Result = new SMResult();
         }
 
+        /// <summary>
+        /// A response to the given request: it carries the request's job and context.
+        /// </summary>
+        public SmResponse(SmRequest request)
+            : this()
+        {
+            if (request == null)
+            {
+                return;
+            }
+            Job = request.Job;
+            Context = request.Context;
+        }
+
         [DataMember(Order = 0)]
         public SMResult Result { get; set; }
 

@@ -13,7 +13,14 @@ namespace SMCoreContracts.Network
         Nfs,
         Cifs,
         fcache,
-        iscsi
+        iscsi,
+        [System.Xml.Serialization.XmlIgnore]
+        nfs = Nfs,
+        [System.Xml.Serialization.XmlIgnore]
+        NFS = Nfs,
+        [System.Xml.Serialization.XmlIgnore]
+        cifs = Cifs,
+        fcp
         
     }
 

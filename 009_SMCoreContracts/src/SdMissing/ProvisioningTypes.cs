@@ -111,9 +111,17 @@ namespace SMCoreContracts {
     public class SDHost {
     }
 
+    /// <summary>
+    /// A product (storage system) and its licensed features.
+    /// </summary>
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute()]
     public class SDProductInfo {
+        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
+        public string ProductName { get; set; }
+
+        [System.Xml.Serialization.XmlElementAttribute("Licenses", Order=1)]
+        public SDLicenseInfo[] Licenses { get; set; }
     }
 
     [System.SerializableAttribute()]

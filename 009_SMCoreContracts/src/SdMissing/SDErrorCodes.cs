@@ -18,6 +18,12 @@ namespace SMCoreContracts
         public const int NotFound = (int)SDAPIErrors.SDAPI_OBJECT_DOES_NOT_EXIST;
     }
 
+    public static class SDWellKnownErrorCode
+    {
+        public const int ERROR_SUCCESS = (int)SDAPIErrors.SDAPI_SUCCESS;
+        public const int ERROR_GENERIC = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
+    }
+
     public static class SnapDriveError
     {
         public const int SDSUCCESS = (int)SDAPIErrors.SDAPI_SUCCESS;
@@ -42,5 +48,16 @@ namespace SMCoreContracts
     public enum SDCLIResult
     {
         SUCCESS = (int)SDAPIErrors.SDAPI_SUCCESS
+    }
+}
+
+namespace SMCoreContracts.FCPManagement
+{
+    /// <summary>
+    /// Event ids that the FCP initiator operations write to the event log.
+    /// </summary>
+    public enum GetFCPInitiatorManagementEvents
+    {
+        SDGetFCPInitiator
     }
 }

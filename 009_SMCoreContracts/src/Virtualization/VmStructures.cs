@@ -290,7 +290,21 @@ namespace SMCoreContracts.Virtualization
         ///  A VMware vmdk NFS.
         /// </summary>
         [EnumMember]
-        VmwareVMDK_NFS
+        VmwareVMDK_NFS,
+        [System.Xml.Serialization.XmlIgnore]
+        vdTypeCIFS = CIFSShare,
+        [System.Xml.Serialization.XmlIgnore]
+        vdTypeCluster = ClusterSharedVolume,
+        [System.Xml.Serialization.XmlIgnore]
+        vdTypeDriveLetter = PhysicalDriveLetter,
+        [System.Xml.Serialization.XmlIgnore]
+        vdTypeMountPoint = PhysicalVolumeMountPoint,
+        [System.Xml.Serialization.XmlIgnore]
+        vdTypeVolumeGuid = VolumeName,
+        [System.Xml.Serialization.XmlIgnore]
+        vdTypePassThruabbr = HyperVPassThroughDisk,
+        [System.Runtime.Serialization.EnumMember]
+        vdTypeSAN
     }
     
     /// <summary>
@@ -320,7 +334,15 @@ namespace SMCoreContracts.Virtualization
 		/// Mixed disk type
 		/// </summary>
 		[EnumMember]
-		Mixed
+		Mixed,
+		[System.Xml.Serialization.XmlIgnore]
+		vmStorageTypeNone = Unknown,
+		[System.Xml.Serialization.XmlIgnore]
+		vmStorageTypeNAS = NAS,
+		[System.Xml.Serialization.XmlIgnore]
+		vmStorageTypeSAN = SAN,
+		[System.Xml.Serialization.XmlIgnore]
+		vmStorageTypeMixed = Mixed
 	}
 
     /// <summary>
