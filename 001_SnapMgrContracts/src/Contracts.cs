@@ -6,7 +6,7 @@ using System.ServiceModel.Web;
 using SMCoreContracts;
 using System.ServiceModel.Activation;
 using System.Runtime.Serialization;
-using SnapManager.Log;
+using GaldaLor.SnapManager.Log;
 
 
 namespace SnapMgrContracts
@@ -774,15 +774,15 @@ namespace SnapMgrContracts
         {
             String strStatus = String.Empty;
 
-            if (status == SmStatus.eSmSuccess)
+            if (status == SmStatus.eSuccess)
             {
                 strStatus = "Success";
             }
-            else if (status == SmStatus.eSmFailed || status == SmStatus.eSmCancelled || status == SmStatus.eSmCancelInProgress || status == SmStatus.eSmAborted)
+            else if (status == SmStatus.eError || status == SmStatus.eCancelled || status == SmStatus.eCancelOn || status == SmStatus.eExecutionError)
             {
                 strStatus = "Failed";
             }
-            else if (status == SmStatus.eSmInProgress)
+            else if (status == SmStatus.eExecutionOn)
             {
                 strStatus = "Running";
             }
@@ -792,7 +792,7 @@ namespace SnapMgrContracts
 	 /// <summary>
 	 /// A new instance reports warnings until Status is set.
 	 /// </summary>
-	 protected SmStatus m_Status = SmStatus.eSmWarnings;
+	 protected SmStatus m_Status = SmStatus.eWarning;
     }
 
 
@@ -1007,7 +1007,7 @@ namespace SnapMgrContracts
         [DataMember]
         protected SmKeyValueCollection m_Data = new SmKeyValueCollection();
         [DataMember]
-        protected SmStatus m_Status = SmStatus.eSmWarnings;
+        protected SmStatus m_Status = SmStatus.eWarning;
         [DataMember]
         protected String m_strCommand = String.Empty;
         [DataMember]

@@ -1,4 +1,4 @@
-using SnapManager.Log;
+using GaldaLor.SnapManager.Log;
 using SMCoreContracts;
 using SMCoreContracts.Logs;
 using System;

@@ -1,5 +1,5 @@
 using SMCoreContracts;
-using SnapManager.Log;
+using GaldaLor.SnapManager.Log;
 
 namespace SnapMgrContracts
 {

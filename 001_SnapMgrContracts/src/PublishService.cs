@@ -67,7 +67,7 @@ namespace SnapMgrContracts
             // Each subscriber gets its own thread-pool work item, so delivery order across
             // subscribers is not fixed and this method returns before any callback has run.
             Action<T> action = subscriber => ThreadPool.QueueUserWorkItem(fire, subscriber);
-            subscribers.ForEach(action);
+            Array.ForEach(subscribers, action);
         }
 
         /// <summary>

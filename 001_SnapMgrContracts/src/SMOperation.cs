@@ -1,4 +1,4 @@
-using Trident.Log;
+using GaldaLor.SnapManager.Log;
 
 using System.ServiceModel;
 

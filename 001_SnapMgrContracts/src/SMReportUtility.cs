@@ -1,6 +1,6 @@
 using System;
 
-using Trident.Log;
+using GaldaLor.SnapManager.Log;
 
 
 namespace SnapMgrContracts

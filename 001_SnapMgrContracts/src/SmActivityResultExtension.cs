@@ -21,15 +21,15 @@ namespace SnapMgrContracts
         
         public static SmJobStatus GetJobStatus(this List<SmActivityResult> self)
         {
-            // All is true for an empty list, so no entries yields COMPLETED_WITH_WARNING. A single
-            // non-warning entry yields FAILED.
+            // All is true for an empty list, so no entries yields Warning. A single
+            // non-warning entry yields Failed.
             if (self.All(item => item.IsWarning))
             {
-                return SmJobStatus.COMPLETED_WITH_WARNING;
+                return SmJobStatus.Warning;
             }
             else
             {
-                return SmJobStatus.FAILED;
+                return SmJobStatus.Failed;
             }
         }
 

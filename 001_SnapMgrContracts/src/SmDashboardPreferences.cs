@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using SMCoreContracts;
-using SnapManager.Log;
+using GaldaLor.SnapManager.Log;
 
 namespace SnapMgrContracts
 {

@@ -10,7 +10,7 @@ namespace SnapMgrContracts
     {
         protected string m_strMessage = String.Empty;
 
-        protected SMCoreContracts.SmStatus m_Status = SMCoreContracts.SmStatus.UNKNOWN;
+        protected SMCoreContracts.SmStatus m_Status = SMCoreContracts.SmStatus.eUnknown;
 
         public SmEventMessage()
         {

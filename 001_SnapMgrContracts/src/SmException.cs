@@ -1,6 +1,7 @@
 using System;
 using System.ServiceModel;
 using System.Runtime.Serialization;
+using SMCoreContracts;
 
 namespace SnapMgrContracts
 {

@@ -88,19 +88,19 @@ namespace SnapMgrContracts
                     return returnValue;
                 }
 
-                if (retention.ToLower() == SmRetentionType.SmHourly.ToString().ToLower())
+                if (retention.ToLower() == SmRetentionType.Hourly.ToString().ToLower())
                 {
-                    returnValue = SmRetentionType.SmHourly;
+                    returnValue = SmRetentionType.Hourly;
                 }
                 else
-                    if (retention.ToLower() == SmRetentionType.SmDaily.ToString().ToLower())
+                    if (retention.ToLower() == SmRetentionType.Daily.ToString().ToLower())
                     {
-                        returnValue = SmRetentionType.SmDaily;
+                        returnValue = SmRetentionType.Daily;
                     }
                     else
-                        if (retention.ToLower() == SmRetentionType.SmWeekly.ToString().ToLower())
+                        if (retention.ToLower() == SmRetentionType.Weekly.ToString().ToLower())
                         {
-                            returnValue = SmRetentionType.SmWeekly;
+                            returnValue = SmRetentionType.Weekly;
                         }
                         else
                             if (retention.ToLower() == SmRetentionType.SmUnknownRetentionType.ToString().ToLower())
@@ -108,9 +108,9 @@ namespace SnapMgrContracts
                                 returnValue = SmRetentionType.SmUnknownRetentionType;
                             }
                             else
-                                if (retention.ToLower() == SmRetentionType.SmMonthly.ToString().ToLower())
+                                if (retention.ToLower() == SmRetentionType.Monthly.ToString().ToLower())
                                 {
-                                    returnValue = SmRetentionType.SmMonthly;
+                                    returnValue = SmRetentionType.Monthly;
                                 }
 
                 return returnValue;
@@ -266,8 +266,8 @@ namespace SnapMgrContracts
                     info.scriptPluginCode = SmPluginCode.HANACLI;
                 if (pluginCode.Value.Equals(SmPluginCode.PowerShell.ToString()))
                     info.scriptPluginCode = SmPluginCode.PowerShell;
-                if (pluginCode.Value.Equals(SmPluginCode.SQLServer.ToString()))
-                    info.scriptPluginCode = SmPluginCode.SQLServer;
+                if (pluginCode.Value.Equals(SmPluginCode.SMSQL.ToString()))
+                    info.scriptPluginCode = SmPluginCode.SMSQL;
                 if (pluginCode.Value.Equals(SmPluginCode.DOMINO.ToString()))
                     info.scriptPluginCode = SmPluginCode.DOMINO;
                 if (pluginCode.Value.Equals(SmPluginCode.RemoteRepoPlugin.ToString()))

@@ -63,7 +63,7 @@ namespace SnapMgrContracts
     {
         #region Public Methods
         [DataMember]
-        protected SmHostStatus hostStatus = null;
+        protected SmHostStatus hostStatus;
         public SmHostStatus HostStatus
         {
             get { return hostStatus; }

@@ -8,7 +8,7 @@ namespace SnapMgrContracts
     /// </summary>
     public class SmPolicyExecutionStatus
     {
-        public SmStatus status = SmStatus.SM_IDLE;
+        public SmStatus status = SmStatus.eIdle;
         public string strPolicy = string.Empty;
         public SMResult smResult = new SMResult();
     }

@@ -31,7 +31,7 @@ namespace SnapMgrContracts
         protected List<SmObjReportStatus> m_ObjReportStatus;
         protected string m_strHost = String.Empty;        
         protected string m_strPath = String.Empty;
-        protected SmStatus m_smStatus = SmStatus.SmStatusUnknown;
+        protected SmStatus m_smStatus = SmStatus.eUnknown;
 
         public string Host
         {
@@ -131,7 +131,7 @@ namespace SnapMgrContracts
 
         protected string m_strPg = string.Empty;
         protected string m_strPgId = string.Empty;
-        protected SmStatus m_smStatus = SmStatus.SmStatusUnknown;
+        protected SmStatus m_smStatus = SmStatus.eUnknown;
         protected string m_strJobId = string.Empty;
         protected string m_strReport = string.Empty;
         protected List<SmReport> m_lstHostReports = new List<SmReport>();

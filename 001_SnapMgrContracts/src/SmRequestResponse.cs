@@ -5,18 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace SnapMgrContracts
 {  
-    /// <summary>
-    /// Services are exchanged through this interface, so the concrete types must be known to the
-    /// serializer.
-    /// </summary>
-    public interface ISmServiceProvider 
-    {
-        string Name
-        {
-            get;
-            set;
-        }        
-    }
     public class SmGetServicesRequest : SMCoreContracts.SmRequest
     {}
 

@@ -96,6 +96,8 @@ namespace SnapMgrContracts
         }
 
         #region iservice methods
+        public SmServiceInfo ServiceInfo { get; set; }
+
         public void Initialize(SmContext context)
         {
 

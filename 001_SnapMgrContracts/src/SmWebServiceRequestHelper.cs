@@ -1,6 +1,6 @@
 using System;
 using SMCoreContracts;
-using Trident.Log;
+using GaldaLor.SnapManager.Log;
 
 
 namespace SnapMgrContracts
@@ -26,7 +26,7 @@ namespace SnapMgrContracts
         {
             if (request != null)
             {
-                SMCoreContracts.SmCallContext cx = request.Context;
+                SMCoreContracts.SmContext cx = request.Context;
             }
         }
     }

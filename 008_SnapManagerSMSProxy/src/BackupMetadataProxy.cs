@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 
 using SMCoreContracts;
-using SnapManager.Log;
 using SnapMgrContracts;
 using SnapMgrHelper;
 

@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 
 using SMCoreContracts;
-using SnapManager.Log;
 using SnapMgrContracts;
 using SnapMgrHelper;
 

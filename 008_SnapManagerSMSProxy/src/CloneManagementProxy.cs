@@ -1,7 +1,6 @@
 using System;
 
 using SMCoreContracts;
-using SnapManager.Log;
 using SnapMgrContracts;
 using SnapMgrHelper;
 

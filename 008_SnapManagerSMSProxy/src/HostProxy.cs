@@ -208,5 +208,43 @@ namespace SnapManager.SMSProxy
 
             return response;
         }
+
+        public SmGetHostResponse GetHostClusterMembers(SmGetHostRequest request)
+        {
+            string uri = string.Empty;
+            if (request != null)
+            {
+                uri = request.ConfigureURL(this.HostSVC, "GetHostClusterMembers");
+            }
+            SmGetHostResponse response = null;
+
+            if (ServiceLocator.ServiceManager.UseWebService)
+            {
+                LogUtility.WriteLog("Invoking Service with : " + uri);
+                response = RestAdapter.Invoke<SmGetHostRequest, SmGetHostResponse>(request, "POST", uri);
+                LogUtility.WriteLog("Invoking Service successfully : " + uri);
+            }
+
+            return response;
+        }
+
+        public SmGetHostNamesResponse GetHostNames(SmGetHostNamesRequest request)
+        {
+            string uri = string.Empty;
+            if (request != null)
+            {
+                uri = request.ConfigureURL(this.HostSVC, "GetHostNames");
+            }
+            SmGetHostNamesResponse response = null;
+
+            if (ServiceLocator.ServiceManager.UseWebService)
+            {
+                LogUtility.WriteLog("Invoking Service with : " + uri);
+                response = RestAdapter.Invoke<SmGetHostNamesRequest, SmGetHostNamesResponse>(request, "POST", uri);
+                LogUtility.WriteLog("Invoking Service successfully : " + uri);
+            }
+
+            return response;
+        }
     }
 }

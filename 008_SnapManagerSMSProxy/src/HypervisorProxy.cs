@@ -1,5 +1,4 @@
 using SMCoreContracts;
-using SnapManager.Core.ErrorCodes;
 using SnapMgrContracts;
 using SnapMgrHelper;
 

@@ -161,5 +161,57 @@ namespace SnapManager.SMSProxy
 
             return response;
         }
+
+        /// <summary>
+        /// This member and GetPolicyDetails take no request to build an address from; this proxy
+        /// does not serve them.
+        /// </summary>
+        public System.Collections.Generic.List<SmKeyValue> GetAttachedPolicy()
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public SmGetPolicyNamesResponse GetPolicyNames(SmGetPolicyNamesRequest request)
+        {
+            string uri = string.Empty;
+            if (request != null)
+            {
+                uri = request.ConfigureURL(this.PolicySVC, "GetPolicyNames");
+            }
+            SmGetPolicyNamesResponse response = null;
+
+            if (ServiceLocator.ServiceManager.UseWebService)
+            {
+                LogUtility.WriteLog("Invoking Service with : " + uri);
+                response = RestAdapter.Invoke<SmGetPolicyNamesRequest, SmGetPolicyNamesResponse>(request, "POST", uri);
+                LogUtility.WriteLog("Invoking Service successfully : " + uri);
+            }
+
+            return response;
+        }
+
+        public SmGetPolicyNamesByTypeResponse GetPolicyNamesByType(SmGetPolicyNamesByTypeRequest request)
+        {
+            string uri = string.Empty;
+            if (request != null)
+            {
+                uri = request.ConfigureURL(this.PolicySVC, "GetPolicyNamesByType");
+            }
+            SmGetPolicyNamesByTypeResponse response = null;
+
+            if (ServiceLocator.ServiceManager.UseWebService)
+            {
+                LogUtility.WriteLog("Invoking Service with : " + uri);
+                response = RestAdapter.Invoke<SmGetPolicyNamesByTypeRequest, SmGetPolicyNamesByTypeResponse>(request, "POST", uri);
+                LogUtility.WriteLog("Invoking Service successfully : " + uri);
+            }
+
+            return response;
+        }
+
+        public System.Collections.Generic.List<SmKeyValue> GetPolicyDetails(long Id, string name, string type)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

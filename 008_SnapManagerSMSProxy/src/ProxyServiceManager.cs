@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using SnapMgrContracts.Message;
 
 #endregion
 

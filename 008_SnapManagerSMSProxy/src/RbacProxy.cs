@@ -5,7 +5,7 @@ namespace SnapManager.SMSProxy {
     using SnapMgrHelper;
 
     using SMCoreContracts;
-    using ServiceLocator;
+    using static ServiceLocator;
 
     /// <summary>
     /// Every method follows one pattern. It builds the URL from the request, the service file name
@@ -1004,6 +1004,66 @@ namespace SnapManager.SMSProxy {
                 LogUtility.WriteLog("Invoking Service successfully : " + url);
             }
 
+            return response;
+        }
+
+        public SmLoginResponse RecordLogin(SmLoginRequest request)
+        {
+            string url = string.Empty;
+            if (request != null)
+            {
+                url = RestAdapter.ConfigureURL(request, RbacSVC, "RecordLogin");
+            }
+            SmLoginResponse response = null;
+            if (ServiceManager.UseWebService)
+            {
+                LogUtility.WriteLog("Invoking Service with : " + url);
+                response = RestAdapter.Invoke<SmLoginRequest, SmLoginResponse>(request, "POST", url);
+                LogUtility.WriteLog("Invoking Service successfully : " + url);
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// Authorization is decided by the server for each call it receives; this proxy does not
+        /// serve a separate check.
+        /// </summary>
+        public bool IsUserAuthorized(SmUserOperationContext request)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public SmGetGroupsByDomainResponse GetGroupsByDomain(SmGetGroupsByDomainRequest request)
+        {
+            string url = string.Empty;
+            if (request != null)
+            {
+                url = RestAdapter.ConfigureURL(request, RbacSVC, "GetGroupsByDomain");
+            }
+            SmGetGroupsByDomainResponse response = null;
+            if (ServiceManager.UseWebService)
+            {
+                LogUtility.WriteLog("Invoking Service with : " + url);
+                response = RestAdapter.Invoke<SmGetGroupsByDomainRequest, SmGetGroupsByDomainResponse>(request, "POST", url);
+                LogUtility.WriteLog("Invoking Service successfully : " + url);
+            }
+            return response;
+        }
+
+        public SmGetUsersByDomainResponse GetUsersByDomain(SmGetUsersByDomainRequest request)
+        {
+            string url = string.Empty;
+            if (request != null)
+            {
+                url = RestAdapter.ConfigureURL(request, RbacSVC, "GetUsersByDomain");
+            }
+            SmGetUsersByDomainResponse response = null;
+            if (ServiceManager.UseWebService)
+            {
+                LogUtility.WriteLog("Invoking Service with : " + url);
+                response = RestAdapter.Invoke<SmGetUsersByDomainRequest, SmGetUsersByDomainResponse>(request, "POST", url);
+                LogUtility.WriteLog("Invoking Service successfully : " + url);
+            }
             return response;
         }
     }

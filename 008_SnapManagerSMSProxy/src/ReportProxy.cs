@@ -1,6 +1,5 @@
 using System;
 using SMCoreContracts;
-using SnapManager.Core.ErrorCodes;
 using SnapMgrContracts;
 using SnapMgrHelper;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SMCoreContracts;
-using SnapManager.Core.ErrorCodes;
 using SnapMgrContracts;
 using SnapMgrHelper;
 

@@ -13,8 +13,6 @@ public enum ALUATransitionSupport : ushort
     AluaExplicitOnly = 2,
     
     AluaImplicitAndExplicit = 3,
-    [System.Xml.Serialization.XmlIgnore]
-    ALUATransition_NotSupported = AluaNotSupported
 }
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]
@@ -182,10 +180,6 @@ public enum ConnectProtocol {
     
     [System.Runtime.Serialization.EnumMemberAttribute()]
     Https = 1,
-    [System.Xml.Serialization.XmlIgnore]
-    HTTP = Http,
-    [System.Xml.Serialization.XmlIgnore]
-    HTTPS = Https
 }
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]

@@ -17,10 +17,6 @@ namespace SMCoreContracts
         physical,
         [EnumMember]
         guest,
-        [System.Xml.Serialization.XmlIgnore]
-        PHYSICAL_MACHINE = physical,
-        [System.Xml.Serialization.XmlIgnore]
-        VirtualHost = guest,
         [EnumMember]
         Esx_HostType,
         [EnumMember]

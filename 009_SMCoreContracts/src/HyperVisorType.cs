@@ -19,12 +19,6 @@ namespace SMCoreContracts
         [EnumMember]
         xen,
         [EnumMember]
-        kvm,
-        [System.Xml.Serialization.XmlIgnore]
-        HyperV = hyperv,
-        [System.Xml.Serialization.XmlIgnore]
-        VMWARE = esx,
-        [System.Xml.Serialization.XmlIgnore]
-        VMware = esx
+        kvm
     }
 }

@@ -79,10 +79,6 @@ namespace SMCoreContracts
         /// </summary>
         [EnumMember(Value = "hyper_v")]
         hyper_v,
-        [System.Xml.Serialization.XmlIgnore]
-        ESX = vmware,
-        [System.Xml.Serialization.XmlIgnore]
-        WINDOWS = windows,
         [System.Runtime.Serialization.EnumMember]
         windows_2008
     }

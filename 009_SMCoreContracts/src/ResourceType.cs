@@ -65,52 +65,8 @@ namespace SMCoreContracts
         RemoteSnapshot,
         [EnumMember(Value = "SDCSV")]
         SDCSV,
-        [System.Xml.Serialization.XmlIgnore]
-        CIFS = SDSMBShare,
-        [System.Xml.Serialization.XmlIgnore]
-        CIFSShare = SDSMBShare,
-        [System.Xml.Serialization.XmlIgnore]
-        CIFS_SHARE = SDSMBShare,
-        [System.Xml.Serialization.XmlIgnore]
-        Cifs = SDSMBShare,
-        [System.Xml.Serialization.XmlIgnore]
-        CifsShare = SDSMBShare,
-        [System.Xml.Serialization.XmlIgnore]
-        Directory = SDDirectory,
-        [System.Xml.Serialization.XmlIgnore]
-        File = SDFile,
-        [System.Xml.Serialization.XmlIgnore]
-        FileSystem = SDFileSystem,
-        [System.Xml.Serialization.XmlIgnore]
-        Filesystem = SDFileSystem,
-        [System.Xml.Serialization.XmlIgnore]
-        LUN = SDStorageLunPath,
-        [System.Xml.Serialization.XmlIgnore]
-        Lun = SDStorageLunPath,
-        [System.Xml.Serialization.XmlIgnore]
-        SD_LUN = SDStorageLunPath,
-        [System.Xml.Serialization.XmlIgnore]
-        SD_Lun = SDStorageLunPath,
-        [System.Xml.Serialization.XmlIgnore]
-        NfsDirectory = SDNASDir,
-        [System.Xml.Serialization.XmlIgnore]
-        NfsShare = SDNFSMountPoint,
-        [System.Xml.Serialization.XmlIgnore]
-        SDRESOURCE_SNAPSHOT = SDStorageSnapshot,
-        [System.Xml.Serialization.XmlIgnore]
-        Snapshot = SDStorageSnapshot,
-        [System.Xml.Serialization.XmlIgnore]
-        STORAGE = SDStorageVolume,
-        [System.Xml.Serialization.XmlIgnore]
-        VIRTUAL_DISK = SDVirtualDisk,
-        [System.Xml.Serialization.XmlIgnore]
-        VirtualDisk = SDVirtualDisk,
-        [System.Xml.Serialization.XmlIgnore]
-        VMDISK = SDVirtualDisk,
         [System.Runtime.Serialization.EnumMember]
         Disk,
-        [System.Xml.Serialization.XmlIgnore]
-        DISK = Disk,
         [System.Runtime.Serialization.EnumMember]
         SAN,
         [System.Runtime.Serialization.EnumMember]

@@ -562,20 +562,6 @@ namespace SMCoreContracts {
         
         [System.Xml.Serialization.XmlEnumAttribute("source")]
         source,
-        [System.Xml.Serialization.XmlIgnore]
-        SNAPMIRRORED = snapmirrored,
-        [System.Xml.Serialization.XmlIgnore]
-        SNAPMIRRORSTATE_UNKNOWN = unknown,
-        [System.Xml.Serialization.XmlIgnore]
-        SNAPMIRRORSTATE_UNINITIALIZED = uninitialized,
-        [System.Xml.Serialization.XmlIgnore]
-        SNAPMIRRORSTATE_SNAPMIRRORED = snapmirrored,
-        [System.Xml.Serialization.XmlIgnore]
-        SNAPMIRRORSTATE_BROKEN_OFF = brokenoff,
-        [System.Xml.Serialization.XmlIgnore]
-        SNAPMIRRORSTATE_QUIESCED = quiesced,
-        [System.Xml.Serialization.XmlIgnore]
-        SNAPMIRRORSTATE_SOURCE = source
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]
@@ -627,20 +613,6 @@ namespace SMCoreContracts {
         
         [System.Xml.Serialization.XmlEnumAttribute("Paused")]
         Paused,
-        [System.Xml.Serialization.XmlIgnore]
-        IDLE = Idle,
-        [System.Xml.Serialization.XmlIgnore]
-        TRANSFERRING = Transfering,
-        [System.Xml.Serialization.XmlIgnore]
-        SNAPMIRRORSTATUS_UNKNOWN = Unknown,
-        [System.Xml.Serialization.XmlIgnore]
-        SNAPMIRRORSTATUS_IDLE_ALL = Idle,
-        [System.Xml.Serialization.XmlIgnore]
-        SNAPMIRRORSTATUS_TRANSFERRING = Transfering,
-        [System.Xml.Serialization.XmlIgnore]
-        SNAPMIRRORSTATUS_CHECKING = Checking,
-        [System.Xml.Serialization.XmlIgnore]
-        SNAPMIRRORSTATUS_QUIESCING = Quiescing,
         SNAPMIRRORSTATUS_QUIESCED
     }
     
@@ -884,16 +856,6 @@ namespace SMCoreContracts {
         
         [System.Xml.Serialization.XmlEnumAttribute("restricted")]
         restricted,
-        [System.Xml.Serialization.XmlIgnore]
-        Offline = offline,
-        [System.Xml.Serialization.XmlIgnore]
-        SDVolumeOffline = offline,
-        [System.Xml.Serialization.XmlIgnore]
-        SDVolumeStateOffline = offline,
-        [System.Xml.Serialization.XmlIgnore]
-        Online = online,
-        [System.Xml.Serialization.XmlIgnore]
-        Restricted = restricted
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "3.0.4506.2152")]
@@ -1249,26 +1211,6 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Eseries = 2,
-        [System.Xml.Serialization.XmlIgnore]
-        DATAONTAP = DataOntap,
-        [System.Xml.Serialization.XmlIgnore]
-        DataOnTap = DataOntap,
-        [System.Xml.Serialization.XmlIgnore]
-        ONTAP = DataOntap,
-        [System.Xml.Serialization.XmlIgnore]
-        CMode = DataOntap,
-        [System.Xml.Serialization.XmlIgnore]
-        Default = DataOntap,
-        [System.Xml.Serialization.XmlIgnore]
-        None = DataOntap,
-        [System.Xml.Serialization.XmlIgnore]
-        FLASHRAY = Flashray,
-        [System.Xml.Serialization.XmlIgnore]
-        FlashRay = Flashray,
-        [System.Xml.Serialization.XmlIgnore]
-        GaldalorFlashblade = Flashray,
-        [System.Xml.Serialization.XmlIgnore]
-        ESeries = Eseries
     }
     
     [System.Runtime.Serialization.DataContractAttribute(Namespace="")]
@@ -1292,10 +1234,6 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Transitioning = 16,
-        [System.Xml.Serialization.XmlIgnore]
-        TargetPortGroup_AAS_OPTIMIZED = ActiveOptimized,
-        [System.Xml.Serialization.XmlIgnore]
-        TargetPortGroup_AAS_NONOPTIMIZED = ActiveUnoptimized
     }
 }
 namespace SMCoreContracts {
@@ -1365,10 +1303,6 @@ namespace SMCoreContracts {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Unix = 4,
-        [System.Xml.Serialization.XmlIgnore]
-        mixed = Mixed,
-        [System.Xml.Serialization.XmlIgnore]
-        unknown = Unknown
     }
     
     [System.Runtime.Serialization.DataContractAttribute(Namespace="")]

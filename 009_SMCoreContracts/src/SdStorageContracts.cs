@@ -51,8 +51,6 @@ namespace SMCoreContracts
         Info,
         Warning,
         Error,
-        [System.Xml.Serialization.XmlIgnore]
-        WARNING = Warning,
         CRITICAL
     }
 

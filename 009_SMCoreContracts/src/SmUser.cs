@@ -15,7 +15,7 @@ namespace SMCoreContracts
     /// </summary>
     [Serializable]
     [DataContract(Namespace = "")]
-    public class SmUser : SmObject
+    public partial class SmUser : SmObject
     {
         public SmUser()
             : base()

@@ -123,7 +123,7 @@ namespace SMCoreServiceHost
             }
             catch (Exception e)
             {
-                LogUtility.WriteLog(eLogLevel.eError, "OnStart failed " + e.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "OnStart failed " + e.Message);
                 // Rethrowing makes ServiceBase report the start as failed, and the HTTP server is
                 // never opened.
                 throw e;

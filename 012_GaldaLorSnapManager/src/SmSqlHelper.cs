@@ -136,7 +136,7 @@ namespace GaldaLor.SnapManager
             result._errorCode = errorCode;
             if (message != null)
             {
-                LogManager.Log(eLogLevel.info, message);
+                LogManager.Log(eLogLevel.Info, message);
                 result._message = message;
             }
             return result;
@@ -147,7 +147,7 @@ namespace GaldaLor.SnapManager
             String ExceptionInformation = GetExceptionMessage(ex);
             if (!string.IsNullOrEmpty(ExceptionInformation))
             {
-                LogUtility.WriteLog(eLogLevel.info, ExceptionInformation);
+                LogUtility.WriteLog(eLogLevel.Info, ExceptionInformation);
             }
         }
 
@@ -276,7 +276,7 @@ namespace GaldaLor.SnapManager
             fciInstances = new List<SmSQLServerInstance>();
             foreach(var net in lstNetwork)
             {
-                LogUtility.WriteLog(eLogLevel.verbose, "Resource Group Name = " + net.strResGroup);
+                LogUtility.WriteLog(eLogLevel.Verbose, "Resource Group Name = " + net.strResGroup);
                 foreach(var sql in lstSqlServer)
                 {
                     SmSQLServerInstance smInstance = new SmSQLServerInstance();
@@ -286,11 +286,11 @@ namespace GaldaLor.SnapManager
                         string sqlInst = ExtractInstanceNameFromResourceName(sql.strName);
                         string NetInst = ExtractInstanceNameFromResourceName(net.strName);
                         smInstance.Name = GetFullSqlInstanceName(NetInst, sqlInst);
-                        if(sql.state == SMClusterResourceState.ClusterResourceStateOnline)
+                        if(sql.state == SMClusterResourceState.ClusterResourceOnline)
                         {
                             smInstance.ServiceState = SERVICERUNNING;
                         }
-                        else if (sql.state == SMClusterResourceState.ClusterResourceStateOffline)
+                        else if (sql.state == SMClusterResourceState.ClusterResourceOffline)
                         {
                             smInstance.ServiceState = SERVICESTOPPED;
                         }
@@ -325,14 +325,14 @@ namespace GaldaLor.SnapManager
 
         public static Dictionary<String, String> GetLogDirectoryPath(SmRequest request)
         {
-            LogManager.Log(eLogLevel.verbose, "GetLogDirectoryPath - start");
+            LogManager.Log(eLogLevel.Verbose, "GetLogDirectoryPath - start");
             Dictionary<String, String> hashLogDirPath = new Dictionary<string, string>(StringComparer.CurrentCultureIgnoreCase);
 
             if (request.HostEx != null && request.HostEx.HostPluginInfos != null)
             {
                 foreach (SmPluginInfo pluginInfo in request.HostEx.HostPluginInfos)
                 {
-                    if (pluginInfo.PluginCode == SmPluginCode.PluginCodeSqlServer && pluginInfo.PluginConfiguration != null)
+                    if (pluginInfo.PluginCode == SmPluginCode.SMSQL && pluginInfo.PluginConfiguration != null)
                     {
                         SmSqlConfiguration sqlConfiguration = pluginInfo.PluginConfiguration as SmSqlConfiguration;
                         if (sqlConfiguration != null)
@@ -347,7 +347,7 @@ namespace GaldaLor.SnapManager
                                         if (!hashLogDirPath.ContainsKey(name))
                                         {
                                             hashLogDirPath[name] = config.HostResource.ResourceName;
-                                            LogManager.Log(eLogLevel.verbose, "Log directory of Host [{0}] : [{1}]", name, config.HostResource.ResourceName);
+                                            LogManager.Log(eLogLevel.Verbose, "Log directory of Host [{0}] : [{1}]", name, config.HostResource.ResourceName);
                                         }
                                     }
                                 }
@@ -363,7 +363,7 @@ namespace GaldaLor.SnapManager
                                         if (!hashLogDirPath.ContainsKey(name))
                                         {
                                             hashLogDirPath[name] = config.HostResource.ResourceName;
-                                            LogManager.Log(eLogLevel.verbose, "Log directory of FCI [{0}] : [{1}]", config.AppObject.Name, config.HostResource.ResourceName);
+                                            LogManager.Log(eLogLevel.Verbose, "Log directory of FCI [{0}] : [{1}]", config.AppObject.Name, config.HostResource.ResourceName);
                                         }
                                     }
                                 }
@@ -373,7 +373,7 @@ namespace GaldaLor.SnapManager
                 }
             }
 
-            LogManager.Log(eLogLevel.verbose, "GetLogDirectoryPath - end");
+            LogManager.Log(eLogLevel.Verbose, "GetLogDirectoryPath - end");
             return hashLogDirPath;
         }
 
@@ -385,13 +385,13 @@ namespace GaldaLor.SnapManager
         {
             if (smsqlDb.Auth != null && !String.IsNullOrEmpty(smsqlDb.Auth.UserName))
             {
-                LogManager.Log(eLogLevel.verbose, "SQL object user: [{0}]...", smsqlDb.Auth.UserName);
+                LogManager.Log(eLogLevel.Verbose, "SQL object user: [{0}]...", smsqlDb.Auth.UserName);
 
                 return smsqlDb.Auth;
             }
             else if (request.UserOperationContext.User.Auth != null && !String.IsNullOrEmpty(request.UserOperationContext.User.Auth.UserName))
             {
-                LogManager.Log(eLogLevel.verbose, "Operation user: [{0}]...", request.UserOperationContext.User.Auth.UserName);
+                LogManager.Log(eLogLevel.Verbose, "Operation user: [{0}]...", request.UserOperationContext.User.Auth.UserName);
             }
             return request.UserOperationContext.User.Auth;
         }

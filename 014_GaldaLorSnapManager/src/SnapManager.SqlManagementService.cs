@@ -40,11 +40,11 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, "DiscoverPlugin start");
+                LogUtility.WriteLog(eLogLevel.Info, "DiscoverPlugin start");
 
                 // create DiscoveyPlugin response object
                 SmPluginInfo plugin = new SmPluginInfo();
-                plugin.PluginCode = SmPluginCode.SQL;
+                plugin.PluginCode = SmPluginCode.SMSQL;
                 plugin.EndpointURI = "http://localhost:809/SqlManagementService";
                 plugin.Port = 809;
                 plugin.Resources = new List<SmPluginResource>();
@@ -70,7 +70,7 @@ namespace GaldaLor.SnapManager
             finally 
             {
                 // Runs on success and on failure alike, so the job log file is always closed.
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, @"DiscoverPlugin Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, @"DiscoverPlugin Done");
                 LogUtility.CloseJobFile(jobId);
             }
 
@@ -92,11 +92,11 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, "DiscoverResources start");
+                LogUtility.WriteLog(eLogLevel.Info, "DiscoverResources start");
 
                 // Only the first resource entry's plugin code is checked. Any other plugin code,
                 // or an empty list, is rejected.
-                if (request.ResourceInfo == null || request.ResourceInfo.Count == 0 || request.ResourceInfo[0].PluginCode != SmPluginCode.SQL)
+                if (request.ResourceInfo == null || request.ResourceInfo.Count == 0 || request.ResourceInfo[0].PluginCode != SmPluginCode.SMSQL)
                 {
                     throw new ArgumentException("Wrong plug-in name");
                 }
@@ -104,7 +104,7 @@ namespace GaldaLor.SnapManager
                 // check to see if this is being called during a Backup (PRE or POST scripts), if so, return our discovered databases instead of re-discovering them...
                 if (request.Job != null)
                 {
-                    LogUtility.WriteLog(eLogLevel.DEBUG, "DiscoverResources called during backup");
+                    LogUtility.WriteLog(eLogLevel.Verbose, "DiscoverResources called during backup");
                     SmSqlJobManager jobManager = SmSqlJobManager.Instance;
                     SmSqlRequest job = jobManager.GetSmSqlJob(request.Job.Id);
                     // When the job id is not registered, this falls through to full discovery as
@@ -113,7 +113,7 @@ namespace GaldaLor.SnapManager
                     {
                         SmResourceResult result = new SmResourceResult()
                         {
-                            PluginCode = SmPluginCode.SQL,
+                            PluginCode = SmPluginCode.SMSQL,
                             OperationResults = job.SmSqlObjects
                         };
                         response.Resources.Add(result);
@@ -139,7 +139,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, @"DiscoverResources Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, @"DiscoverResources Done");
                 LogUtility.CloseJobFile(jobId);
             }
 
@@ -159,7 +159,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, "Quiesce start");
+                LogUtility.WriteLog(eLogLevel.Info, "Quiesce start");
 
                 // An empty resource list fails the request and also takes the job off the job
                 // list. No UnQuiesce is expected to follow it.
@@ -174,13 +174,13 @@ namespace GaldaLor.SnapManager
                     return response;
                 }
 
-                SnapMgrHelper.LogManager.Log(eLogLevel.DEBUG, @"Quiesce requested for [{0}] databases...", request.Resources.Count);
+                SnapMgrHelper.LogManager.Log(eLogLevel.Verbose, @"Quiesce requested for [{0}] databases...", request.Resources.Count);
                 request.Resources.ForEach((sor) =>
                     {
                         SmSqlDb smSqlDb = sor.Target as SmSqlDb;
                         if (smSqlDb != null)
                         {
-                            SnapMgrHelper.LogManager.Log(eLogLevel.DEBUG, @"Database: [{0}]", smSqlDb.SQLInstance + @"\" + smSqlDb.Name);
+                            SnapMgrHelper.LogManager.Log(eLogLevel.Verbose, @"Database: [{0}]", smSqlDb.SQLInstance + @"\" + smSqlDb.Name);
                         }
                     }
                 );
@@ -218,7 +218,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, @"Quiesce Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, @"Quiesce Done");
                 LogUtility.CloseJobFile(jobId);
             }
 
@@ -237,7 +237,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, "UnQuiesce start");
+                LogUtility.WriteLog(eLogLevel.Info, "UnQuiesce start");
 
                 SmSqlJobManager jobManager = SmSqlJobManager.Instance;
                 // UnQuiesce depends on the state Quiesce left behind. Without a registered job
@@ -252,13 +252,13 @@ namespace GaldaLor.SnapManager
                 // is caught and reported below.
                 BackupManagerBase bkupMgr = (BackupManagerBase)sqlRequest.SmSqlContext[SmSqlHelper.BACKUPMANAGER];
 
-                SnapMgrHelper.LogManager.Log(eLogLevel.DEBUG, @"UnQuiesce requested for [{0}] databases...", request.Resources.Count);
+                SnapMgrHelper.LogManager.Log(eLogLevel.Verbose, @"UnQuiesce requested for [{0}] databases...", request.Resources.Count);
                 request.Resources.ForEach((sor) =>
                     {
                         SmSqlDb smSqlDb = sor.Target as SmSqlDb;
                         if (smSqlDb != null)
                         {
-                            SnapMgrHelper.LogManager.Log(eLogLevel.DEBUG, @"Database: [{0}]", smSqlDb.SQLInstance + @"\" + smSqlDb.Name);
+                            SnapMgrHelper.LogManager.Log(eLogLevel.Verbose, @"Database: [{0}]", smSqlDb.SQLInstance + @"\" + smSqlDb.Name);
                         }
                     }
                 );
@@ -276,7 +276,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, @"UnQuiesce Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, @"UnQuiesce Done");
                 LogUtility.CloseJobFile(jobId);
             }
 
@@ -312,7 +312,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, "GetScriptEnvironmentVariables start");
+                LogUtility.WriteLog(eLogLevel.Info, "GetScriptEnvironmentVariables start");
 
                 SmSqlJobManager jobManager = SmSqlJobManager.Instance;
                 SmSqlRequest sqlRequest = jobManager.GetSmSqlJob(request.Job.Id);
@@ -470,7 +470,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, @"GetScriptEnvironmentVariables Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, @"GetScriptEnvironmentVariables Done");
                 LogUtility.CloseJobFile(jobId);
             }
 
@@ -494,7 +494,7 @@ namespace GaldaLor.SnapManager
             {
                 LogUtility.SetJobContext(jobId);
                 // Logs the current method's name as the start marker instead of a fixed string.
-                LogUtility.WriteLog(eLogLevel.INFO, MethodBase.GetCurrentMethod().Name);
+                LogUtility.WriteLog(eLogLevel.Info, MethodBase.GetCurrentMethod().Name);
                 var sqlDiscoveryWorkflow = new SqlDiscoveryWorkflow();
                 // The whole response comes from the workflow. If that call throws, the error goes
                 // onto the default response that was created earlier.
@@ -507,7 +507,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "GetClusterResourcesOwner Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, "GetClusterResourcesOwner Done");
                 LogUtility.CloseJobFile(jobId);
             }
             return response;
@@ -527,7 +527,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(LogUtility.NONE);
-                LogUtility.WriteLog(eLogLevel.INFO, "GetLogs Start");
+                LogUtility.WriteLog(eLogLevel.Info, "GetLogs Start");
 
                 // A nullable flag. Only an explicit true asks for every log; null or false asks
                 // for one job's logs.
@@ -557,7 +557,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                LogUtility.WriteLog(eLogLevel.INFO, "GetLogs Done");
+                LogUtility.WriteLog(eLogLevel.Info, "GetLogs Done");
             }
 
             // Set the content type to a zipped stream
@@ -587,7 +587,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, @"CreateClone start");
+                LogUtility.WriteLog(eLogLevel.Info, @"CreateClone start");
                 // Only the first clone entry receives the created databases. Its list is replaced,
                 // so any clone objects the caller sent are discarded.
                 resp.Clones.FirstOrDefault().CloneObjects = new List<SmCloneObjectMapping>();
@@ -620,7 +620,7 @@ namespace GaldaLor.SnapManager
                                             // place database onto response...
                                             resp.Clones.FirstOrDefault().CloneObjects.Add(cloneObject);
 
-                                            SnapMgrHelper.LogManager.Log(eLogLevel.DEBUG, @"cloned database [{0}] for the source database [{1}] is created successfully",
+                                            SnapMgrHelper.LogManager.Log(eLogLevel.Verbose, @"cloned database [{0}] for the source database [{1}] is created successfully",
                                                                                             cloneObject.CloneObject.Name, cloneObject.SourceObject.Name);
                                         }
                                 );
@@ -645,7 +645,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, @"CreateClone Done...");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, @"CreateClone Done...");
                 LogUtility.CloseJobFile(jobId);
             }
 
@@ -669,13 +669,13 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, @"DeleteClone start");
+                LogUtility.WriteLog(eLogLevel.Info, @"DeleteClone start");
 
                 // In lifecycle mode the detach can be skipped entirely. The two checks below
                 // decide whether it is.
                 if (request.IsLifeCycle)
                 {
-                    SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "IsLifeCycle = {0}", request.IsLifeCycle);
+                    SnapMgrHelper.LogManager.Log(eLogLevel.Info, "IsLifeCycle = {0}", request.IsLifeCycle);
 
                     // The below two scenarios check the cloned database with up-level(selected database) instance 
                     // and avoid detaching the cloned data base if matches with up-level instance.
@@ -725,7 +725,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, @"DeleteClone Done...");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, @"DeleteClone Done...");
                 LogUtility.CloseJobFile(jobId);
             }
             return response;
@@ -744,7 +744,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, "CreatePolicy start");
+                LogUtility.WriteLog(eLogLevel.Info, "CreatePolicy start");
                 // backup job and backup schedule can not be null
                 if ( request.Policy == null || request.Policy.Schedule == null ) 
                 {
@@ -763,7 +763,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "CreatePolicy Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, "CreatePolicy Done");
                 LogUtility.CloseJobFile(jobId);
             }
             return response;
@@ -779,7 +779,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, "DeletePolicy start");
+                LogUtility.WriteLog(eLogLevel.Info, "DeletePolicy start");
                 // A null or empty policy list is a no-op that returns the default result.
                 if( request.Policies != null && request.Policies.Any() )
                 {
@@ -793,7 +793,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "DeletePolicy Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, "DeletePolicy Done");
                 LogUtility.CloseJobFile(jobId);
             }
             return response;
@@ -818,7 +818,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, "ModifyPolicy start");
+                LogUtility.WriteLog(eLogLevel.Info, "ModifyPolicy start");
 
                 // backup job and backup schedule cannot be null
                 if (request.Policy == null || request.Policy.Schedule == null )
@@ -836,7 +836,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "ModifyPolicy Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, "ModifyPolicy Done");
                 LogUtility.CloseJobFile(jobId);
             }
             return response;
@@ -979,7 +979,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, "GetSchedulers start");
+                LogUtility.WriteLog(eLogLevel.Info, "GetSchedulers start");
 
                 SqlScheduleJobManager.GetSchedulers(request, response);
             }
@@ -990,7 +990,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                LogUtility.WriteLog(eLogLevel.INFO, "GetSchedulers Done");
+                LogUtility.WriteLog(eLogLevel.Info, "GetSchedulers Done");
                 LogUtility.CloseJobFile(jobId);
             }
 
@@ -1027,7 +1027,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, "SetLogSettings start");
+                LogUtility.WriteLog(eLogLevel.Info, "SetLogSettings start");
 
                 if (request.LogSettings == null)
                 {
@@ -1046,7 +1046,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, @"SetLogSettings Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, @"SetLogSettings Done");
                 LogUtility.CloseJobFile(jobId);
             }
 
@@ -1067,7 +1067,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, @"VerifyLiveDatabase start");
+                LogUtility.WriteLog(eLogLevel.Info, @"VerifyLiveDatabase start");
 
                 var verifyManager = new VerifyManager(request);
                 verifyManager.VerifyBackupOnLiveDB(response);
@@ -1079,7 +1079,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                LogUtility.WriteLog(eLogLevel.INFO, @"VerifyLiveDatabase Done");
+                LogUtility.WriteLog(eLogLevel.Info, @"VerifyLiveDatabase Done");
                 LogUtility.CloseJobFile(jobId);
             }
             return response;
@@ -1099,7 +1099,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, @"MigrateRepositoryDataBase start");
+                LogUtility.WriteLog(eLogLevel.Info, @"MigrateRepositoryDataBase start");
                 // The migration result replaces the default result. On an exception, the result
                 // still held at that point receives the message.
                 response = MigrateRepository.RepositoryMigration(request);
@@ -1111,7 +1111,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                LogUtility.WriteLog(eLogLevel.INFO, @"MigrateRepositoryDataBase Done");
+                LogUtility.WriteLog(eLogLevel.Info, @"MigrateRepositoryDataBase Done");
                 LogUtility.CloseJobFile(jobId);
             }
 
@@ -1137,7 +1137,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, @"SchedulerTaskAction start");
+                LogUtility.WriteLog(eLogLevel.Info, @"SchedulerTaskAction start");
                 // On success the default result is returned unchanged. Only an exception sets an
                 // error.
                 SqlScheduleJobManager.AlterScheduledJob(request);
@@ -1149,7 +1149,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                LogUtility.WriteLog(eLogLevel.INFO, @"SchedulerTaskAction Done");
+                LogUtility.WriteLog(eLogLevel.Info, @"SchedulerTaskAction Done");
                 LogUtility.CloseJobFile(jobId);
             }
 

@@ -1,19 +1,12 @@
 using System;
 using System.Linq;
 using SMCoreContracts;
-using SMCoreContracts.Metadata;
-using SMCoreContracts.SmVerify;
 using SnapMgrContracts;
 using GaldaLor.SnapManager.Backup;
 using SnapMgrHelper;
-using SmSqlHelper;
-using GaldaLor.SnapManager.Common;
 using GaldaLor.SnapManager.Verify;
 using System.Data.OleDb;
-using GaldaLor.SnapManager.Extensions;
-using GaldaLor.SnapManager.Data;
 using System.ServiceModel;
-using GaldaLor.SnapManager.DataRepository.SnapmanagerSql;
 
 
 
@@ -38,7 +31,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 SnapMgrContracts.LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.Information, "DeleteBackups start");
+                LogUtility.WriteLog(eLogLevel.Info, "DeleteBackups start");
 
                 // A failed delete only marks the response as failed and does not stop the loop, so
                 // the remaining backups are still tried.
@@ -46,7 +39,7 @@ namespace GaldaLor.SnapManager
                 {
                     if (LogBackupManager.DeleteLogbackups(backup).Failed())
                     {
-                        (response.Result).ReturnErrorResult("Failed to delete one or more log backups");
+                        SmSqlHelper.ReturnErrorResult(response.Result, "Failed to delete one or more log backups");
                     }
                 });
             }
@@ -55,11 +48,11 @@ namespace GaldaLor.SnapManager
                 // Any exception, including a null Backups list, is logged and turned into an error
                 // result instead of reaching the caller.
                 SmSqlHelper.LogExceptionMessage(ex);
-                (response.Result).ReturnErrorResult("DeleteBackups failed to execute");
+                SmSqlHelper.ReturnErrorResult(response.Result, "DeleteBackups failed to execute");
             }
             finally
             {
-                LogUtility.WriteLog(eLogLevel.Information, "DeleteBackups Done");
+                LogUtility.WriteLog(eLogLevel.Info, "DeleteBackups Done");
                 // Runs on every path so the job's log file is closed even after an exception.
                 SnapMgrContracts.LogUtility.CloseJobFile(jobId);
             }
@@ -84,7 +77,7 @@ namespace GaldaLor.SnapManager
             {
                 SnapMgrContracts.LogUtility.SetJobContext(jobId);
 
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Information, "GetMetadata start");
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Info, "GetMetadata start");
                 SmSqlRequest sqlRequest = SmSqlJobManager.Instance.GetSmSqlJob(request.Job.Id);
 
                 BackupManagerBase backupManager = null;
@@ -116,11 +109,11 @@ namespace GaldaLor.SnapManager
             catch (Exception ex)
             {
                 SmSqlHelper.LogExceptionMessage(ex);
-                (response.Result).ReturnErrorResult(ex.GetExceptionMessage());
+                SmSqlHelper.ReturnErrorResult(response.Result, SmSqlHelper.GetExceptionMessage(ex));
             }
             finally
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Information, "GetMetadata Done");
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Info, "GetMetadata Done");
                 SnapMgrContracts.LogUtility.CloseJobFile(jobId);
             }
 
@@ -150,7 +143,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 SnapMgrContracts.LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.Information, "VerifyBackup start");
+                LogUtility.WriteLog(eLogLevel.Info, "VerifyBackup start");
                 VerifyManager verifyObj = new VerifyManager(request);
                 verifyObj.VerifyBackup(response);
             }
@@ -163,7 +156,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                LogUtility.WriteLog(eLogLevel.Information, "VerifyBackup Done");
+                LogUtility.WriteLog(eLogLevel.Info, "VerifyBackup Done");
                 SnapMgrContracts.LogUtility.CloseJobFile(jobId);
             }
 

@@ -1,9 +1,7 @@
 using System;
 using SMCoreContracts;
-using SMCoreContracts.Metadata;
 using SnapMgrContracts;
 using GaldaLor.SnapManager.Restore;
-using SmSqlHelper;
 
 namespace GaldaLor.SnapManager
 {
@@ -21,7 +19,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 SnapMgrContracts.LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.Information, "PreRestore start");
+                LogUtility.WriteLog(eLogLevel.Info, "PreRestore start");
                 RestoreManager restoreObj = new RestoreManager();
                 // The manager's response replaces the local one. If PreRestore throws, the
                 // original empty response gets the error.
@@ -35,7 +33,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.Information, "PreRestore Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, "PreRestore Done");
                 SnapMgrContracts.LogUtility.CloseJobFile(jobId);
             }
 
@@ -49,7 +47,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 SnapMgrContracts.LogUtility.SetJobContext(jobId);
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Information, "PostRestore start");
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Info, "PostRestore start");
                 // Reuses the RestoreManager stored for this job so PostRestore works with the same
                 // state as the earlier steps; a new manager is used only when there is no job
                 // entry or no stored manager.
@@ -68,7 +66,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.Information, "PostRestore Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, "PostRestore Done");
                 SnapMgrContracts.LogUtility.CloseJobFile(jobId);
             }
 
@@ -102,7 +100,7 @@ namespace GaldaLor.SnapManager
             try
             {
                 SnapMgrContracts.LogUtility.SetJobContext(jobId);
-                SnapMgrHelper.LogManager.Log(eLogLevel.Information, "Validating Restore...");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Validating Restore...");
                 RestoreManager validateRestore = new RestoreManager();
                 // Validation writes its result into the response passed in, instead of returning a
                 // new one.
@@ -117,7 +115,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.Information, "ValidateRestore Done");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, "ValidateRestore Done");
                 SnapMgrContracts.LogUtility.CloseJobFile(jobId);
             }
 

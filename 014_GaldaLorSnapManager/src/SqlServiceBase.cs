@@ -1,14 +1,11 @@
 using System;
-using GaldaLor.SharedService.Core;
 using System.ComponentModel;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
-using GaldaLor.SnapManager.Common;
 using System.Web.Configuration;
 using SnapMgrContracts;
 using SMCoreContracts;
-using GaldaLor.SMCore.SqlManager;
 
 namespace GaldaLor.SnapManager
 {
@@ -46,7 +43,7 @@ namespace GaldaLor.SnapManager
                 // endpoints in the log.
                 sqlServiceHost.Description.Endpoints.ForEach(ep =>
                 {
-                    LogUtility.WriteLog(eLogLevel.SMCORE, ep.Address.ToString());
+                    LogUtility.WriteLog(eLogLevel.Info, ep.Address.ToString());
                 });
                 sqlServiceHost.Open();
             }

@@ -38,7 +38,7 @@ namespace GaldaLor.SnapManager
         Dictionary<string, SmSQLServerInstance> d_InstanceObject = new Dictionary<string, SmSQLServerInstance>();
         public override SMResult Execute(SmWorkflowContext workflowContext, SmRequest request)
         {
-            LogManager.Log(SnapMgrContracts.eLogLevel.Debug, Name);
+            LogManager.Log(SnapMgrContracts.eLogLevel.Verbose, Name);
 
             var rtnResult = new SMResult();
 
@@ -104,7 +104,7 @@ namespace GaldaLor.SnapManager
         /// </summary>
         void EnumerateOneHostAGs(IEnumerable<String> AGNames, String OwnerNode, SmWorkflowContext workflowContext, Dictionary<string, SmSQLServerInstance> d_InstanceObject)
         {
-            LogUtility.WriteLog(eLogLevel.Debug, "Start : " + MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, "Start : " + MethodBase.GetCurrentMethod().Name);
             List<SmSqlAvailabilityGroup> AGs = workflowContext[SmSqlHelper.AVAILABILITYGROUP] as List<SmSqlAvailabilityGroup>;
             String fqdn = workflowContext[SmSqlHelper.HOSTFQDN] as String;
 
@@ -138,7 +138,7 @@ namespace GaldaLor.SnapManager
 
             foreach (var instance in AppInstances)
             {
-                LogUtility.WriteLog(eLogLevel.Debug, " Method Name : " + MethodBase.GetCurrentMethod().Name + " Instance Name : " + instance.Name);
+                LogUtility.WriteLog(eLogLevel.Verbose, " Method Name : " + MethodBase.GetCurrentMethod().Name + " Instance Name : " + instance.Name);
                 SmoDb smoInstance = null;
                 // Stopped instances are skipped without a Reason; only running ones that fail to
                 // connect are marked 10001.
@@ -152,7 +152,7 @@ namespace GaldaLor.SnapManager
                     }
                     else
                     {
-                        LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Warn, "The SQL Instance " + instance.Name + " is either in stopped state or the user does not have required permission");
+                        LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Warning, "The SQL Instance " + instance.Name + " is either in stopped state or the user does not have required permission");
                         instance.Reason = 10001;
                     }
                 }
@@ -161,7 +161,7 @@ namespace GaldaLor.SnapManager
             // Resets the list so the next owner node starts discovery from an empty list and
             // enumerates again.
             workflowContext[SmSqlHelper.SQLINSTANCES] = new List<SmSQLServerInstance>();
-            LogUtility.WriteLog(eLogLevel.Debug, "End : " + MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, "End : " + MethodBase.GetCurrentMethod().Name);
         }
 
         private void EnumerateFciResources(SmRequest request, List<SmSQLServerInstance> fciInstances)
@@ -207,7 +207,7 @@ namespace GaldaLor.SnapManager
                             if (smInstanceName.Equals(resourceName2, StringComparison.CurrentCultureIgnoreCase))
                             {
                                 fci.ServiceState = serviceState;
-                                LogManager.Log(eLogLevel.Warn,
+                                LogManager.Log(eLogLevel.Warning,
                                  "sql server [{0}] instance state {1} InstanceOwner {2}", fci.Name, serviceState, fci.Owner);
                                 break;
                             }

@@ -28,7 +28,7 @@ namespace GaldaLor.SnapManager
         /// <returns></returns>
         public override SMResult Execute(SmWorkflowContext workflowContext, SmRequest request)
         {
-            SnapMgrHelper.LogManager.Log(eLogLevel.Fine, Name);
+            SnapMgrHelper.LogManager.Log(eLogLevel.Verbose, Name);
             var result = new SMResult();
             // Both instances and databases must have been put in the context by earlier
             // activities; their absence is an error result, not an exception.
@@ -94,12 +94,12 @@ namespace GaldaLor.SnapManager
                         {
                             try
                             {
-                                SnapMgrHelper.LogManager.Log(eLogLevel.Fine, "Enumerating databases of sql instance: [{0}]", inst.Name);
+                                SnapMgrHelper.LogManager.Log(eLogLevel.Verbose, "Enumerating databases of sql instance: [{0}]", inst.Name);
                                 // Instances whose service is not running are skipped, leaving
                                 // Databases unset.
                                 if (string.Compare(inst.ServiceState, SmSqlHelper.SERVICERUNNING, StringComparison.CurrentCultureIgnoreCase) != 0)
                                 {
-                                    SnapMgrHelper.LogManager.Log(eLogLevel.Fine, "SQL Server " + inst.Name + " is not running...");
+                                    SnapMgrHelper.LogManager.Log(eLogLevel.Verbose, "SQL Server " + inst.Name + " is not running...");
                                     return;
                                 }
                                 
@@ -120,7 +120,7 @@ namespace GaldaLor.SnapManager
                                     }
                                     else
                                     {
-                                        SnapMgrHelper.LogManager.Log(eLogLevel.Debug, "could not find log directory for: [{0}]", availabilityGroupReplica);
+                                        SnapMgrHelper.LogManager.Log(eLogLevel.Verbose, "could not find log directory for: [{0}]", availabilityGroupReplica);
                                     }
                                         inst.Databases = smo.EnumerateDatabases(inst.Host, transactionLogDir);
                                 }
@@ -193,5 +193,10 @@ namespace GaldaLor.SnapManager
             return allSqlInstances;
         }
 
+
+        public override SMResult Cancel(SmRequest request)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GaldaLor.SmSqlSMO;
 using SnapMgrContracts.Workflow;
 using SMCoreContracts;
-using SMCoreService;
+using SnapMgrContracts;
 using SnapMgrHelper;
 
 namespace GaldaLor.SnapManager
@@ -31,7 +31,7 @@ namespace GaldaLor.SnapManager
         }
         public override SMResult Execute(SmWorkflowContext workflowContext, SmRequest request)
         {
-            LogManager.Log(SnapMgrContracts.eLogLevel.Debug, Name);
+            LogManager.Log(SnapMgrContracts.eLogLevel.Verbose, Name);
             SMResult rtnResult = new SMResult();
 
             // Both the host FQDN and the instance list must already be in the context; otherwise

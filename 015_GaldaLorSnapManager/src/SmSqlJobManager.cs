@@ -38,30 +38,30 @@ namespace GaldaLor.SnapManager
             {
                 LogUtility.SetJobContext(jobId);
 
-                LogUtility.WriteLog(eLogLevel.INFO, "IsConflictingJobRunning start - for Job [{0}]",
+                LogUtility.WriteLog(eLogLevel.Info, "IsConflictingJobRunning start - for Job [{0}]",
                     request.Request.Job.Id);
                 List<SmObject> sqlObjects = null;
                 var jobType = GetJobTypeAndSqlObjectsFromRequest(request, ref sqlObjects);
 
-                LogUtility.WriteLog(eLogLevel.INFO, "Job [{0}] is of [{1}] operation...", request.Request.Job.Id, jobType.ToString());
+                LogUtility.WriteLog(eLogLevel.Info, "Job [{0}] is of [{1}] operation...", request.Request.Job.Id, jobType.ToString());
 
                 if(sqlObjects == null || sqlObjects.Count == 0)
                 {
                     throw new ArgumentException("No resource is found in the request");
                 }
                 
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Number of sql objects received during CanExecute: " + sqlObjects.Count);
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Number of sql objects received during CanExecute: " + sqlObjects.Count);
                 lock (ObjMutex)
                 {
                     // The log line shows the type of the incoming job, not the type of each
                     // running job.
-                    _runningJobs.ForEach(jb => LogUtility.WriteLog(eLogLevel.INFO, "Job [{0}] of type [{1}] is running...", jb.SmRequest.Job.Id, jobType.ToString()));
+                    _runningJobs.ForEach(jb => LogUtility.WriteLog(eLogLevel.Info, "Job [{0}] of type [{1}] is running...", jb.SmRequest.Job.Id, jobType.ToString()));
                     // Expired jobs are dropped before the conflict check so that a job that never
                     // reported completion cannot block new jobs forever. The lock is re-entrant,
                     // so taking ObjMutex again inside is allowed.
                     CleanupRunningJobs();
                     // This yields the running jobs whose type is in the conflict list of the
-                    // incoming type. A type with no entry in _conflictHandler, such as UNKNOWN,
+                    // incoming type. A type with no entry in _conflictHandler, such as UnKnown,
                     // matches nothing.
                     var conflictingJobs = from handler in _conflictHandler
                                           where handler.Key == jobType
@@ -70,12 +70,12 @@ namespace GaldaLor.SnapManager
                                           select runningJob;
                     if (conflictingJobs.Any())
                     {
-                        LogUtility.WriteLog(eLogLevel.INFO, "Conflict job is running. Conflicting Job id: [{0}] type: [{1}]",
+                        LogUtility.WriteLog(eLogLevel.Info, "Conflict job is running. Conflicting Job id: [{0}] type: [{1}]",
                             conflictingJobs.First().SmRequest.Job.Id, conflictingJobs.First().JobType);
                         return response;
                     }
 
-                    SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "No Job level conflict");
+                    SnapMgrHelper.LogManager.Log(eLogLevel.Info, "No Job level conflict");
                     // This stays inside the lock so the job-level check, the database-level check
                     // and the insert into the list happen atomically with respect to other
                     // requests.
@@ -92,7 +92,7 @@ namespace GaldaLor.SnapManager
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO,
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info,
                     "IsConflictingJobRunning Done. CanExecute: " + response.CanExecute);
                 // The job log file is closed on every path, including the early return when a
                 // conflict is found.
@@ -106,14 +106,14 @@ namespace GaldaLor.SnapManager
             SmSqlJobTypeEnum jobType)
         {
             List<SmObjectOperationResult> objects = null;
-            // The && binds tighter than ||, so BACKUP_LOG enters this branch even when sqlObjects
-            // is null; BACKUP needs sqlObjects non-null. A null list here is normally already
+            // The && binds tighter than ||, so LogBackup enters this branch even when sqlObjects
+            // is null; FullBackup needs sqlObjects non-null. A null list here is normally already
             // rejected by the caller before this is reached.
-            if (sqlObjects != null && jobType == SmSqlJobTypeEnum.BACKUP || jobType == SmSqlJobTypeEnum.BACKUP_LOG)
+            if (sqlObjects != null && jobType == SmSqlJobTypeEnum.FullBackup || jobType == SmSqlJobTypeEnum.LogBackup)
             {
                 objects = GetBackupJobObjects(request, sqlObjects, resp, jobType);
             }
-            if (jobType == SmSqlJobTypeEnum.RESTORE || jobType == SmSqlJobTypeEnum.CLONE || jobType == SmSqlJobTypeEnum.BACKUP_VERIFY)
+            if (jobType == SmSqlJobTypeEnum.Restore || jobType == SmSqlJobTypeEnum.Clone || jobType == SmSqlJobTypeEnum.Verification)
             {
                 objects = new List<SmObjectOperationResult>();
                 // Restore, clone and verify skip discovery, so the objects recorded are the
@@ -129,11 +129,11 @@ namespace GaldaLor.SnapManager
         private List<SmObjectOperationResult> GetBackupJobObjects(SmCanExecuteRequest request, List<SmObject> sqlObjects,
             SmCanExecuteResponse resp, SmSqlJobTypeEnum jobType)
         {
-            SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Getting backup job objects...");
+            SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Getting backup job objects...");
             resp.CanExecute = true;
             // build discover resource request to discover the SQL resource(s) on the host
             var discoverRequest = new SmDiscoverResourcesRequest();
-            discoverRequest.ResourceInfo.Add(new SmDiscoverResourceInfo { PluginCode = SmPluginCode.NTAP_SNAPDRIVE_SQL });
+            discoverRequest.ResourceInfo.Add(new SmDiscoverResourceInfo { PluginCode = SmPluginCode.SMSQL });
             discoverRequest.HostEx = request.HostEx;
             discoverRequest.ResourceInfo[0].Resources = sqlObjects;
             discoverRequest.UserOperationContext = request.Request.UserOperationContext;
@@ -161,7 +161,7 @@ namespace GaldaLor.SnapManager
             ValidateLogDirectory(request, sqlDiscoveryResult);
 
             int maxDbPerSnapShot;
-            if (jobType == SmSqlJobTypeEnum.BACKUP)
+            if (jobType == SmSqlJobTypeEnum.FullBackup)
             {
                 // for verify operation from ASUP/softwareverify - dont check max db per snapshot
                 maxDbPerSnapShot = GetMaxDBPerSnapShot(request);
@@ -169,7 +169,7 @@ namespace GaldaLor.SnapManager
                 // check.
                 if (!(IsUnderMaxDbLimit(maxDbPerSnapShot, sqlDiscoveryResult.OperationResults.Count)))
                 {
-                    SnapMgrHelper.LogManager.Log(eLogLevel.ERROR, "Exceeded the max database limit...");
+                    SnapMgrHelper.LogManager.Log(eLogLevel.Error, "Exceeded the max database limit...");
                     resp.CanExecute = false;
                     return null;
                 }
@@ -177,7 +177,7 @@ namespace GaldaLor.SnapManager
             
             if (IsConflictingDbJobRunning(sqlDiscoveryResult.OperationResults))
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.ERROR, "Conflicting DB job is running...");
+                SnapMgrHelper.LogManager.Log(eLogLevel.Error, "Conflicting DB job is running...");
                 resp.CanExecute = false;
                 return null;
             }
@@ -204,8 +204,8 @@ namespace GaldaLor.SnapManager
                     // The HasValue tests are redundant with the equality checks on the nullable
                     // value. Tail-log backups are validated regardless of the policy's backup
                     // type.
-                    if ((sqlAppPolicy.SmSqlBackupType == SmSqlBackupType.LOG_ONLY && sqlAppPolicy.SmSqlBackupType.HasValue)
-                        || (sqlAppPolicy.SmSqlBackupType == SmSqlBackupType.FULL && sqlAppPolicy.SmSqlBackupType.HasValue)
+                    if ((sqlAppPolicy.SmSqlBackupType == SmSqlBackupType.LogBackup && sqlAppPolicy.SmSqlBackupType.HasValue)
+                        || (sqlAppPolicy.SmSqlBackupType == SmSqlBackupType.FullBackup && sqlAppPolicy.SmSqlBackupType.HasValue)
                         || BackupManagerBase.IsTailLogbackup(request.Request))
                     {
                         // iterate over databases
@@ -229,7 +229,7 @@ namespace GaldaLor.SnapManager
             // This sums the objects of every running job, whatever its type, so restore and clone
             // jobs also count toward the backup limit.
             var currentRunningDbCount = _runningJobs.Sum(runningJob => runningJob.SmSqlObjects.Count);
-            SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Db count in requested Job: " + dbCount + ", DB count in running jobs: " + currentRunningDbCount);
+            SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Db count in requested Job: " + dbCount + ", DB count in running jobs: " + currentRunningDbCount);
             // The check passes whenever nothing is running, so a single job larger than the limit
             // is still admitted on an idle host. Example with limit 35: 20 running plus 10
             // requested passes, 20 plus 16 fails, and 0 running plus 50 requested passes.
@@ -259,13 +259,13 @@ namespace GaldaLor.SnapManager
                         // a different database.
                         if(sqlDb.Name.CompareTo(mSqlDb.Name) == 0 && sqlDb.SQLInstance.CompareTo(mSqlDb.SQLInstance) == 0)
                         {
-                            SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Conflicting DB job is running. Running Job ID: " + runningJob.SmRequest.Job.Id + " DB Name: " + mSqlDb.Name);
+                            SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Conflicting DB job is running. Running Job ID: " + runningJob.SmRequest.Job.Id + " DB Name: " + mSqlDb.Name);
                             return true;
                         }
                     }
                 }
             }
-            SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "No DB level conflict");
+            SnapMgrHelper.LogManager.Log(eLogLevel.Info, "No DB level conflict");
             return false;
         }
         #endregion Entry : Through Remote service
@@ -274,7 +274,7 @@ namespace GaldaLor.SnapManager
         private SmSqlJobTypeEnum GetJobTypeAndSqlObjectsFromRequest(SmCanExecuteRequest request,
             ref List<SmObject> sqlObjects)
         {
-            var jobType = SmSqlJobTypeEnum.UNKNOWN;
+            var jobType = SmSqlJobTypeEnum.UnKnown;
 
             // Step 1: Extract db mapping
             // Step 2: Find out the db from db mapping for the job based on argument type
@@ -282,7 +282,7 @@ namespace GaldaLor.SnapManager
             if (request != null && request.Request != null && request.Request is SmCreateBackupRequest)
             {
                 var createBackupRequest = request.Request as SmCreateBackupRequest;
-                // An incomplete protection group or policy leaves jobType as UNKNOWN, which is
+                // An incomplete protection group or policy leaves jobType as UnKnown, which is
                 // rejected below as an unrecognized type.
                 GetBackupJobType(createBackupRequest, ref jobType, ref sqlObjects);
             }
@@ -298,11 +298,11 @@ namespace GaldaLor.SnapManager
                 sqlObjects = new List<SmObject>();
                 GetCloneObjects(createCloneRequest, ref jobType, ref sqlObjects);
                 // A verify request is handled through the clone path to collect its objects, then
-                // re-tagged so that it gets the BACKUP_VERIFY conflict rules.
+                // re-tagged so that it gets the Verification conflict rules.
                 if(request.Request is SmVerifyBackupRequest)
-                    jobType = SmSqlJobTypeEnum.BACKUP_VERIFY;
+                    jobType = SmSqlJobTypeEnum.Verification;
             }
-            if (SmSqlJobTypeEnum.UNKNOWN == jobType)
+            if (SmSqlJobTypeEnum.UnKnown == jobType)
                 throw new ArgumentException("Unrecognized Job type");
             return jobType;
         }
@@ -329,12 +329,12 @@ namespace GaldaLor.SnapManager
             switch (sqlAppPolicy.SmSqlBackupType)
             {
                 case SmSqlBackupType.CopyOnly:
-                case SmSqlBackupType.FULL:
-                    jobType = SmSqlJobTypeEnum.BACKUP;
+                case SmSqlBackupType.FullBackup:
+                    jobType = SmSqlJobTypeEnum.FullBackup;
                     break;
 
-                case SmSqlBackupType.LOG_ONLY:
-                    jobType = SmSqlJobTypeEnum.BACKUP_LOG;
+                case SmSqlBackupType.LogBackup:
+                    jobType = SmSqlJobTypeEnum.LogBackup;
                     break;
                 default:
                     // Backup types other than full, copy-only and log-only are rejected outright
@@ -348,7 +348,7 @@ namespace GaldaLor.SnapManager
         private void GetCloneObjects(SmCreateCloneRequest createCloneRequest, ref SmSqlJobTypeEnum jobType,
             ref List<SmObject> sqlObjects)
         {
-            jobType = SmSqlJobTypeEnum.CLONE;
+            jobType = SmSqlJobTypeEnum.Clone;
             // The ref parameter cannot be captured in a lambda, so a local copy of the same list
             // reference is used. The caller must pass in an already-created list.
             var objects = sqlObjects;
@@ -368,7 +368,7 @@ namespace GaldaLor.SnapManager
         private void GetRestoreObjects(SmRecoveryRequest request, ref SmSqlJobTypeEnum jobType,
             ref List<SmObject> sqlObjects)
         {
-            jobType = SmSqlJobTypeEnum.RESTORE;
+            jobType = SmSqlJobTypeEnum.Restore;
             var objects = sqlObjects;
             if (request.BackupInfo == null || request.BackupInfo.PrimaryBackup == null || request.BackupInfo.PrimaryBackup.BackupComponents == null)
                 throw new ArgumentException("Invalid restore request...");
@@ -387,7 +387,7 @@ namespace GaldaLor.SnapManager
             // A policy value overrides the default of 35 only when it is set; an explicit value is
             // used as given, even 0.
             maxDbPerSnapShot = sqlInfo.MaxDbConcurrentBackup ?? maxDbPerSnapShot;
-            SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Max Db Per SnapShot is: {0}", maxDbPerSnapShot);
+            SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Max Db Per SnapShot is: {0}", maxDbPerSnapShot);
             return maxDbPerSnapShot;
         }
 
@@ -399,14 +399,14 @@ namespace GaldaLor.SnapManager
                 // id.
                 var jobs = _runningJobs.Where(runningJob => runningJob.SmRequest.Job.Id == request.SmRequest.Job.Id);
                 if (jobs.Any()) throw new ArgumentException("Job with same ID already present in the job queue");
-                SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Adding Job with Id [{0}] to running queue...", request.SmRequest.Job.Id);
+                SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Adding Job with Id [{0}] to running queue...", request.SmRequest.Job.Id);
                 _runningJobs.Add(request);
             }
         }
 
         public void RemoveJobFromList(long id)
         {
-            SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Removing Job with Id [{0}]....", id);
+            SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Removing Job with Id [{0}]....", id);
             lock (ObjMutex)
             {
                 var smSqlRequest = _runningJobs.Find(r => r.SmRequest.Job.Id == id);
@@ -416,14 +416,14 @@ namespace GaldaLor.SnapManager
                 }
                 else
                 {
-                    SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Could not find the job with JobId [{0}]....", id);
+                    SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Could not find the job with JobId [{0}]....", id);
                 }
             }
         }
 
         private void CleanupRunningJobs()
         {
-            SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "CleanupRunningJobs start");
+            SnapMgrHelper.LogManager.Log(eLogLevel.Info, "CleanupRunningJobs start");
             lock (ObjMutex)
             {
                 // Jobs are expired by wall-clock age in minutes since StartTime, using local time.
@@ -431,7 +431,7 @@ namespace GaldaLor.SnapManager
                 exceededWaitTime.ForEach(r =>
                 {
                     _runningJobs.Remove(r);
-                    SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Removing job [{0}] of type [{1}] as it is exceeded the configured time limit [{2}] minutes", r.SmRequest.Job.Id, r.JobType, SmSqlHelper.RUNNING_JOB_TIMEOUT);
+                    SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Removing job [{0}] of type [{1}] as it is exceeded the configured time limit [{2}] minutes", r.SmRequest.Job.Id, r.JobType, SmSqlHelper.RUNNING_JOB_TIMEOUT);
                 });
             }
         }
@@ -448,7 +448,7 @@ namespace GaldaLor.SnapManager
             {
 
                 LogUtility.SetJobContext(jobid);
-                LogUtility.WriteLog(eLogLevel.INFO, "Cleanup - Post{0} start", operation);
+                LogUtility.WriteLog(eLogLevel.Info, "Cleanup - Post{0} start", operation);
                 if (request.Job != null)
                     Instance.RemoveJobFromList(request.Job.Id);
             }
@@ -460,7 +460,7 @@ namespace GaldaLor.SnapManager
             finally
             {
 
-                LogUtility.WriteLog(eLogLevel.INFO, "Cleanup - Post{0} Done", operation);
+                LogUtility.WriteLog(eLogLevel.Info, "Cleanup - Post{0} Done", operation);
                 LogUtility.CloseJobFile(jobid);
             }
         }
@@ -487,16 +487,16 @@ namespace GaldaLor.SnapManager
             // restore. Every other type conflicts only with a running restore, so backups, clones
             // and verifies may overlap each other.
             _conflictHandler = new Dictionary<SmSqlJobTypeEnum, List<SmSqlJobTypeEnum>>{
-                                { SmSqlJobTypeEnum.BACKUP, new List<SmSqlJobTypeEnum>{ SmSqlJobTypeEnum.RESTORE } },
-                                { SmSqlJobTypeEnum.BACKUP_LOG, new List<SmSqlJobTypeEnum>{ SmSqlJobTypeEnum.RESTORE } },
-                                { SmSqlJobTypeEnum.CLONE, new List<SmSqlJobTypeEnum>{ SmSqlJobTypeEnum.RESTORE } },
-                                { SmSqlJobTypeEnum.BACKUP_VERIFY, new List<SmSqlJobTypeEnum>{ SmSqlJobTypeEnum.RESTORE } },
-                                { SmSqlJobTypeEnum.RESTORE, new List<SmSqlJobTypeEnum>{ 
-                                                                        SmSqlJobTypeEnum.BACKUP,
-                                                                        SmSqlJobTypeEnum.BACKUP_LOG, 
-                                                                        SmSqlJobTypeEnum.RESTORE, 
-                                                                        SmSqlJobTypeEnum.CLONE,
-                                                                        SmSqlJobTypeEnum.BACKUP_VERIFY} },
+                                { SmSqlJobTypeEnum.FullBackup, new List<SmSqlJobTypeEnum>{ SmSqlJobTypeEnum.Restore } },
+                                { SmSqlJobTypeEnum.LogBackup, new List<SmSqlJobTypeEnum>{ SmSqlJobTypeEnum.Restore } },
+                                { SmSqlJobTypeEnum.Clone, new List<SmSqlJobTypeEnum>{ SmSqlJobTypeEnum.Restore } },
+                                { SmSqlJobTypeEnum.Verification, new List<SmSqlJobTypeEnum>{ SmSqlJobTypeEnum.Restore } },
+                                { SmSqlJobTypeEnum.Restore, new List<SmSqlJobTypeEnum>{ 
+                                                                        SmSqlJobTypeEnum.FullBackup,
+                                                                        SmSqlJobTypeEnum.LogBackup, 
+                                                                        SmSqlJobTypeEnum.Restore, 
+                                                                        SmSqlJobTypeEnum.Clone,
+                                                                        SmSqlJobTypeEnum.Verification} },
                             };
         }
 

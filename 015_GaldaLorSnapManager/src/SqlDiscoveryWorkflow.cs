@@ -8,8 +8,7 @@ using SMCoreContracts;
 using SnapMgrContracts;
 using SnapMgrContracts.Workflow;
 using SnapMgrHelper;
-using SmSqlVdiCore;
-using SmSqlHelper = GaldaLor.SnapManager.SqlHelper.SmSqlHelper;
+using SmSqlHelper = GaldaLor.SnapManager.SmSqlHelper;
 using StringComparison = System.StringComparison;
 
 namespace GaldaLor.SnapManager
@@ -34,17 +33,17 @@ namespace GaldaLor.SnapManager
 
 		public SmResourceResult DiscoverResource(SmDiscoverResourcesRequest request)
 		{
-			LogManager.Log(eLogLevel._normal, "Start " + MethodBase.GetCurrentMethod().Name);
+			LogManager.Log(eLogLevel.Info, "Start " + MethodBase.GetCurrentMethod().Name);
 			HostName = Dns.GetHostName();
 			// A target host name that does not contain the local machine name is taken to be the
 			// cluster name, so the short form of that FQDN is used instead. Example: local "node1"
 			// with target "clus1.corp.local" gives "clus1".
 			if ((request.HostEx != null) && (!string.IsNullOrEmpty(request.HostEx.HostName)) && (!request.HostEx.HostName.Contains(HostName)))
 			{
-				HostName = GaldaLor.SnapManager.SqlHelper.SmSqlHelper.HostNameFromFqdn(request.HostEx.HostName);
-				LogManager.Log(eLogLevel._normal, " Windows Cluster Name = " + HostName);
+				HostName = GaldaLor.SnapManager.SmSqlHelper.HostNameFromFqdn(request.HostEx.HostName);
+				LogManager.Log(eLogLevel.Info, " Windows Cluster Name = " + HostName);
 			}
-			if ((request.UserOperationContext.User.Auth == null) || (request.UserOperationContext.User.Auth.AuthMode != SmAuthMode._passpharse))
+			if ((request.UserOperationContext.User.Auth == null) || (request.UserOperationContext.User.Auth.AuthMode != SmAuthMode.Windows))
 			{
 				throw new ArgumentException("Invalid Input: request is not valid ");
 			}
@@ -55,7 +54,7 @@ namespace GaldaLor.SnapManager
 			Execute(request);
 			// Update the Results
 			var sqlDiscoveryResult = new SmResourceResult();
-			sqlDiscoveryResult.PluginCode = SmPluginCode._clientSql;
+			sqlDiscoveryResult.PluginCode = SmPluginCode.SMSQL;
 			// Checked only after discovery has run, but Initialize already reads HostEx.HostName,
 			// so a null HostEx fails earlier there.
 			if (request.HostEx == null)
@@ -63,7 +62,7 @@ namespace GaldaLor.SnapManager
 				throw new NullReferenceException("The HostEx parameter is null");
 			}
 			UpdateDiscoveryResults(sqlDiscoveryResult, request.HostEx.HostName);
-			LogManager.Log(eLogLevel._normal, "End " + MethodBase.GetCurrentMethod().Name);
+			LogManager.Log(eLogLevel.Info, "End " + MethodBase.GetCurrentMethod().Name);
 			return sqlDiscoveryResult;
 		}
 
@@ -72,7 +71,7 @@ namespace GaldaLor.SnapManager
 		/// </summary>
 		public override void Initialize(SmRequest request)
 		{
-			LogManager.Log(eLogLevel._normal, "Start Initializing SmSql Discovery...");
+			LogManager.Log(eLogLevel.Info, "Start Initializing SmSql Discovery...");
 			var sqlDiscoveryRequest = request as SmDiscoverResourcesRequest;
 			if (sqlDiscoveryRequest == null)
 			{
@@ -94,7 +93,7 @@ namespace GaldaLor.SnapManager
 				Activities.Add(new DiscoverSqlDatabases());
 				return;
 			}
-			LogUtility.WriteLog(eLogLevel._normal, "Initialisze Request : Resource Count : ", sqlDiscoveryRequest.ResourceInfo[0].Resources.Count);
+			LogUtility.WriteLog(eLogLevel.Info, "Initialisze Request : Resource Count : ", sqlDiscoveryRequest.ResourceInfo[0].Resources.Count);
 			if (sqlDiscoveryRequest.ResourceInfo[0].Resources.Count > 0)
 			{
 				UpdateSmAuthSmObjectDetails(sqlDiscoveryRequest.ResourceInfo[0].Resources);
@@ -117,7 +116,7 @@ namespace GaldaLor.SnapManager
 
 		private void UpdateSmAuthSmObjectDetails(List<SmObject> resources)
 		{
-			LogUtility.WriteLog(eLogLevel._normal, "Start : " + MethodBase.GetCurrentMethod().Name);
+			LogUtility.WriteLog(eLogLevel.Info, "Start : " + MethodBase.GetCurrentMethod().Name);
 			resources.ForEach(res => 
 			{var smSqlinstances = res as SmSQLServerInstance;
 				var smSqlDb = res as SmSqlDb;
@@ -132,7 +131,7 @@ namespace GaldaLor.SnapManager
 					dic_SmAuthVsSmobject.Add(smSqlDb.SQLInstance, smSqlDb.Auth);
 				}
 			});
-			LogUtility.WriteLog(eLogLevel._normal, "End : " + MethodBase.GetCurrentMethod().Name);
+			LogUtility.WriteLog(eLogLevel.Info, "End : " + MethodBase.GetCurrentMethod().Name);
 		}
 
 		/// <summary>
@@ -156,7 +155,7 @@ namespace GaldaLor.SnapManager
 		/// </summary>
 		private void InitializeResources(SmDiscoverResourceInfo resources)
 		{
-			LogManager.Log(eLogLevel._normal, "Start " + MethodBase.GetCurrentMethod().Name);
+			LogManager.Log(eLogLevel.Info, "Start " + MethodBase.GetCurrentMethod().Name);
 			resources.Resources.ForEach(objRes =>
 			{
 				var sqlInstance = objRes as SmSQLServerInstance;
@@ -181,7 +180,7 @@ namespace GaldaLor.SnapManager
 				}
 			});
 
-			LogManager.Log(eLogLevel._normal, "End " + MethodBase.GetCurrentMethod().Name);
+			LogManager.Log(eLogLevel.Info, "End " + MethodBase.GetCurrentMethod().Name);
 		}
 
 		/// <summary>
@@ -189,13 +188,13 @@ namespace GaldaLor.SnapManager
 		/// </summary>
 		public void UpdateDiscoveryResults(SmResourceResult sqlDiscoveryResult, string HostFQDN)
 		{
-			LogUtility.WriteLog(eLogLevel._normal, "Start " + MethodBase.GetCurrentMethod().Name);
+			LogUtility.WriteLog(eLogLevel.Info, "Start " + MethodBase.GetCurrentMethod().Name);
 			// All reported objects share this one default result object.
 			var result = new SMResult();
 
 			if (bDiscoveryForBackup)
 			{
-				LogUtility.WriteLog(eLogLevel._normal, MethodBase.GetCurrentMethod().Name + " Update SqlDbs with Operation Result");
+				LogUtility.WriteLog(eLogLevel.Info, MethodBase.GetCurrentMethod().Name + " Update SqlDbs with Operation Result");
 				var dbs = WorkflowContext[SmSqlHelper.DATABASES] as List<SmSqlDb>;
 				// For backup, databases are grouped by instance and then by name, and only the
 				// first of each name is reported, so a database found twice under one instance is
@@ -214,14 +213,14 @@ namespace GaldaLor.SnapManager
 													 select Db.First();
 					groupeddb.ForEach((db) =>
 					{
-						LogUtility.WriteLog(eLogLevel._normal, "The database that will be sent to SMCore db Name : " + db.Name + "SQL instance : " + db.SQLInstance);
+						LogUtility.WriteLog(eLogLevel.Info, "The database that will be sent to SMCore db Name : " + db.Name + "SQL instance : " + db.SQLInstance);
 						sqlDiscoveryResult.OperationResults.Add(new SmObjectOperationResult { Target = db, Result = result });
 					});
 				}
 			}
 			else
 			{
-				LogUtility.WriteLog(eLogLevel._normal, MethodBase.GetCurrentMethod().Name + " Update SQL Instances and AGs with Operation Result");
+				LogUtility.WriteLog(eLogLevel.Info, MethodBase.GetCurrentMethod().Name + " Update SQL Instances and AGs with Operation Result");
 				List<SmSQLServerInstance> smSQLServerInstances = WorkflowContext[SmSqlHelper.SQLINSTANCES] as List<SmSQLServerInstance>;
 				List<SmSqlAvailabilityGroup> smSqlAvailabilityGroups = WorkflowContext[SmSqlHelper.AVAILABILITYGROUP] as List<SmSqlAvailabilityGroup>;
 				if (smSQLServerInstances != null)
@@ -240,7 +239,7 @@ namespace GaldaLor.SnapManager
 				}
 			}
 
-			LogUtility.WriteLog(eLogLevel._normal, "End " + MethodBase.GetCurrentMethod().Name);
+			LogUtility.WriteLog(eLogLevel.Info, "End " + MethodBase.GetCurrentMethod().Name);
 		}
 
 		/// <summary>
@@ -248,7 +247,7 @@ namespace GaldaLor.SnapManager
 		/// </summary>
 		public void PerformClusterEnumeration(SmAuth smAuth)
 		{
-			LogUtility.WriteLog(eLogLevel._normal, "Start " + MethodBase.GetCurrentMethod().Name);
+			LogUtility.WriteLog(eLogLevel.Info, "Start " + MethodBase.GetCurrentMethod().Name);
 			if (smAuth == null || string.IsNullOrEmpty(smAuth.UserName) || string.IsNullOrEmpty(smAuth.Passpharse))
 			{
 				throw new ArgumentException("Invalid Input: request is not valid ");
@@ -267,7 +266,7 @@ namespace GaldaLor.SnapManager
 				}
 				catch (Exception ex)
 				{
-					LogUtility.WriteLog(eLogLevel._warning, "There are no FCI Instances in the Cluster. Exception Message : " + ex.Message);
+					LogUtility.WriteLog(eLogLevel.Warning, "There are no FCI Instances in the Cluster. Exception Message : " + ex.Message);
 				}
 
 				// Get All the Cluster Resources of Type SQLAAG
@@ -279,10 +278,10 @@ namespace GaldaLor.SnapManager
 				}
 				catch (Exception ex)
 				{
-					LogUtility.WriteLog(eLogLevel._warning, "There are no Availability Groups in the Cluster. Exception Message : " + ex.Message);
+					LogUtility.WriteLog(eLogLevel.Warning, "There are no Availability Groups in the Cluster. Exception Message : " + ex.Message);
 				}
 			}
-			LogUtility.WriteLog(eLogLevel._normal, "End " + MethodBase.GetCurrentMethod().Name);
+			LogUtility.WriteLog(eLogLevel.Info, "End " + MethodBase.GetCurrentMethod().Name);
 		}
 
 		/// <summary>
@@ -291,16 +290,16 @@ namespace GaldaLor.SnapManager
 		/// <param name="request">The Cluster resources owner of objects request.</param>
 		public SmGetClusterResourcesOwnerResponse GetClusterResourceOwners(SmGetClusterResourcesOwnerRequest request)
 		{
-			LogUtility.WriteLog(eLogLevel._normal, "Start " + MethodBase.GetCurrentMethod().Name);
+			LogUtility.WriteLog(eLogLevel.Info, "Start " + MethodBase.GetCurrentMethod().Name);
 			var resp = new SmGetClusterResourcesOwnerResponse();
 			var instanceNamesInNodes = new List<string>();
-			if (request.UserOperationContext.User.Auth == null || request.UserOperationContext.User.Auth.AuthMode != SmAuthMode._passpharse)
+			if (request.UserOperationContext.User.Auth == null || request.UserOperationContext.User.Auth.AuthMode != SmAuthMode.Windows)
 			{
 				throw new ArgumentException("Invalid Input: request is not valid ");
 			}
-			LogUtility.WriteLog(eLogLevel._normal, "Perform Cluster Enumeration");
+			LogUtility.WriteLog(eLogLevel.Info, "Perform Cluster Enumeration");
 			PerformClusterEnumeration(request.UserOperationContext.User.Auth);
-			LogUtility.WriteLog(eLogLevel._normal, "Extract the Databases from AvailabilityGroup if present");
+			LogUtility.WriteLog(eLogLevel.Info, "Extract the Databases from AvailabilityGroup if present");
 			List<SmSqlDb> AgSqlDbs = ExtractSqlDbsFromAg(request);
 			// Databases found inside availability groups are appended to the request so their
 			// instances get owners and they appear in the response alongside the directly
@@ -319,7 +318,7 @@ namespace GaldaLor.SnapManager
 		/// </summary>
 		public List<SmSqlDb> ExtractSqlDbsFromAg(SmGetClusterResourcesOwnerRequest request)
 		{
-			LogUtility.WriteLog(eLogLevel._normal, "Start " + MethodBase.GetCurrentMethod().Name);
+			LogUtility.WriteLog(eLogLevel.Info, "Start " + MethodBase.GetCurrentMethod().Name);
 			var AgSqlDbs = new List<SmSqlDb>();
 			request.Resources.ForEach(res =>
 			{
@@ -331,7 +330,7 @@ namespace GaldaLor.SnapManager
 					SmoDb instancetoConnect = null;
 					foreach (SmSqlAvailabilityGroupReplica replica in agGroup.Replicas)
 					{
-						LogUtility.WriteLog(eLogLevel._normal, MethodBase.GetCurrentMethod().Name + "::SQL Instance " + replica.Name);
+						LogUtility.WriteLog(eLogLevel.Info, MethodBase.GetCurrentMethod().Name + "::SQL Instance " + replica.Name);
 						instancetoConnect = new SmoDb(replica.Name, request.UserOperationContext.User.Auth);
 						// Stops at the first replica that connects and reports membership in this
 						// group. If none qualifies, instancetoConnect is the last replica tried,
@@ -426,7 +425,7 @@ namespace GaldaLor.SnapManager
 			}
 			if (resp.HostResources.Count <= 0)
 			{
-				LogUtility.WriteLog(eLogLevel._error, "No SQL objects found for the current operation");
+				LogUtility.WriteLog(eLogLevel.Error, "No SQL objects found for the current operation");
 				resp.Result._message = "No SQL objects found for the current operation";
 			}
 			return resp;

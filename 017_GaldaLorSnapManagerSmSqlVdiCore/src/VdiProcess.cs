@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Runtime.InteropServices;
 
 namespace GaldaLor.SnapManager.SmSqlVdiCore
 {
@@ -100,6 +101,137 @@ namespace GaldaLor.SnapManager.SmSqlVdiCore
             else
             {
                 return PrepareRestoreCommand();
+            }
+        }
+
+        /// <summary>
+        /// Runs the BACKUP or RESTORE through a virtual device set named DeviceName: the command
+        /// goes to executeSqlCommand on its own thread while this thread serves the device,
+        /// writing the backup metadata into stream or feeding stream back to SQL Server. At the
+        /// snapshot point QuiesceDone (backup) or PreRestoreDone (restore) is raised; the
+        /// database stays frozen until the handler returns. Failures go into vdiParms.ErrMsg.
+        /// </summary>
+        public void SQLBackupRestoreVDI()
+        {
+            if (String.IsNullOrEmpty(vdiParms.SqlCommand))
+            {
+                vdiParms.SqlCommand = PrepareCommand();
+            }
+
+            IClientVirtualDeviceSet2 deviceSet = null;
+            System.Threading.Thread sqlThread = null;
+            try
+            {
+                Log(eLogLevel.Info, "Creating virtual device set " + DeviceName);
+                Type deviceSetType = Type.GetTypeFromCLSID(VdiConstants.CLSID_MSSQL_ClientVirtualDeviceSet, true);
+                deviceSet = (IClientVirtualDeviceSet2)Activator.CreateInstance(deviceSetType);
+
+                var config = new VDConfig { deviceCount = 1 };
+                // A named instance is given by the part after the backslash; the default instance
+                // by null.
+                string instance = vdiParms.SqlInstance;
+                int slash = instance == null ? -1 : instance.IndexOf('\\');
+                string instanceName = slash >= 0 ? instance.Substring(slash + 1) : null;
+                Marshal.ThrowExceptionForHR(deviceSet.CreateEx(instanceName, DeviceName, ref config));
+
+                Log(eLogLevel.Info, "Executing " + vdiParms.SqlCommand);
+                sqlThread = new System.Threading.Thread(executeSqlCommand);
+                sqlThread.Start(vdiParms);
+
+                // Returns once SQL Server has opened the device set for the command.
+                Marshal.ThrowExceptionForHR(deviceSet.GetConfiguration(VdiConstants.INFINITE, out config));
+
+                IClientVirtualDevice device;
+                Marshal.ThrowExceptionForHR(deviceSet.OpenDevice(DeviceName, out device));
+                ServeDevice(device);
+            }
+            catch (Exception ex)
+            {
+                Log(eLogLevel.Error, ex.Message);
+                if (deviceSet != null)
+                {
+                    deviceSet.SignalAbort();
+                }
+                if (String.IsNullOrEmpty(vdiParms.ErrMsg))
+                {
+                    vdiParms.ErrMsg = ex.Message;
+                }
+            }
+            finally
+            {
+                if (deviceSet != null)
+                {
+                    deviceSet.Close();
+                }
+                if (sqlThread != null)
+                {
+                    sqlThread.Join();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Answers the device's commands until SQL Server closes it (GetCommand then fails).
+        /// </summary>
+        private void ServeDevice(IClientVirtualDevice device)
+        {
+            IntPtr commandPtr;
+            while (device.GetCommand(VdiConstants.INFINITE, out commandPtr) >= 0)
+            {
+                var command = (VDC_Command)Marshal.PtrToStructure(commandPtr, typeof(VDC_Command));
+                uint completion = VdiConstants.ERROR_SUCCESS;
+                uint transferred = 0;
+                bool snapshot = false;
+
+                switch (command.commandCode)
+                {
+                    case VdiConstants.VDC_Write:
+                        var written = new byte[command.size];
+                        Marshal.Copy(command.buffer, written, 0, (int)command.size);
+                        stream.Write(written, 0, written.Length);
+                        transferred = command.size;
+                        break;
+                    case VdiConstants.VDC_Read:
+                        var read = new byte[command.size];
+                        transferred = (uint)stream.Read(read, 0, read.Length);
+                        Marshal.Copy(read, 0, command.buffer, (int)transferred);
+                        if (transferred == 0)
+                        {
+                            completion = VdiConstants.ERROR_HANDLE_EOF;
+                        }
+                        break;
+                    case VdiConstants.VDC_Flush:
+                    case VdiConstants.VDC_ClearError:
+                        break;
+                    case VdiConstants.VDC_Snapshot:
+                        snapshot = true;
+                        if (vdiParms.bBackup)
+                        {
+                            raise_QuiesceDone(this, EventArgs.Empty);
+                        }
+                        else
+                        {
+                            raise_PreRestoreDone(this, EventArgs.Empty);
+                        }
+                        break;
+                    default:
+                        completion = VdiConstants.ERROR_NOT_SUPPORTED;
+                        break;
+                }
+
+                Marshal.ThrowExceptionForHR(device.CompleteCommand(commandPtr, completion, transferred, 0));
+                if (snapshot && vdiParms.bBackup)
+                {
+                    raise_UnQuiesceDone(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        private void Log(eLogLevel level, string message)
+        {
+            if (LogMessage != null)
+            {
+                LogMessage(level, message);
             }
         }
 

@@ -21,7 +21,13 @@ namespace SnapDrive.Pelnetia.Common.Configuration
         /// Value 5 sets bits 4 and 1, so as a flag set it also overlaps the low bit of
         /// NetEquivalentMatchIgnoreDups.
         /// </summary>
-        UndefinedToohigh= 0x00000005
+        UndefinedToohigh= 0x00000005,
+
+        /// <summary>
+        /// A setting that fails is returned marked failed instead of failing the whole call.
+        /// </summary>
+        ReturnErrors = 0x00000008,
+        IgnoreDupErrors = 0x00000010
     }
 
     public enum ConfigSettingChange
@@ -34,7 +40,8 @@ namespace SnapDrive.Pelnetia.Common.Configuration
         Remove,
         Modify,
 
-        UnknownUndefinedToohigh = 0
+        UnknownUndefinedToohigh = 0,
+        Map = 4
     }
 
     // Callback prototype

@@ -4,7 +4,6 @@ using System.Security;
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Pelnetia.Common.Logging;
 using SnapDrive.Resources;
-using SMCoreContracts = SMCoreContracts;
 
 namespace SnapDrive.Pelnetia.Common.Configuration
 {

@@ -5,7 +5,6 @@ using SnapDrive.Pelnetia.Common.Infrastructure;
 using System.Management.Automation;
 using System.Runtime.InteropServices;
 using SnapDrive.Resources;
-using SMCoreContracts = SMCoreContracts;
 
 namespace SnapDrive.Pelnetia.Common.Configuration
 {

@@ -3,7 +3,6 @@ using System.Security;
 using System.Xml.Serialization;
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Resources;
-using SMCoreContracts = SMCoreContracts;
 
 namespace SnapDrive.Pelnetia.Common.Configuration
 {

@@ -12,7 +12,6 @@ using SnapDrive.Pelnetia.Core;
 using SnapDrive.Pelnetia.Core.Host.FileSystemManagement;
 using SnapDrive.Pelnetia.Core.Storage;
 using SnapDrive.Resources;
-using VirtualizationAPIs;
 
 namespace SnapDrive.Pelnetia.Core
 {

@@ -19,12 +19,12 @@ namespace SnapDrive.Pelnetia.Core
 
         public static IBackupStrategy GetBackupStrategy(ResourceType resourcetype)
         {
-            if (resourcetype == ResourceType.Cifs)
+            if (resourcetype == ResourceType.SDSMBShare)
             {
                 return cifsBackupStrategy;
             }
             else if (resourcetype == ResourceType.Disk ||
-                     resourcetype == ResourceType.Lun)
+                     resourcetype == ResourceType.SDStorageLunPath)
             {
                 return sanBackupStrategy;
             }

@@ -327,7 +327,7 @@ namespace SnapDrive.Pelnetia.Core
                 {
                     // Only CIFS-typed resources are kept; other types are dropped silently, so the
                     // rewritten list may be shorter than the input, even empty.
-                    if (cifsShareResourceId.ResourceType == ResourceType.CIFS)
+                    if (cifsShareResourceId.ResourceType == ResourceType.SDSMBShare)
                     {
                         cifsShares.Add((SDStorageResource)CifsShareUtils.GetCifsShare(cifsShareResourceId.ResourceName, false));
                     }
@@ -423,7 +423,7 @@ namespace SnapDrive.Pelnetia.Core
             SDGetRemoveCIFSShareResponse response = new SDGetRemoveCIFSShareResponse();
             // Starts as success; only failing tasks change it, so an empty task list reports
             // success.
-            response.Result.SDError = (uint)SDCLIResult.SUCCESS;
+            response.Result.SDError = (int)SDCLIResult.SUCCESS;
 
 
             try

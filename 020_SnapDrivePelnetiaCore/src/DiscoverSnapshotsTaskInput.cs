@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using SnapDrive.Pelnetia.Common.Logging;
-using SnapDrive.Pelnetia.Common.Exceptions;
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Pelnetia.Core.Storage;
 using System.Runtime.CompilerServices;
@@ -12,8 +11,6 @@ using System.Management.Automation;
 using SnapDrive.Pelnetia.Core.Host;
 using SnapDrive.Pelnetia.Common.Configuration;
 using SnapDrive.Resources;
-using DiscoverPageFileTaskInput = SnapDrive.Pelnetia.Core.BackupTasks.DiscoverPageFileTaskInput;
-using DiscoverPageFileTask = SnapDrive.Pelnetia.Core.BackupTasks.DiscoverPageFileTask;
 using VirtualizationAPI;
 
 namespace SnapDrive.Pelnetia.Core

@@ -175,7 +175,7 @@ namespace SnapDrive.Pelnetia.Core
                 }
 
                 // This query is lazy and runs again for every disk in the loop below.
-                var filesystems = storageObjects.Where(storageObj => storageObj.HostResource.ResourceType == ResourceType.Filesystem)
+                var filesystems = storageObjects.Where(storageObj => storageObj.HostResource.ResourceType == ResourceType.SDFileSystem)
                                                 .Select(storageObj => storageObj.HostResource.ResourceName);
                 foreach (var disk in scsiLunDrives)
                 {

@@ -256,7 +256,7 @@ namespace SnapDrive.Pelnetia.Core
                         // nodes are not checked.
                         var listOfInitiators = GetInitiators(request.StorageCreateParams[0].InitiatorInfo[0]);
                         var isValid = HostUtilities.GeneralUtilities.ValidateInitiatorsOnRemoteHost(listOfInitiators,
-                                        HostUtilities.GeneralUtilities.InitiatorValidationType.IsInitiatorPresentInHost, request.StorageCreateParams[0].InitiatorInfo[0].HostName);
+                                        HostUtilities.GeneralUtilities.InitiatorValidationType.hostvalidation, request.StorageCreateParams[0].InitiatorInfo[0].HostName);
                         // The request is rejected when any of the listed initiators is not found
                         // on the named host.
                         if (!isValid)
@@ -358,7 +358,7 @@ namespace SnapDrive.Pelnetia.Core
                         // The check is passed by ref and may rewrite the mount path on the
                         // request. It runs against TargetHost, which is the cluster owner for
                         // shared disks.
-                        if (!HostUtilities.GeneralUtilities.ValidateMountPointOK(host.TargetHost, true, ref storageCreateParams.FileSystemInfo.MountPaths[0], ref errorMessage))
+                        if (!HostUtilities.GeneralUtilities.ValidateMountPointOK(host.TargetHost, true, ref storageCreateParams.FileSystemInfo.MountPaths[0], out errorMessage))
                         {
                             var i = new PelnetiaException(errorMessage);
                             PelnetiaLogger.LogError(i);

@@ -120,14 +120,14 @@ namespace SnapDrive.Pelnetia.Core
                 plugInInfo.InstallPath = plugInInstallPath;
                 plugInInfo.Description = asmDescription != null ? asmDescription.Description : String.Empty;
                 plugInInfo.VendorName = asmCompany != null ? asmCompany.Company : "GaldaLor Inc.";
-                plugInInfo.PluginCode = SmPluginCode.PC_SNAP_DRIVE_FS;
+                plugInInfo.PluginCode = SmPluginCode.SDW;
                 System.IO.FileInfo fi = new System.IO.FileInfo(asm.Location);
                 plugInInfo.DateCreated = fi.CreationTime;
                 plugInInfo.DateModified = fi.LastWriteTime;
                 plugInInfo.ServiceName = "SCWPluginService";
-                plugInInfo.ServiceStatus = SmServiceControllerStatus.SC_CONTINUE_PENDING;
+                plugInInfo.ServiceStatus = SmServiceControllerStatus.ContinuePending;
                 plugInInfo.DisplayName = "SnapCenter Plug-in for Microsoft Windows";
-                plugInInfo.PluginServiceAction = SmPluginServiceAction.PA_NORMAL;
+                plugInInfo.PluginServiceAction = SmPluginServiceAction.None;
                 return response;
             }
             catch (Exception ex)

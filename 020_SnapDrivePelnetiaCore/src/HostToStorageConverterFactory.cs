@@ -25,11 +25,11 @@ namespace SnapDrive.Pelnetia.Core
 
             // Only the first resource decides; it throws if the sequence is empty, since
             // FirstOrDefault then gives null.
-            if ((hostResources.FirstOrDefault().ResourceType == ResourceType.Filesystem) || (hostResources.FirstOrDefault().ResourceType == ResourceType.Directory))
+            if ((hostResources.FirstOrDefault().ResourceType == ResourceType.SDFileSystem) || (hostResources.FirstOrDefault().ResourceType == ResourceType.SDDirectory))
             {
                 return windowsFileSystemToStorageConverter;
             }
-            else if (hostResources.FirstOrDefault().ResourceType == ResourceType.NfsShare)
+            else if (hostResources.FirstOrDefault().ResourceType == ResourceType.SDNFSMountPoint)
             {
                 return nfsShareToStorageConverter;
             }

@@ -13,7 +13,6 @@ using SnapDrive.Pelnetia.Common.Logging;
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Pelnetia.Common.Infrastructure.Utils;
 using SnapDrive.Pelnetia.Common.Infrastructure.ClusterManagement;
-using SMCoreContracts.HostManagementMessageContracts;
 using SnapDrive.Pelnetia.Core.Storage;
 using SnapDrive.Resources;
 
@@ -195,7 +194,7 @@ namespace SnapDrive.Pelnetia.Core
                 // NAS VMs by it. The CSV step then runs before the mount step, which leaves
                 // cluster-typed locations alone.
                 VMStorageType storageType = ApplyStorageType(vmListToReturn);
-                if (storageType == VMStorageType.vmStorageTypeSAN || storageType == VMStorageType.vmStorageTypeMixed)
+                if (storageType == VMStorageType.SAN || storageType == VMStorageType.Mixed)
                 {
                     if (isCluster)
                     {
@@ -754,7 +753,7 @@ namespace SnapDrive.Pelnetia.Core
                                     // and the name "Disk 2".
                                     string[] pathArray = wmiObject["HostResource"] as string[];
                                     virtualDiskAttributes.Location = pathArray[0];
-                                    virtualDiskAttributes.Type = VirtualDiskType.vdTypePassThruabbr;
+                                    virtualDiskAttributes.Type = VirtualDiskType.HyperVPassThroughDisk;
                                     MatchCollection items = Regex.Matches(pathArray[0], "\"(.*?)\"");
                                     string[] words = new string[items.Count];
                                     for (int j = 0; j < words.Length; j++)
@@ -800,7 +799,7 @@ namespace SnapDrive.Pelnetia.Core
                                     // A SAN path keeps its full path as the location, so it can be
                                     // narrowed to a mount later. A share path keeps only its share
                                     // as the location, while the full path is kept in FullPath.
-                                    if (PathUtils.GetStorageType(pathArray[0]) == VMStorageType.vmStorageTypeSAN)
+                                    if (PathUtils.GetStorageType(pathArray[0]) == VMStorageType.SAN)
                                     {
                                         virtualDiskAttributes.Location = pathArray[0];
                                         PelnetiaLogger.LogTrace(string.Format("ApplyVirtualDiskAttributes: SAN mount virtualDiskAttributes.Location = '{0}'", virtualDiskAttributes.Location));
@@ -814,10 +813,10 @@ namespace SnapDrive.Pelnetia.Core
                                     {
                                         virtualDiskAttributes.Location = CifsShareUtils.GetCifsShareFromPath(pathArray[0]);
                                         PelnetiaLogger.LogTrace(string.Format("ApplyVirtualDiskAttributes: CIFS virtualDiskAttributes.Location = '{0}'", virtualDiskAttributes.Location));
-                                        virtualDiskAttributes.Type = VirtualDiskType.vdTypeCIFS;
+                                        virtualDiskAttributes.Type = VirtualDiskType.CIFSShare;
                                         SDStorageResource sl = new SDStorageResource();
                                         sl.ResourceName = pathArray[0];
-                                        sl.ResourceType = ResourceType.CifsShare;
+                                        sl.ResourceType = ResourceType.SDSMBShare;
                                         virtualDiskAttributes.FullPath = sl;
                                     }
                                 }
@@ -1070,7 +1069,7 @@ namespace SnapDrive.Pelnetia.Core
                     #region SNAPSHOT----------------------------------------------------------------------
 
                     string snapShotAttributesCifsShare = null, snapShotAttributesMount = null;
-                    CifsShareUtils.GetShareOrMountFromSnapShotAttributes(vm.SnapShotAttributes, ref snapShotAttributesCifsShare, ref snapShotAttributesMount);
+                    CifsShareUtils.GetShareOrMountFromSnapShotAttributes(vm.SnapShotAttributes, out snapShotAttributesCifsShare, out snapShotAttributesMount);
 
                     // A non-empty share wins over a mount. A location with neither is skipped.
                     if (String.IsNullOrEmpty(snapShotAttributesCifsShare))
@@ -1088,7 +1087,7 @@ namespace SnapDrive.Pelnetia.Core
                     {
                         // Only the CIFS case sets the type here. SAN types were set earlier by the
                         // CSV and mount steps.
-                        vm.SnapShotAttributes.Type = VirtualDiskType.vdTypeCIFS;
+                        vm.SnapShotAttributes.Type = VirtualDiskType.CIFSShare;
 
                         if (!allNASLocations.Contains(snapShotAttributesCifsShare))
                         {
@@ -1102,7 +1101,7 @@ namespace SnapDrive.Pelnetia.Core
                     #region CONFIGURATION----------------------------------------------------------------
 
                     string configurationAttributesCifsShare = null, configurationAttributesMount = null;
-                    CifsShareUtils.GetShareOrMountFromConfigurationAttributes(vm.ConfigurationAttributes, ref configurationAttributesCifsShare, ref configurationAttributesMount);
+                    CifsShareUtils.GetShareOrMountFromConfigurationAttributes(vm.ConfigurationAttributes, out configurationAttributesCifsShare, out configurationAttributesMount);
 
                     if (String.IsNullOrEmpty(configurationAttributesCifsShare))
                     {
@@ -1117,7 +1116,7 @@ namespace SnapDrive.Pelnetia.Core
                     }
                     else
                     {
-                        vm.ConfigurationAttributes.Type = VirtualDiskType.vdTypeCIFS;
+                        vm.ConfigurationAttributes.Type = VirtualDiskType.CIFSShare;
 
                         if (!allNASLocations.Contains(configurationAttributesCifsShare))
                         {
@@ -1168,7 +1167,7 @@ namespace SnapDrive.Pelnetia.Core
                 Dictionary<string, SDStorageFootprint> storageFootprintMap = new Dictionary<string, SDStorageFootprint>();
 
                 //If Callers resolves SAN storage footprints from a list of vms, use the default way
-                if ((vmStorageType == VMStorageType.vmStorageTypeNAS || vmStorageType == VMStorageType.vmStorageTypeMixed))
+                if ((vmStorageType == VMStorageType.NAS || vmStorageType == VMStorageType.Mixed))
                 {
                     if (allNASLocations != null && allNASLocations.Count > 0)
                     {
@@ -1185,7 +1184,7 @@ namespace SnapDrive.Pelnetia.Core
                         }
                     }
                 }
-                if ((vmStorageType == VMStorageType.vmStorageTypeSAN || vmStorageType == VMStorageType.vmStorageTypeMixed))
+                if ((vmStorageType == VMStorageType.SAN || vmStorageType == VMStorageType.Mixed))
                 {
                     if (allSANLocations != null && allSANLocations.Count > 0)
                     {
@@ -1209,7 +1208,7 @@ namespace SnapDrive.Pelnetia.Core
                     #region SNAPSHOT-----------------------------------------------------------------------
 
                     string snapShotAttributesCifsShare = null, snapShotAttributesMount = null, snapShotAttributesMountAndLocation = null;
-                    CifsShareUtils.GetShareOrMountAndLocationFromSnapShotAttributes(vm.SnapShotAttributes, ref snapShotAttributesCifsShare, ref snapShotAttributesMount, ref snapShotAttributesMountAndLocation);
+                    CifsShareUtils.GetShareOrMountAndLocationFromSnapShotAttributes(vm.SnapShotAttributes, out snapShotAttributesCifsShare, out snapShotAttributesMount, out snapShotAttributesMountAndLocation);
 
                     // Each pass starts from null, so a footprint set earlier by the CSV or mount
                     // steps is dropped unless a map entry is found now.
@@ -1249,7 +1248,7 @@ namespace SnapDrive.Pelnetia.Core
                     #region CONFIGURATION------------------------------------------------------------------
 
                     string configurationAttributesCifsShare = null, configurationAttributesMount = null, configurationAttributesMountAndLocation = null;
-                    CifsShareUtils.GetShareOrMountAndLocationFromConfigurationAttributes(vm.ConfigurationAttributes, ref configurationAttributesCifsShare, ref configurationAttributesMount, ref configurationAttributesMountAndLocation);
+                    CifsShareUtils.GetShareOrMountAndLocationFromConfigurationAttributes(vm.ConfigurationAttributes, out configurationAttributesCifsShare, out configurationAttributesMount, out configurationAttributesMountAndLocation);
 
                     vm.ConfigurationAttributes.StorageFootPrint = null;//prepare for the worst case scenario that nothing is discovered.
 
@@ -1612,7 +1611,7 @@ namespace SnapDrive.Pelnetia.Core
         public VMStorageType ApplyStorageType(List<VirtualMachine> vmList)
         {
             PelnetiaLogger.LogBeginFunction();
-            VMStorageType storageType = VMStorageType.vmStorageTypeNone;
+            VMStorageType storageType = VMStorageType.Unknown;
 
             try
             {
@@ -1637,9 +1636,9 @@ namespace SnapDrive.Pelnetia.Core
 
                     foreach (VirtualDisk virtualDisk in vm.VirtualDisks)
                     {
-                        if (virtualDisk.VirtualDiskAttributes.Type == VirtualDiskType.vdTypePassThruabbr)
+                        if (virtualDisk.VirtualDiskAttributes.Type == VirtualDiskType.HyperVPassThroughDisk)
                         {
-                            storageTypeList.Add(VMStorageType.vmStorageTypeSAN);
+                            storageTypeList.Add(VMStorageType.SAN);
                         }
                         else
                         {
@@ -1681,25 +1680,25 @@ namespace SnapDrive.Pelnetia.Core
             VMStorageType storageType;
             // Mixed needs both NAS and SAN in the list. Any other values are ignored, so a list
             // holding only None or Mixed entries gives None.
-            if (vmStorageTypeList.Contains(VMStorageType.vmStorageTypeNAS) && vmStorageTypeList.Contains(VMStorageType.vmStorageTypeSAN))
+            if (vmStorageTypeList.Contains(VMStorageType.NAS) && vmStorageTypeList.Contains(VMStorageType.SAN))
             {
                 PelnetiaLogger.LogTrace(string.Format("SetStorageTypeFromList: vm storage type is Mixed."));
-                storageType = VMStorageType.vmStorageTypeMixed;
+                storageType = VMStorageType.Mixed;
             }
-            else if (vmStorageTypeList.Contains(VMStorageType.vmStorageTypeNAS))
+            else if (vmStorageTypeList.Contains(VMStorageType.NAS))
             {
                 PelnetiaLogger.LogTrace(string.Format("SetStorageTypeFromList: vm storage type is NAS."));
-                storageType = VMStorageType.vmStorageTypeNAS;
+                storageType = VMStorageType.NAS;
             }
-            else if (vmStorageTypeList.Contains(VMStorageType.vmStorageTypeSAN))
+            else if (vmStorageTypeList.Contains(VMStorageType.SAN))
             {
                 PelnetiaLogger.LogTrace(string.Format("SetStorageTypeFromList: vm storage type is SAN."));
-                storageType = VMStorageType.vmStorageTypeSAN;
+                storageType = VMStorageType.SAN;
             }
             else
             {
                 PelnetiaLogger.LogTrace(string.Format("SetStorageTypeFromList: vm storage type is Unknown."));
-                storageType = VMStorageType.vmStorageTypeNone;
+                storageType = VMStorageType.Unknown;
             }
             return storageType;
         }
@@ -1759,7 +1758,7 @@ namespace SnapDrive.Pelnetia.Core
                         foreach (VirtualMachine vm in vmList)
                         {                         
                             // NAS-only VMs are skipped. VMs of the None type are still examined.
-                            if (vm.StorageType == VMStorageType.vmStorageTypeNAS)
+                            if (vm.StorageType == VMStorageType.NAS)
                             {
                                 continue;
                             }
@@ -1786,7 +1785,7 @@ namespace SnapDrive.Pelnetia.Core
                                         vm.SnapShotAttributes.StorageFootPrint = new SDStorageFootprint();
                                         vm.SnapShotAttributes.StorageFootPrint.HostResource = new SDStorageResource();
                                         vm.SnapShotAttributes.StorageFootPrint.HostResource.ResourceName = PathUtils.AddSlashForMountPointPath(csvNameMatch);
-                                        vm.SnapShotAttributes.Type = VirtualDiskType.vdTypeCluster;
+                                        vm.SnapShotAttributes.Type = VirtualDiskType.ClusterSharedVolume;
                                     }
                                 }
                             }
@@ -1803,7 +1802,7 @@ namespace SnapDrive.Pelnetia.Core
                                         vm.ConfigurationAttributes.StorageFootPrint = new SDStorageFootprint();
                                         vm.ConfigurationAttributes.StorageFootPrint.HostResource = new SDStorageResource();
                                         vm.ConfigurationAttributes.StorageFootPrint.HostResource.ResourceName = PathUtils.AddSlashForMountPointPath(csvNameMatch);
-                                        vm.ConfigurationAttributes.Type = VirtualDiskType.vdTypeCluster;
+                                        vm.ConfigurationAttributes.Type = VirtualDiskType.ClusterSharedVolume;
                                     }
                                 }
                             }
@@ -1827,7 +1826,7 @@ namespace SnapDrive.Pelnetia.Core
                                         vd.CSVAttributes.CoordinatingNode = vm.Owner;
                                         vd.CSVAttributes.ReparsePoint = csvNameMatch;
                                         vd.CSVAttributes.VolumeName = csvDictionary[csvNameMatch.ToLower()];
-                                        vd.VirtualDiskAttributes.Type = VirtualDiskType.vdTypeCluster;
+                                        vd.VirtualDiskAttributes.Type = VirtualDiskType.ClusterSharedVolume;
 
                                         PelnetiaLogger.LogTrace(string.Format("ApplyCSVAttributes: vm = '{0}', csv = '{1}', csv volume  = '{2}'", vm.Name, vd.CSVAttributes.ReparsePoint, vd.CSVAttributes.VolumeName));
                                     }
@@ -1947,7 +1946,7 @@ namespace SnapDrive.Pelnetia.Core
 
                 foreach (VirtualMachine vm in vmList)
                 {
-                    if (vm.StorageType == VMStorageType.vmStorageTypeNAS)
+                    if (vm.StorageType == VMStorageType.NAS)
                     {
                         continue;
                     }
@@ -1966,7 +1965,7 @@ namespace SnapDrive.Pelnetia.Core
                     string mpNameMatch = null;
 
                     //Snapshot
-                    if (vm.SnapShotAttributes.Type != VirtualDiskType.vdTypeCluster)
+                    if (vm.SnapShotAttributes.Type != VirtualDiskType.ClusterSharedVolume)
                     {
                         mpNameMatch = GetSANLocation(vm.SnapShotAttributes.Location, mpDictionary, out virtualDiskType);
                         if (!String.IsNullOrEmpty(mpNameMatch))
@@ -1983,7 +1982,7 @@ namespace SnapDrive.Pelnetia.Core
                     }
 
                     //Configuration
-                    if (vm.ConfigurationAttributes.Type != VirtualDiskType.vdTypeCluster)
+                    if (vm.ConfigurationAttributes.Type != VirtualDiskType.ClusterSharedVolume)
                     {
                         mpNameMatch = GetSANLocation(vm.ConfigurationAttributes.Location, mpDictionary, out virtualDiskType);
                         if (!String.IsNullOrEmpty(mpNameMatch))
@@ -2062,7 +2061,7 @@ namespace SnapDrive.Pelnetia.Core
                         // volume name, the first matching key wins at once.
                         if (SANMountUtils.IsItAVolumeName(path) == true)
                         {
-                            virtualDiskType = VirtualDiskType.vdTypeVolumeGuid;
+                            virtualDiskType = VirtualDiskType.VolumeName;
                             PelnetiaLogger.LogTrace(string.Format("GetSANLocation: path = '{0}' does contain Volume GUID '{1}'", path, mpFolder.Key));
                             break;
                         }
@@ -2070,7 +2069,7 @@ namespace SnapDrive.Pelnetia.Core
                         {
                             if (SANMountUtils.IsItADriveLetter(mpFolder.Key) == true)
                             {
-                                virtualDiskType = VirtualDiskType.vdTypeDriveLetter;
+                                virtualDiskType = VirtualDiskType.PhysicalDriveLetter;
                                 PelnetiaLogger.LogTrace(string.Format("GetSANLocation: path = '{0}' does contain Drive Letter '{1}'", path, mpFolder.Key));
                                 // A drive letter match does not stop the search. A later, more
                                 // specific mount point or volume GUID key can still replace it. If
@@ -2079,7 +2078,7 @@ namespace SnapDrive.Pelnetia.Core
                             }
                             else
                             {
-                                virtualDiskType = VirtualDiskType.vdTypeMountPoint;
+                                virtualDiskType = VirtualDiskType.PhysicalVolumeMountPoint;
                                 PelnetiaLogger.LogTrace(string.Format("GetSANLocation: path = '{0}' does contain VMP '{1}'", path, mpFolder.Key));
                                 // A mount point folder is treated as the most specific answer, so
                                 // the search stops at the first one found.

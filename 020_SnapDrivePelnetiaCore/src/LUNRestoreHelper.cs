@@ -22,7 +22,8 @@ namespace SnapDrive.Pelnetia.Core
             eVLDConvertedInconsistentSnapShot,
             eVLDConvertedConsistentSnapShot,
             eDiskInSnapShotDoesNotExist,
-            eInappropriateDiskInSnapShot
+            eInappropriateDiskInSnapShot,
+            eDiskInSnapShotCreatingFailed
 
         };
 
@@ -87,7 +88,7 @@ namespace SnapDrive.Pelnetia.Core
                 if (string.IsNullOrEmpty(filerDiskPath))
                 {
                     PelnetiaLogger.LogTrace("Invalid input parameter");
-                    return SDAPIErrors.EINVALIDINPUT;
+                    return SDAPIErrors.SDAPI_INVALID_INPUT;
                 }
 
                 // The check order matters: a snapshot path also fits the qtree pattern, so the
@@ -103,7 +104,7 @@ namespace SnapDrive.Pelnetia.Core
                     // With just two segments the last one is the sub-path, e.g.
                     // "/vol/vol1/file.txt" gives vol1 and "file.txt".
                     subPath = ma.Groups[2].Value;
-                    return SDAPIErrors.SUCCESS;
+                    return SDAPIErrors.SDAPI_SUCCESS;
                 }
 
                 // Second, Check if it's a SnapShot path. 
@@ -118,7 +119,7 @@ namespace SnapDrive.Pelnetia.Core
                     // "/vol/vol1/.snapshot/s1/qtree1/lun" gives "s1/qtree1/lun" with an empty
                     // qtree.
                     subPath = ma.Groups[2].Value;
-                    return SDAPIErrors.SUCCESS;
+                    return SDAPIErrors.SDAPI_SUCCESS;
                 }
 
                 // Third, Check if it's a qtree-level path. 
@@ -132,7 +133,7 @@ namespace SnapDrive.Pelnetia.Core
                     // For "/vol/vol1/qtree1/a/b" this gives vol1, qtree1 and "a/b"; deeper paths
                     // all stay in the sub-path.
                     subPath = ma.Groups[3].Value;
-                    return SDAPIErrors.SUCCESS;
+                    return SDAPIErrors.SDAPI_SUCCESS;
                 }
                 PelnetiaLogger.LogTrace(string.Format("ParseFilerPath: '{0}' doens't match any pattern", filerDiskPath));
             }
@@ -146,7 +147,7 @@ namespace SnapDrive.Pelnetia.Core
                 PelnetiaLogger.LogEndFunction();
             }
             // Reached both when no pattern matches and after an exception.
-            return SDAPIErrors.EINVALIDINPUT;
+            return SDAPIErrors.SDAPI_INVALID_INPUT;
         }
 
         /// <summary>
@@ -203,7 +204,7 @@ namespace SnapDrive.Pelnetia.Core
 
                 if ((null == oSrmSnapShotListInfoResponse) ||
                     (oSrmSnapShotListInfoResponse.Message == null) ||
-                    (oSrmSnapShotListInfoResponse.Message.SDError != (int)SDAPIErrors.SUCCESS) ||
+                    (oSrmSnapShotListInfoResponse.Message.SDError != (int)SDAPIErrors.SDAPI_SUCCESS) ||
                     (oSrmSnapShotListInfoResponse.Snapshots == null) ||
                     (oSrmSnapShotListInfoResponse.Snapshots.Count() < 1))
                 {
@@ -263,7 +264,7 @@ namespace SnapDrive.Pelnetia.Core
 
                 if ((null == lunAttriResponse) ||
                     (null == lunAttriResponse.Result) ||
-                    (lunAttriResponse.Result.SDError != (int)SDAPIErrors.SUCCESS))
+                    (lunAttriResponse.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS))
                 {
                     // A failed attribute read is not an error; the snapshot just stays
                     // inconsistent.
@@ -280,7 +281,7 @@ namespace SnapDrive.Pelnetia.Core
                     // found the consistent type
                     snapShotType = M_ESnapShotType.eConsistentSnapShot;
                 }
-                return SDAPIErrors.SUCCESS;
+                return SDAPIErrors.SDAPI_SUCCESS;
             }
             catch (PelnetiaException ex)
             {
@@ -292,7 +293,7 @@ namespace SnapDrive.Pelnetia.Core
                 PelnetiaLogger.LogError(string.Format("Catch an exception in GetSnapShotType: {0}", ex.Message));
                 // Unexpected exceptions become EINTERNAL, while PelnetiaException is rethrown above;
                 // callers must handle both.
-                return SDAPIErrors.EINTERNAL;
+                return SDAPIErrors.SDAPI_INTERNAL_ERROR;
             }
             finally
             {

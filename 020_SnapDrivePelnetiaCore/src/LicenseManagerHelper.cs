@@ -73,7 +73,7 @@ namespace SnapDrive.Pelnetia.Core
                                 }
                                 else
                                 {
-                                    storageSystemLicensingInfo.Result.SDError = (int)SDAPIErrors.EINTERNAL;
+                                    storageSystemLicensingInfo.Result.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
                                     storageSystemLicensingInfo.Result.Message = string.Format("No feature status exists on {0}", productInfo.ProductName);
                                 }
                                 storageSystemLicensingInfoList.Add(storageSystemLicensingInfo);
@@ -87,7 +87,7 @@ namespace SnapDrive.Pelnetia.Core
                             {
                                 var storageSystemLicensingInfo = new StorageSystemLicensingInfo();
                                 storageSystemLicensingInfo.StorageSystemId = hostname;
-                                storageSystemLicensingInfo.Result.SDError = (int)SDAPIErrors.EINTERNAL;
+                                storageSystemLicensingInfo.Result.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
                                 storageSystemLicensingInfoList.Add(storageSystemLicensingInfo);
                                 PelnetiaLogger.LogError(string.Format("No feature status exists on {0}", hostname));
                             }
@@ -112,7 +112,7 @@ namespace SnapDrive.Pelnetia.Core
                     // collected alongside the error.
                     foreach (var result in getStorageFeatureStatusResponse.StorageFeatureStatusResults)
                     {
-                        if (result.SDError == (int)SDAPIErrors.SUCCESS)
+                        if (result.SDError == (int)SDAPIErrors.SDAPI_SUCCESS)
                         {
                             StorageFeatureStatusInfo featureInfo = result.featureInfo;
                             // Entries without a name or status are skipped, not counted as errors.
@@ -178,7 +178,7 @@ namespace SnapDrive.Pelnetia.Core
             {
                 if (!task.IsCompleted)
                 {
-                    response.Result.SDError = (int)SDAPIErrors.EINTERNAL;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
                     response.Result.Message = "License info task failed";
                     PelnetiaLogger.LogError("License info task failed");
                 }
@@ -186,7 +186,7 @@ namespace SnapDrive.Pelnetia.Core
                 // anything, so it counts as a failure.
                 if (task.Result == null || task.Result.Count <= 0)
                 {
-                    response.Result.SDError = (int)SDAPIErrors.EINTERNAL;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
                     response.Result.Message = "License info task failed";
                     PelnetiaLogger.LogError("License info task failed");
                 }
@@ -202,7 +202,7 @@ namespace SnapDrive.Pelnetia.Core
 
             if (errorNodeList.Count > 0)
             {
-                response.Result.SDError = (int)SDAPIErrors.EINTERNAL;
+                response.Result.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
                 // Aggregate puts each later id in front, so ids come out in reverse order, e.g. A,
                 // B, C gives "C,B,A".
                 response.Result.Message = string.Format("Error to get feature status from {0}",

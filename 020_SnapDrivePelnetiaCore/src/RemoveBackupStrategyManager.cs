@@ -13,7 +13,7 @@ namespace SnapDrive.Pelnetia.Core
         static private CifsRemoveBackupStrategy cifsRemoveStrategy = new CifsRemoveBackupStrategy();
         public static IRemoveBackupStrategy GetRemoveBackupStrategy(ResourceType resourcetype)
         {
-            if (resourcetype == ResourceType.CIFSShare)
+            if (resourcetype == ResourceType.SDSMBShare)
             {
                 return cifsRemoveStrategy;
             }

@@ -387,11 +387,11 @@ namespace SnapDrive.Pelnetia.Core
                                         // A non-empty message marks the result as failed even when
                                         // SDError is 0. Only a fully clean reply copies the
                                         // renamed snapshot details into the result.
-                                        if (internalResult.Message.SDError != 0 || (!string.IsNullOrEmpty(internalResult.Message.Message)))
+                                        if (internalResult.SDError != 0 || (!string.IsNullOrEmpty(internalResult.Message)))
                                         {
-                                            renameResult.Message.SDError = internalResult.Message.SDError;
-                                            renameResult.Message.Message = internalResult.Message.Message;
-                                            SMEventLog.LogTrace(string.Format("RenameSnapshot: internalResult.Message = '{0}', internalResult.SDError = '{1}'", internalResult.Message.Message, internalResult.Message.SDError));
+                                            renameResult.Message.SDError = internalResult.SDError;
+                                            renameResult.Message.Message = internalResult.Message;
+                                            SMEventLog.LogTrace(string.Format("RenameSnapshot: internalResult.Message = '{0}', internalResult.SDError = '{1}'", internalResult.Message, internalResult.SDError));
                                         }
                                         else
                                         {
@@ -607,11 +607,11 @@ namespace SnapDrive.Pelnetia.Core
                             result.Snapshot.StorageVolumeName = ""; // we don't get volume from Repository API
 
                             SMEventLog.LogTrace(string.Format("RenameSnapshot: storageSystem Name = '{0}'", key.Key.ToString()));
-                            if (res.Message.SDError != 0 || (!string.IsNullOrEmpty(res.Message.Message)))
+                            if (res.SDError != 0 || (!string.IsNullOrEmpty(res.Message)))
                             {
-                                result.Message.SDError = res.Message.SDError;
-                                result.Message.Message = res.Message.Message;
-                                SMEventLog.LogTrace(string.Format("RenameSnapshot: internalResult.Message = '{0}', internalResult.SDError = '{1}'", res.Message.Message, res.Message.SDError));
+                                result.Message.SDError = res.SDError;
+                                result.Message.Message = res.Message;
+                                SMEventLog.LogTrace(string.Format("RenameSnapshot: internalResult.Message = '{0}', internalResult.SDError = '{1}'", res.Message, res.SDError));
                             }
                             else
                             {

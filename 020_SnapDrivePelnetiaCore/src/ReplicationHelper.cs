@@ -408,25 +408,25 @@ namespace SnapDrive.Pelnetia.Core
             // The input is compared with each known name without regard to case. An unmatched,
             // null or empty value stays UNKNOWN. Each name is distinct, so at most one branch
             // assigns.
-            SMCoreContracts.SnapMirrorState mirState = SnapMirrorState.SNAPMIRRORSTATE_UNKNOWN;
+            SMCoreContracts.SnapMirrorState mirState = SnapMirrorState.unknown;
 
             if (string.IsNullOrEmpty(state))
-                mirState = SnapMirrorState.SNAPMIRRORSTATE_UNKNOWN;
+                mirState = SnapMirrorState.unknown;
 
             if (string.Compare(state, "uninitialized", true) == 0)
-                mirState = SnapMirrorState.SNAPMIRRORSTATE_UNINITIALIZED;
+                mirState = SnapMirrorState.uninitialized;
 
             if (string.Compare(state, "snapmirrored", true) == 0)
-                mirState = SnapMirrorState.SNAPMIRRORSTATE_SNAPMIRRORED;
+                mirState = SnapMirrorState.snapmirrored;
 
             if (string.Compare(state, "broken-off", true) == 0)
-                mirState = SnapMirrorState.SNAPMIRRORSTATE_BROKEN_OFF;
+                mirState = SnapMirrorState.brokenoff;
 
             if (string.Compare(state, "quiesced", true) == 0)
-                mirState = SnapMirrorState.SNAPMIRRORSTATE_QUIESCED;
+                mirState = SnapMirrorState.quiesced;
 
             if (string.Compare(state, "source", true) == 0)
-                mirState = SnapMirrorState.SNAPMIRRORSTATE_SOURCE;
+                mirState = SnapMirrorState.source;
 
             return mirState;
         }
@@ -438,22 +438,22 @@ namespace SnapDrive.Pelnetia.Core
         {
             // "idle" maps to IDLE_ALL. Any other unknown, null or empty text stays UNKNOWN.
             // Comparison ignores case.
-            SMCoreContracts.SnapMirrorStatus snapMirroStatus = SnapMirrorStatus.SNAPMIRRORSTATUS_UNKNOWN;
+            SMCoreContracts.SnapMirrorStatus snapMirroStatus = SnapMirrorStatus.Unknown;
 
             if (string.IsNullOrEmpty(state))
-                snapMirroStatus = SnapMirrorStatus.SNAPMIRRORSTATUS_UNKNOWN;
+                snapMirroStatus = SnapMirrorStatus.Unknown;
 
             if (string.Compare(state, "idle", true) == 0)
-                snapMirroStatus = SnapMirrorStatus.SNAPMIRRORSTATUS_IDLE_ALL;
+                snapMirroStatus = SnapMirrorStatus.Idle;
 
             if (string.Compare(state, "transferring", true) == 0)
-                snapMirroStatus = SnapMirrorStatus.SNAPMIRRORSTATUS_TRANSFERRING;
+                snapMirroStatus = SnapMirrorStatus.Transfering;
 
             if (string.Compare(state, "checking", true) == 0)
-                snapMirroStatus = SnapMirrorStatus.SNAPMIRRORSTATUS_CHECKING;
+                snapMirroStatus = SnapMirrorStatus.Checking;
 
             if (string.Compare(state, "quiescing", true) == 0)
-                snapMirroStatus = SnapMirrorStatus.SNAPMIRRORSTATUS_QUIESCING;
+                snapMirroStatus = SnapMirrorStatus.Quiescing;
 
             if (string.Compare(state, "quiesced", true) == 0)
                 snapMirroStatus = SnapMirrorStatus.SNAPMIRRORSTATUS_QUIESCED;

@@ -17,7 +17,7 @@ namespace SnapDrive.Pelnetia.Core
             // Only Directory resources use the CIFS strategy; a null resource or any other type
             // falls to SAN.
             if (sdSnapmirrorUpdateRequest.SDStorageResource != null &&
-                sdSnapmirrorUpdateRequest.SDStorageResource.ResourceType == ResourceType.Directory)
+                sdSnapmirrorUpdateRequest.SDStorageResource.ResourceType == ResourceType.SDDirectory)
             {
                 return cifsReplicationStrategy;
             }

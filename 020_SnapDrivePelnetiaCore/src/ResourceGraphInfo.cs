@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SMCoreContracts;
 using SnapDrive.Pelnetia.Common.Configuration;
-using SnapDrive.Pelnetia.Common.Infrastructure.Registry;
 using SnapDrive.Pelnetia.Common.Infrastructure.Utils;
 using SnapDrive.Pelnetia.Common.Logging;
 using SnapDrive.Resources;

@@ -127,7 +127,7 @@ namespace SnapDrive.Pelnetia.Core
                             // A resource whose type does not match is only logged, not rejected.
                             // The path form alone decides SMB versus SAN.
                             if (!(resource is SDCIFSShare) &&
-                                resource.ResourceType != ResourceType.SDCIFS)
+                                resource.ResourceType != ResourceType.SDSMBShare)
                             {
                                 PelnetiaLogger.LogError(string.Format("Resource object of {0} is not type of 'SDCIFSShare'.", resource.ResourceName));
                             }
@@ -166,7 +166,7 @@ namespace SnapDrive.Pelnetia.Core
                                     string findResourceName = string.Empty;
                                     long maxRetry = ConfigManager.GetConfigSettingMaxRetryFileExist();
                                     int retryInt = ConfigManager.GetConfigSettingRetryInterval();
-                                    int fileExists = resource.ResourceName.FileExists(retryInt, maxRetry, ref findResourceName);
+                                    int fileExists = CommonUtilityExtensions.FileExists(resource.ResourceName, retryInt, maxRetry, out findResourceName);
                                     if (fileExists == 0)
                                     {
                                         PelnetiaException ex = new PelnetiaException(SDResources.RESTORE_FILE_EXIST);
@@ -189,7 +189,7 @@ namespace SnapDrive.Pelnetia.Core
                         else
                         {
                             isSanRequest = true;
-                            if (!(resource is SDFilesystem) && resource.ResourceType != ResourceType.SDFilesystemResource)
+                            if (!(resource is SDFilesystem) && resource.ResourceType != ResourceType.SDFileSystem)
                             {
                                 PelnetiaLogger.LogError(string.Format("Resource object of {0} is not type of 'SDFilesystem'.", resource.ResourceName));
                             }
@@ -200,7 +200,7 @@ namespace SnapDrive.Pelnetia.Core
                             // The name is copied because ValidateMountpoint takes the mount point
                             // by ref and may rewrite it.
                             string mountPoint = new string(resource.ResourceName.ToArray());
-                            if (!HostUtilities.GeneralUtilities.ValidateMountpoint(Dns.GetHostName(), false, ref mountPoint, ref lunName, ref isLUN))
+                            if (!HostUtilities.GeneralUtilities.ValidateMountpoint(Dns.GetHostName(), false, ref mountPoint, out lunName, out isLUN))
                             {
                                 PelnetiaException ex = new PelnetiaException(string.Format(SDResources.INVALID_MOUNT_POINT, mountPoint));
                                 PelnetiaLogger.LogError(ex.ToString());
@@ -224,7 +224,7 @@ namespace SnapDrive.Pelnetia.Core
                                 string findResourceName = string.Empty;
                                 long maxRetry = ConfigManager.GetConfigSettingMaxRetryFileExist();
                                 int retryInt = ConfigManager.GetConfigSettingRetryInterval();
-                                int fileExists = resource.ResourceName.FileExists(retryInt, maxRetry, ref findResourceName);
+                                int fileExists = CommonUtilityExtensions.FileExists(resource.ResourceName, retryInt, maxRetry, out findResourceName);
                       
                                 if (fileExists == 0)
                                 {
@@ -1176,7 +1176,7 @@ namespace SnapDrive.Pelnetia.Core
                     }
 
                     if (!HostUtilities.GeneralUtilities.IsHostOwnsAvailableStorageGroup(clusterName, currentHost,
-                        ref AvailableStorageOwnerNode, ref AvailableStorageGroup))
+                        out AvailableStorageOwnerNode, out AvailableStorageGroup))
                     {
                         // This flag tells the resume step that the resource sits in the temporary
                         // group and must be moved back to AvailableStorageGroup.
@@ -1205,7 +1205,7 @@ namespace SnapDrive.Pelnetia.Core
                     Disk diskRD = null;
                     PelnetiaLogger.LogTrace(GETTING_NEW_VOLUME_NAME);
                     //Get Disk's drive number via Disk's serial number first.
-                    StorageManagementHelper.GetVolumeGuidAndDiskByDiskSerialNumber(clusterName, sdFileSystem.DiskSerialNumber, ref newVolumeName, ref diskRD);
+                    StorageManagementHelper.GetVolumeGuidAndDiskByDiskSerialNumber(clusterName, sdFileSystem.DiskSerialNumber, out newVolumeName, out diskRD);
                     if (!string.IsNullOrEmpty(newVolumeName))
                     {
                         PelnetiaLogger.LogTrace(string.Format(VOLUME_NAME_FORAMT_MSG_1, sdFileSystem.Volume));
@@ -1465,7 +1465,7 @@ namespace SnapDrive.Pelnetia.Core
                 if (sanRestoreResource.IsFileLevelRestore)
                 {
                     snapRestoreParam.FileLevelRestoreSpecified = true;
-                    snapRestoreParam.FileLevelRestore = FileLevelRestore.Yes;
+                    snapRestoreParam.FileLevelRestore = FileLevelRestore.yes;
                 }
                 snapRestoreList.Add(snapRestoreParam);
                 sDSnapshotRestoreRequest.SnapshotRestoreParams = snapRestoreList.ToArray();

@@ -594,7 +594,7 @@ namespace SnapDrive.Pelnetia.Core
                 // The missing parent directories are created by
                 // CloneDirectoryStorageSystemResourcesWithNoContent before either clone call,
                 // because cloning into a directory that does not exist would fail.
-                if (cifsShare.UNCPathType == SMCoreContracts.SMBPathType.SMBPathLocalShare)
+                if (cifsShare.UNCPathType == SMCoreContracts.SMBPathType.SMBShare)
                 {
                     taskData.DestinationExists = false;
                     string destinationPath = string.Empty;
@@ -708,7 +708,7 @@ namespace SnapDrive.Pelnetia.Core
                     PelnetiaLogger.LogTrace("Generating clone file response", null, null);
                     restoreResponse = RestoreBackupHelper.GenerateCloneResponse(taskData, cloneResponse);
                 }
-                else if (cifsShare.UNCPathType == SMCoreContracts.SMBPathType.SMBPathDirectory)
+                else if (cifsShare.UNCPathType == SMCoreContracts.SMBPathType.SMBDir)
                 {
                     // For "SDCIFSSHARE_DIR" type, it will restore the whole directory
 
@@ -1047,7 +1047,7 @@ namespace SnapDrive.Pelnetia.Core
                                         string destinationPath = primaryResource.ResourceName;
 
                                         CifsShareUtils.GetCloneFilePath(primaryGraph.GetStorageVolumes().First(),
-                                            resourcePath, snapMirrorSnapshotLocator.SnapshotName, ref destinationPath, ref sourcePath);
+                                            resourcePath, snapMirrorSnapshotLocator.SnapshotName, ref destinationPath, ref sourcePath, null);
                                     }
                                     else
                                     {
@@ -1187,11 +1187,11 @@ namespace SnapDrive.Pelnetia.Core
                 // Begin Sub-Task for SnapVault Secondary
                 if (bSMB == true)
                 {
-                    JobWrapper.CreateSDWSubTask(sdRequestBase, SmTaskCode.SNAPCONNECT, SmTaskCode.RESTORE_FILE, "Restore file on SMB share from SnapVault secondary");
+                    JobWrapper.CreateSDWSubTask(sdRequestBase, SmTaskCode.Restore, SmTaskCode.RestoreFromSecondarySMB, "Restore file on SMB share from SnapVault secondary");
                 }
                 else
                 {
-                    JobWrapper.CreateSDWSubTask(sdRequestBase, SmTaskCode.SNAPCONNECT, SmTaskCode.RESTORE_LUN, "Restore LUN from SnapVault secondary");
+                    JobWrapper.CreateSDWSubTask(sdRequestBase, SmTaskCode.Restore, SmTaskCode.RestoreFromSecondarySAN, "Restore LUN from SnapVault secondary");
                 }
 
                 if (snapVaultRestoreResourceDict != null && snapVaultRestoreResourceDict.Count() > 0)
@@ -1232,7 +1232,7 @@ namespace SnapDrive.Pelnetia.Core
             }
             finally
             {
-                JobWrapper.Conclude(response.Message, bSMB == true ? SmTaskCode.RESTORE_FILE : SmTaskCode.RESTORE_LUN);
+                JobWrapper.Conclude(response.Message, bSMB == true ? SmTaskCode.RestoreFromSecondarySMB : SmTaskCode.RestoreFromSecondarySAN);
                 PelnetiaLogger.LogEndFunction();
             }
         }
@@ -1255,7 +1255,7 @@ namespace SnapDrive.Pelnetia.Core
 
                 SmRequestBase sdRequestBase = ThreadLocalStorage.GetSmRequestBase();
 
-                JobWrapper.CreateSDWSubTask(sdRequestBase, SmTaskCode.SNAPCONNECT, SmTaskCode.RESTORE_LUN, "Restore LUN from SnapVault secondary");
+                JobWrapper.CreateSDWSubTask(sdRequestBase, SmTaskCode.Restore, SmTaskCode.RestoreFromSecondarySAN, "Restore LUN from SnapVault secondary");
 
                 RestoreResourceDict snapVaultRestoreResourceDict;
                 SnapMirrorRestoreSnapshotLocatorDic snapLocatorFileListDict;
@@ -1295,7 +1295,7 @@ namespace SnapDrive.Pelnetia.Core
             }
             finally
             {
-                JobWrapper.Conclude(response.Message, SmTaskCode.RESTORE_LUN);
+                JobWrapper.Conclude(response.Message, SmTaskCode.RestoreFromSecondarySAN);
                 PelnetiaLogger.LogEndFunction();
             }
         }
@@ -1371,7 +1371,7 @@ namespace SnapDrive.Pelnetia.Core
                 PelnetiaLogger.LogBeginFunction();
 
                 SmRequestBase sdRequestBase = ThreadLocalStorage.GetSmRequestBase();
-                JobWrapper.CreateSDWSubTask(sdRequestBase, SmTaskCode.SNAPCONNECT, SmTaskCode.SFSR, "Performing SFSR");
+                JobWrapper.CreateSDWSubTask(sdRequestBase, SmTaskCode.Restore, SmTaskCode.RestoreSFSR, "Performing SFSR");
 
                 ConcurrentBag<SMCoreContracts.SDMessage> listMessages = new ConcurrentBag<SMCoreContracts.SDMessage>();
 
@@ -1380,7 +1380,7 @@ namespace SnapDrive.Pelnetia.Core
                     // The request context comes from thread-local storage, so each parallel worker
                     // sets it before creating its own subtask.
                     ThreadLocalStorage.SetSmRequestBase(sdRequestBase);
-                    JobWrapper.CreateSDWSubTask(ThreadLocalStorage.GetSmRequestBase(), SmTaskCode.SNAPCONNECT, SmTaskCode.SFSR, "Restore LUN from Snapshot");
+                    JobWrapper.CreateSDWSubTask(ThreadLocalStorage.GetSmRequestBase(), SmTaskCode.Restore, SmTaskCode.RestoreSFSR, "Restore LUN from Snapshot");
                     
                     SDMessage message = new SDMessage();
                     message.SDError = (int)SDErrors.Success;
@@ -1440,7 +1440,7 @@ namespace SnapDrive.Pelnetia.Core
             }
             finally
             {
-                JobWrapper.Conclude(response.Message, SmTaskCode.SFSR);
+                JobWrapper.Conclude(response.Message, SmTaskCode.RestoreSFSR);
                 PelnetiaLogger.LogEndFunction();
             }
 

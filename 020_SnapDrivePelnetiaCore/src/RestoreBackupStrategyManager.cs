@@ -21,7 +21,7 @@ namespace SnapDrive.Pelnetia.Core
         /// </summary>
         public static IRestoreBackupStrategy GetRestoreBackupStrategy(ResourceType resourcetype)
         {
-            if (resourcetype == ResourceType.CIFS)
+            if (resourcetype == ResourceType.SDSMBShare)
             {
                 return cifsRestoreBackupStrategy;
             }

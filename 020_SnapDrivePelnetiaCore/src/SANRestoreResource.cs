@@ -223,7 +223,7 @@ namespace SnapDrive.Pelnetia.Core
                         string lunpath = PathUtils.ReplaceVolumeinLunPath(storageSystemLUN.LunPath, storageSystemLUN.Volume.Name, SnapLocator.StorageVolumeName);
                         error = LUNRestoreHelper.GetSnapShotType(SnapLocator.StorageSystemName, SnapLocator.StorageVolumeName, lunpath, SnapLocator.SnapshotName, out eSnapShotType, out LunORVolumeName, out RestoreAll);
                     }
-                    if (error != SDAPIErrors.OK)
+                    if (error != SDAPIErrors.SDAPI_SUCCESS)
                     {
                         PelnetiaLogger.LogTrace("GetSnapShotType() return error.");
                         throw new PelnetiaException(SDResources.FAILED_GET_SNAPSHOT_TYPE);

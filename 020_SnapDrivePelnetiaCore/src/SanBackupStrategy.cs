@@ -6,10 +6,8 @@ using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Pelnetia.Common.Logging;
 using SnapDrive.Pelnetia.Core;
 using SnapDrive.Pelnetia.Core.Host.FileSystemManagement;
-using SnapDrive.Pelnetia.Core.Host.SanDevice.WindowsVirtualDisk;
 using SnapDrive.Pelnetia.Core.Storage;
 using SnapDrive.Resources;
-using VirtualizationAPIs;
 
 namespace SnapDrive.Pelnetia.Core
 {

@@ -57,13 +57,13 @@ namespace SnapDrive.Pelnetia.Core
 
                     if (info.AccessPoint != null)
                     {
-                        if (info.AccessPoint.ResourceType == ResourceType.CifsShare)
+                        if (info.AccessPoint.ResourceType == ResourceType.SDSMBShare)
                         {
                             // The looked-up share replaces the caller's access point object, so
                             // later code sees the share's details.
                             info.AccessPoint = CifsShareUtils.GetCifsShare(info.AccessPoint.ResourceName, false);
                         }
-                        else if (info.AccessPoint.ResourceType == ResourceType.NfsDirectory)
+                        else if (info.AccessPoint.ResourceType == ResourceType.SDNASDir)
                         {
                             info.AccessPoint.ResourceName = PathUtils.AddSlashForMountPointPath(info.AccessPoint.ResourceName);
 
@@ -230,7 +230,7 @@ namespace SnapDrive.Pelnetia.Core
                             // ValidateMountPointOK fills info with the reason for a failure, and
                             // info becomes the exception message. outPath may be changed by the
                             // call but is not written back to the mapping.
-                            if(!GeneralUtilities.ValidateMountPointOK(machineName, true, ref outPath, ref info))
+                            if(!GeneralUtilities.ValidateMountPointOK(machineName, true, ref outPath, out info))
                             {
                                 var ex = new PelnetiaException(info);
                                 PelnetiaLogger.LogError(ex);

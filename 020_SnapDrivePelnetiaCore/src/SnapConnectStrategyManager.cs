@@ -15,7 +15,7 @@ namespace SnapDrive.Pelnetia.Core
             // A LUN access point selects the SAN strategy. A missing access point or any other
             // type falls through to file shares.
             if (request.SnapshotConnectParams.SnapshotToConnect[0].AccessPoint != null
-                && request.SnapshotConnectParams.SnapshotToConnect[0].AccessPoint.ResourceType == SMCoreContracts.ResourceType.SD_Lun)
+                && request.SnapshotConnectParams.SnapshotToConnect[0].AccessPoint.ResourceType == SMCoreContracts.ResourceType.SDStorageLunPath)
                 return new SANSnapConnectStrategy();
 
             return new SMBSnapConnectStrategy();
@@ -23,7 +23,7 @@ namespace SnapDrive.Pelnetia.Core
 
         public static ISnapConnectStrategy GetSnapConnectStrategy(SDSnapshotDisconnectRequest1 request)
         {
-            if (request.StorageResources[0].ResourceType == SMCoreContracts.ResourceType.SD_Lun)
+            if (request.StorageResources[0].ResourceType == SMCoreContracts.ResourceType.SDStorageLunPath)
                 return new SANSnapConnectStrategy();
 
             return new SMBSnapConnectStrategy();

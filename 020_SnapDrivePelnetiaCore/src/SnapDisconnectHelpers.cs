@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Security;
 using System.Security.Permissions;
-using SMCoreContracts.Core;
-using SMCoreContracts.Core.Fault;
 using SnapDrive.Resources;
 using SnapDrive.Pelnetia.Common.Logging;
 using SnapDrive.Pelnetia.Common.Infrastructure.Utils;
@@ -40,13 +38,13 @@ namespace SnapDrive.Pelnetia.Core
                 // dropped, so the rewritten list may end up empty.
                 foreach (var resource in request.StorageResources)
                 {
-                    if (resource.ResourceType == SMCoreContracts.ResourceType.CifsShare)
+                    if (resource.ResourceType == SMCoreContracts.ResourceType.SDSMBShare)
                     {
                         // A CIFS share is replaced by the resolved share object looked up by its
                         // name, not kept as submitted.
                         updatedResourcesList.Add(CifsShareUtils.GetCifsShare(resource.ResourceName));
                     }
-                    else if (resource.ResourceType == SMCoreContracts.ResourceType.VirtualDisk)
+                    else if (resource.ResourceType == SMCoreContracts.ResourceType.SDVirtualDisk)
                     {
                         updatedResourcesList.Add(resource);
                     }

@@ -170,7 +170,7 @@ namespace SnapDrive.Pelnetia.Core
                                 
                                 // The message is chosen from the type of the first requested
                                 // resource, not the type of the resource that failed.
-                                if (this.Request.StorageResources[0].ResourceType == ResourceType.SD_LUN)
+                                if (this.Request.StorageResources[0].ResourceType == ResourceType.SDStorageLunPath)
                                 {
                                     errormsg = SnapDrive.Resources.SDResources.DELETE_MOUNTPT_FAILED;
                                 }

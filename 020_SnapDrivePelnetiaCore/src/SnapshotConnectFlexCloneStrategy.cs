@@ -386,7 +386,7 @@ namespace SnapDrive.Pelnetia.Core
                 volumeStateRequest.StorageSystem = storageSystem;
                 volumeStateRequest.Name = cloneVolume;
                 // The volume is taken offline before the remove request is sent.
-                volumeStateRequest.VolumeState = VolumeState.SDVolumeStateOffline;
+                volumeStateRequest.VolumeState = VolumeState.offline;
                 var volumeStateResponse = StorageServiceProviderFactory.VolumeManagementServiceProvider.SetVolumeState(volumeStateRequest);
 
                 if (volumeStateResponse == null || volumeStateResponse.Result == null)

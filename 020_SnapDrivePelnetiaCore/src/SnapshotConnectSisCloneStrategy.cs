@@ -6,6 +6,7 @@ using SnapDrive.Pelnetia.Core.Discovery;
 using SnapDrive.Pelnetia.Core.Storage;
 using System.ServiceModel;
 using SnapDrive.Pelnetia.Common.Infrastructure;
+using Utils = SnapDrive.Pelnetia.Common.Infrastructure.Utils;
 using SnapDrive.Pelnetia.Common.Configuration;
 
 namespace SnapDrive.Pelnetia.Core

@@ -234,7 +234,7 @@ namespace SnapDrive.Pelnetia.Core
                             SetVolumeStateRequest request = new SetVolumeStateRequest();
                             request.StorageSystem = storageSystem;
                             request.Name = volumeResource.Key.Volume;
-                            request.VolumeState = VolumeState.SDVolumeOffline;
+                            request.VolumeState = VolumeState.offline;
 
                             // This local response shadows the field, so the shared result is
                             // written through this.response.
@@ -249,7 +249,7 @@ namespace SnapDrive.Pelnetia.Core
                                 return;
                             }
                             this.response.Message.Message += response.Result.Message;
-                            volumeResource.Key.VolumeState = VolumeState.SDVolumeOffline;
+                            volumeResource.Key.VolumeState = VolumeState.offline;
                         }
                     });
                 };
@@ -286,7 +286,7 @@ namespace SnapDrive.Pelnetia.Core
                         // Removal needs the offline state recorded by the previous step; the
                         // dismount check only confirms the flag was set.
                         if (volumeResource.Key.VolumeDismounted != null
-                                && volumeResource.Key.VolumeState == VolumeState.SDVolumeOffline)
+                                && volumeResource.Key.VolumeState == VolumeState.offline)
                         {
                             PelnetiaLogger.LogTrace(String.Format("Removing volume: {0}", volumeResource.Key.Volume));
                             SDGetRemoveVolumeRequest request = new SDGetRemoveVolumeRequest();
@@ -348,7 +348,7 @@ namespace SnapDrive.Pelnetia.Core
                             continue;
                         }
 
-                        if (result.Volume.VolumeState != null && result.Volume.VolumeState.Value == VolumeState.SDVolumeOffline)
+                        if (result.Volume.VolumeState != null && result.Volume.VolumeState.Value == VolumeState.offline)
                         {
                             PelnetiaLogger.LogEvent(System.Diagnostics.EventLogEntryType.Information,
                                                 2, 172, new string[] { result.Volume.Name, keyValue.Key.Name });

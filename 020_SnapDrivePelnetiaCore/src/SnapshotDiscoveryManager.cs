@@ -36,7 +36,7 @@ namespace SnapDrive.Pelnetia.Core
                     throw ex;
                 }
 
-                SDSnapshot snapshot = request.Snapshot;
+                SnapshotLocator snapshot = request.Snapshot;
 
                 if (snapshot != null && !string.IsNullOrEmpty(snapshot.StorageSystemName) && !string.IsNullOrEmpty(snapshot.StorageVolumeName))
                 {

@@ -685,12 +685,12 @@ namespace SnapDrive.Pelnetia.Core
         {
             switch (protocol)
             {
-                case ConnectProtocol.HTTPS:
+                case ConnectProtocol.Https:
                     {
                         return "HTTPS";
                     }
 
-                case ConnectProtocol.HTTP:
+                case ConnectProtocol.Http:
                     {
                         return "HTTP";
                     }

@@ -1014,7 +1014,7 @@ namespace SnapDrive.Pelnetia.Core
                             // As in the set path, the request must be in thread-local storage
                             // before each notification.
                             ThreadLocalStorage.SetSmRequestBase(request);
-                            providerStorageConnection.NotifySettingChanged(_setting, ConfigSettingChange.Delete);
+                            providerStorageConnection.NotifySettingChanged(_setting, ConfigSettingChange.Remove);
 
                             SDMessage _result = new SDMessage();
                             _result.SDError = (int)SDErrorCode.SDCONFIG_SUCCESSFUL;

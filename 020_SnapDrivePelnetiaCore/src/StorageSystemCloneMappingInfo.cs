@@ -10,7 +10,7 @@ namespace SnapDrive.Pelnetia.Core
     /// <summary>
     /// Class for storage systems clone mapping info.
     /// </summary>
-    public class StorageSystemCloneMappingInfo
+    public partial class StorageSystemCloneMappingInfo
     {
         /// <summary>
         /// gets or sets the StorageSystemCloneMap
@@ -284,7 +284,7 @@ namespace SnapDrive.Pelnetia.Core
     /// <summary>
     /// Class to hold the resource clone information
     /// </summary>
-    public class ResourceCloneInfo
+    public partial class ResourceCloneInfo
     {
         /// <summary>
         /// gets or sets the original resource

@@ -68,6 +68,8 @@ namespace SnapDrive.Pelnetia.Core
             eMSSQL_2014,
             eAzure_VM,
             ProvisionShare,
+            IsLicensed,
+            IsDemo,
 
         }
 

@@ -187,11 +187,11 @@ namespace SnapDrive.Pelnetia.Core
                     if (!HostInitiatorManagementHelper.ValidateISCSIName(initiator))
                     {
                         initiator = initiator.Replace(":", "");
-                        connectionType = EnumAdapterType.FC_ADAPTER;
+                        connectionType = EnumAdapterType.eFCP;
                     }
                     else
                     {
-                        connectionType = EnumAdapterType.ISCSI_ADAPTER;
+                        connectionType = EnumAdapterType.eISCSI;
                     }
                 }
 
@@ -203,7 +203,7 @@ namespace SnapDrive.Pelnetia.Core
                     foreach (string grpInitiator in group.Initiators)
                     {
                         V_HBA_STATUS status = SdHostInfo.EsxHost.FindAndRescanHBA(connectionType, grpInitiator);
-                        if (status != V_HBA_STATUS.VIRTUALIZATION_SUCCESS)
+                        if (status != V_HBA_STATUS.V_HBA_STATUS_OK)
                         {
                             PelnetiaLogger.LogTrace(string.Format("FindAndRescanHBA failed: {0}", status));
                         }
@@ -211,14 +211,14 @@ namespace SnapDrive.Pelnetia.Core
                 }
 
                 uint dataStoreVmId = 0;
-                VIR_API_STATUS status2 = VIR_API_STATUS.VIR_API_SUCCESS;
+                VIR_API_STATUS status2 = VIR_API_STATUS.eSuccess;
                 // The LUN size is divided by 1024 before it is passed. For example, 2048 becomes
                 // 2. The out VM id is not used afterwards.
                 status2 = SdHostInfo.EsxHost.MapVirtualDisk(lun.SerialNumber, (uint)lunId, param.Datastore, lunSystem, param.LunInfo[0].LunSize / (1024), false, string.Empty, param.SharedDisk, connectionType, initiator, out dataStoreVmId);
 
                 // Only this failure and the checks above set an error. On success the response is
                 // left unchanged.
-                if (status2 != VIR_API_STATUS.VIR_API_SUCCESS)
+                if (status2 != VIR_API_STATUS.eSuccess)
                 {
                     response.Message.Message = "Error: Failed to map virtual disk on Esx host";
                     response.Message.SDError = 102;

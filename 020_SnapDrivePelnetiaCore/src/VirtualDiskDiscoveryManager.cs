@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management;
 using SMCoreContracts;
-using SMCoreContracts.Discovery;
 using SMCoreContracts.Virtualization;
 using SnapDrive.HostUtilities.DiskDiscovery;
 using SnapDrive.Pelnetia.Common.Infrastructure;

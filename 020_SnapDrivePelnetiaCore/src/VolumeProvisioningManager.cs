@@ -280,7 +280,7 @@ namespace SnapDrive.Pelnetia.Core
                 var setStateReq = new SetVolumeStateRequest();
                 setStateReq.StorageSystem = request.StorageSystem;
                 setStateReq.Name = request.Name;
-                setStateReq.VolumeState = VolumeState.Offline;
+                setStateReq.VolumeState = VolumeState.offline;
 
                 var setStateResp =
                     StorageServiceProviderFactory.VolumeManagementServiceProvider.SetVolumeState(

@@ -180,8 +180,8 @@ namespace SnapDrive.Pelnetia.Core
                     pair.storageSystem = storageSystemGraph.Key;
                     // Only CIFS shares and file systems can be mapped to a volume. Other resource
                     // types are logged and skipped.
-                    if (pathGraphDictionary.Value.HostResource.ResourceType != ResourceType.CIFSShare &&
-                        pathGraphDictionary.Value.HostResource.ResourceType != ResourceType.FileSystem)
+                    if (pathGraphDictionary.Value.HostResource.ResourceType != ResourceType.SDSMBShare &&
+                        pathGraphDictionary.Value.HostResource.ResourceType != ResourceType.SDFileSystem)
                     {
                         PelnetiaLogger.LogWarning(string.Format("share is not a CIFsShare or FileSystem, skipping {0}", pathGraphDictionary.Value.HostResource.ResourceName));
                         continue;

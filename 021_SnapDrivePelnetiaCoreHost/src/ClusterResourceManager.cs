@@ -78,7 +78,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                         throw clusterResourceException;
                     }
 
-                    if (clusterResource.state == SdClusterResourceState.Online)
+                    if (clusterResource.state == SdClusterResourceState.ClusterResourceOnline)
                     {
                         bOnline = true;
                         PelnetiaLogger.LogTrace("Disk is online");

@@ -466,7 +466,7 @@ namespace SnapDrive.Pelnetia.Core.Host
 				sdFileSystem.RdmFileName = fileSystem.Disk.RdmFileName;
 				sdFileSystem.IsRawDeviceMapping = fileSystem.Disk.IsRawDeviceMapping;
 
-				sdFileSystem.ResourceType = ResourceType.Lun;
+				sdFileSystem.ResourceType = ResourceType.SDStorageLunPath;
 				// The reparse point is copied back after slash normalization so that it stays
 				// identical to ResourceName on CSV disks.
 				sdFileSystem.ResourceName = PathUtils.AddSlashForMountPointPath(sdFileSystem.ResourceName);

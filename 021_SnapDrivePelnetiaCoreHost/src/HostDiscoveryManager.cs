@@ -14,6 +14,7 @@ using SnapDrive.Pelnetia.Common.PowerShell;
 using SnapDrive.Pelnetia.Core.Storage;
 using SnapDrive.HostUtilities.Scsi;
 using SnapDrive.Pelnetia.Common.Infrastructure.WindowsStorageManagement;
+using WindowsStorageManagement = SnapDrive.Pelnetia.Common.Infrastructure.WindowsStorageManagement;
 using SnapDrive.Proxy;
 using SnapDrive.Resources;
 using VirtualizationAPI;
@@ -158,7 +159,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                             if (!String.IsNullOrEmpty(fileSystem.Disk.Manufacturer) && fileSystem.Disk.Manufacturer.CaseInsensitiveContains("vmware"))
                             {
                                 fileSystem.VirtualDisk = new SdVirtualDisk();
-                                fileSystem.VirtualDisk.ResourceType = ResourceType.DISK;
+                                fileSystem.VirtualDisk.ResourceType = ResourceType.Disk;
                                 fileSystem.VirtualDisk.DiskId = fileSystem.Disk.SerialNumber;
                                 fileSystem.VirtualDisk.ResourceName = fileSystem.Disk.SerialNumber;
                             }
@@ -255,7 +256,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                 HostInfo hostInfo = GetHostInfo();
                 // Raw device mapping data is looked up only when the host reports a physical
                 // machine with a VMware hypervisor.
-                if ((hostInfo.HostType == HostType.PHYSICAL_MACHINE) && (hostInfo.HypervisorType == HyperVisorType.VMWARE))
+                if ((hostInfo.HostType == HostType.physical) && (hostInfo.HypervisorType == HyperVisorType.esx))
                     UpdateVmWareAttributes(host, disks);
 
 
@@ -960,7 +961,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                 // the earlier one.
                 foreach (Disk disk in disks)
                 {
-                    if (disk.PartitionStyle.Value == (int)PartitionStyle.GUID)
+                    if (disk.PartitionStyle.Value == (int)PartitionStyle.GPT)
                     {
                         if (!diskDictionary.Keys.Contains(disk.Guid, StringComparer.OrdinalIgnoreCase))
                             diskDictionary.Add(disk.Guid, disk);
@@ -1059,7 +1060,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                         if (SdHostInfo.EsxHost != null)
                         {
                             VIR_API_STATUS status = SdHostInfo.EsxHost.GetVmfsDataStoreName(diskSerialNumber, out dataStoreName, out rdmFileName);
-                            if (status == VIR_API_STATUS.VIR_API_SUCCESS)
+                            if (status == VIR_API_STATUS.eSuccess)
                             {
                                 disk.DataStoreName = dataStoreName;
                                 disk.RdmFileName = rdmFileName;

@@ -2,9 +2,7 @@ using System;
 using System.Management;
 using SnapDrive.Pelnetia.Common.Infrastructure.WindowsStorageManagement;
 using SnapDrive.Pelnetia.Common.Logging;
-using SnapDrive.SDTypes;
 using SnapDrive.Pelnetia.Common.Infrastructure;
-using SnapDrive.Pelnetia.Common.Infrastructure.ErrorHandler;
 using SnapDrive.HostUtilities;
 
 using System.Management.Automation;

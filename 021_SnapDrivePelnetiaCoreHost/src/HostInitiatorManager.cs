@@ -5,10 +5,8 @@ using System.Management;
 using System.Management.Automation;
 using SMCoreContracts;
 using SnapDrive.Pelnetia.Common.Infrastructure;
-using SnapDrive.Pelnetia.Common.Infrastructure.ErrorHandler;
 using SnapDrive.Pelnetia.Common.Infrastructure.WindowsStorageManagement;
 using SnapDrive.Pelnetia.Common.Logging;
-using SnapDrive.SDTypes;
 
 namespace SnapDrive.Pelnetia.Core.Host
 {
@@ -74,7 +72,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                 FCPManagement fCPManagement = new FCPManagement();
 
                 SDGetFCPInitiatorRequest request = new SDGetFCPInitiatorRequest(host);
-                List<FCPManagement.FCFibrePortHBAAttribute> fcFinitiators = fCPManagement.SDGetFCPInitiator(request);
+                List<SMCoreContracts.FCPManagement.FCFibrePortHBAAttribute> fcFinitiators = fCPManagement.SDGetFCPInitiator(request);
                 if ((fcFinitiators == null) || fcFinitiators.Count() < 1)
                 {
                     var msg = String.Format("No FCP initiators found in host {0}", host);
@@ -117,7 +115,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                 iSCSIManagement iSCSIManagement = new iSCSIManagement();
 
                 SDGetiSCSIInitiatorRequest request = new SDGetiSCSIInitiatorRequest(host);
-                List<iSCSIManagement.iSCSIInitiatorSession> iscsiInitiators = iSCSIManagement.SDGetiSCSIInitiator(request);
+                List<SMCoreContracts.iSCSIManagement.iSCSIInitiatorSession> iscsiInitiators = iSCSIManagement.SDGetiSCSIInitiator(request);
 
                 if ((iscsiInitiators != null) && iscsiInitiators.Count() > 0)
                 {

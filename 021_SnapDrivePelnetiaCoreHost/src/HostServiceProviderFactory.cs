@@ -2,7 +2,6 @@ using System.Management;
 using System.Management.Automation.Runspaces;
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Pelnetia.Common.Logging;
-using SnapDrive.SDTypes;
 using SMCoreContracts;
 
 namespace SnapDrive.Pelnetia.Core.Host

@@ -14,7 +14,6 @@ namespace SnapDrive.Pelnetia.Core.Host
     using SnapDrive.Pelnetia.Common.Infrastructure;
     using SnapDrive.Pelnetia.Common.Infrastructure.Utils;
     using SnapDrive.Pelnetia.Common.Logging;
-    using SnapDrive.Pelnetia.Common.PowerShell.Utils;
     using SnapDrive.Resources;
 
     /// <summary>

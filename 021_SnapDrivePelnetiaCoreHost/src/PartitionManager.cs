@@ -8,6 +8,7 @@ using SMCoreContracts;
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Pelnetia.Common.Infrastructure.Utils;
 using SnapDrive.Pelnetia.Common.Infrastructure.WindowsStorageManagement;
+using WindowsStorageManagement = SnapDrive.Pelnetia.Common.Infrastructure.WindowsStorageManagement;
 using System.Management.Automation;
 using SnapDrive.Pelnetia.Common.PowerShell;
 using SnapDrive.Pelnetia.Common.Logging;

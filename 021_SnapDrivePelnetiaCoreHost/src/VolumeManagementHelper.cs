@@ -5,7 +5,6 @@ namespace SnapDrive.Pelnetia.Core.Host
 
     using SnapDrive.Pelnetia.Common.Infrastructure;
     using SnapDrive.Pelnetia.Common.Logging;
-    using Constants = SnapDrive.Resources.Constants;
     using SMCoreContracts;
 
     /// <summary>

@@ -8,6 +8,7 @@ namespace SnapDrive.Pelnetia.Core.Host
     using SMCoreContracts;
     using Management = System.Management.Automation;
     using SnapDrive.Pelnetia.Common.Infrastructure.WindowsStorageManagement;
+    using WindowsStorageManagement = SnapDrive.Pelnetia.Common.Infrastructure.WindowsStorageManagement;
 
     /// <summary>
     /// Formats volumes on a host through the Windows storage management WMI namespace.

@@ -7,7 +7,6 @@ namespace SnapDrive.Pelnetia.Core.Host
     using SnapDrive.HostUtilities;
     using SnapDrive.Pelnetia.Common.Infrastructure;
     using SnapDrive.Pelnetia.Common.Logging;
-    using SnapDrive.Pelnetia.Common.PowerShell.Utils;
     using SnapDrive.Resources;
 
     public partial class WinApiDiskManagementStrategy : IDiskManagementStrategy

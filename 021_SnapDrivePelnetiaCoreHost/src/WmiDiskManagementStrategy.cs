@@ -7,7 +7,6 @@ namespace SnapDrive.Pelnetia.Core.Host
     using SMCoreContracts;
     using SnapDrive.Pelnetia.Common.Infrastructure;
     using SnapDrive.Pelnetia.Common.Logging;
-    using SnapDrive.Pelnetia.Common.PowerShell.Utils;
     using SnapDrive.Resources;
 
     /// <summary>

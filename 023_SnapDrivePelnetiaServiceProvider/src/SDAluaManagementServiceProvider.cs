@@ -134,14 +134,14 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                     // Disable ALUA state monitor
                     PelnetiaLogger.LogTrace("Disable ALUA state monitor");
 
-                    TimerHelper.Stop(TimerHelperTypes.ALUADiskManagementWatcherTimer);
+                    TimerHelper.Stop(TimerHelperTypes.Alua);
                 }
                 else
                 {
                     // Start returns true when the timer is newly started and false when an
                     // existing timer only had its interval changed; both paths are treated as
                     // success.
-                    if (TimerHelper.Start(TimerHelperTypes.ALUADiskManagementWatcherTimer,
+                    if (TimerHelper.Start(TimerHelperTypes.Alua,
                        AluaTimerCallback, TimeSpan.FromMinutes(request.TimerInterval)))
                     {
                         PelnetiaLogger.LogTrace(string.Format("Start ALUA state monitor with time interval {0} minute(s)", request.TimerInterval));

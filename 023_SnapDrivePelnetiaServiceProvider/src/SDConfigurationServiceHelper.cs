@@ -79,7 +79,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                     // USER_SETTINGS_NOT_SUPPORTED from a node is treated like success here and
                     // gets no node-specific message; the combined status for it is decided when
                     // responses are merged.
-                    if (response.Result.SDError != (int)SMCoreContracts.SDAPIErrors.SUCCESS && response.Result.SDError != (int)SMCoreContracts.SDAPIErrors.USER_SETTINGS_NOT_SUPPORTED)
+                    if (response.Result.SDError != (int)SMCoreContracts.SDAPIErrors.SDAPI_SUCCESS && response.Result.SDError != (int)SMCoreContracts.SDAPIErrors.USER_SETTINGS_NOT_SUPPORTED)
                     {
                         string messsage = SDResources.SDCONFIG_CLUSTERNODE_521;
                         string msg = string.Format(messsage, taskinput.hostname);
@@ -156,7 +156,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                     // USER_SETTINGS_NOT_SUPPORTED from a node is treated like success here and
                     // gets no node-specific message; the combined status for it is decided when
                     // responses are merged.
-                    if (response.Result.SDError != (int)SMCoreContracts.SDAPIErrors.SUCCESS && response.Result.SDError != (int)SMCoreContracts.SDAPIErrors.USER_SETTINGS_NOT_SUPPORTED)
+                    if (response.Result.SDError != (int)SMCoreContracts.SDAPIErrors.SDAPI_SUCCESS && response.Result.SDError != (int)SMCoreContracts.SDAPIErrors.USER_SETTINGS_NOT_SUPPORTED)
                     {
                         string messsage = SDResources.SDCONFIG_CLUSTERNODE_522;
                         string msg = string.Format(messsage, taskinput.hostname);
@@ -199,7 +199,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 // Only tasks whose response and Result are both non-null and not SUCCESS count as
                 // errors, so tasks that returned null (the node helpers return null after a caught
                 // exception) leave the caller's message untouched.
-                int errorCount = task.Where(p => p.Result != null && p.Result.Result != null && p.Result.Result.SDError != (int)SDAPIErrors.SUCCESS).Count();
+                int errorCount = task.Where(p => p.Result != null && p.Result.Result != null && p.Result.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS).Count();
                 // With no failing node the caller's message and status are left exactly as they
                 // were.
                 if (errorCount <= 0)
@@ -211,16 +211,16 @@ namespace SnapDrive.Pelnetia.ServiceProviders
 
                 // The caller's own message is kept at the top only when it already reports an
                 // error, so a prior success text is not mixed into the failure list.
-                if (!string.IsNullOrEmpty(message.Message) && message.SDError != (int)SDAPIErrors.SUCCESS)
+                if (!string.IsNullOrEmpty(message.Message) && message.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                     strBuilder.AppendLine(message.Message);
 
                 // Show failure initially
-                message.SDError = (int)SDAPIErrors.FAILURE;
+                message.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
 
                 // collect error messages... 
                 foreach (Task<SMCoreContracts.SDSetStorageConnectionResponse> item in task)
                 {
-                    if (item != null && item.Result != null && item.Result.result != null && item.Result.Result.SDError != (int)SDAPIErrors.SUCCESS)
+                    if (item != null && item.Result != null && item.Result.result != null && item.Result.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                     {
                         if (!string.IsNullOrEmpty(item.Result.Result.Message))
                         {
@@ -250,7 +250,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
 
                 StringBuilder strBuilder = new StringBuilder();
 
-                int errorCount = task.Where(p => p.Result != null && p.Result.Result != null && p.Result.Result.SDError != (int)SDAPIErrors.SUCCESS).Count();
+                int errorCount = task.Where(p => p.Result != null && p.Result.Result != null && p.Result.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS).Count();
                 // With no failing node the caller's message and status are left exactly as they
                 // were.
                 if (errorCount <= 0)
@@ -262,16 +262,16 @@ namespace SnapDrive.Pelnetia.ServiceProviders
 
                 // The caller's own message is kept at the top only when it already reports an
                 // error, so a prior success text is not mixed into the failure list.
-                if (!string.IsNullOrEmpty(message.Message) && message.SDError != (int)SDAPIErrors.SUCCESS)
+                if (!string.IsNullOrEmpty(message.Message) && message.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                     strBuilder.AppendLine(message.Message);
 
                 // Show failure initially
-                message.SDError = (int)SDAPIErrors.REMOVE_STORAGE_FAILED;
+                message.SDError = (int)SDAPIErrors.SDAPI_LEGACY_REMOVE_STORAGE_CONNECTION_FAILED;
 
                 // collect error messages... 
                 foreach (Task<SMCoreContracts.SDRemoveStorageConnectionResponse> item in task)
                 {
-                    if (item != null && item.Result != null && item.Result.result != null && item.Result.Result.SDError != (int)SDAPIErrors.SUCCESS)
+                    if (item != null && item.Result != null && item.Result.result != null && item.Result.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                     {
                         if (!string.IsNullOrEmpty(item.Result.Result.Message))
                         {
@@ -304,7 +304,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 // an empty or null input yields a successful response with no settings.
                 response = new SMCoreContracts.SDSetStorageConnectionResponse();
                 response.Result = new SMCoreContracts.SDMessage();
-                response.Result.SDError = (int)SDAPIErrors.SUCCESS;
+                response.Result.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
                 response.Result.Message = string.Empty;
 
 
@@ -325,7 +325,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 {
                     if (resp != null && resp.Result != null)
                     {
-                        if (resp.Result.SDError != (int)SDAPIErrors.SUCCESS)
+                        if (resp.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                         {
                             if (!string.IsNullOrEmpty(resp.Result.Message))
                             {
@@ -359,7 +359,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 // SUCCESS - succeeded completely
                 // USER_SETTINGS_NOT_SUPPORTED (105) -- partial failure
                 // FAILURE - fully fail... status
-                int successTaskCount = responses.Where(item => (item != null && item.Result != null && item.Result.SDError == (int)SDAPIErrors.SUCCESS)).Count();
+                int successTaskCount = responses.Where(item => (item != null && item.Result != null && item.Result.SDError == (int)SDAPIErrors.SDAPI_SUCCESS)).Count();
                 int partialSuccessCount = responses.Where(item => (item != null && item.Result != null && item.Result.SDError == (int)SDAPIErrors.USER_SETTINGS_NOT_SUPPORTED)).Count();
                 // Status rule: every response SUCCESS gives SUCCESS; any
                 // USER_SETTINGS_NOT_SUPPORTED, or a mix of successes with other codes, gives
@@ -368,7 +368,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 // USER_SETTINGS_NOT_SUPPORTED.
                 if (successTaskCount == responses.Count())
                 {
-                    response.Result.SDError = (int)SDAPIErrors.SUCCESS;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
                 }
                 else if(partialSuccessCount > 0 || (successTaskCount > 0 && successTaskCount < responses.Count()))
                 {
@@ -376,7 +376,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 }
                 else
                 {
-                    response.Result.SDError = (int)SDAPIErrors.FAILURE;;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;;
                 }
 
                 // conevert list to array for serialization
@@ -416,12 +416,12 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                         response.SDPlugin = obj;
 
                     response.Result = new SMCoreContracts.SDMessage();
-                    response.Result.SDError = (int)SDAPIErrors.SUCCESS;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
                 }
                 else
                 {
                     response.Result = new SMCoreContracts.SDMessage();
-                    response.Result.SDError = (int)SDAPIErrors.FAILURE;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
 
                     response.Result.Message = string.Format(SDResources.SDCONFIG_FILE_NOTFOUND, xmlPluginfileName);
                     PelnetiaLogger.LogError(response.Result.Message);

@@ -55,13 +55,13 @@ namespace SnapDrive.Pelnetia.ServiceProviders
 
                 // The job is marked before the work starts, so the job record exists even if
                 // provisioning throws.
-                JobWrapper.UpdateJobStatus(SmJobStatus.NONE, SmTaskCode.SDPROVISION_CONNECT_STORAGE_INTERNAL);
+                JobWrapper.UpdateJobStatus(SmJobStatus.None, SmTaskCode.ConnectStorage);
 
                 SDProvisionConnectStorageResponse response = DiskProvisioningManager.SDProvisionConnectStorage(request);
 
                 // Conclude is only reached on success; if the manager throws, the exception goes
                 // to the caller and only the finally block runs.
-                JobWrapper.Conclude(response.Message, SmTaskCode.SDPROVISION_CONNECT_STORAGE_INTERNAL);
+                JobWrapper.Conclude(response.Message, SmTaskCode.ConnectStorage);
 
                 // Done with the request/response handling.
                 return response;
@@ -89,11 +89,11 @@ namespace SnapDrive.Pelnetia.ServiceProviders
 
                 // Same sequence as connect: mark the job, do the work, conclude with the response
                 // message, then close the job log in finally.
-                JobWrapper.UpdateJobStatus(SmJobStatus.NONE, SmTaskCode.SDPROVISION_CREATE_STORAGE_INTERNAL);
+                JobWrapper.UpdateJobStatus(SmJobStatus.None, SmTaskCode.CreateStorage);
 
                 SDProvisionCreateStorageResponse response = DiskProvisioningManager.SDProvisionCreateStorage(request);
 
-                JobWrapper.Conclude(response.Message, SmTaskCode.SDPROVISION_CREATE_STORAGE_INTERNAL);
+                JobWrapper.Conclude(response.Message, SmTaskCode.CreateStorage);
 
                 // Done with the request/response handling.
                 return response;
@@ -118,11 +118,11 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 ThreadLocalStorage.SetSmRequestBase(request);
 
                 // Same job sequence as connect, under the delete task code.
-                JobWrapper.UpdateJobStatus(SmJobStatus.NONE, SmTaskCode.SDPROVISION_DELETE_STORAGE_INTERNAL);
+                JobWrapper.UpdateJobStatus(SmJobStatus.None, SmTaskCode.DeleteStorage);
 
                 SDProvisionDeleteStorageResponse response = DiskProvisioningManager.SDProvisionDeleteStorage(request);
 
-                JobWrapper.Conclude(response.Message, SmTaskCode.SDPROVISION_DELETE_STORAGE_INTERNAL);
+                JobWrapper.Conclude(response.Message, SmTaskCode.DeleteStorage);
 
                 // Done with the request/response handling.
                 return response;
@@ -147,11 +147,11 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 ThreadLocalStorage.SetSmRequestBase(request);
                 
                 // Same job sequence as connect, under the disconnect task code.
-                JobWrapper.UpdateJobStatus(SmJobStatus.NONE, SmTaskCode.SDPROVISION_DISCONNECT_STORAGE_INTERNAL);
+                JobWrapper.UpdateJobStatus(SmJobStatus.None, SmTaskCode.DisconnectStorage);
 
                 SDProvisionDisconnectStorageResponse response = DiskProvisioningManager.SDProvisionDisconnectStorage(request);
 
-                JobWrapper.Conclude(response.Message, SmTaskCode.SDPROVISION_DISCONNECT_STORAGE_INTERNAL);
+                JobWrapper.Conclude(response.Message, SmTaskCode.DisconnectStorage);
 
                 // Done with the request/response handling.
                 return response;
@@ -173,11 +173,11 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 PelnetiaLogger.LogBeginFunction();
                 ThreadLocalStorage.SetSmRequestBase(request);
                 
-                JobWrapper.UpdateJobStatus(SmJobStatus.NONE, SmTaskCode.SDPROVISION_EXPAND_STORAGE_INTERNAL);
+                JobWrapper.UpdateJobStatus(SmJobStatus.None, SmTaskCode.ExpandStorage);
 
                 SDProvisionExpandStorageResponse response = DiskProvisioningManager.SDProvisionExpandStorage(request);
 
-                JobWrapper.Conclude(response.Message, SmTaskCode.SDPROVISION_EXPAND_STORAGE_INTERNAL);
+                JobWrapper.Conclude(response.Message, SmTaskCode.ExpandStorage);
 
                 // Done with the request/response handling.
                 return response;
@@ -226,12 +226,12 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 ThreadLocalStorage.SetSmRequestBase(request);
 
                 // This query is recorded under the expand task code rather than its own.
-                JobWrapper.UpdateJobStatus(SmJobStatus.NONE, SmTaskCode.SDPROVISION_EXPAND_STORAGE_INTERNAL);
+                JobWrapper.UpdateJobStatus(SmJobStatus.None, SmTaskCode.ExpandStorage);
                 
                 SDProvisionGetResizeDiskLimitResponse response =
                     DiskProvisioningManager.SDProvisionGetResizeDiskLimit(request);
 
-                JobWrapper.Conclude(response.Message, SmTaskCode.SDPROVISION_EXPAND_STORAGE_INTERNAL);
+                JobWrapper.Conclude(response.Message, SmTaskCode.ExpandStorage);
 
                 // Done with the request/response handling.
                 return response;

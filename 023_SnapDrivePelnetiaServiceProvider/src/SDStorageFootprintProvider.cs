@@ -188,7 +188,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                         excludeStorageFootprint = request.ExcludeStorageFootprint.Value;
                     }
 
-                    taskInputData = new GetActiveStoragesInputData(volNames, ResourceType.CifsShare,
+                    taskInputData = new GetActiveStoragesInputData(volNames, ResourceType.SDSMBShare,
                         excludeStorageFootprint, request);
                     taskInputData.GetFlexCloneLevel = getFlexCloneLevel;
 
@@ -198,7 +198,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
 
                 if (request.ExcludeSAN  == null || request.ExcludeSAN == false)
                 {
-                    taskInputData = new GetActiveStoragesInputData(volNames, ResourceType.FileSystem,
+                    taskInputData = new GetActiveStoragesInputData(volNames, ResourceType.SDFileSystem,
                         excludeStorageFootprint, request);
                     taskInputData.GetFlexCloneLevel = getFlexCloneLevel;
                     // An empty host name falls back to the local machine.
@@ -600,12 +600,12 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                     getFlexCloneLevel = taskInputData.GetFlexCloneLevel.Value;
                 }
                 // Look for C-Mode filers first if any and get CIFS shares
-                if (taskInputData.ResourceType == ResourceType.CifsShare)
+                if (taskInputData.ResourceType == ResourceType.SDSMBShare)
                 {
                     // CIFS shares are only collected from CMode systems. With none, graphs stays
                     // null.
                     var cModeStorageSystemList = from storageSystemsId in storageSystemList
-                                                 where storageSystemsId.StorageSystemOSType == StorageSystemOSType.CMode
+                                                 where storageSystemsId.StorageSystemOSType == StorageSystemOSType.DataOntap
                                                  select storageSystemsId;
 
                     if (cModeStorageSystemList != null && cModeStorageSystemList.Count() > 0)
@@ -634,7 +634,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                         PelnetiaLogger.LogTrace("There is no C-mode filer registered or specified. Skip getting Cifs shares.");
                     }
                 }
-                else if (taskInputData.ResourceType == ResourceType.FileSystem)
+                else if (taskInputData.ResourceType == ResourceType.SDFileSystem)
                 {
                     PelnetiaLogger.LogTrace(string.Format("Getting LUNs on host {0} ...", taskInputData.HostName));
                     Dictionary<SDStorageResource, SDStorageObjectGraph> resources =

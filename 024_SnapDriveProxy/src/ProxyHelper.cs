@@ -57,7 +57,7 @@ namespace SnapDrive.Proxy
                 return true;
 
             // Any resource type other than File goes to the block endpoint, whatever its name.
-            if (resource.ResourceType != ResourceType.File)
+            if (resource.ResourceType != ResourceType.SDFile)
                 return false;
 
             return resource.ResourceName.IsSmbContext();

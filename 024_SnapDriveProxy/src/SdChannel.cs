@@ -96,7 +96,10 @@ namespace SnapDrive.Proxy
                 {
                     try
                     {
-                        if ((null == operation) || (null == operation.Behaviors))
+                        // An operation in XmlSerializer format keeps its serializer (Mono would let an
+                        // added data contract behavior replace it).
+                        if ((null == operation) || (null == operation.Behaviors)
+                            || operation.Behaviors.Contains(typeof(XmlSerializerOperationBehavior)))
                         {
                             continue;
                         }

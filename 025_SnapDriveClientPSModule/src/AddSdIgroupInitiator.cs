@@ -84,7 +84,7 @@ namespace SnapDrive.Client.PSModule
 
                 // A non-success result is reported as a non-terminating error, so later pipeline
                 // records are still processed; only exceptions stop the pipeline.
-                if (response.Result.SDError == (int)SMCoreContracts.SDAPIErrors.Success)
+                if (response.Result.SDError == (int)SMCoreContracts.SDAPIErrors.SDAPI_SUCCESS)
                 {
                     if (response.Igroup != null)
                     {

@@ -62,7 +62,7 @@ namespace SnapDrive.Client.PSModule
 
                 // A non-success result writes a non-terminating error and lets the pipeline
                 // continue; exceptions end it through the catch block.
-                if (response.Result.SDError == (int)SMCoreContracts.SDAPIErrors.Success)
+                if (response.Result.SDError == (int)SMCoreContracts.SDAPIErrors.SDAPI_SUCCESS)
                 {
                     if (response.PortSetInfo != null)
                     {

@@ -176,7 +176,7 @@ namespace SnapDrive.Client.PSModule
                 SMCoreContracts.SDAPIErrors errorCode = (SMCoreContracts.SDAPIErrors)(response.Message.SDError);
                 switch (errorCode)
                 {
-                    case SMCoreContracts.SDAPIErrors.Success:
+                    case SMCoreContracts.SDAPIErrors.SDAPI_SUCCESS:
                         {
                             WriteObject(response.iSCSISession);
                             break;

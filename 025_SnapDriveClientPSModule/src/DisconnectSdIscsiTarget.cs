@@ -133,7 +133,7 @@ namespace SnapDrive.Client.PSModule
 
             switch ((SDAPIErrors)response.Message.SDError)
             {
-                case SDAPIErrors.SD_SUCCESS:
+                case SDAPIErrors.SDAPI_SUCCESS:
                     break;
 
                 // A not-supported warning counts as success and writes nothing, the same as

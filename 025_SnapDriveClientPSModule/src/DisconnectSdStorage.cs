@@ -87,7 +87,7 @@ namespace SnapDrive.Client.PSModule
                 // Success needs a zero error code and at least one disconnected storage entry. A
                 // success code with an empty list is still reported as failure. A null response
                 // throws here and is caught below.
-                if (null != provisionResponse.Message && provisionResponse.Message.SDError == (int)SDAPIErrors.SD_SUCCESS && null != provisionResponse.DisconnectedStorage && provisionResponse.DisconnectedStorage.Count() > 0)
+                if (null != provisionResponse.Message && provisionResponse.Message.SDError == (int)SDAPIErrors.SDAPI_SUCCESS && null != provisionResponse.DisconnectedStorage && provisionResponse.DisconnectedStorage.Count() > 0)
                 {
                     foreach (ConnectedStorage storage in provisionResponse.DisconnectedStorage)
                     {

@@ -77,7 +77,7 @@ namespace SnapDrive.Client.PSModule
                         CloneResource resource = new CloneResource();
                         resource.Resource = new SDStorageResource();
                         resource.Resource.ResourceName = cp;
-                        resource.Resource.ResourceType = ResourceType.Snapshot;
+                        resource.Resource.ResourceType = ResourceType.SDStorageSnapshot;
                         request.CloneResource.Add(resource);
                     }
                 }

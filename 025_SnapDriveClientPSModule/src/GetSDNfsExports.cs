@@ -74,7 +74,7 @@ namespace SnapDrive.Client.PSModule
                 // A single exported directory resource is built for ExportPath, and every data
                 // path is attached to it.
                 SDNASDir dir = new SDNASDir();
-                dir.ResourceType = ResourceType.ExportedDir;
+                dir.ResourceType = ResourceType.SDNASDir;
                 dir.ResourceName = ExportPath;
                 List<SmDataPath> dPaths = new List<SmDataPath>();
                 // Each entry becomes its own SmDataPath. Entries are not split on commas here;

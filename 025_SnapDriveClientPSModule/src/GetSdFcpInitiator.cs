@@ -110,7 +110,7 @@ namespace SnapDrive.Client.PSModule
 
             switch ((SDAPIErrors)responseGetFcpInitiator.Message.SDError)
             {
-                case SDAPIErrors.SD_SUCCESS:
+                case SDAPIErrors.SDAPI_SUCCESS:
                 // A not-supported warning is treated like success, so any ports returned are still
                 // written.
                 case SDAPIErrors.SD_WARNING_API_NOT_SUPPORTED:

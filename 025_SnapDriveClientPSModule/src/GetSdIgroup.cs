@@ -107,7 +107,7 @@ namespace SnapDrive.Client.PSModule
                 }
                 // A null response or Result throws here and becomes a terminating error in the
                 // catch below.
-                if (response.Result.SDError == (int)SDAPIErrors.SD_SUCCESS)
+                if (response.Result.SDError == (int)SDAPIErrors.SDAPI_SUCCESS)
                 {
                     if (null != response.Igroups)
                     {

@@ -112,7 +112,7 @@ namespace SnapDrive.Client.PSModule
 
             switch ((SDAPIErrors)responseGetIscsiInitiator.Message.SDError)
             {
-                case SDAPIErrors.SD_SUCCESS:
+                case SDAPIErrors.SDAPI_SUCCESS:
                 // The not-supported warning falls through to the success path, and any sessions
                 // returned are still written.
                 case SDAPIErrors.SD_WARNING_API_NOT_SUPPORTED:

@@ -120,7 +120,7 @@ namespace SnapDrive.Client.PSModule
 					// Only S_OK and FILER_UP write targets; any other error code falls through and
 					// writes nothing, with no error raised.
 					switch (result) {
-					case SDAPIErrors.S_OK:
+					case SDAPIErrors.SDAPI_SUCCESS:
 					case SDAPIErrors.FILER_UP:
 							// Sorts the list in place before output, so targets come out in their
 							// default comparison order.

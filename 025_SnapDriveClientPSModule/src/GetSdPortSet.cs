@@ -72,7 +72,7 @@ namespace SnapDrive.Client.PSModule
 				}
 				// A null response or Result throws here and is turned into a terminating error by
 				// the catch below.
-				if (response.Result.SDError == (int)SDAPIErrors.S_OK)
+				if (response.Result.SDError == (int)SDAPIErrors.SDAPI_SUCCESS)
 				{
 					// A successful response with no port set list writes nothing and is still
 					// counted as success.

@@ -244,7 +244,7 @@ namespace SnapDrive.Client.PSModule
 
                 // A qtree sends both the resource and a locator that points at it; other resources
                 // send only the resource, or the system and volume when no resource exists.
-                if (cmdLetInput.Resource != null && cmdLetInput.Resource.ResourceType == SMCoreContracts.ResourceType.RT_QTREE)
+                if (cmdLetInput.Resource != null && cmdLetInput.Resource.ResourceType == SMCoreContracts.ResourceType.SDStorageDir)
                 {
                     request.StorageResource = cmdLetInput.Resource;
                     request.Snapshot = new SnapshotLocator();

@@ -256,7 +256,7 @@ namespace SnapDrive.Client.PSModule
             // NoSettingsConfigured counts as success and drops through to the empty-result check
             // below. Other errors are only verbose for get-all and default requests, and
             // terminating for named requests.
-            if ((SDAPIErrors.Success != error) && (SDAPIErrors.NoSettingsConfigured != error))
+            if ((SDAPIErrors.SDAPI_SUCCESS != error) && (SDAPIErrors.NoSettingsConfigured != error))
             {
                 if (request.GetAllSettings == true)
                 {
@@ -285,7 +285,7 @@ namespace SnapDrive.Client.PSModule
                 // A failed item is written as a non-terminating error and the loop goes on, so one
                 // bad controller does not hide the others.
                 error = (SDAPIErrors)result.Result.SDError;
-                if (SDAPIErrors.Success != error)
+                if (SDAPIErrors.SDAPI_SUCCESS != error)
                 {
                     strError = Resources.SDResources.GETSDSTO_FAILEDTORE_26;
                     strErrorfull = String.Format(

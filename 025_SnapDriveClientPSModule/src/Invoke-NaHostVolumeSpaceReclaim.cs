@@ -133,7 +133,7 @@ namespace SnapDrive.Client.PSModule
 
 				// A non-success code is a non-terminating error; on success the whole response
 				// object is written out.
-				if (response.Result.SDError != (int)SDAPIErrors.S_OK) 
+				if (response.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS) 
 				{
 					bOperationSuccess = false;
 					WriteError (new ErrorRecord (new Exception(response.Result.Message), response.Result.SDError.ToString (), ErrorCategory.InvalidResult, this));

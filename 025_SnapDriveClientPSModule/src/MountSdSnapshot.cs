@@ -228,7 +228,7 @@ namespace SnapDrive.Client.PSModule
                 // SMB shares get no mount mapping or auto-naming. The type of the first resource
                 // stands for all of them because of the uniform-type check. With no resources,
                 // First throws and the catch makes it terminating.
-                if (resources.First().ResourceType != ResourceType.SDSmbShareResource)
+                if (resources.First().ResourceType != ResourceType.SDSMBShare)
                 {
                     List<SDStorageResource> mountPath = null;
                     if (this.MountPath != null && this.MountPath.Count() > 0)
@@ -306,7 +306,7 @@ namespace SnapDrive.Client.PSModule
                             // A host volume returned as a bare drive letter such as "E" is shown
                             // as "E:"; longer names such as mount point paths are left as they
                             // are.
-                            if (resource.StorageResourceMapping.NewStorageResource.ResourceType == ResourceType.HostVolumeResource &&
+                            if (resource.StorageResourceMapping.NewStorageResource.ResourceType == ResourceType.SDHostVolume &&
                                 !String.IsNullOrEmpty(resource.StorageResourceMapping.NewStorageResource.ResourceName) &&
                                 resource.StorageResourceMapping.NewStorageResource.ResourceName.Length == 1)
                             {

@@ -111,7 +111,7 @@ namespace SnapDrive.Client.PSModule
 				}
 
 				// A null response or Result throws and becomes a terminating error in the catch.
-				if (response.Result.SDError == (int)SDAPIErrors.S_OK)
+				if (response.Result.SDError == (int)SDAPIErrors.SDAPI_SUCCESS)
 				{
 					// Success with no igroup returned writes nothing and still counts as success.
 					if (response.Igroup != null)

@@ -69,7 +69,7 @@ namespace SnapDrive.Client.PSModule
 				}
 
 				// A null response or Result throws here and is reported as a terminating error.
-				if (response.Result.SDError == (int)SDAPIErrors.S_OK)
+				if (response.Result.SDError == (int)SDAPIErrors.SDAPI_SUCCESS)
 				{
 					if (response.PortSetInfo != null)
 					{

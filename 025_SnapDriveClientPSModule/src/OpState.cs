@@ -10,6 +10,7 @@ namespace SnapDrive.Client.PSModule
         /// </summary>
         Successful = 0,
         Failed,
-        Partial
+        Partial,
+        NotCompleted
         }
     }

@@ -101,7 +101,7 @@ namespace SnapDrive.Client.PSModule
 				// terminates.
 				if (deleteFileSystemResponse.Message != null)
 				{
-					if (deleteFileSystemResponse.Message.SDError == (int)SDAPIErrors.S_OK)
+					if (deleteFileSystemResponse.Message.SDError == (int)SDAPIErrors.SDAPI_SUCCESS)
 					{
 						WriteVerbose("Filesystem removed successfully");
 						// The status message is written only here; this cmdlet has no finally

@@ -309,7 +309,7 @@ namespace SnapDrive.Client.PSModule
 
             // A success that needs a reboot still counts as success, and per-setting results are
             // then examined.
-            if (responseRemove.Result.SDError != SMCoreContracts.SDAPIErrors.Success && 
+            if (responseRemove.Result.SDError != SMCoreContracts.SDAPIErrors.SDAPI_SUCCESS && 
                 SDAPIErrors.SuccessRebootRequired != responseRemove.Result.SDError 
                 )
             {
@@ -327,7 +327,7 @@ namespace SnapDrive.Client.PSModule
                 // A failed setting produces a non-terminating error, so the remaining settings are
                 // still reported. Only successful ones are written, and they are emitted as
                 // objects only with PassThru.
-                if( settingResponse.Result.SDError != SDAPIErrors.Success )
+                if( settingResponse.Result.SDError != SDAPIErrors.SDAPI_SUCCESS )
                 {
                     bOperationSuccess = false;
                     strOperation = SDResources.REMOVESD_FAILEDTORE_59;

@@ -148,7 +148,7 @@ namespace SnapDrive.Client.PSModule
                 }
                 // Only the first resource's type is checked; when it is a snapshot resource, every
                 // path is parsed as a URI.
-                if (aResources.First<SDStorageResource>().ResourceType == ResourceType.SDRESOURCE_SNAPSHOT)
+                if (aResources.First<SDStorageResource>().ResourceType == ResourceType.SDStorageSnapshot)
                 {
                     foreach (object pathName in Path)
                     {

@@ -250,11 +250,11 @@ namespace SnapDrive.Client.PSModule
                     SM.SDStorageResource storageResource = PathUtils.GetStorageResourceFromPath(path, false);
                     if (storageResource != null)
                     {
-                        if (storageResource.ResourceType == SM.ResourceType.CIFSShare)
+                        if (storageResource.ResourceType == SM.ResourceType.SDSMBShare)
                         {
                             WriteVerbose(string.Format(SDResources.GETSDSTO_CIFSSHARE0_7, path));
                         }
-                        else if (storageResource.ResourceType == SM.ResourceType.LUN)
+                        else if (storageResource.ResourceType == SM.ResourceType.SDStorageLunPath)
                         {
                             WriteVerbose(string.Format(SDResources.GETSDSTO_LUN, path));
                         }
@@ -274,7 +274,7 @@ namespace SnapDrive.Client.PSModule
                     SM.SDStorageResource storageResource = resource as SM.SDStorageResource;
                     // Bare storage resources are accepted only when they are CIFS shares; any
                     // other type throws a regular exception rather than an ErrorRecord.
-                    if (storageResource.ResourceType != SM.ResourceType.CIFSShare)
+                    if (storageResource.ResourceType != SM.ResourceType.SDSMBShare)
                     {
                         throw new ArgumentException(string.Format(SDResources.GETSDSTO_UNEXPECTED_9, storageResource.ResourceType.ToString()));
                     }
@@ -283,7 +283,7 @@ namespace SnapDrive.Client.PSModule
                 else if (resource is SM.SDCIFSShare)
                 {
                     SM.SDCIFSShare share = resource as SM.SDCIFSShare;
-                    if (share.ResourceType != SM.ResourceType.CIFSShare)
+                    if (share.ResourceType != SM.ResourceType.SDSMBShare)
                     {
                         throw new ArgumentException(string.Format(SDResources.GETSDSTO_UNEXPECTED_9, share.ResourceType.ToString()));
                     }

@@ -119,7 +119,7 @@ namespace SnapDrive.Client.PSModule
             foreach (SDStorageResource r in storageResources)
             {
                 // both cifs and CSV resource 
-                if (r.ResourceType != ResourceType.SDCSV && r.ResourceType != ResourceType.SDS2DShare)
+                if (r.ResourceType != ResourceType.SDCSV && r.ResourceType != ResourceType.SDSMBShare)
                 {
                     ThrowTerminatingError(new ErrorRecord(new ArgumentNullException(
                                                       SDResources.GETSDSNA_RESOURCESS_1),

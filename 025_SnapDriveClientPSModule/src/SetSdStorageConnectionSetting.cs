@@ -27,7 +27,7 @@ namespace SnapDrive.Client.PSModule
     public class SetSdStorageConnectionSetting : SdCmdlet
     {
         // backing field for the store protocol choice
-        ConnectProtocol protocol = ConnectProtocol.HTTPS;
+        ConnectProtocol protocol = ConnectProtocol.Https;
         // backing field for the storage system name
         string storageControllerName = null;
         // backing field for the new storage system OS type
@@ -274,8 +274,8 @@ namespace SnapDrive.Client.PSModule
             // setting object.
             switch (Protocol)
             {
-                case ConnectProtocol.HTTPS:
-                case ConnectProtocol.HTTP:
+                case ConnectProtocol.Https:
+                case ConnectProtocol.Http:
                     setting.Protocol = this.Protocol;
                     break;
                 // Only HTTP and HTTPS get past this point. ThrowTerminatingError does not return,
@@ -297,7 +297,7 @@ namespace SnapDrive.Client.PSModule
             // validate the port and combination.. 
             switch (setting.Protocol)
             {
-                case ConnectProtocol.HTTPS: // https on 443
+                case ConnectProtocol.Https: // https on 443
                     {
                         // This checks the backing field, not the Port property. The property
                         // getter returns 0 when no port was given, so it cannot tell "not given"
@@ -309,7 +309,7 @@ namespace SnapDrive.Client.PSModule
                         }
                     }
                     break;
-                case ConnectProtocol.HTTP: // http on 80
+                case ConnectProtocol.Http: // http on 80
                     {
                         if (!this.port.HasValue)
                         {
@@ -385,8 +385,8 @@ namespace SnapDrive.Client.PSModule
                 // validate the credentials.. they had better be there for HTTP or HTTPS...
                 switch (setting.Protocol)
                 {
-                    case ConnectProtocol.HTTP:
-                    case ConnectProtocol.HTTPS:
+                    case ConnectProtocol.Http:
+                    case ConnectProtocol.Https:
                         // The cast to object forces a reference comparison against null, so any ==
                         // operator defined on PSCredential is not used. In the UseDefaultSetting
                         // set, the credential was filled in earlier by GetDefaultSettings.

@@ -193,7 +193,7 @@ namespace SnapDrive.Client.PSModule
             {
                 // Success with no per-setting results is unexpected and gets a warning; a failure
                 // with none is only logged.
-                if (overallResult.SDError == SDAPIErrors.SUCCESS)
+                if (overallResult.SDError == SDAPIErrors.SDAPI_SUCCESS)
                 {
                     cmd.WriteWarning(SDResources.STORAGEC_UNEXPECTED_119);
                 }else
@@ -237,7 +237,7 @@ namespace SnapDrive.Client.PSModule
                 cmd.WriteDebug(string.Format("      Setting Status:{0}", sOverallStatusDesc));
 
                 // count the falures
-                if (status != SDAPIErrors.SUCCESS)
+                if (status != SDAPIErrors.SDAPI_SUCCESS)
                 {
                     failed++;
                 }

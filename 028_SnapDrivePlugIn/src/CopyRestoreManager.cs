@@ -90,7 +90,7 @@ namespace SnapDrivePlugIn
                     else
                     {
                         diskCloneInfo.CloneFileSystem = new SDFilesystem();
-                        diskCloneInfo.CloneFileSystem.ResourceType = ResourceType.FileSystem;
+                        diskCloneInfo.CloneFileSystem.ResourceType = ResourceType.SDFileSystem;
                         diskCloneInfo.CloneFileSystem.ResourceName = availableDriveLetter;
                     }
                 }
@@ -319,7 +319,7 @@ namespace SnapDrivePlugIn
             {
                 PelnetiaLogger.LogBeginFunction();
                 var request = ThreadLocalStorage.GetSmRequestBase();
-                JobWrapper.CreateSDWSubTask(request, SmTaskCode.SdwCopyRestore, SmTaskCode.SdwCopyRestoreComplete, "Restoring files");
+                JobWrapper.CreateSDWSubTask(request, SmTaskCode.Restore, SmTaskCode.RestoreMountCopy, "Restoring files");
                 //Mount the cloned LUNs
                 SMResult mountResult = MountedClonedDisks();
                 if (mountResult == null || mountResult._errorCode != 0)
@@ -359,7 +359,7 @@ namespace SnapDrivePlugIn
             finally
             {
                 //Created so that job completes in specified time is still called.
-                JobWrapper.Conclude(smResult, SmTaskCode.SdwCopyRestoreComplete);
+                JobWrapper.Conclude(smResult, SmTaskCode.RestoreMountCopy);
                 PelnetiaLogger.LogEndFunction();
             }
         }

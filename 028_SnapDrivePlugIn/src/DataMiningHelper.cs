@@ -49,7 +49,7 @@ namespace SnapDrivePlugIn
                
                 if (isHVRolePresent)
                 {
-                    UsageManager.TrackFeature(UsageManager.Feature.HyperVEnable);
+                    UsageManager.TrackFeature(UsageManager.Feature.eVirtualization_HyperVParentOS);
                 }
                 SDGetActiveStoragesRequest request = new SDGetActiveStoragesRequest();
                 // Mirror info is needed for the SnapMirror and SnapVault checks below; licensing
@@ -77,12 +77,12 @@ namespace SnapDrivePlugIn
 
                 if (isSnapMirrorInUse)
                 {
-                    UsageManager.TrackFeature(UsageManager.Feature.IsSM);
+                    UsageManager.TrackFeature(UsageManager.Feature.eONTAPFeature_SnapMirror);
                 }
 
                 if (isSnapVaultInUse)
                 {
-                    UsageManager.TrackFeature(UsageManager.Feature.IsSMSV);
+                    UsageManager.TrackFeature(UsageManager.Feature.eONTAPFeature_SnapVault);
                 }             
 
                 // Licensed if validation of both licences succeeds; a validation failure or no

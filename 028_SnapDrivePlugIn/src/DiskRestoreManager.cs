@@ -57,7 +57,7 @@ namespace SnapDrivePlugIn
                     return result;
                 }
 
-                JobWrapper.CreateSDWSubTask(request, SmTaskCode.SmDismountLock, SmTaskCode.SmDismountLockEnd, "Lock and dismount windows volume");
+                JobWrapper.CreateSDWSubTask(request, SmTaskCode.PreRestore, SmTaskCode.PreRestoreLockDismountVolume, "Lock and dismount windows volume");
 
                 RestoreInfo restoreInfo = new RestoreInfo();
                 bool dismounted = false;
@@ -105,7 +105,7 @@ namespace SnapDrivePlugIn
             {
                 // This closes the sub-task on every path, including the early returns. Those early
                 // returns happen before the sub-task is created.
-                JobWrapper.Conclude(result, SmTaskCode.SmDismountLockEnd);
+                JobWrapper.Conclude(result, SmTaskCode.PreRestoreLockDismountVolume);
                 PelnetiaLogger.LogEndFunction();
             }
         }
@@ -130,7 +130,7 @@ namespace SnapDrivePlugIn
                     return result;
                 }
 
-                JobWrapper.CreateSDWSubTask(request, SmTaskCode.SmMountUnlock, SmTaskCode.SmMountUnlockEnd, "Unlock and mount windows volume");
+                JobWrapper.CreateSDWSubTask(request, SmTaskCode.PostRestore, SmTaskCode.PostRestoreUnlockMountVolume, "Unlock and mount windows volume");
 
                 bool mountSuccess = false;
                 foreach(var hostVolumeHandleInfo in restoreInfo.HandleList)
@@ -159,7 +159,7 @@ namespace SnapDrivePlugIn
             }
             finally
             {
-                JobWrapper.Conclude(result, SmTaskCode.SmMountUnlockEnd);
+                JobWrapper.Conclude(result, SmTaskCode.PostRestoreUnlockMountVolume);
                 PelnetiaLogger.LogEndFunction();
             }
         }

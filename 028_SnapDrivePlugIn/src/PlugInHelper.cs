@@ -99,7 +99,7 @@ namespace SnapDrivePlugIn
             {
                 sdFile = new SDStorageResource();
                 sdFile.ResourceName = file.Path;
-                sdFile.ResourceType = ResourceType.File;
+                sdFile.ResourceType = ResourceType.SDFile;
                 storeFiles.Add(sdFile);
             }
 

@@ -162,7 +162,7 @@ namespace SnapDrivePlugIn
 
                 PelnetiaLogger.LogTrace(string.Format("Initiator: {0}", foundInitiatorName));
 
-                EnumAdapterType HbaType = EnumAdapterType.ADAPTERTYPE_NONE;
+                EnumAdapterType HbaType = EnumAdapterType.eUnknown;
                 if (!string.IsNullOrEmpty(foundInitiatorName))
                 {
                     // A name that does not pass iSCSI validation is treated as a Fibre Channel
@@ -174,12 +174,12 @@ namespace SnapDrivePlugIn
                         // is changed this way; the rescan loop below passes the igroup's names
                         // unchanged.
                         foundInitiatorName = foundInitiatorName.Replace(":", string.Empty);
-                        HbaType = EnumAdapterType.ADAPTERTYPE_FC;
+                        HbaType = EnumAdapterType.eFCP;
                         PelnetiaLogger.LogTrace("FCP");
                     }
                     else
                     {
-                        HbaType = EnumAdapterType.ADAPTERTYPE_ISCSI;
+                        HbaType = EnumAdapterType.eISCSI;
                         PelnetiaLogger.LogTrace("ISCSI");
                     }
                 }
@@ -191,7 +191,7 @@ namespace SnapDrivePlugIn
                     {
 
                         V_HBA_STATUS detectHbaResult = SdHostInfo.EsxHost.FindAndRescanHBA(HbaType, actualInitiatorInIgroup);
-                        if (detectHbaResult != V_HBA_STATUS.Success)
+                        if (detectHbaResult != V_HBA_STATUS.V_HBA_STATUS_OK)
                         {
                             PelnetiaLogger.LogTrace(string.Format("FindAndRescanHBA failed: {0}", detectHbaResult));
                         }
@@ -204,7 +204,7 @@ namespace SnapDrivePlugIn
                 // becomes 10240. The LUN id is cast from int to uint; the target LUN id that comes
                 // back is not used after this call.
                 VIR_API_STATUS rc = SdHostInfo.EsxHost.MapVirtualDisk(clonedLun.SerialNumber, (uint)rawDeviceMappedLunId, datastoreName, putativeStorageSystem, clonedLun.Size.Value / 1024, false, string.Empty, false, HbaType, foundInitiatorName, out nRawDiskTargetLUNId);
-                if (rc != VIR_API_STATUS.SUCCESS)
+                if (rc != VIR_API_STATUS.eSuccess)
                 {
                     result._message = "Error: Failed to map virtual disk on Esx host";
                     result._errorCode = 102;
@@ -379,7 +379,7 @@ namespace SnapDrivePlugIn
                     return result;
                 }
 
-                IDiskProvisioningStrategy iDiskProvisioningStrategy = DiskProvisioningStrategyManger.GetStrategy(SMCoreContracts.Virtualization.SDVirtualResourceType.VirtualRawDiskMapping);
+                IDiskProvisioningStrategy iDiskProvisioningStrategy = DiskProvisioningStrategyManger.GetStrategy(SMCoreContracts.Virtualization.SDVirtualResourceType.SDVmwareRDM);
                 if (iDiskProvisioningStrategy != null)
                 {
                     List<string> esxNames = new List<string>();
@@ -509,7 +509,7 @@ namespace SnapDrivePlugIn
                 }
 
 
-                IDiskProvisioningStrategy iDiskProvisioningStrategy = DiskProvisioningStrategyManger.GetStrategy(SMCoreContracts.Virtualization.SDVirtualResourceType.VirtualRawDiskMapping);
+                IDiskProvisioningStrategy iDiskProvisioningStrategy = DiskProvisioningStrategyManger.GetStrategy(SMCoreContracts.Virtualization.SDVirtualResourceType.SDVmwareRDM);
                 if (iDiskProvisioningStrategy != null)
                 {
                     List<string> esxNames = new List<string>();

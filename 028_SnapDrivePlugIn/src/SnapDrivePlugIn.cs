@@ -69,12 +69,12 @@ namespace SnapDrivePlugIn
                 // the managers below can read the job identity from it. Moving this after
                 // UpdateJobStatus would report status without that context.
                 ThreadLocalStorage.SetSmRequestBase(request);
-                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.SmDiscoverResources);
+                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.DiscoverResources);
 
                 SmDiscoverResourcesResponse response = HostFileSystemDiscoveryManager.DiscoverResources(request);
                 // Conclude runs only when the manager returns. An exception skips it and reaches
                 // the WCF caller as a fault, while finally still closes the function log.
-                JobWrapper.Conclude(response, SmTaskCode.SmDiscoverResources);
+                JobWrapper.Conclude(response, SmTaskCode.DiscoverResources);
                 return response;
             }
             finally
@@ -94,14 +94,14 @@ namespace SnapDrivePlugIn
             {
                 PelnetiaLogger.LogBeginFunction();
                 ThreadLocalStorage.SetSmRequestBase(request);
-                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.PelnetiaConfigureService);
+                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.ConfigureService);
 
                 SmConfigureServiceResponse response = ServiceManager.ConfigureService(request);
                 // Virtualization-center settings are applied after the service configuration and
                 // can never change the response. Every failure inside ConfigureVCenter is logged
                 // and swallowed.
                 ConfigureVCenter(request);
-                JobWrapper.Conclude(response, SmTaskCode.PelnetiaConfigureService);
+                JobWrapper.Conclude(response, SmTaskCode.ConfigureService);
                 return response;
             }
             finally
@@ -247,14 +247,14 @@ namespace SnapDrivePlugIn
             {
                 PelnetiaLogger.LogBeginFunction();
                 ThreadLocalStorage.SetSmRequestBase(request);
-                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.SmPreRestore);
+                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.PreRestore);
                 
                 // The strategy is chosen anew on every phase from BackupInfo and RestoreContext.
                 // PreRestore, Restore and PostRestore therefore act on the same strategy only when
                 // the caller sends the same values in all three requests.
                 SmPreRestoreResponse response = RestoreStrategyManager.GetRestoreStrategy(request.BackupInfo, request.RestoreContext).PreRestore(request);
                
-                JobWrapper.Conclude(response, SmTaskCode.SmPreRestore);
+                JobWrapper.Conclude(response, SmTaskCode.PreRestore);
                 return response;
             }
             finally
@@ -269,11 +269,11 @@ namespace SnapDrivePlugIn
             {
                 PelnetiaLogger.LogBeginFunction();
                 ThreadLocalStorage.SetSmRequestBase(request);
-                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.SmRestore);
+                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.Restore);
 
                 SmRestoreResponse response = RestoreStrategyManager.GetRestoreStrategy(request.BackupInfo, request.RestoreContext).Restore(request);
 
-                JobWrapper.Conclude(response, SmTaskCode.SmRestore);
+                JobWrapper.Conclude(response, SmTaskCode.Restore);
                 return response;
             }
             finally
@@ -288,11 +288,11 @@ namespace SnapDrivePlugIn
             {
                 PelnetiaLogger.LogBeginFunction();
                 ThreadLocalStorage.SetSmRequestBase(request);
-                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.SmPostRestore);
+                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.PostRestore);
 
                 SmPostRestoreResponse response = RestoreStrategyManager.GetRestoreStrategy(request.BackupInfo, request.RestoreContext).PostRestore(request);
 
-                JobWrapper.Conclude(response, SmTaskCode.SmPostRestore);
+                JobWrapper.Conclude(response, SmTaskCode.PostRestore);
                 return response;
             }
             finally
@@ -310,12 +310,12 @@ namespace SnapDrivePlugIn
             {
                 PelnetiaLogger.LogBeginFunction();
                 ThreadLocalStorage.SetSmRequestBase(request);
-                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.SmClone);
+                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.Clone);
 
                 // CloneManager produces the response, and JobWrapper records the outcome from it
                 // before the response returns.
                 SmCreateCloneResponse response = CloneManager.Clone(request);
-                JobWrapper.Conclude(response, SmTaskCode.SmClone);
+                JobWrapper.Conclude(response, SmTaskCode.Clone);
                 return response;
 
             }
@@ -332,7 +332,7 @@ namespace SnapDrivePlugIn
             {
                 PelnetiaLogger.LogBeginFunction();
                 ThreadLocalStorage.SetSmRequestBase(request);
-                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.SmDeleteClone);
+                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.DeleteClone);
 
                 SmDeleteCloneResponse response = CloneManager.DeleteClone(request);
 
@@ -340,7 +340,7 @@ namespace SnapDrivePlugIn
                 // before Conclude sees it. Only an exception marks this operation as failed.
                 response.Result = new SMResult();
                 response.Result._errorCode = 0;
-                JobWrapper.Conclude(response, SmTaskCode.SmDeleteClone);
+                JobWrapper.Conclude(response, SmTaskCode.DeleteClone);
                 return response;
             }
             finally
@@ -357,12 +357,12 @@ namespace SnapDrivePlugIn
             {
                 PelnetiaLogger.LogBeginFunction();
                 ThreadLocalStorage.SetSmRequestBase(request);
-                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.SmPostDeleteClone);
+                JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.PostDeleteClone);
 
                 // This is the final clone-deletion step, so job logging ends in finally here as it
                 // does for Clone.
                 SmDeleteCloneResponse response = CloneManager.PostDeleteClone(request);
-                JobWrapper.Conclude(response, SmTaskCode.SmPostDeleteClone);
+                JobWrapper.Conclude(response, SmTaskCode.PostDeleteClone);
 
                 return response;
             }
@@ -418,7 +418,7 @@ namespace SnapDrivePlugIn
                             // One entry is added per session, so an initiator with several
                             // sessions appears once for each of them.
                             initInfo.Initiator = session.InitiatorName;
-                            initInfo.Protocol = IgroupProtocolEnum.PelnetiaIscsi;
+                            initInfo.Protocol = IgroupProtocolEnum.iscsi;
                             host.HostInitiators.Add(initInfo);
                         }
                     }
@@ -444,7 +444,7 @@ namespace SnapDrivePlugIn
                             // The port WWN identifies the FCP initiator, while iSCSI uses the
                             // initiator name.
                             initInfo.Initiator = fcpInitiator.FCHBAPortAttributes.PortWWN;
-                            initInfo.Protocol = IgroupProtocolEnum.PelnetiaFcp;
+                            initInfo.Protocol = IgroupProtocolEnum.fcp;
                             host.HostInitiators.Add(initInfo);
 
                             PelnetiaLogger.LogTrace(string.Format("FCP initiator: {0}", initInfo.Initiator));

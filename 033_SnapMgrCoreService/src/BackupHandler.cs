@@ -30,7 +30,7 @@ namespace SnapMgrCoreService
                 workflow.Execute(smRequest);
                 // The status left by the workflow decides which event is raised, so this check
                 // must run before the status is reset below.
-                if (request.Job.Status == SmJobStatus.Failed || request.Job.Status == SmJobStatus.Failed_With_Retry)
+                if (request.Job.Status == SmJobStatus.Failed || request.Job.Status == SmJobStatus.Retry)
                     EventHelper.RegisterBackupFailureEvent(smRequest);
                 else
                     EventHelper.RegisterBackupSuccessEvent(smRequest);

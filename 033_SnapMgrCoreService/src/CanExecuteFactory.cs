@@ -18,7 +18,7 @@ namespace SnapMgrCoreService
             ICanExecute instance = null;
             // Comparing a null nullable code with MSSQL gives false, so a missing code takes the
             // else branch.
-            if (code == SmPluginCode.MSSQL)
+            if (code == SmPluginCode.SMSQL)
             {
                 instance = new SqlCanExecute();
             }

@@ -42,7 +42,7 @@ namespace SnapMgrCoreService
         /// <returns></returns>
         public SmGetHostResponse GetHostInfo(SmGetHostRequest request)
         {
-            LogUtility.WriteLog(eLogLevel.DEBUG, "GetHostInfo called");
+            LogUtility.WriteLog(eLogLevel.Verbose, "GetHostInfo called");
             SmGetHostResponse response = new SmGetHostResponse();
             try
             {
@@ -56,7 +56,7 @@ namespace SnapMgrCoreService
                 {
                     SmGetHostInfoRequest sdRequest = new SmGetHostInfoRequest();
                     sdRequest.Host = Environment.MachineName;
-                    SmGetHostInfoResponse sdResponse = RestAdapter.InvokeUrl<SmGetHostInfoRequest, SmGetHostInfoResponse>(sdRequest, SmPluginCode.SnapDrive, "SnapDrivePlugIn", "GetHostInfo",
+                    SmGetHostInfoResponse sdResponse = RestAdapter.InvokeUrl<SmGetHostInfoRequest, SmGetHostInfoResponse>(sdRequest, SmPluginCode.SDW, "SnapDrivePlugIn", "GetHostInfo",
                                                                                  "http", "localhost", false, true);
                     if (sdResponse != null && sdResponse.Result.ErrorCode != 0)
                     {
@@ -102,7 +102,7 @@ namespace SnapMgrCoreService
             }
             finally
             {
-                LogUtility.WriteLog(eLogLevel.DEBUG, "GetHostInfo finished execution");
+                LogUtility.WriteLog(eLogLevel.Verbose, "GetHostInfo finished execution");
             }
         }
 
@@ -117,7 +117,7 @@ namespace SnapMgrCoreService
         /// <returns></returns>
         public SmDiscoverPluginResponse DiscoverPlugin(SmDiscoverPluginRequest request)
         {
-            LogUtility.WriteLog(eLogLevel.DEBUG, "DiscoverPlugin called");
+            LogUtility.WriteLog(eLogLevel.Verbose, "DiscoverPlugin called");
             SmDiscoverPluginResponse response = new SmDiscoverPluginResponse();
             if (request == null)
             {
@@ -131,23 +131,23 @@ namespace SnapMgrCoreService
                     request.Plugins = new System.Collections.Generic.List<SmPluginInfo>();
                 }
 
-                string portSnapDrive = PluginHelper.GetPort(SmPluginCode.SnapDrive);
+                string portSnapDrive = PluginHelper.GetPort(SmPluginCode.SDW);
                 if (!string.IsNullOrEmpty(portSnapDrive))
                 {
                     request.Plugins.Add(new SmPluginInfo
                     {
                         Port = Convert.ToUInt16(portSnapDrive),
-                        PluginCode = SmPluginCode.SnapDrive,
+                        PluginCode = SmPluginCode.SDW,
                     });
                 }
 
-                string portSqlPlugin = PluginHelper.GetPort(SmPluginCode.SqlPlugin);
+                string portSqlPlugin = PluginHelper.GetPort(SmPluginCode.SMSQL);
                 if (!string.IsNullOrEmpty(portSqlPlugin))
                 {
                     request.Plugins.Add(new SmPluginInfo
                     {
                         Port = Convert.ToUInt16(portSqlPlugin),
-                        PluginCode = SmPluginCode.SqlPlugin,
+                        PluginCode = SmPluginCode.SMSQL,
                     });
                 }
             }
@@ -162,18 +162,18 @@ namespace SnapMgrCoreService
                 {
                     switch (poPlugin.PluginCode)
                     {
-                        case SmPluginCode.SCSMCore:
+                        case SmPluginCode.SMCore:
                             url = string.Format("{0}://{1}:{2}/scbr/smcoreplugin/discoverPlugin", "https", request.Host.HostName, poPlugin.Port);
-                            poPluginInfo.PluginCode = SmPluginCode.SCSMCore;
+                            poPluginInfo.PluginCode = SmPluginCode.SMCore;
                             break;
-                        case SmPluginCode.SqlPlugin:
+                        case SmPluginCode.SMSQL:
                             if (poPlugin.Port == 0)
                             {
                                 poPlugin.Port = 809;
                             }
                             pluginName = "SqlManagementService";
                             url = string.Format("http://{0}:{1}/{2}/discoverplugin", request.HostEx.HostName, poPlugin.Port, pluginName);
-                            poPluginInfo.PluginCode = SmPluginCode.SqlPlugin;
+                            poPluginInfo.PluginCode = SmPluginCode.SMSQL;
                             serviceName = "SCSQLPluginService";
                             break;
                         case SmPluginCode.SdDataOntap:
@@ -186,14 +186,14 @@ namespace SnapMgrCoreService
                             url = string.Format("http://{0}:{1}/{2}/discoverplugin", request.Host.HostName, poPlugin.Port, pluginName);
                             poPluginInfo.PluginCode = SmPluginCode.SqlPluginDataOntap;
                             break;
-                        case SmPluginCode.SnapDrive:
+                        case SmPluginCode.SDW:
                             if (poPlugin.Port == 0)
                             {
-                                poPlugin.Port = Convert.ToUInt16(PluginHelper.GetPort(SmPluginCode.SnapDrive));
+                                poPlugin.Port = Convert.ToUInt16(PluginHelper.GetPort(SmPluginCode.SDW));
                             }
                             pluginName = "SnapDrivePlugIn";
                             url = string.Format("http://{0}:{1}/{2}/discoverplugin", request.HostEx.HostName, poPlugin.Port, pluginName);
-                            poPluginInfo.PluginCode = SmPluginCode.SnapDrive;
+                            poPluginInfo.PluginCode = SmPluginCode.SDW;
                             serviceName = "SCWPluginService";
                             break;
                         case SmPluginCode.DPCore:
@@ -217,7 +217,7 @@ namespace SnapMgrCoreService
                             //We will now check if the service is running and send that status back.
                             SmPluginInfo pluginInfo = checkPluginServiceStatus(serviceName);
 
-                            if (pluginInfo != null && pluginInfo.ServiceStatus != SmServiceControllerStatus.Unknown)
+                            if (pluginInfo != null && pluginInfo.ServiceStatus != SmServiceControllerStatus.Unavailable)
                             {
                                 poPluginInfo.ServiceStatus = pluginInfo.ServiceStatus;
                                 poPluginInfo.ServiceName = pluginInfo.ServiceName;
@@ -238,10 +238,10 @@ namespace SnapMgrCoreService
                 catch (Exception ex)
                 {
                     response.Result.Set(-1, string.Format(SnapMgrResourceAccessor.GetString(MessageConstants.IDS_HOST_RESOURCE_NOT_FOUND), ex.Message));
-                    LogUtility.WriteLog(eLogLevel.DEBUG, string.Format("DiscoverPlugin: Exception: {0}; StackTrace: {1}", ex.Message, ex.StackTrace));
+                    LogUtility.WriteLog(eLogLevel.Verbose, string.Format("DiscoverPlugin: Exception: {0}; StackTrace: {1}", ex.Message, ex.StackTrace));
                 }
             }
-            LogUtility.WriteLog(eLogLevel.DEBUG, "DiscoverPlugin finished execution");
+            LogUtility.WriteLog(eLogLevel.Verbose, "DiscoverPlugin finished execution");
             return response;
         }
 
@@ -284,7 +284,7 @@ namespace SnapMgrCoreService
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.DEBUG, "DiscoverResources called");
+                LogUtility.WriteLog(eLogLevel.Verbose, "DiscoverResources called");
                 if (request.ResourceInfo == null || !request.ResourceInfo.Any())
                 {
                     return null;
@@ -312,11 +312,11 @@ namespace SnapMgrCoreService
                     response = (SmDiscoverResourcesResponse)xmlSerializer.Deserialize(memStream);
                     return response;
                 }
-                else if (request.ResourceInfo.First().PluginCode == SmPluginCode.SnapDrive)
+                else if (request.ResourceInfo.First().PluginCode == SmPluginCode.SDW)
                 {
                     if (request.ResourceInfo.First().Resources != null && request.ResourceInfo.First().Resources.Any() && request.ResourceInfo.First().Resources.First() is SdVirtualDisk)
                     {
-                        LogUtility.WriteLog(eLogLevel.INFO, "DiscoverResources: SDW request to get storage footprint for Virtual Disk(s)");
+                        LogUtility.WriteLog(eLogLevel.Info, "DiscoverResources: SDW request to get storage footprint for Virtual Disk(s)");
 
                         // We need to set the hostname since we are redirecting the call to the SDW
                         request.HostEx.HostName = SmConfigurationManager.GetFullyQualifiedMachineName();
@@ -326,7 +326,7 @@ namespace SnapMgrCoreService
                     // Code specific to host discovery, which will leverage the existing SnapMgr functionality in
                     // StorageResolutionActivity
 
-                    LogUtility.WriteLog(eLogLevel.INFO, "Discover host disk(s).");
+                    LogUtility.WriteLog(eLogLevel.Info, "Discover host disk(s).");
                     SmWorkflowContext context = new SmWorkflowContext();
                     StorageResolutionActivity activity = new StorageResolutionActivity();
                     SMResult result = activity.Execute(context, request);
@@ -343,7 +343,7 @@ namespace SnapMgrCoreService
                         {
                             SmResourceResult smResResult = new SmResourceResult
                             {
-                                PluginCode = SmPluginCode.SnapDrive
+                                PluginCode = SmPluginCode.SDW
                             };
 
                             smResResult.OperationResults.AddRange(fileStorageGroups.Select(item => new SmObjectOperationResult { Target = item }));
@@ -436,14 +436,14 @@ namespace SnapMgrCoreService
                     }
                     catch (Exception ex)
                     {
-                        LogUtility.WriteLog(eLogLevel.ERROR, ex.Message);
+                        LogUtility.WriteLog(eLogLevel.Error, ex.Message);
                     }
                 }
                 LogUtility.WriteLog("Exit ConfigureService");
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "ConfigureService failed : " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "ConfigureService failed : " + ex.Message);
                 response.Result.Message = ex.Message;
                 response.Result.ErrorCode = -1;
             }
@@ -457,9 +457,9 @@ namespace SnapMgrCoreService
         public SmUpdateJobStatusResponse UpdateJobStatus(SmUpdateJobStatusRequest request)
         {
             SmUpdateJobStatusResponse response = new SmUpdateJobStatusResponse();
-            LogUtility.WriteLog(eLogLevel.DEBUG, "UpdateJobStatus called");
+            LogUtility.WriteLog(eLogLevel.Verbose, "UpdateJobStatus called");
             request.Post();
-            LogUtility.WriteLog(eLogLevel.DEBUG, "UpdateJobStatus done");
+            LogUtility.WriteLog(eLogLevel.Verbose, "UpdateJobStatus done");
             return response;
         }
 
@@ -485,7 +485,7 @@ namespace SnapMgrCoreService
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.INFO, "Restarting job {0}", jobId);
+                LogUtility.WriteLog(eLogLevel.Info, "Restarting job {0}", jobId);
 
                 // Enqueue the job to be extended on another thread.
                 JobManager.AddJob(request);
@@ -543,7 +543,7 @@ namespace SnapMgrCoreService
 
         public SmMountResponse Mount(SmMountRequest request)
         {
-            LogUtility.WriteLog(eLogLevel.DEBUG, "Mount Clone Called");
+            LogUtility.WriteLog(eLogLevel.Verbose, "Mount Clone Called");
             SmMountResponse response = new SmMountResponse();
             try
             {
@@ -582,14 +582,14 @@ namespace SnapMgrCoreService
             }
             finally
             {
-                LogUtility.WriteLog(eLogLevel.DEBUG, "Mount Clone Completed");
+                LogUtility.WriteLog(eLogLevel.Verbose, "Mount Clone Completed");
             }
             return response;
         }
 
         public SmUnmountResponse Unmount(SmUnmountRequest request)
         {
-            LogUtility.WriteLog(eLogLevel.DEBUG, "Unmount Clone Called");
+            LogUtility.WriteLog(eLogLevel.Verbose, "Unmount Clone Called");
             SmUnmountResponse response = new SmUnmountResponse();
             try
             {
@@ -624,7 +624,7 @@ namespace SnapMgrCoreService
             }
             finally
             {
-                LogUtility.WriteLog(eLogLevel.DEBUG, "Unmount Clone Completed");
+                LogUtility.WriteLog(eLogLevel.Verbose, "Unmount Clone Completed");
             }
             return response;
         }
@@ -658,8 +658,8 @@ namespace SnapMgrCoreService
                     }
                     catch (Exception ex)
                     {
-                        poPluginInfoRes.ServiceStatus = SmServiceControllerStatus.Unknown;
-                        LogUtility.WriteLog(eLogLevel.DEBUG, ex.Message);
+                        poPluginInfoRes.ServiceStatus = SmServiceControllerStatus.Unavailable;
+                        LogUtility.WriteLog(eLogLevel.Verbose, ex.Message);
                     }
                     poPluginInfoList.Add(poPluginInfoRes);
                 }
@@ -682,15 +682,15 @@ namespace SnapMgrCoreService
             {
                 System.ServiceProcess.ServiceController service = null;
                 service = new System.ServiceProcess.ServiceController(request.PluginInfo.ServiceName);
-                if (request.PluginInfo.PluginServiceAction == SmPluginServiceAction.StartSmService)
+                if (request.PluginInfo.PluginServiceAction == SmPluginServiceAction.Start)
                 {
                     service.Start();
                 }
-                if (request.PluginInfo.PluginServiceAction == SmPluginServiceAction.StopSmService)
+                if (request.PluginInfo.PluginServiceAction == SmPluginServiceAction.Stop)
                 {
                     service.Stop();
                 }
-                if (request.PluginInfo.PluginServiceAction == SmPluginServiceAction.PauseSmService)
+                if (request.PluginInfo.PluginServiceAction == SmPluginServiceAction.Pause)
                 {
                     service.Pause();
                 }
@@ -717,9 +717,9 @@ namespace SnapMgrCoreService
             try
             {
                 SmPluginCode eCode = request.PluginCode;                
-                if (eCode == SmPluginCode.SqlPlugin)
+                if (eCode == SmPluginCode.SMSQL)
                 {
-                    response = RestAdapter.InvokeUrl<SmGetClusterResourcesOwnerRequest, SmGetClusterResourcesOwnerResponse>(request, SmPluginCode.SqlPlugin, "SqlManagementService", "GetClusterResourcesOwner", "http", "localhost", false, true);
+                    response = RestAdapter.InvokeUrl<SmGetClusterResourcesOwnerRequest, SmGetClusterResourcesOwnerResponse>(request, SmPluginCode.SMSQL, "SqlManagementService", "GetClusterResourcesOwner", "http", "localhost", false, true);
                 }
                 else
                 {
@@ -729,7 +729,7 @@ namespace SnapMgrCoreService
             catch (Exception ex)
             {
                 response.Result.Set(-1, ex.Message);
-                LogUtility.WriteLog(eLogLevel.ERROR,  "GetClusterResourcesOwner failed = " + response.Result.Message);
+                LogUtility.WriteLog(eLogLevel.Error,  "GetClusterResourcesOwner failed = " + response.Result.Message);
             }
             finally
             {
@@ -797,7 +797,7 @@ namespace SnapMgrCoreService
             if (request == null || (request.Path == null) || string.IsNullOrEmpty(request.Path.Path))
             {
                 response.Result.Set(-1, "Invalid request");
-                LogUtility.WriteLog(eLogLevel.ERROR, "GetDirectories failed = " + response.Result.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "GetDirectories failed = " + response.Result.Message);
                 return response;
             }
             try
@@ -810,7 +810,7 @@ namespace SnapMgrCoreService
             catch(Exception ex)
             {
                 response.Result.Set(-1, ex.Message);
-                LogUtility.WriteLog(eLogLevel.ERROR, "GetDirectories failed = " + response.Result.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "GetDirectories failed = " + response.Result.Message);
             }
             finally
             {

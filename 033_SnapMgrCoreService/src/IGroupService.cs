@@ -11,7 +11,7 @@ namespace SnapMgrCoreService
     /// than an exception.
     /// </summary>
     [Serializable]
-    public class IGroupService : SmServiceProvider, IgroupManagement
+    public partial class IGroupService : SmServiceProvider, IgroupManagement
     {
         public AddInitiatorToIgroupResponse AddInitiatorToIgroup(AddInitiatorToIgroupRequest request)
         {

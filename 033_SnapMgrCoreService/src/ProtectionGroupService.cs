@@ -111,11 +111,11 @@ namespace SnapMgrCoreService
                 // SQL scheduler
                 if (request.SchedulerSQLInstance != null)
                 {
-                    LogUtility.WriteLog(eLogLevel.INFO, "Get schedulers from SQL Server Instance: " + request.SchedulerSQLInstance.Id);
+                    LogUtility.WriteLog(eLogLevel.Info, "Get schedulers from SQL Server Instance: " + request.SchedulerSQLInstance.Id);
 
                     // A request with a SQL instance is delegated whole to the SQL management
                     // service, and none of the host or cluster handling below runs.
-                    return RestAdapter.InvokeUrl<SmGetSchedulerRequest, SmGetSchedulerResponse>(request, SmPluginCode.SqlManagement, SMIDs.SqlManagementService, "GetSchedulers");
+                    return RestAdapter.InvokeUrl<SmGetSchedulerRequest, SmGetSchedulerResponse>(request, SmPluginCode.SMSQL, SMIDs.SqlManagementService, "GetSchedulers");
                 }
 
                 // Only an original, unforwarded request to a cluster host looks up the cluster. It

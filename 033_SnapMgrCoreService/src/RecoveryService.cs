@@ -22,7 +22,7 @@ namespace SnapMgrCoreService
                 // The log context is scoped to this job, and the finally block closes that job's
                 // log file on every path.
                 LogUtility.SetJobContext(jobid);
-                LogUtility.WriteLog(eLogLevel.Information, "Recovering app object for job {0}", new object[]
+                LogUtility.WriteLog(eLogLevel.Info, "Recovering app object for job {0}", new object[]
                 {
 				jobid
                 });
@@ -55,10 +55,10 @@ namespace SnapMgrCoreService
                 // with nothing more than a log entry.
                 switch (request.PluginCode)
                 {
-                    case (SmPluginCode.SqlServer):
+                    case (SmPluginCode.SMSQL):
                         // Validation is delegated to the local SqlRecoveryService ValidateRestore
                         // endpoint over http.
-                        response = RestAdapter.InvokeUrl<SmValidateRestoreRequest, SmValidateRestoreResponse>(request, (SmPluginCode.SqlServer), "SqlRecoveryService", "ValidateRestore", "http", "localhost", false, true);
+                        response = RestAdapter.InvokeUrl<SmValidateRestoreRequest, SmValidateRestoreResponse>(request, (SmPluginCode.SMSQL), "SqlRecoveryService", "ValidateRestore", "http", "localhost", false, true);
                         break;
                     default:
                         LogUtility.WriteLog("Invalid plugin code");

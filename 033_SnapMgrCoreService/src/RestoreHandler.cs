@@ -30,7 +30,7 @@ namespace SnapMgrCoreService
             workflow.Execute(request);
             // The status set by the workflow picks the event and must be read before the reset to
             // Completed below.
-            if (request.Job.Status == SmJobStatus.Failed || request.Job.Status == SmJobStatus.Failed_With_Retry)
+            if (request.Job.Status == SmJobStatus.Failed || request.Job.Status == SmJobStatus.Retry)
                 EventHelper.RegisterRestoreFailureEvent(recoveryRequest);
             else
                 EventHelper.RegisterRestoreSuccessEvent(recoveryRequest);

@@ -50,7 +50,7 @@ namespace SnapMgrCoreService
         {
             // Only the SQL Server plugin is handled; any other plugin gets ProductFound = false
             // here rather than the NotImplementedException GetPluginHandler would throw.
-            if (request.PluginCode != SmPluginCode.SQL_Server)
+            if (request.PluginCode != SmPluginCode.SMSQL)
             {
                 return new SmCanMigrateResponse { ProductFound = false };
             }
@@ -77,7 +77,7 @@ namespace SnapMgrCoreService
             // If plugin is failing, just pass back the response
             if (pluginResponse.Result.Failed())
             {
-                LogUtility.WriteLog(eLogLevel.Debug, "Plugin response was code: {0} message: {1}", pluginResponse.Result._errorCode, pluginResponse.Result._message);
+                LogUtility.WriteLog(eLogLevel.Verbose, "Plugin response was code: {0} message: {1}", pluginResponse.Result._errorCode, pluginResponse.Result._message);
                 return pluginResponse;
             }
 
@@ -116,8 +116,8 @@ namespace SnapMgrCoreService
                 {
                     var graph = footprint.GetStorageFootPrint();
                     SDStorageResource hostResource = graph.HostResource;
-                    LogUtility.WriteLog(eLogLevel.Debug, "requested host resource: " + hostResource.ResourceName);
-                    LogUtility.WriteLog(eLogLevel.Debug, "resulting storage system: " + footprint.GetStorageSystem());
+                    LogUtility.WriteLog(eLogLevel.Verbose, "requested host resource: " + hostResource.ResourceName);
+                    LogUtility.WriteLog(eLogLevel.Verbose, "resulting storage system: " + footprint.GetStorageSystem());
 
                     var storageSystem = footprint.GetStorageSystemResource();
                     if (!(storageSystem is SDStorageSystemLUN))
@@ -135,7 +135,7 @@ namespace SnapMgrCoreService
                         return buildErrorResponse(NOT_CDOT, "Drive " + hostResource.ResourceName + " is mapped from " + storageSystemId.Name + " which is not recognized as a Clustered Data ONTAP storage system (mode=" + storageSystemId.Mode + ")");
                     }
 
-                    LogUtility.WriteLog(eLogLevel.Debug, "Clustered Data ONTAP version is {0}, minor ONTAPI version is {1}", storageSystemId.Version, storageSystemId.OntapiMinorVersion);
+                    LogUtility.WriteLog(eLogLevel.Verbose, "Clustered Data ONTAP version is {0}, minor ONTAPI version is {1}", storageSystemId.Version, storageSystemId.OntapiMinorVersion);
                     // An unknown ONTAPI minor version only logs a warning and lets the resource
                     // pass; only a known value below 21 fails, so 20 is rejected and 21 is
                     // accepted.
@@ -152,7 +152,7 @@ namespace SnapMgrCoreService
                 }
             }
 
-            LogUtility.WriteLog(eLogLevel.Debug, "Storage system check passed for migratable resources.");
+            LogUtility.WriteLog(eLogLevel.Verbose, "Storage system check passed for migratable resources.");
 
             return pluginResponse;
         }
@@ -173,7 +173,7 @@ namespace SnapMgrCoreService
                 // No backups were found so short-circuit here
                 if (request.OrphanedBackups)
                 {
-                    LogUtility.WriteLog(eLogLevel.Debug, "No orphaned backups found.  All backups have been associated with datasets");
+                    LogUtility.WriteLog(eLogLevel.Verbose, "No orphaned backups found.  All backups have been associated with datasets");
                 }
                 else if (request.ProposedDatasets.Count == 1)
                 {
@@ -181,7 +181,7 @@ namespace SnapMgrCoreService
                 }
                 else
                 {
-                    LogUtility.WriteLog(eLogLevel.Debug, "No backups found for {0} datasets", request.ProposedDatasets.Count);
+                    LogUtility.WriteLog(eLogLevel.Verbose, "No backups found for {0} datasets", request.ProposedDatasets.Count);
                 }
                 return pluginResponse;
             }
@@ -221,7 +221,7 @@ namespace SnapMgrCoreService
         {
             switch (request.PluginCode)
             {
-                case SmPluginCode.SQL_Server:
+                case SmPluginCode.SMSQL:
                     return new SQLPluginHandler();
                 default:
                     throw new NotImplementedException("No support for plugin: " + request.PluginCode);

@@ -31,7 +31,7 @@ namespace SnapMgrCoreService
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, $"SMCorePluginManagement could not retirive the plugin data from metadata file {metaFileName}, Exception:{ex.Message}");
+                LogUtility.WriteLog(eLogLevel.Error, $"SMCorePluginManagement could not retirive the plugin data from metadata file {metaFileName}, Exception:{ex.Message}");
             }
         }
 
@@ -125,7 +125,7 @@ namespace SnapMgrCoreService
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, $"SMCorePluginManagement could not retirive the plugin data, Exception:{ex.Message}");
+                LogUtility.WriteLog(eLogLevel.Error, $"SMCorePluginManagement could not retirive the plugin data, Exception:{ex.Message}");
             }
             return pluginEndpointInfo;
         }
@@ -143,7 +143,7 @@ namespace SnapMgrCoreService
                 if (pluginNames == null || pluginNames.Count == 0)
                 {
                     string msg = "GetPluginEndPointInfo failed. Plugin names passed is null or empty";
-                    LogUtility.WriteLog(eLogLevel.ERROR, msg);
+                    LogUtility.WriteLog(eLogLevel.Error, msg);
                     throw new Exception(msg);
                 }
                 if (SMCorePluginRepositry != null)
@@ -155,7 +155,7 @@ namespace SnapMgrCoreService
                 }
                 else
                 {
-                    LogUtility.WriteLog(eLogLevel.INFO, " SMCorePluginRepositry is empty");
+                    LogUtility.WriteLog(eLogLevel.Info, " SMCorePluginRepositry is empty");
                 }
             }
             catch (Exception ex)

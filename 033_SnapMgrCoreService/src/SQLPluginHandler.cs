@@ -36,7 +36,7 @@ namespace SnapMgrCoreService
                     continue;
                 }
 
-                LogUtility.WriteLog(eLogLevel.Debug, "Received SQL resource: " + smDb.Name);
+                LogUtility.WriteLog(eLogLevel.Verbose, "Received SQL resource: " + smDb.Name);
 
                 var files = smDb.GetFileList();
 
@@ -51,7 +51,7 @@ namespace SnapMgrCoreService
 
         private void AddFile(SmAppFile file, Dictionary<string, SDStorageResource> sdResourcesMap)
         {
-            LogUtility.WriteLog(eLogLevel.Trace, "Checking file path: " + file.Path);
+            LogUtility.WriteLog(eLogLevel.Verbose, "Checking file path: " + file.Path);
 
             // Keyed on the exact path string, so paths that differ only by case count as separate
             // resources.

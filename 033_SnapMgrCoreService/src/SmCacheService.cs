@@ -34,7 +34,7 @@ namespace SnapMgrCoreService
                 // failing store does not block the other.
                 if (response != null && response.Result.SDError != 0)
                 {
-                    LogUtility.WriteLog(eLogLevel.ERR, response.Result.Message);
+                    LogUtility.WriteLog(eLogLevel.Error, response.Result.Message);
                     errMsg = response.Result.Message;
                 }
 
@@ -50,7 +50,7 @@ namespace SnapMgrCoreService
                         response = sdwChannel.Proxy.SDSetStorageConnection(request);
                         if (response != null && response.Result.SDError != 0)
                         {
-                            LogUtility.WriteLog(eLogLevel.ERR, response.Result.Message);
+                            LogUtility.WriteLog(eLogLevel.Error, response.Result.Message);
                             errMsg += response.Result.Message;
                         }
                     }
@@ -76,12 +76,12 @@ namespace SnapMgrCoreService
         {
             try
             {
-                LogUtility.WriteLog(eLogLevel.DBG, "Starting CacheServerVersion");
+                LogUtility.WriteLog(eLogLevel.Verbose, "Starting CacheServerVersion");
                 string smcUrl = System.Configuration.ConfigurationManager.AppSettings.Get("SMSServerURL");
 
                 if (String.IsNullOrWhiteSpace(smcUrl))
                 {
-                    LogUtility.WriteLog(eLogLevel.WARN, "Unable to call CacheServerVersion, SMCore SMSServerURL not configured");
+                    LogUtility.WriteLog(eLogLevel.Warning, "Unable to call CacheServerVersion, SMCore SMSServerURL not configured");
                     return;
                 }
 
@@ -94,11 +94,11 @@ namespace SnapMgrCoreService
                 // cannot form a URI of either kind.
                 if (!Uri.TryCreate(serviceUrl, UriKind.RelativeOrAbsolute, out uriResult))
                 {
-                    LogUtility.WriteLog(eLogLevel.WARN, "Unable to call CacheServerVersion, URL not valid [{0}]", serviceUrl);
+                    LogUtility.WriteLog(eLogLevel.Warning, "Unable to call CacheServerVersion, URL not valid [{0}]", serviceUrl);
                     return;
                 }
 
-                LogUtility.WriteLog(eLogLevel.DBG, "Invoking Service URL: {0}", serviceUrl);
+                LogUtility.WriteLog(eLogLevel.Verbose, "Invoking Service URL: {0}", serviceUrl);
 
                 SmGetVersionRequest request = new SmGetVersionRequest();
 
@@ -108,7 +108,7 @@ namespace SnapMgrCoreService
                 // if the call succeeded, update the app.config to cache the value
                 if (response != null && !response.Result.Failed() && !string.IsNullOrEmpty(response.ServerVersion))
                 {
-                    LogUtility.WriteLog(eLogLevel.INFO,"Caching server version: {0}", response.ServerVersion);
+                    LogUtility.WriteLog(eLogLevel.Info,"Caching server version: {0}", response.ServerVersion);
                     // Writes into the running executable's own config file; the
                     // SnapCenterServerVersion key must already exist there or the indexer returns
                     // null and the write throws.
@@ -121,17 +121,17 @@ namespace SnapMgrCoreService
                 }
                 else
                 {
-                    LogUtility.WriteLog(eLogLevel.ERR, "Unable to cache server version, result [{0}]", response != null ? response.Result._message:"null");
+                    LogUtility.WriteLog(eLogLevel.Error, "Unable to cache server version, result [{0}]", response != null ? response.Result._message:"null");
                 }
 
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERR, "Exception getting server version: {0}", ex);
+                LogUtility.WriteLog(eLogLevel.Error, "Exception getting server version: {0}", ex);
             }
             finally
             {
-                LogUtility.WriteLog(eLogLevel.DBG, "Finished CacheServerVersion");
+                LogUtility.WriteLog(eLogLevel.Verbose, "Finished CacheServerVersion");
 
             }
         }
@@ -150,7 +150,7 @@ namespace SnapMgrCoreService
 
                 if (String.IsNullOrWhiteSpace(smcUrl))
                 {
-                    LogUtility.WriteLog(eLogLevel.WARN, "Unable to call GetStorageConnection, SMCore SMSServerURL not configured");
+                    LogUtility.WriteLog(eLogLevel.Warning, "Unable to call GetStorageConnection, SMCore SMSServerURL not configured");
                     response.Result = new SMResult("Unable to call GetStorageConnection, SMCore SMSServerURL not configured");
                     return response;
                 }
@@ -161,12 +161,12 @@ namespace SnapMgrCoreService
                 if (!Uri.TryCreate(serviceUrl, UriKind.RelativeOrAbsolute, out uriResult))
                 {
                     var errorMessage = $"Unable to call GetStorageConnection, URL not valid [{serviceUrl}]";
-                    LogUtility.WriteLog(eLogLevel.WARN, errorMessage);
+                    LogUtility.WriteLog(eLogLevel.Warning, errorMessage);
                     response.Result = new SMResult(errorMessage);
                     return response;
                 }
 
-                LogUtility.WriteLog(eLogLevel.DBG, "Invoking Service URL: {0}", serviceUrl);
+                LogUtility.WriteLog(eLogLevel.Verbose, "Invoking Service URL: {0}", serviceUrl);
                 SMResult errResult = null;
 
                 // The server looks connections up by host name, so the local host name is resolved
@@ -187,7 +187,7 @@ namespace SnapMgrCoreService
                         var setStorageConnResponse = SetStorageConnection(setSettingRequest);
                         if (setStorageConnResponse != null && setStorageConnResponse.Result.SDError != 0)
                         {
-                            LogUtility.WriteLog(eLogLevel.ERR, setStorageConnResponse.Result.Message);
+                            LogUtility.WriteLog(eLogLevel.Error, setStorageConnResponse.Result.Message);
                             errMsg.Append(setStorageConnResponse.Result.Message);
                         }
                     }
@@ -203,7 +203,7 @@ namespace SnapMgrCoreService
             {
                 response.Result._message = ex.Message;
                 response.Result._errorCode = -1;
-                LogUtility.WriteLog(eLogLevel.ERR, ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, ex.Message);
             }
             return response;
         }
@@ -273,7 +273,7 @@ namespace SnapMgrCoreService
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERR, ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, ex.Message);
             }
             return response;
         }
@@ -324,7 +324,7 @@ namespace SnapMgrCoreService
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERR, ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, ex.Message);
             }
             return response;
         }

@@ -47,18 +47,18 @@ namespace SnapMgrCoreService
                 bool errorOccurred = false;
                 foreach (var activity in Activities)
                 {
-                    LogUtility.WriteLog(eLogLevel.DEBUG, string.Format("Activity - {0},  Checking CanExecute", activity.Name));
+                    LogUtility.WriteLog(eLogLevel.Verbose, string.Format("Activity - {0},  Checking CanExecute", activity.Name));
                     if (!activity.CanExecute(workflowContext, request))
                     {
-                        LogUtility.WriteLog(eLogLevel.DEBUG, string.Format("Activity - {0},  Skipped", activity.Name));
+                        LogUtility.WriteLog(eLogLevel.Verbose, string.Format("Activity - {0},  Skipped", activity.Name));
                         continue;
                     }
-                    var currentTask = UpdateJobStatusHelper.CreateSubTask(parentJobTask, activity.Name, 0, SmJobStatus.InProgress, mode);
+                    var currentTask = UpdateJobStatusHelper.CreateSubTask(parentJobTask, activity.Name, 0, SmJobStatus.Running, mode);
                     // The current sub-task is stored in the context so the activity reports
                     // against it, not against the parent.
                     workflowContext[SmJobWorkflow.Task] = currentTask;
 
-                    LogUtility.WriteLog(eLogLevel.DEBUG, string.Format("Activity - {0},  Starting", activity.Name));
+                    LogUtility.WriteLog(eLogLevel.Verbose, string.Format("Activity - {0},  Starting", activity.Name));
                     var result = activity.Execute(workflowContext, request);
                     // Error code -1 counts as a failure even when Failed() does not report it.
                     if (result.Failed() || result._errorCode == -1)
@@ -70,10 +70,10 @@ namespace SnapMgrCoreService
                         // on error, so it may run more than once per job.
                         if (CleanupActivity != null)
                         {
-                            LogUtility.WriteLog(eLogLevel.DEBUG, "Performing cleanup");
-                            var cleanupTask = UpdateJobStatusHelper.CreateSubTask(parentJobTask, CleanupActivity.Name, 0, SmJobStatus.InProgress, mode);
+                            LogUtility.WriteLog(eLogLevel.Verbose, "Performing cleanup");
+                            var cleanupTask = UpdateJobStatusHelper.CreateSubTask(parentJobTask, CleanupActivity.Name, 0, SmJobStatus.Running, mode);
                             workflowContext[SmJobWorkflow.Task] = cleanupTask;
-                            LogUtility.WriteLog(eLogLevel.DEBUG, string.Format("Activity - {0},  Starting", CleanupActivity.Name));
+                            LogUtility.WriteLog(eLogLevel.Verbose, string.Format("Activity - {0},  Starting", CleanupActivity.Name));
                             var cleanupResult = CleanupActivity.Execute(workflowContext, request);
                             if (cleanupResult.Failed() || cleanupResult._errorCode == -1)
                             {
@@ -97,7 +97,7 @@ namespace SnapMgrCoreService
                         Result = result;
                         if (!activity.ContinueOnError)
                         {
-                            LogUtility.WriteLog(eLogLevel.ERROR, string.Format("Activity ({0}) of Workflow ({1}), Failed with error: {2}", activity.Name, Name, result._message));
+                            LogUtility.WriteLog(eLogLevel.Error, string.Format("Activity ({0}) of Workflow ({1}), Failed with error: {2}", activity.Name, Name, result._message));
                             UpdateJobStatusHelper.MarkTaskAsCompleted(parentJobTask, SmJobStatus.Failed, result._message, mode);
                             // Cleared so that, after the loop, the abort path does not also mark
                             // the parent as completed with warnings.
@@ -107,18 +107,18 @@ namespace SnapMgrCoreService
                         }
                         else
                         {
-                            LogUtility.WriteLog(eLogLevel.WARN, string.Format("Activity - {0}, Completed with warning : {1}", activity.Name, result._message));
+                            LogUtility.WriteLog(eLogLevel.Warning, string.Format("Activity - {0}, Completed with warning : {1}", activity.Name, result._message));
                         }
                     }
                     else
                     {
-                        LogUtility.WriteLog(eLogLevel.DEBUG, string.Format("Activity - {0}, Completed", activity.Name));
+                        LogUtility.WriteLog(eLogLevel.Verbose, string.Format("Activity - {0}, Completed", activity.Name));
                         UpdateJobStatusHelper.MarkTaskAsCompleted(currentTask, SmJobStatus.Completed, string.Empty, mode);
                     }
                 }
                 if (errorOccurred)
                 {
-                    LogUtility.WriteLog(eLogLevel.DEBUG, string.Format("Workflow - {0}, Completed with warnings", Name));
+                    LogUtility.WriteLog(eLogLevel.Verbose, string.Format("Workflow - {0}, Completed with warnings", Name));
                     var errorList = workflowContext.Get<List<SmActivityResult>>("ErrorList");
                     // Error code 109 with the failed activity names marks a job that completed
                     // with warnings; without an error list the last failure's result is kept.
@@ -129,13 +129,13 @@ namespace SnapMgrCoreService
                 }
                 else if (!abortWorkflow)
                 {
-                    LogUtility.WriteLog(eLogLevel.DEBUG, string.Format("Workflow - {0}, Completed successfully", Name));
+                    LogUtility.WriteLog(eLogLevel.Verbose, string.Format("Workflow - {0}, Completed successfully", Name));
                     UpdateJobStatusHelper.MarkTaskAsCompleted(parentJobTask, SmJobStatus.Completed, string.Empty, mode);
                 }
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.DEBUG, string.Format("Workflow - {0}, Failed with exception: {1}", Name, ex.Message));
+                LogUtility.WriteLog(eLogLevel.Verbose, string.Format("Workflow - {0}, Failed with exception: {1}", Name, ex.Message));
                 Result = ex.ToResult("Execute");
                 var errorList = workflowContext.Get<List<SmActivityResult>>("ErrorList");
                 var message = errorList != null && errorList.Any() ? errorList.GetActivityNames() : Result._message;

@@ -59,7 +59,7 @@ namespace SnapMgrCoreService
             // A null response, from an exception or an invalid reply, counts as a refusal and
             // leaves the job queued.
             if (canExecute)
-                return SmStatus.SmOk;
+                return SmStatus.eSuccess;
             // The plugin's own message is preferred, and the generic retry text is used when no
             // response or message was returned.
             var reason = response != null && response.Result != null && !string.IsNullOrEmpty(response.Result._message)
@@ -91,7 +91,7 @@ namespace SnapMgrCoreService
             // don't pile up across retries.
             if (request.Job != null)
                 request.Job.Tasks.Clear(); 
-            return SmStatus.SmQueued;
+            return SmStatus.eQueued;
         }
 
         public SmResponse Execute(SmRequest request)

@@ -40,7 +40,7 @@ namespace SnapMgrCoreService
 
         public static void PostAsync(this SmUpdateJobStatusRequest request)
         {
-            LogUtility.WriteLog(eLogLevel.Debug, @"Sending Asynchronous update...");
+            LogUtility.WriteLog(eLogLevel.Verbose, @"Sending Asynchronous update...");
             lock (JobStatusLock)
             {
                 StatusQueue.Enqueue(request);

@@ -28,7 +28,7 @@ namespace SnapMgrCoreService
             try
             {
                 SnapMgrContracts.LogUtility.SetJobContext(jobId);
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.INFO, "Creating clone for job {0}", jobId);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Info, "Creating clone for job {0}", jobId);
 
                 // A null request passes the guards above and reaches AddJob; any exception becomes
                 // the response Result instead of propagating.
@@ -62,13 +62,13 @@ namespace SnapMgrCoreService
             try
             {
                 SnapMgrContracts.LogUtility.SetJobContext(jobId);
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.INFO, "Deleting clone for job {0}", jobId);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Info, "Deleting clone for job {0}", jobId);
 
                 HostManagementService.JobManager.AddJob(request);
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.TRACE, "Exception in deleteclone " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Verbose, "Exception in deleteclone " + ex.Message);
                 response.Result = SnapMgrHelper.SmExceptionHandler.ToResult(ex, "DeleteClone");
             }
             finally

@@ -21,7 +21,7 @@ namespace SnapMgrCoreService
         {
             try
             {
-                LogUtility.WriteLog(eLogLevel.Debug, "Adding SnapMirror operation to be monitored.");
+                LogUtility.WriteLog(eLogLevel.Verbose, "Adding SnapMirror operation to be monitored.");
                 SmJob monitorJob = StartJob(request, job);
                 if (monitorJob != null)
                 {
@@ -53,7 +53,7 @@ namespace SnapMgrCoreService
         {
             try
             {
-                LogUtility.WriteLog(eLogLevel.Debug, "Marking SnapMirror operation as failed.");
+                LogUtility.WriteLog(eLogLevel.Verbose, "Marking SnapMirror operation as failed.");
                 SmJob monitorJob = StartJob(request, job);
                 if (monitorJob != null)
                 {
@@ -62,7 +62,7 @@ namespace SnapMgrCoreService
                         // The one-minute wait matches the polling interval used when monitoring
                         // normally.
                         Task.Delay(TimeSpan.FromMilliseconds(60000)).Wait();
-                        SetJobStatus(monitorJob.Id, SmJobStatus.SM_JOB_STATUS_FAILED, "SnapMirror update failed to start.  Please see job task details for more information.");
+                        SetJobStatus(monitorJob.Id, SmJobStatus.Failed, "SnapMirror update failed to start.  Please see job task details for more information.");
                     });
                 }
             }
@@ -94,7 +94,7 @@ namespace SnapMgrCoreService
                     // never ends.
                     foreach (SnapMirrorRelationship relationship in operation.SnapMirrorRelationships)
                     {
-                        LogUtility.WriteLog(eLogLevel.Debug, "Checking SnapMirror status on storage system '{0}' for snapshot '{1}' .", relationship.SourceStorageLocation, operation.SourceSnapshotName);
+                        LogUtility.WriteLog(eLogLevel.Verbose, "Checking SnapMirror status on storage system '{0}' for snapshot '{1}' .", relationship.SourceStorageLocation, operation.SourceSnapshotName);
                         try
                         {
                             // With no snapshot name to look for, completion is judged from lag
@@ -106,7 +106,7 @@ namespace SnapMgrCoreService
 
                                 if (status.LagSpecified)
                                 {
-                                    LogUtility.WriteLog(eLogLevel.Debug, "Checking lag time.");
+                                    LogUtility.WriteLog(eLogLevel.Verbose, "Checking lag time.");
                                     // Lag is given in seconds; for example, a Lag of 90 becomes 1
                                     // minute 30 seconds.
                                     TimeSpan lagTime = new TimeSpan(0, 0, status.Lag);
@@ -117,36 +117,36 @@ namespace SnapMgrCoreService
                                     // Workaround: Summation of lag time and startTime (to check elaspsed time)
                                     if (DateTime.Now - operation.Job.StartTime.Value > lagTime)
                                     {
-                                        LogUtility.WriteLog(eLogLevel.Debug, "Lag time indicates SnapMirror transfer has finished.");
+                                        LogUtility.WriteLog(eLogLevel.Verbose, "Lag time indicates SnapMirror transfer has finished.");
                                         success = true;                                        
                                     }
                                     else
                                     {
-                                        LogUtility.WriteLog(eLogLevel.Debug, "Lag time indicates SnapMirror is still transfering, checking status.");
+                                        LogUtility.WriteLog(eLogLevel.Verbose, "Lag time indicates SnapMirror is still transfering, checking status.");
                                         // The lag has not yet passed, but an idle, snapmirrored
                                         // relationship still counts as finished.
-                                        if (status.SnapMirrorState == SnapMirrorState.SNAPMIRRORED && status.SnapMirrorStatus == SnapMirrorStatus.IDLE)
+                                        if (status.SnapMirrorState == SnapMirrorState.snapmirrored && status.SnapMirrorStatus == SnapMirrorStatus.Idle)
                                         {
-                                            LogUtility.WriteLog(eLogLevel.Debug, "SnapMirror status is Idle and Snapmirrored.");
+                                            LogUtility.WriteLog(eLogLevel.Verbose, "SnapMirror status is Idle and Snapmirrored.");
                                             success = true;
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    LogUtility.WriteLog(eLogLevel.Debug, "Lag time not specified, checking SnapMirror status.");
+                                    LogUtility.WriteLog(eLogLevel.Verbose, "Lag time not specified, checking SnapMirror status.");
 
                                     // Without a lag time, check for SnapMirror state and status.
-                                    if (status.SnapMirrorState == SnapMirrorState.SNAPMIRRORED && status.SnapMirrorStatus == SnapMirrorStatus.IDLE)
+                                    if (status.SnapMirrorState == SnapMirrorState.snapmirrored && status.SnapMirrorStatus == SnapMirrorStatus.Idle)
                                     {
-                                        LogUtility.WriteLog(eLogLevel.Debug, "SnapMirror status is Idle and Snapmirrored.");
+                                        LogUtility.WriteLog(eLogLevel.Verbose, "SnapMirror status is Idle and Snapmirrored.");
                                         success = true;
                                     }
                                 }
                             }
                             else if (CheckSnapshot(relationship.DestinationStorageLocation, operation.SourceSnapshotName))
                             {
-                                LogUtility.WriteLog(eLogLevel.Debug, "Found snapshot on destination.");
+                                LogUtility.WriteLog(eLogLevel.Verbose, "Found snapshot on destination.");
                                 success = true;
                             }
                             else
@@ -155,9 +155,9 @@ namespace SnapMgrCoreService
                                 // only once the transfer has stopped, and while it is still
                                 // transferring the loop keeps polling.
                                 var status = GetSnapMirrorRelationshipStatus(relationship);
-                                if (status.SnapMirrorStatus != SnapMirrorStatus.TRANSFERRING)
+                                if (status.SnapMirrorStatus != SnapMirrorStatus.Transfering)
                                 {
-                                    LogUtility.WriteLog(eLogLevel.Debug, "SnapMirror transfer has completed but snapshot was not found on destination.");
+                                    LogUtility.WriteLog(eLogLevel.Verbose, "SnapMirror transfer has completed but snapshot was not found on destination.");
                                     success = false;
                                     errorMessage = "Transfer completed but snapshot was not found on the destination.";
                                 }
@@ -189,7 +189,7 @@ namespace SnapMgrCoreService
                 }
 
                 SetJobStatus(operation.Job.Id,
-                             success.Value ? SmJobStatus.SM_JOB_STATUS_COMPLETED : SmJobStatus.SM_JOB_STATUS_FAILED,
+                             success.Value ? SmJobStatus.Completed : SmJobStatus.Failed,
                              errorMessage);
             }
         }
@@ -203,7 +203,7 @@ namespace SnapMgrCoreService
         {
             CreateJobRequest jobRequest = new CreateJobRequest();
             jobRequest.JobName = string.Format("SnapMirror update: {0}", string.Join(", ", request.SnapMirrorRelationships));
-            jobRequest.JobType = JobType.Workflow;
+            jobRequest.JobType = JobType.Replication;
             jobRequest.JobData = SmSerializer.SerializeBinaryToByteArr(request);
             // Throws when parent is null, and callers then only log the error.
             jobRequest.ParentJobID = parent.Id;
@@ -240,7 +240,7 @@ namespace SnapMgrCoreService
         /// </summary>
         private bool CheckSnapshot(StorageVolume volume, string snapshotName)
         {
-            LogUtility.WriteLog(eLogLevel.Debug, "Checking for snapshot '{0}' on storage volume '{1}'.", snapshotName, volume);
+            LogUtility.WriteLog(eLogLevel.Verbose, "Checking for snapshot '{0}' on storage volume '{1}'.", snapshotName, volume);
             GetSnapshotRequest request = new GetSnapshotRequest(volume.StorageSystemName, new string[] { volume.StorageVolumeName }, snapshotName, null);
 
             GetSnapshotResponse response = SnapDrive.Pelnetia.Core.Storage.StorageServiceProviderFactory.SnapshotMgmtServiceProvider.GetSnapshot(request);
@@ -259,7 +259,7 @@ namespace SnapMgrCoreService
                 {
                     if (result.Snapshots != null && result.Snapshots.Count > 0)
                     {
-                        LogUtility.WriteLog(eLogLevel.Debug, "Snapshots {0} found.", string.Join(", ", result.Snapshots.Select(s => s.SnapshotName)));
+                        LogUtility.WriteLog(eLogLevel.Verbose, "Snapshots {0} found.", string.Join(", ", result.Snapshots.Select(s => s.SnapshotName)));
                         return true;
                     }
                 }

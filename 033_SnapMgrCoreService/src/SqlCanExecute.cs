@@ -14,8 +14,8 @@ namespace SnapMgrCoreService
                 LogUtility.WriteLog("SqlCanExecute:CanExecute - Begin");
                 // The plugin interaction is recorded before the call, so it is logged even if the
                 // call fails.
-                UpdateJobStatusHelper.RegisterHostPluginInteraction(request, SmPluginCode.MSSQL);
-                var response = RestAdapter.InvokeUrl<SmCanExecuteRequest, SmCanExecuteResponse>(request, SmPluginCode.MSSQL,
+                UpdateJobStatusHelper.RegisterHostPluginInteraction(request, SmPluginCode.SMSQL);
+                var response = RestAdapter.InvokeUrl<SmCanExecuteRequest, SmCanExecuteResponse>(request, SmPluginCode.SMSQL,
                     "SqlManagementService", "CanExecute", "http", "localhost", false, true);
                 if (response == null)
                 {

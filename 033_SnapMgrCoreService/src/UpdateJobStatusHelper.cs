@@ -107,7 +107,7 @@ namespace SnapMgrCoreService
         /// progress and status.
         /// </summary>
         public static SmJobTask CreateTask(SmJob job, string taskName, int percentageCompleted = 0,
-            SmJobStatus status = SmJobStatus.Pending, UpdateStatusMode updateMode = UpdateStatusMode.UpdateSync)
+            SmJobStatus status = SmJobStatus.Queued, UpdateStatusMode updateMode = UpdateStatusMode.UpdateSync)
         {
             if (job == null)
                 throw new ArgumentNullException();
@@ -120,7 +120,7 @@ namespace SnapMgrCoreService
             return task;
         }
 
-        public static SmJobTask CreateSubTask(SmJobTask task, string subTaskName, int percentageCompleted = 0, SmJobStatus status = SmJobStatus.Pending, UpdateStatusMode updateMode = UpdateStatusMode.UpdateSync)
+        public static SmJobTask CreateSubTask(SmJobTask task, string subTaskName, int percentageCompleted = 0, SmJobStatus status = SmJobStatus.Queued, UpdateStatusMode updateMode = UpdateStatusMode.UpdateSync)
         {
             if (task == null)
                 throw new ArgumentNullException();

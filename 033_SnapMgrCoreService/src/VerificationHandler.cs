@@ -13,7 +13,7 @@ namespace SnapMgrCoreService
     {
         public SMCoreContracts.SmResponse Execute(SMCoreContracts.SmRequest request)
         {
-            LogUtility.WriteLog(SnapMgrContracts.eLogLevel.INFO, "VerificationHandler.Execute");
+            LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Info, "VerificationHandler.Execute");
 
             SmVerifyBackupRequest verifyRequest = request as SmVerifyBackupRequest;
             // Requests of other types get null, not a response.
@@ -23,7 +23,7 @@ namespace SnapMgrCoreService
             }
             // Set to FAILED beforehand so the job stays failed when no workflow is created or the
             // workflow never updates the status.
-            request.Job.Status = SmJobStatus.SM_JOB_STATUS_FAILED;
+            request.Job.Status = SmJobStatus.Failed;
 
             SnapMgrContracts.Workflow.SmWorkflow workFlow = Workflows.SmVerificationWorkflowFactory.Create(verifyRequest);
             if (workFlow != null)
@@ -33,8 +33,8 @@ namespace SnapMgrCoreService
 
                 // WARNING counts as a failure for the event, even though the job then ends as
                 // COMPLETED.
-                if (request.Job.Status == SmJobStatus.SM_JOB_STATUS_FAILED
-                    || request.Job.Status == SmJobStatus.SM_JOB_STATUS_WARNING)
+                if (request.Job.Status == SmJobStatus.Failed
+                    || request.Job.Status == SmJobStatus.Warning)
                 {
                     SnapMgrHelper.Event.EventHelper.RegisterVerifyFailureEvent(verifyRequest);
                 }
@@ -45,7 +45,7 @@ namespace SnapMgrCoreService
 
                 // Once a workflow has run, the job always ends COMPLETED; the outcome is recorded
                 // only in the event.
-                request.Job.Status = SmJobStatus.SM_JOB_STATUS_COMPLETED;
+                request.Job.Status = SmJobStatus.Completed;
             }
 
             SmVerifyBackupResponse response = new SmVerifyBackupResponse();
@@ -56,7 +56,7 @@ namespace SnapMgrCoreService
 
         public SMCoreContracts.SmResponse PostExecute(SMCoreContracts.SmRequest request, SMCoreContracts.SmResponse response)
         {
-            LogUtility.WriteLog(SnapMgrContracts.eLogLevel.INFO, "VerificationHandler.PostExecute");
+            LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Info, "VerificationHandler.PostExecute");
             // Needs request.Job and request.HostEx to be non-null.
             SmJobsHelper.UpdateJobStatusHelper.MarkJobComplete(request.Job.Id, request.HostEx.HostId);
             return response;

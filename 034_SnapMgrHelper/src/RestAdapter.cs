@@ -456,14 +456,14 @@ namespace SnapMgrHelper
         {
             switch (pluginCode)
             {
-                case SmPluginCode.SDU:
+                case SmPluginCode.SDW:
                     return "SnapDrivePlugIn";
                 case SmPluginCode.SMCore:
                     return "scbr//smcoreplugin";
-                case SmPluginCode.SQL:
+                case SmPluginCode.SMSQL:
                     return "SqlManagementService";
                 default:
-                    // Any plugin code other than SDU, SMCore or SQL throws, and GetUrl catches
+                    // Any plugin code other than SDW, SMCore or SMSQL throws, and GetUrl catches
                     // that and returns an empty string.
                     throw new NotImplementedException();
             }
@@ -487,7 +487,7 @@ namespace SnapMgrHelper
 
                 var url = String.Format("{0}://{1}:{2}/{3}/{4}", protocol, hostName, appendPort, endPoint, method);
 
-                LogUtility.WriteLog(eLogLevel.Debug, "Invoking URL: " + url);
+                LogUtility.WriteLog(eLogLevel.Verbose, "Invoking URL: " + url);
                 return url;
             }
             catch (Exception e)

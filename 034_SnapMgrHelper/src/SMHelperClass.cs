@@ -108,7 +108,7 @@ namespace SnapMgrHelper
             }
             catch (Exception Ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Error occured while finding services :" + Ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Error occured while finding services :" + Ex.Message);
                 // The error is logged and then rethrown unchanged, so callers still see the
                 // original exception.
                 throw;
@@ -156,7 +156,7 @@ namespace SnapMgrHelper
             }
             catch (Exception Ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Error occured while finding services :" + Ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Error occured while finding services :" + Ex.Message);
                 throw;
             }
             return moc;
@@ -197,7 +197,7 @@ namespace SnapMgrHelper
                     {
                         // For a clone policy, only a SnapMirror destination source counts as
                         // secondary.
-                        if (cloneClonePolicy.CloneFromType == SmCloneType.SnapMirrorDestination)
+                        if (cloneClonePolicy.CloneFromType == SmCloneType.Secondary)
                         {
                             isSecondaryClone = true;
                         }
@@ -208,7 +208,7 @@ namespace SnapMgrHelper
             {
                 // Exceptions are logged and reported as "not secondary" rather than passed up to
                 // the caller.
-                LogUtility.WriteLog(eLogLevel.ERROR, "DiscoverSecondarySnapshotActivity CanExecute failed for reason: " + Ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "DiscoverSecondarySnapshotActivity CanExecute failed for reason: " + Ex.Message);
             }
 
             return isSecondaryClone;
@@ -428,7 +428,7 @@ namespace SnapMgrHelper
             }
             catch (Exception Ex)
             {
-                LogManager.Log(eLogLevel.ERROR, string.Format("An error occured while checking if it is a cluster system reason = {0}", Ex.Message));
+                LogManager.Log(eLogLevel.Error, string.Format("An error occured while checking if it is a cluster system reason = {0}", Ex.Message));
                 return false;
             }
             finally
@@ -472,7 +472,7 @@ namespace SnapMgrHelper
             {
                 // Errors are logged and an empty or partial list is returned; the runspace is
                 // opened here but only the pipeline is disposed.
-                LogManager.Log(eLogLevel.ERROR, "GetClusterUsingCommand -" + Ex.Message);
+                LogManager.Log(eLogLevel.Error, "GetClusterUsingCommand -" + Ex.Message);
             }
             finally
             {
@@ -506,7 +506,7 @@ namespace SnapMgrHelper
                     SmExceptionHandler.ProcessSmError("Error: Invalid input specified for retrieving cluster resources.");
 
 
-                LogManager.Log(eLogLevel.DEBUG, "Input ResourceType: {0}", ResourceType);
+                LogManager.Log(eLogLevel.Verbose, "Input ResourceType: {0}", ResourceType);
 
                 ClusterResourceWrapper objCluster = new ClusterResourceWrapper(ClusterName);
 
@@ -553,7 +553,7 @@ namespace SnapMgrHelper
                     SmExceptionHandler.ProcessSmError("Error: Invalid input specified for Online cluster Resource.");
 
 
-                LogManager.Log(eLogLevel.DEBUG, "Input ResourceName: {0}", strRes);
+                LogManager.Log(eLogLevel.Verbose, "Input ResourceName: {0}", strRes);
 
                 ClusterResourceWrapper objCluster = new ClusterResourceWrapper(clusterName);
                 objCluster.OnlineResource(strRes, strType, domainUser, password);
@@ -598,7 +598,7 @@ namespace SnapMgrHelper
                     || string.IsNullOrEmpty(password))
                     SmExceptionHandler.ProcessSmError("Error: Invalid input specified for Offline cluster Resource.");
 
-                LogManager.Log(eLogLevel.DEBUG, "Input ResourceName: {0}", strRes);
+                LogManager.Log(eLogLevel.Verbose, "Input ResourceName: {0}", strRes);
 
                 ClusterResourceWrapper objCluster = new ClusterResourceWrapper(clusterName);
                 objCluster.OfflineResource(strRes, strType, domainUser, password);
@@ -636,7 +636,7 @@ namespace SnapMgrHelper
                 // further in this method.
                 SnapManagerServer server = new SnapManagerServer(m_strMachine, PortHelper.GetPortHelper().GetPort(m_strMachine));
 
-                LogManager.Log(eLogLevel.DEBUG, "Invoking SmWindowsClusterMgmtService::GetClusterNodesState for cluster name {0}...", m_strMachine);
+                LogManager.Log(eLogLevel.Verbose, "Invoking SmWindowsClusterMgmtService::GetClusterNodesState for cluster name {0}...", m_strMachine);
 
                 // The response is set to null right after creation, so the null check below always
                 // raises and the catch only logs; lstNodes stays the empty list set at entry.
@@ -658,7 +658,7 @@ namespace SnapMgrHelper
             }
             catch (Exception Ex)
             {
-                LogManager.Log(eLogLevel.ERROR, "Error in GetClusterMembers.", Ex);
+                LogManager.Log(eLogLevel.Error, "Error in GetClusterMembers.", Ex);
             }
             finally
             {
@@ -729,15 +729,15 @@ namespace SnapMgrHelper
                     // to Online. Any other value leaves HostStatus at its SmHost default.
                     if (iState == -1)
                     {
-                        node.HostStatus = SmHostStatus.NotDetermined;
+                        node.HostStatus = SmHostStatus.eHostStatusUnknown;
                     }
                     else if (iState == 0)
                     {
-                        node.HostStatus = SmHostStatus.Offline;
+                        node.HostStatus = SmHostStatus.eHostDown;
                     }
                     else if (iState == 1)
                     {
-                        node.HostStatus = SmHostStatus.Online;
+                        node.HostStatus = SmHostStatus.eHostUp;
                     }
 
                     string strStateInfo = string.Format("Cluster node {0} state is {1}", strNodeName, node.HostStatus.ToString());
@@ -750,7 +750,7 @@ namespace SnapMgrHelper
             }
             catch (Exception Ex)
             {
-                LogManager.Log(eLogLevel.ERROR, string.Format("An error occured while calling the GetClusterMembers reason = {0}", Ex.Message));
+                LogManager.Log(eLogLevel.Error, string.Format("An error occured while calling the GetClusterMembers reason = {0}", Ex.Message));
             }
             finally
             {
@@ -855,7 +855,7 @@ namespace SnapMgrHelper
             }
             catch (SocketException socExp)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "SocketException in HostsHaveTheSameIPAddress - " + socExp.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "SocketException in HostsHaveTheSameIPAddress - " + socExp.Message);
             }
             return false;
         }
@@ -893,7 +893,7 @@ namespace SnapMgrHelper
             catch (Exception ex)
             {
                 isIp = false;
-                LogUtility.WriteLog(eLogLevel.ERROR, "Exception in IsIpAddress: " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Exception in IsIpAddress: " + ex.Message);
             }
             return isIp;
         }

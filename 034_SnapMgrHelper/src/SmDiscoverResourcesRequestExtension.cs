@@ -14,7 +14,7 @@ namespace SnapMgrHelper
             var isInventoryRequest = false;
             switch (code)
             {
-                case SmPluginCode.SQL:
+                case SmPluginCode.SMSQL:
                     // Uses the indexer, so whether a missing key gives null or throws depends on
                     // Context's type.
                     isInventoryRequest = self.Context != null && self.Context["SqlCategory"] != null;

@@ -42,7 +42,7 @@ namespace SnapMgrHelper
         /// </summary>
         public static SmUpdateJobStatusRequest UpdateJobStatus(this SmJob job, 
             int percentageCompleted = -1,
-            SmJobStatus status = SmJobStatus.Null,
+            SmJobStatus status = SmJobStatus.None,
             DateTime? startTime = null, 
             DateTime? endTime = null, 
             string error = "")
@@ -50,7 +50,7 @@ namespace SnapMgrHelper
             // update local job
             job.PercentageCompleted = percentageCompleted;
             // Every call overwrites percentage, status and error with the arguments, so leaving
-            // them out resets them to -1, Null and "". Start and end times change only when a
+            // them out resets them to -1, None and "". Start and end times change only when a
             // value is given.
             job.Status = status;
             if (startTime.HasValue)

@@ -299,7 +299,7 @@ namespace DataONTAP.C.Types.Snapshot
 
 namespace DataONTAP.C.Types.Lun
 {
-    public class LunInfo : NcObject
+    public partial class LunInfo : NcObject
     {
         public string Path { get; set; }
     }

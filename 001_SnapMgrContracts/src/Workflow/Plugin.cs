@@ -6,18 +6,6 @@ using System.Linq;
 
 namespace SnapMgrContracts.Workflow
 {
-    public interface ISmActivity
-    {
-        string Name { get; }
-        SmStatus Status { get; }
-        Boolean ContinueOnError { get; }
-
-        SMResult Execute(SmWorkflowContext workflowContext, SmRequest request);
-        SMResult Cancel(SmRequest request);
-        Boolean CanExecute(SmWorkflowContext workflow, SmRequest request);
-
-    }
-
     /// <summary>
     /// Base class for one workflow step. It starts with status Nop and stops the workflow on
     /// failure unless ContinueOnError is set.
@@ -36,7 +24,7 @@ namespace SnapMgrContracts.Workflow
             // workflow share it.
             Name = this.GetType().ToString();
             Result = new SMResult();
-            Status = SmStatus.eSmNop;
+            Status = SmStatus.eIdle;
             Activities = new List<ISmActivity>();
             ContinueOnError = false;
             SmActivityPluginCode = SmPluginCode.eManageddPlugIn_FilerPreserve;
@@ -59,23 +47,6 @@ namespace SnapMgrContracts.Workflow
         }
     }
 
-    public interface ISmWorkflow
-    {
-        void Execute(SmRequest request); // don't exepct client to cancel, we want to cancel the whole process
-        void Cancel(SmRequest request); 
-        
-        void Initialize(SmRequest request);
-        Boolean Cancelled { get; }
-        
-        Dictionary<string, SMResult> ActivityResults { get; }
-        SmWorkflowContext WorkflowContext { get; }
-        List<ISmActivity> Activities { get; }
-        ISmActivity CleanupActivity { get; }
-        List<SMResult> Results { get; }
-        SmStatus Status { get; }
-        SMResult Error { get; }
-    }
-
     public abstract class SmWorkflow : ISmWorkflow
     {
         public Boolean Cancelled { get; protected set; }
@@ -96,7 +67,7 @@ namespace SnapMgrContracts.Workflow
             ActivityResults = new Dictionary<string, SMResult>();
             WorkflowContext = new SmWorkflowContext();
             Activities = new List<ISmActivity>();
-            Status = SmStatus.eSmNop;
+            Status = SmStatus.eIdle;
             Error = new SMResult();
         }
 

@@ -75,7 +75,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
 
                 // The comparison with stored values is made only when reading them succeeds;
                 // otherwise the request is always treated as changed.
-                if (result == VIR_API_STATUS.VIR_API_STATUS_SUCCESS)
+                if (result == VIR_API_STATUS.eSuccess)
                 {                    
                     string serverName = request.VsphereOrEsxName;
                     int sdkSuffixIndex = request.VsphereOrEsxName.IndexOf(":443/sdk");
@@ -116,20 +116,20 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                 // The name is validated as the caller sent it, including any ":443/sdk" suffix
                 // that was removed only for the comparison.
                 result = server.ValidateVSCredentials(request.VsphereOrEsxName, request.UserName, request.Password);
-                if (result == VIR_API_STATUS.VIR_API_STATUS_SUCCESS)
+                if (result == VIR_API_STATUS.eSuccess)
                 {
                     PelnetiaLogger.LogTrace("storing..");
                     // The last argument is true only when ESX settings were not yet enabled, so
                     // the store call is told whether this is a first-time setup.
                     result = server.StoreUserCredentials("System\\CurrentControlSet\\Services\\SCWPluginService\\Parameters\\VMwareESX", request.VsphereOrEsxName, request.UserName, request.Password, isUpgrade == false);
-                    if (result == VIR_API_STATUS.VIR_API_STATUS_SUCCESS)
+                    if (result == VIR_API_STATUS.eSuccess)
                     {
                         PelnetiaLogger.LogTrace("configuration-done");
 
                         // The host is marked as an ESX-based VMware host only after the
                         // credentials were both validated and stored.
                         SdHostInfo.SetHostType(HostType.Esx_HostType);
-                        SdHostInfo.SetHypervisorType(HyperVisorType.VMWare);
+                        SdHostInfo.SetHypervisorType(HyperVisorType.esx);
                         SdHostInfo.Initialized = true;
                     }
                     else
@@ -199,7 +199,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                 VIR_API_STATUS result = server.GetUserCredentials(out credentials);
                 // The password is never copied into the response; only the server name and user
                 // name are returned.
-                if (result == VIR_API_STATUS.VIR_API_STATUS_SUCCESS)
+                if (result == VIR_API_STATUS.eSuccess)
                 {
                     response.VsphereOrEsxInfo = new VsphereOrEsxInfo();
                     response.VsphereOrEsxInfo.VsphereOrEsxName = credentials.url;
@@ -212,7 +212,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                     if (!SdHostInfo.Initialized)
                     {
                         SdHostInfo.SetHostType(HostType.Esx_HostType);
-                        SdHostInfo.SetHypervisorType(HyperVisorType.VMWare);
+                        SdHostInfo.SetHypervisorType(HyperVisorType.esx);
                         SdHostInfo.Initialized = true;
                     }
                 }
@@ -270,18 +270,18 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                 VIR_API_STATUS result = server.GetUserCredentials(out credentials);
                 // Credentials are deleted only after they could be read, so a read failure is
                 // reported with its own message instead of a delete attempt.
-                if (result == VIR_API_STATUS.VIR_API_STATUS_SUCCESS)
+                if (result == VIR_API_STATUS.eSuccess)
                 {
                     PelnetiaLogger.LogTrace("Removing existing credentials..");
                     result = server.DeleteVSCredentials();
 
-                    if (result == VIR_API_STATUS.VIR_API_STATUS_SUCCESS)
+                    if (result == VIR_API_STATUS.eSuccess)
                     {
                         response.Result = new SDMessage();
                         response.Result.SDError = 0;
                         // After a delete the hypervisor type becomes Invalid, yet Initialized is
                         // set to true so a later get does not mark the host as VMware again.
-                        SdHostInfo.SetHypervisorType(HyperVisorType.Invalid);
+                        SdHostInfo.SetHypervisorType(HyperVisorType.unknown);
                         SdHostInfo.Initialized = true;
                     }
                     else
@@ -350,7 +350,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                 VIR_API_STATUS result = SdHostInfo.EsxHost.GetNumberOfVmfsDataStores(serverName, ref vmfsDataStoreCount);
                 // Only VIR_API_ERROR stops here; any other non-success status is treated as
                 // success and the count is used as it stands.
-                if (result == VIR_API_STATUS.VIR_API_ERROR)
+                if (result == VIR_API_STATUS.eError)
                 {
                     response.Result.Message = "Failed to enumerate data stores";
                     response.Result.SDError = OperationFailedError;
@@ -365,7 +365,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                 {
                     v_vs_DataStores vmfsDataStore = new v_vs_DataStores();
                     result = SdHostInfo.EsxHost.GetVSDataStores(index, out vmfsDataStore, serverName);
-                    if (result == VIR_API_STATUS.VIR_API_ERROR)
+                    if (result == VIR_API_STATUS.eError)
                     {
                         response.Result.Message += "Failed to enumerate data store";
                         response.Result.SDError = OperationFailedError;
@@ -396,7 +396,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                             // vmfsDataStoreCount is reused and overwritten per member, so each
                             // loop below uses the count for that member only.
                             result = SdHostInfo.EsxHost.GetNumberOfVmfsDataStores(clusterNodeMember, ref vmfsDataStoreCount);
-                            if (result == VIR_API_STATUS.VIR_API_ERROR)
+                            if (result == VIR_API_STATUS.eError)
                             {
                                 response.Result.Message = "Failed to enumerate data stores";
                                 response.Result.SDError = OperationFailedError;
@@ -409,7 +409,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                             {
                                 v_vs_DataStores vmfsDataStore = new v_vs_DataStores();
                                 result = SdHostInfo.EsxHost.GetVSDataStores(index, out vmfsDataStore, clusterNodeMember);
-                                if (result == VIR_API_STATUS.VIR_API_ERROR)
+                                if (result == VIR_API_STATUS.eError)
                                 {
                                     response.Result.Message += "Failed to enumerate data store";
                                     response.Result.SDError = OperationFailedError;
@@ -573,7 +573,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                 List<string> hostNames = new List<string>();
                 hostNames.Add(Environment.MachineName);
 
-                var strategy = DiskProvisioningStrategyManger.GetStrategy(SMCoreContracts.Virtualization.SDVirtualResourceType.Rdm);
+                var strategy = DiskProvisioningStrategyManger.GetStrategy(SMCoreContracts.Virtualization.SDVirtualResourceType.SDVmwareRDM);
                 if (strategy != null)
                 {
                     try
@@ -641,7 +641,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                 hostNames.Add(Environment.MachineName);
 
                 // Rescan also targets only this machine and always uses the Rdm strategy.
-                var strategy = DiskProvisioningStrategyManger.GetStrategy( SMCoreContracts.Virtualization.SDVirtualResourceType.Rdm);
+                var strategy = DiskProvisioningStrategyManger.GetStrategy( SMCoreContracts.Virtualization.SDVirtualResourceType.SDVmwareRDM);
                 if (strategy != null)
                 {
                     strategy.RescanHypervisor(hostNames);

@@ -33,6 +33,13 @@ namespace SnapDrive.HostUtilities
     {
         public const uint DefaultSize = 0x20;
 
+        public unsafe RetrievalPointersBuffer(uint sizeInBytes)
+            : base(sizeInBytes)
+        {
+            _retrievalPointers = (RETRIEVAL_POINTERS_BUFFER*)Buffer;
+            _extents = &_retrievalPointers->FirstExtent;
+        }
+
         private unsafe RETRIEVAL_POINTERS_BUFFER* _retrievalPointers;
 
         private unsafe VOLUME_EXTENT* _extents;
@@ -157,6 +164,13 @@ namespace SnapDrive.HostUtilities
     /// </summary>
     public class VolumeExtentsBuffer : SafeBuffer
     {
+        public unsafe VolumeExtentsBuffer(uint sizeInBytes)
+            : base(sizeInBytes)
+        {
+            _volumeDiskExtents = (VOLUME_DISK_EXTENTS*)Buffer;
+            _extents = &_volumeDiskExtents->FirstExtent;
+        }
+
         private unsafe VOLUME_DISK_EXTENTS* _volumeDiskExtents;
 
         private unsafe DISK_EXTENT* _extents;
@@ -181,6 +195,13 @@ namespace SnapDrive.HostUtilities
 
     public class VolumeBitmapBuffer : SafeBuffer
     {
+        public unsafe VolumeBitmapBuffer(uint sizeInBytes)
+            : base(sizeInBytes)
+        {
+            _volumeBitmapBuffer = (VOLUME_BITMAP_BUFFER*)Buffer;
+            _bitmap = &_volumeBitmapBuffer->Buffer;
+        }
+
         private unsafe VOLUME_BITMAP_BUFFER* _volumeBitmapBuffer;
 
         private unsafe Byte* _bitmap;

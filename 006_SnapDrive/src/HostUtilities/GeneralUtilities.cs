@@ -22,7 +22,6 @@ using SnapDrive.Pelnetia.Common.Logging;
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Pelnetia.Common.Infrastructure.ClusterManagement;
 using SnapDrive.Pelnetia.Common.Infrastructure.Utils;
-using SnapDrive.Pelnetia.Common.Infrastructure.RemoteSnapMgrExecution;
 using System.Net.Sockets;
 
 namespace SnapDrive.HostUtilities
@@ -1259,16 +1258,16 @@ namespace SnapDrive.HostUtilities
         {
             GetAvailableDriveLetterResponse response = new GetAvailableDriveLetterResponse();
             response.Message = new SDMessage();
-            response.Message.SDError = (int)SnapDrive.Resources.ComException.Error.S_OK;
+            response.Message.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
 
             try
             {
                 PelnetiaLogger.LogBeginFunction();
                 IEnumerable<string> szNms = null;
-                // For the Info LUN type only the requested host is examined. Other types collect
+                // For a dedicated LUN only the requested host is examined. Other types collect
                 // letters from every node of the local cluster, so a letter used on any node
                 // counts as taken.
-                if (request.ProvisoningLunType != SmLunType.Info)
+                if (request.ProvisoningLunType != SmLunType.DEDICATED)
                 {
                     try
                     {
@@ -1279,7 +1278,7 @@ namespace SnapDrive.HostUtilities
                         }
                         else
                         {
-                            response.Message.SDError = (int)SnapDrive.Resources.ComException.Error.INTERNAL_ERROR;
+                            response.Message.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
                             response.Message.Message = Resources.SDResources.DRIVE_LETTER_CLUSTER_INFO_NOT_FOUND;
                             return response;
                         }

@@ -14,12 +14,6 @@ namespace SMCoreContracts.Network
         Cifs,
         fcache,
         iscsi,
-        [System.Xml.Serialization.XmlIgnore]
-        nfs = Nfs,
-        [System.Xml.Serialization.XmlIgnore]
-        NFS = Nfs,
-        [System.Xml.Serialization.XmlIgnore]
-        cifs = Cifs,
         fcp
         
     }

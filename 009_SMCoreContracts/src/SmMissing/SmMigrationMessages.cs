@@ -79,6 +79,17 @@ namespace SMCoreContracts.Migration
     [Serializable]
     public class SmGetProposedMigrationResponse : SmResponse
     {
+        public SmGetProposedMigrationResponse()
+        {
+            ProposedDatasets = new List<SmProtectionGroup>();
+        }
+
+        /// <summary>
+        /// One protection group per legacy job, with the policies made from it; a client passes
+        /// them back in SmGetMigratableBackupsRequest.ProposedDatasets.
+        /// </summary>
+        [DataMember(Order = 0)]
+        public List<SmProtectionGroup> ProposedDatasets { get; set; }
     }
 
     /// <summary>

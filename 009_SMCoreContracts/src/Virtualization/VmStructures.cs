@@ -291,18 +291,6 @@ namespace SMCoreContracts.Virtualization
         /// </summary>
         [EnumMember]
         VmwareVMDK_NFS,
-        [System.Xml.Serialization.XmlIgnore]
-        vdTypeCIFS = CIFSShare,
-        [System.Xml.Serialization.XmlIgnore]
-        vdTypeCluster = ClusterSharedVolume,
-        [System.Xml.Serialization.XmlIgnore]
-        vdTypeDriveLetter = PhysicalDriveLetter,
-        [System.Xml.Serialization.XmlIgnore]
-        vdTypeMountPoint = PhysicalVolumeMountPoint,
-        [System.Xml.Serialization.XmlIgnore]
-        vdTypeVolumeGuid = VolumeName,
-        [System.Xml.Serialization.XmlIgnore]
-        vdTypePassThruabbr = HyperVPassThroughDisk,
         [System.Runtime.Serialization.EnumMember]
         vdTypeSAN
     }
@@ -334,15 +322,7 @@ namespace SMCoreContracts.Virtualization
 		/// Mixed disk type
 		/// </summary>
 		[EnumMember]
-		Mixed,
-		[System.Xml.Serialization.XmlIgnore]
-		vmStorageTypeNone = Unknown,
-		[System.Xml.Serialization.XmlIgnore]
-		vmStorageTypeNAS = NAS,
-		[System.Xml.Serialization.XmlIgnore]
-		vmStorageTypeSAN = SAN,
-		[System.Xml.Serialization.XmlIgnore]
-		vmStorageTypeMixed = Mixed
+		Mixed
 	}
 
     /// <summary>

@@ -21,7 +21,7 @@ namespace SnapManagerJobs
         /// Appends a new top-level task to job and returns its status request; the request is not
         /// posted here.
         /// </summary>
-        public static SmUpdateJobStatusRequest CreateTask(SmJob job, string name, SmJobStatus status = SmJobStatus.InProgress, SmTaskCode taskCode = SmTaskCode.SmProcessVms, SmPluginCode pluginCode = SmPluginCode.SmPostScriptPlugin, int percentageCompleted = 0)
+        public static SmUpdateJobStatusRequest CreateTask(SmJob job, string name, SmJobStatus status = SmJobStatus.Running, SmTaskCode taskCode = SmTaskCode.SmProcessVms, SmPluginCode pluginCode = SmPluginCode.SmPostScriptPlugin, int percentageCompleted = 0)
         {
             if (job == null)
             {
@@ -50,7 +50,7 @@ namespace SnapManagerJobs
         /// Unlike CreateTask, a null task, an empty name or any other failure yields null instead
         /// of an exception, so callers must check the result.
         /// </summary>
-        public static SmUpdateJobStatusRequest CreateSubTask(SmJobTask task, string name, SmJobStatus status = SmJobStatus.InProgress, SmTaskCode taskCode = SmTaskCode.SmProcessVms, SmPluginCode pluginCode = SmPluginCode.SmPostScriptPlugin, int percentageCompleted = 0)
+        public static SmUpdateJobStatusRequest CreateSubTask(SmJobTask task, string name, SmJobStatus status = SmJobStatus.Running, SmTaskCode taskCode = SmTaskCode.SmProcessVms, SmPluginCode pluginCode = SmPluginCode.SmPostScriptPlugin, int percentageCompleted = 0)
         {
             try
             {
@@ -95,7 +95,7 @@ namespace SnapManagerJobs
         }
 
         private static SmUpdateJobStatusRequest SetJobStatus(SmJob job,
-           int percentageCompleted = -1, SmJobStatus status = SmJobStatus.Unavailable,
+           int percentageCompleted = -1, SmJobStatus status = SmJobStatus.None,
            DateTime? startTime = null, DateTime? endTime = null, string error = "")
         {
             if (job == null)
@@ -131,7 +131,7 @@ namespace SnapManagerJobs
         }
 
         private static SmUpdateJobStatusRequest SetTaskStatus(SmJobTask task,
-             int percentageCompleted = -1, SmJobStatus status = SmJobStatus.Unavailable,
+             int percentageCompleted = -1, SmJobStatus status = SmJobStatus.None,
              DateTime? startTime = null, DateTime? endTime = null, string error = "")
         {
             if (task == null)
@@ -168,13 +168,13 @@ namespace SnapManagerJobs
         /// <summary>
         /// Never changes the start time; only the end time may be set.
         /// </summary>
-        public static SmUpdateJobStatusRequest UpdateJobStatus(SmJob job, int percentageCompleted = -1, SmJobStatus status = SmJobStatus.Unavailable,
+        public static SmUpdateJobStatusRequest UpdateJobStatus(SmJob job, int percentageCompleted = -1, SmJobStatus status = SmJobStatus.None,
             DateTime? endTime = null, string error="")
         {
             return SetJobStatus(job, percentageCompleted, status, null, endTime, error);
         }
 
-        public static SmUpdateJobStatusRequest UpdateTaskStatus(SmJobTask task, int percentageCompleted = -1, SmJobStatus status = SmJobStatus.Unavailable,
+        public static SmUpdateJobStatusRequest UpdateTaskStatus(SmJobTask task, int percentageCompleted = -1, SmJobStatus status = SmJobStatus.None,
             DateTime? endTime = null, string error = "")
         {
             return SetTaskStatus(task, percentageCompleted, status, null, endTime, error);
@@ -185,7 +185,7 @@ namespace SnapManagerJobs
          * End time will be updated automatically
          */
 
-        public static SmUpdateJobStatusRequest SetJobAsCompleted(SmJob job, SmJobStatus status = SmJobStatus.Success, string error = "")
+        public static SmUpdateJobStatusRequest SetJobAsCompleted(SmJob job, SmJobStatus status = SmJobStatus.Completed, string error = "")
         {
             if (job == null)
             {
@@ -196,7 +196,7 @@ namespace SnapManagerJobs
             return request;
         }
         
-        public static SmUpdateJobStatusRequest SetTaskAsCompleted(SmJobTask task, SmJobStatus status = SmJobStatus.Success, string error = "")
+        public static SmUpdateJobStatusRequest SetTaskAsCompleted(SmJobTask task, SmJobStatus status = SmJobStatus.Completed, string error = "")
         {
             if (task == null)
             {

@@ -1,6 +1,5 @@
 using GaldaLor.SnapManager.SmSqlMigrator;
 using SMCoreContracts;
-using SmSqlHelper;
 using SnapMgrContracts;
 using System;
 using System.Collections.Concurrent;
@@ -74,10 +73,10 @@ namespace SmSqlMigrator
 			if (!Directory.Exists(instanceDirectory))
 			{
 				Directory.CreateDirectory(instanceDirectory);
-				LogUtility.WriteLog(eLogLevel.DEBUG, "Created Directory: " + instanceDirectory);
+				LogUtility.WriteLog(eLogLevel.Verbose, "Created Directory: " + instanceDirectory);
 				string DBDirectory = logDirectoryPath + @"\" + SqlInstanceName + @"\" + SqlDBName;
 				Directory.CreateDirectory(DBDirectory);
-				LogUtility.WriteLog(eLogLevel.DEBUG, "Created Directory: " + DBDirectory);
+				LogUtility.WriteLog(eLogLevel.Verbose, "Created Directory: " + DBDirectory);
 				return DBDirectory;
 			}
 			else
@@ -86,7 +85,7 @@ namespace SmSqlMigrator
 				if (!Directory.Exists(DBDirectory))
 				{
 					Directory.CreateDirectory(DBDirectory);
-					LogUtility.WriteLog(eLogLevel.DEBUG, "Created Directory: " + DBDirectory);
+					LogUtility.WriteLog(eLogLevel.Verbose, "Created Directory: " + DBDirectory);
 				}
 				return DBDirectory;
 			}

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using GaldaLor.SnapManager.SmSqlVdiCore;
 using SMCoreContracts;
-using SmSqlHelper;
 using SnapMgrContracts;
 using SnapMgrHelper;
 using eLogLevel = SnapMgrContracts.eLogLevel;
@@ -105,9 +104,9 @@ namespace GaldaLor.SnapManager.Backup
             var resultDict = smo.ExecuteQueryWithResults(string.Format("select bkupset.first_lsn, bkupset.last_lsn, bkupset.first_recovery_fork_guid, bkupset.last_recovery_fork_guid, CONVERT(varchar,bkupset.backup_start_date,121) as backup_start_date, CONVERT(varchar,bkupset.backup_finish_date,121) as backup_finish_date from msdb.dbo.backupset as bkupset, msdb.dbo.backupmediafamily as media where bkupset.media_set_id = media.media_set_id and bkupset.database_name = '{0}' and media.physical_device_name = '{1}'", (dbName ?? string.Empty).Replace("'", "''"), (fileName ?? string.Empty).Replace("'", "''")));
 
             //update the backup info
-            sqlBkupDetails.DateCreated = DateTime.ParseExact(resultDict["backup_start_date"], SmSqlHelper.SmSqlHelper.DEFAULT_DATETIME_FORMAT, null).ToString(SmSqlHelper.SmSqlHelper.SMSQL_DATETIME_FORMAT);
-            sqlBkupDetails.StartTime = DateTime.ParseExact(resultDict["backup_start_date"], SmSqlHelper.SmSqlHelper.DEFAULT_DATETIME_FORMAT, null); ;
-            sqlBkupDetails.EndTime = DateTime.ParseExact(resultDict["backup_finish_date"], SmSqlHelper.SmSqlHelper.DEFAULT_DATETIME_FORMAT, null);
+            sqlBkupDetails.DateCreated = DateTime.ParseExact(resultDict["backup_start_date"], SmSqlHelper.DEFAULT_DATETIME_FORMAT, null).ToString(SmSqlHelper.SMSQL_DATETIME_FORMAT);
+            sqlBkupDetails.StartTime = DateTime.ParseExact(resultDict["backup_start_date"], SmSqlHelper.DEFAULT_DATETIME_FORMAT, null); ;
+            sqlBkupDetails.EndTime = DateTime.ParseExact(resultDict["backup_finish_date"], SmSqlHelper.DEFAULT_DATETIME_FORMAT, null);
             // LSNs are parsed as decimal because they run past the range of a long.
             sqlBkupDetails.FirstLSN = decimal.Parse(resultDict["first_lsn"]);
             sqlBkupDetails.LastLSN = decimal.Parse(resultDict["last_lsn"]);
@@ -122,7 +121,7 @@ namespace GaldaLor.SnapManager.Backup
                                 sqlBkupDetails.FirstRecoveryForkId + " | " +
                                 sqlBkupDetails.LastRecoveryForkId;
 
-            LogManager.Log(eLogLevel.DEBUG, "Backup Details: [{0}]...", successMsg);
+            LogManager.Log(eLogLevel.Verbose, "Backup Details: [{0}]...", successMsg);
             return sqlBkupDetails;
         }
 
@@ -164,7 +163,7 @@ namespace GaldaLor.SnapManager.Backup
 
             try
             {
-                LogManager.Log(eLogLevel.DEBUG, "Executing command - " + VdiParams.SqlCommand);
+                LogManager.Log(eLogLevel.Verbose, "Executing command - " + VdiParams.SqlCommand);
                 SmAuth SqlInstanceAuth = new SmAuth { UserName = VdiParams.UserName, Passpharse = VdiParams.Passpharse, AuthMode = (SmAuthMode)VdiParams.AuthMode };
                 SmSqlSMO.SmoDb SqlDb = new SmSqlSMO.SmoDb(VdiParams.SqlInstance, SqlInstanceAuth);
                 
@@ -174,7 +173,7 @@ namespace GaldaLor.SnapManager.Backup
                 {
                     // Closing brackets are doubled so the name stays inside the [ ] quoting.
                     String AlterDbCommand = String.Format("ALTER DATABASE [{0}] SET SINGLE_USER WITH ROLLBACK IMMEDIATE", (VdiParams.Database ?? string.Empty).Replace("]", "]]"));
-                    LogManager.Log(eLogLevel.DEBUG, "System DB Restore. Executing alter DB command - " + AlterDbCommand);
+                    LogManager.Log(eLogLevel.Verbose, "System DB Restore. Executing alter DB command - " + AlterDbCommand);
                     SqlDb.ExecuteSqlCommand(AlterDbCommand);
                 }
                 
@@ -182,7 +181,7 @@ namespace GaldaLor.SnapManager.Backup
             }
             catch (Exception ex)
             {
-                LogManager.Log(eLogLevel.ERROR, ex.Message);
+                LogManager.Log(eLogLevel.Error, ex.Message);
                 VdiParams.ErrMsg = ex.Message;
             }
         }

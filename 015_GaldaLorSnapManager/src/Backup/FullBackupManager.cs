@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using GaldaLor.SnapManager.SmSqlVdiCore;
 using SMCoreContracts;
-using SmSqlHelper;
 using GaldaLor.SmSqlSMO;
 using SnapMgrContracts;
 using SnapMgrHelper;
@@ -32,31 +31,31 @@ namespace GaldaLor.SnapManager.Backup
 
         public override void Quiesce(SmQuiesceRequest request, List<SmObjectOperationResult> backupObjectsResults)
         {
-            LogManager.Log(eLogLevel.VERBOSE, "Fullbackup Quiesce is requested...");
+            LogManager.Log(eLogLevel.Verbose, "Fullbackup Quiesce is requested...");
 
             // Quiesce finishes when every resource has reported, whether it froze or failed.
             BackupThreadsQuiesceCounter = new Counter(request.Resources.Count);
             BackupThreadsQuiesceCounter.ThresholdReached += this.QuiesceCompleted;
 
-            var userDbCount = request.Resources.Count(res => !res.Target.Name.Equals(SmSqlHelper.SmSqlHelper.MASTER_DATABASE, StringComparison.CurrentCultureIgnoreCase));
+            var userDbCount = request.Resources.Count(res => !res.Target.Name.Equals(SmSqlHelper.MASTER_DATABASE, StringComparison.CurrentCultureIgnoreCase));
 
             // The master database is held back only when the request mixes it with user databases.
             // For master alone, or user databases alone, there is no gate.
             if ((userDbCount > 0) && (userDbCount != request.Resources.Count))
             {
                 this.SystemDbQuiesceStartEvent = new ManualResetEvent(false);
-                LogManager.Log(eLogLevel.DEBUG, "Database count excluding [master] database : " + userDbCount);
+                LogManager.Log(eLogLevel.Verbose, "Database count excluding [master] database : " + userDbCount);
 
                 UserDatabasesQuiesceCounter = new Counter(userDbCount);
                 UserDatabasesQuiesceCounter.ThresholdReached += this.UserDbsQuiesceCompleted;
             }
 
-            LogManager.Log(eLogLevel.VERBOSE, "Invoking VDI threads...");
+            LogManager.Log(eLogLevel.Verbose, "Invoking VDI threads...");
             this.InvokeVdiThreads(request, backupObjectsResults);
 
             // On timeout, both events are set so blocked threads let go and a later UnQuiesce
             // returns at once. Every result is then marked failed with code 1.
-            var quiesceStatus = this.QuiesceCompletedEvent.WaitOne(SmSqlHelper.SmSqlHelper.QUIESCE_TIMEOUT);
+            var quiesceStatus = this.QuiesceCompletedEvent.WaitOne(SmSqlHelper.QUIESCE_TIMEOUT);
 
             if (quiesceStatus)
             {
@@ -68,13 +67,13 @@ namespace GaldaLor.SnapManager.Backup
                 this.UnQuiesceCompletedEvent.Set();
 
                 backupObjectsResults.ForEach(res => { res.Result._errorCode = 1; });
-                LogManager.Log(eLogLevel.ERROR, "Quiesce could not complete for one or more databases within the timeout.");
+                LogManager.Log(eLogLevel.Error, "Quiesce could not complete for one or more databases within the timeout.");
             }
         }
 
         public override void UnQuiesce(SmUnQuiesceRequest request)
         {
-            LogManager.Log(eLogLevel.VERBOSE, "Fullbackup UnQuiesece is requested...");
+            LogManager.Log(eLogLevel.Verbose, "Fullbackup UnQuiesece is requested...");
             // The counter is created here, but threads call Notify on it when they finish. A
             // thread that finishes before UnQuiesce has run will see it null.
             this.BackupThreadsCompleteCounter = new Counter(request.Resources.Count);
@@ -112,7 +111,7 @@ namespace GaldaLor.SnapManager.Backup
                 BackupList.Add(backupInfo);
             }
 
-            LogManager.Log(eLogLevel.DEBUG, "Full backup options: CopyOnly: [{0}]... db.IsSecondary :[{1}]", SqlPolicy.CopyOnlyBackup, db.IsSecondary);
+            LogManager.Log(eLogLevel.Verbose, "Full backup options: CopyOnly: [{0}]... db.IsSecondary :[{1}]", SqlPolicy.CopyOnlyBackup, db.IsSecondary);
 
             var vdiParms = new VdiParms
             {
@@ -134,13 +133,13 @@ namespace GaldaLor.SnapManager.Backup
 
             try
             {
-                if (db.Name.Equals(SmSqlHelper.SmSqlHelper.MASTER_DATABASE, StringComparison.CurrentCultureIgnoreCase))
+                if (db.Name.Equals(SmSqlHelper.MASTER_DATABASE, StringComparison.CurrentCultureIgnoreCase))
                 {
                     if (null != this.SystemDbQuiesceStartEvent)
                     {
                         // master waits here until every user database has frozen, or until the
                         // timeout runs out, and then it proceeds anyway.
-                        this.SystemDbQuiesceStartEvent.WaitOne(SmSqlHelper.SmSqlHelper.QUIESCE_TIMEOUT);
+                        this.SystemDbQuiesceStartEvent.WaitOne(SmSqlHelper.QUIESCE_TIMEOUT);
                     }
                 }
 
@@ -152,7 +151,7 @@ namespace GaldaLor.SnapManager.Backup
                 }
                 else
                 {
-                    SmSqlHelper.SmSqlHelper.ReturnErrorResult(resource.Result, "Failed to backup database [" + db.Name + "] Error: " + vdiParms.ErrMsg);
+                    SmSqlHelper.ReturnErrorResult(resource.Result, "Failed to backup database [" + db.Name + "] Error: " + vdiParms.ErrMsg);
                     // A failed backup still counts as quiesced, so Quiesce does not wait for the
                     // full timeout. The call also blocks until unquiesce, like a successful
                     // thread.
@@ -162,7 +161,7 @@ namespace GaldaLor.SnapManager.Backup
             }
             catch (Exception e)
             {
-                SmSqlHelper.SmSqlHelper.LogExceptionMessage(e);
+                SmSqlHelper.LogExceptionMessage(e);
             }
             finally
             {
@@ -177,12 +176,12 @@ namespace GaldaLor.SnapManager.Backup
 
             if (null == vdiBackup.stream)
             {
-                LogManager.Log(eLogLevel.ERROR, "Failed to get the vdi backup metadata for the database [{0}\\{1}]...", sqlDb.SQLInstance, sqlDb.Name);
+                LogManager.Log(eLogLevel.Error, "Failed to get the vdi backup metadata for the database [{0}\\{1}]...", sqlDb.SQLInstance, sqlDb.Name);
                 return;
             }
 
             var sqlSmo = new SmoDb(sqlDb.SQLInstance, sqlDb.Auth);
-            bkupComponent.FullBackup = new SmSqlBackupInfo { Name = vdiBackup.DeviceName, VdiStream = SmSqlHelper.SmSqlHelper.Base64Encode(vdiBackup.stream) };
+            bkupComponent.FullBackup = new SmSqlBackupInfo { Name = vdiBackup.DeviceName, VdiStream = SmSqlHelper.Base64Encode(vdiBackup.stream) };
             UpdateSqlBackupInfo(bkupComponent.FullBackup, sqlDb.Name, sqlSmo);
         }
 

@@ -7,10 +7,7 @@ using System.Threading.Tasks;
 using GaldaLor.SmSqlSMO;
 using SMCoreContracts;
 using SmSqlSMO;
-using SmSqlVdiCore;
-using SnapManagerCore;
 using SnapMgrContracts;
-using SnapMgrContracts.backup;
 using SnapMgrHelper;
 
 namespace GaldaLor.SnapManager.Backup
@@ -39,7 +36,7 @@ namespace GaldaLor.SnapManager.Backup
                 throw new ArgumentException();
             }
 
-            LogManager.Log (eLogLevel.FINE, "Log backup Quiesce is requested...");
+            LogManager.Log (eLogLevel.Verbose, "Log backup Quiesce is requested...");
             // The counter threshold is the number of requested resources. Each BackupDone event
             // counts toward it, and QuiesceCompleted is raised once all of them have reported.
             BackupThreadsQuiesceCounter = new Counter (request.Resources.Count);
@@ -64,12 +61,12 @@ namespace GaldaLor.SnapManager.Backup
                 // always runs with both turned off.
                 bCopyOnly = false;
                 bTruncate = false;
-                LogManager.Log (eLogLevel.INFO, "Tail log backup is requested...");
+                LogManager.Log (eLogLevel.Info, "Tail log backup is requested...");
             }
             else
             {
                 LogManager.Log (
-                        eLogLevel.INFO, "Log backup options: CopyOnly: [{0}] , Truncate: [{1}] ...", bCopyOnly, bTruncate);
+                        eLogLevel.Info, "Log backup options: CopyOnly: [{0}] , Truncate: [{1}] ...", bCopyOnly, bTruncate);
             }
 
             int skipCount = 0;
@@ -137,7 +134,7 @@ namespace GaldaLor.SnapManager.Backup
             QuiesceCompletedEvent.WaitOne();
 
 
-            LogManager.Log (eLogLevel.INFO, "Logbackup of all databases is complete...");
+            LogManager.Log (eLogLevel.Info, "Logbackup of all databases is complete...");
         }
 
         private void VerifyLogbackup ( SmoBackup bkup, SmObjectOperationResult smOperationResult )
@@ -151,12 +148,12 @@ namespace GaldaLor.SnapManager.Backup
                 if ( bkup.VerifyLogBackup (out outStr) )
                 {
                     smOperationResult.Result.Set (0, outStr);
-                    LogManager.Log (eLogLevel.FINE, "Verifying Logbackup successful ...");
+                    LogManager.Log (eLogLevel.Verbose, "Verifying Logbackup successful ...");
                 }
                 else
                 {
                     smOperationResult.Result.Set (-1, outStr);
-                    LogManager.Log (eLogLevel.ERROR, "Verifying Logbackup failed ...");
+                    LogManager.Log (eLogLevel.Error, "Verifying Logbackup failed ...");
                 }
             }
         }
@@ -233,7 +230,7 @@ namespace GaldaLor.SnapManager.Backup
                                 throw new Exception ("Could not find the backup component...");
                             }
 
-                            LogManager.Log (eLogLevel.INFO, "Running UTM retention for database: " + compInfo.ComponentObject.Name);
+                            LogManager.Log (eLogLevel.Info, "Running UTM retention for database: " + compInfo.ComponentObject.Name);
 
                             // Log backup retention tracking flag...delete only if it's affected
                             bool bAffected = false;
@@ -250,7 +247,7 @@ namespace GaldaLor.SnapManager.Backup
                                                 DateTime.ParseExact (
                                                         path.First().DateCreated, SmSqlHelper.SMSQL_DATETIME_FORMAT, null);
                                         LogManager.Log (
-                                                eLogLevel.INFO,
+                                                eLogLevel.Info,
                                                 "Path: " + path.Key + "  Cutoff date: " + cutOffDate);
 
                                         // Go through the .trb files to check & delete them as per the cutoff date
@@ -277,7 +274,7 @@ namespace GaldaLor.SnapManager.Backup
                                                     if ( fileDateTime < cutOffDate )
                                                     {
                                                         LogManager.Log (
-                                                                eLogLevel.INFO, "Deleting log backup [{0}]...", fileWithoutExt);
+                                                                eLogLevel.Info, "Deleting log backup [{0}]...", fileWithoutExt);
                                                         File.Delete (file);
                                                         bAffected = true; // Something's deleted...
                                                     }
@@ -286,7 +283,7 @@ namespace GaldaLor.SnapManager.Backup
                             if ( ! bAffected )
                             {
                                 LogManager.Log (
-                                        eLogLevel.INFO, "No logbackups are deleted for database [{0}]... ",
+                                        eLogLevel.Info, "No logbackups are deleted for database [{0}]... ",
                                         compInfo.ComponentObject.Name);
                             }
                         }); // smBackup.BackupComponents.ForEach...

@@ -6,6 +6,7 @@ using System.Linq;
 
 using SMCoreContracts;
 using SnapMgrContracts;
+using eLogLevel = SnapMgrContracts.eLogLevel;
 using SnapMgrHelper;
 using GaldaLor.SnapManager.Restore;
 using GaldaLor.SmSqlSMO;
@@ -61,7 +62,7 @@ namespace GaldaLor.SnapManager.Clone
             // the source uses.
             var restoreConfig = new SmSqlRestoreConfiguration
             {
-                RecoveryModel = SmSqlRecoveryModel.SimpleRecovery,
+                RecoveryModel = SmSqlRecoveryModel.Operational,
                 RetainReplicationSettings = false
             };
 

@@ -1,4 +1,3 @@
-using GaldaLor.SmSql;
 using SMCoreContracts.Logs;
 using SnapMgrContracts;
 using System;
@@ -19,7 +18,7 @@ namespace GaldaLor.SnapManager.Logs
     {
         public static Stream GetAllLogsZip()
         {
-            LogUtility.WriteLog(eLogLevel.INFO, "GetAllLogsZip start");
+            LogUtility.WriteLog(eLogLevel.Info, "GetAllLogsZip start");
             var path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             var logDir = Path.Combine(path, "log");
             var outStreamLogsZip = new MemoryStream();
@@ -54,7 +53,7 @@ namespace GaldaLor.SnapManager.Logs
 
         public static Stream GetJobLogZip(long jobId)
         {
-            LogUtility.WriteLog(eLogLevel.INFO, "GetJobLogZip start");
+            LogUtility.WriteLog(eLogLevel.Info, "GetJobLogZip start");
             var path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             var logDir = Path.Combine(path, "log");
             // Job logs are named after the plugin and the job id, e.g. job 42 gives
@@ -87,7 +86,7 @@ namespace GaldaLor.SnapManager.Logs
 
         public static HttpResponseMessage CreateZipResponse(Stream zipStream, string filename)
         {
-            LogUtility.WriteLog(eLogLevel.INFO, "CreateZipResponse start");
+            LogUtility.WriteLog(eLogLevel.Info, "CreateZipResponse start");
             // A null stream gives 204 No Content; the zip methods here always return a stream, so
             // this path only covers other callers.
             if (zipStream == null)

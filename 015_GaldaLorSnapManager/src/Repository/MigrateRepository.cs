@@ -1,4 +1,3 @@
-using GaldaLor.SmSql;
 using GaldaLor.SmSqlSMO;
 using SMCoreContracts;
 using SnapMgrHelper;
@@ -37,7 +36,7 @@ namespace GaldaLor.SnapManager.Repository
                 {
                     if (!smoDb.DetachDatabase(snapCenterDB.Name))
                     {
-                        LogUtility.WriteLog(eLogLevel.WARN, "Failed to detach the database");
+                        LogUtility.WriteLog(eLogLevel.Warning, "Failed to detach the database");
                         // Refresh reloads server state so the offline check reflects the failed
                         // attempt; the database is brought back online before reporting failure.
                         smoDb.Refresh();
@@ -51,7 +50,7 @@ namespace GaldaLor.SnapManager.Repository
                 }
                 else
                 {
-                    LogUtility.WriteLog(eLogLevel.WARN, "Failed to get the database offline");
+                    LogUtility.WriteLog(eLogLevel.Warning, "Failed to get the database offline");
                     smoDb.Refresh();
                     if (smoDb.IsDatabaseInOfflineState(snapCenterDB.Name))
                     {
@@ -120,7 +119,7 @@ namespace GaldaLor.SnapManager.Repository
             catch (Exception ex)
             {
                 result.Set(-1, string.Format("Migrating the Repository table failed for reason : {0} ", ex.Message));
-                LogUtility.WriteLog(eLogLevel.ERROR, "Migrating the Repository table failed for reason : " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Migrating the Repository table failed for reason : " + ex.Message);
                 // Every failure inside the try, including the rethrown attach error, ends as an
                 // exception, so the result set here is not returned.
                 throw new Exception("Migrating the Repository table failed for reason : " + ex.Message);
@@ -130,7 +129,7 @@ namespace GaldaLor.SnapManager.Repository
 
         private static void MoveBackupMetadata(string sourceFilePath, string desinationPath)
         {
-            LogUtility.WriteLog(eLogLevel.DEBUG, "MoveBackupMetadata Start");
+            LogUtility.WriteLog(eLogLevel.Verbose, "MoveBackupMetadata Start");
             var sourceDirPath = Path.Combine(sourceFilePath, "DS_SC_Repository");
             // Nothing to move when the metadata folder is absent.
             if (!Directory.Exists(sourceDirPath)) return;
@@ -158,7 +157,7 @@ namespace GaldaLor.SnapManager.Repository
         {
             try
             {
-                LogUtility.WriteLog(eLogLevel.DEBUG, "CopyDatabaseFile Start");
+                LogUtility.WriteLog(eLogLevel.Verbose, "CopyDatabaseFile Start");
                 // Existing destination files are overwritten.
                 File.Copy(sourcePath, DestinationPath, true);
 
@@ -171,16 +170,16 @@ namespace GaldaLor.SnapManager.Repository
                 // folder.
                 fileSecurity.SetAccessRuleProtection(true, true);
 
-                LogUtility.WriteLog(eLogLevel.DEBUG, "File Security details");
-                LogUtility.WriteLog(eLogLevel.DEBUG, " File1 Access control details " + fileSecurity.ToString());
+                LogUtility.WriteLog(eLogLevel.Verbose, "File Security details");
+                LogUtility.WriteLog(eLogLevel.Verbose, " File1 Access control details " + fileSecurity.ToString());
                 file2.SetAccessControl(fileSecurity);
                 FileSecurity securitySecurity = file2.GetAccessControl();
-                LogUtility.WriteLog(eLogLevel.DEBUG, " File2 Access control details " + securitySecurity.ToString());
+                LogUtility.WriteLog(eLogLevel.Verbose, " File2 Access control details " + securitySecurity.ToString());
                 return true;
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Exception occurred " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Exception occurred " + ex.Message);
             }
             return false;
         }

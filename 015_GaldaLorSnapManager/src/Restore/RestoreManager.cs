@@ -12,8 +12,8 @@ namespace GaldaLor.SnapManager.Restore {
     using GaldaLor.SnapManager.Clone;
     using GaldaLor.SnapManager.SmSqlVdiCore;
     using SMCoreContracts;
-    using SMCoreServer;
     using SnapMgrContracts;
+    using eLogLevel = SnapMgrContracts.eLogLevel;
     using SnapMgrHelper;
 
     public class RestoreManager {
@@ -171,7 +171,7 @@ namespace GaldaLor.SnapManager.Restore {
                         // FromLogDirectory restores.
                         if (!string.IsNullOrEmpty(sqlDB.AgName) || request.RestoreContext.Properties.Data.Exists(x => x.Key == "IS_SC_PG")) {
                             if (configuration.LogRestoreType == SmSqlLogRestoreType.FromLogDirectory) {
-                                LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Updating log backups from log directory...");
+                                LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Updating log backups from log directory...");
                                 GetLogDirectoryLogBackups(sqlDB, smSqlBkupCompInfo, request);
                             }
                         }
@@ -185,7 +185,7 @@ namespace GaldaLor.SnapManager.Restore {
                 SmSqlHelper.LogExceptionMessage(e);
                 SmSqlHelper.ReturnErrorResult(response.Result, SmSqlHelper.GetExceptionMessage(e), -1);
             }
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "PostRestore is complete...");
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "PostRestore is complete...");
             return response;
         }
 
@@ -248,12 +248,12 @@ namespace GaldaLor.SnapManager.Restore {
             // With full LastLSN 100, logs 90-120 and 120-150 are applied. If the first log is
             // 110-130, none are applied.
             if ((lastLogBackups.Count == 0) || (lastLogBackups.First().FirstLSN > fullBackup.LastLSN)) {
-                LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "No valid log backups found to be restored...");
+                LogManager.Log(SnapMgrContracts.eLogLevel.Info, "No valid log backups found to be restored...");
                 smSqlBkupCompInfo.LogBackups = new List<SmSqlBackupInfo>();
             }
             else {
                 smSqlBkupCompInfo.LogBackups = lastLogBackups;
-                LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Number of logbackups to be applied: [{0}].", lastLogBackups.Count);
+                LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Number of logbackups to be applied: [{0}].", lastLogBackups.Count);
             }
         }
 
@@ -266,7 +266,7 @@ namespace GaldaLor.SnapManager.Restore {
             // Master was restored with the service stopped in PreRestore. Here the service is only
             // started again, and no VDI or log restore follows.
             if (smsqlDb.Name.Equals(SmSqlHelper.MASTER_DATABASE, StringComparison.CurrentCultureIgnoreCase)) {
-                LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Master DB restore");
+                LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Master DB restore");
                 //Start the services
                 StartSqlService(smsqlDb, smAuth);
                 return;
@@ -281,12 +281,12 @@ namespace GaldaLor.SnapManager.Restore {
         }
 
         public void RestoreFullBackup(SmSqlDb smsqlDb, SmSqlBackupComponentInfo smSqlBkupCompInfo, SmSqlRestoreConfiguration configuration, List<DbFileMap> dbFileList = null) {
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Starting VDI restore for database [{0}]....", smsqlDb.Name);
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Recovery: " + configuration.RecoveryModel + "  RetainReplication: " + configuration.RetainReplicationSettings);
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Starting VDI restore for database [{0}]....", smsqlDb.Name);
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Recovery: " + configuration.RecoveryModel + "  RetainReplication: " + configuration.RetainReplicationSettings);
             // Recover at the end of the full restore only when WithRecovery is chosen and no log
             // backups follow. If logs exist, the database must stay restoring so RestoreLogs can
             // apply them.
-            Boolean bRecovery = ((configuration.RecoveryModel == SmSqlRecoveryModel.WithRecovery) && ((smSqlBkupCompInfo.LogBackups == null) || (smSqlBkupCompInfo.LogBackups.Count == 0)));
+            Boolean bRecovery = ((configuration.RecoveryModel == SmSqlRecoveryModel.Operational) && ((smSqlBkupCompInfo.LogBackups == null) || (smSqlBkupCompInfo.LogBackups.Count == 0)));
             this._standbyFile = GetStandbyFile(smsqlDb, configuration);
             // SmAuth is set earlier by PreRestore or PostRestore. RestoreFullBackup called without
             // either fails here.
@@ -321,17 +321,17 @@ namespace GaldaLor.SnapManager.Restore {
             if (!String.IsNullOrEmpty(vdiParms.ErrMsg)) {
                 throw new Exception(vdiParms.ErrMsg);
             }
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "VDI restore is returned for [{0}]....", smsqlDb.Name);
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "VDI restore is returned for [{0}]....", smsqlDb.Name);
         }
 
         private void RestoreSystemDatabase(SmSqlDb smsqlDb, SmPreRestoreRequest request) {
             if (SmAuth == null) {
                 throw new Exception("Invalid authentication");
             }
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "RestoreSystemDatabase start");
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "RestoreSystemDatabase start");
             SystemDbRestoreRequest = true;
             if (smsqlDb.Name.Equals(SmSqlHelper.MASTER_DATABASE, StringComparison.CurrentCultureIgnoreCase)) {
-                LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Master DB restore");
+                LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Master DB restore");
                 //Stop the services
                 StopSqlService(smsqlDb, SmAuth);
                 return;
@@ -350,7 +350,7 @@ namespace GaldaLor.SnapManager.Restore {
 
         void VdiSystemDbRestoreThreadFun(object sender) {
             try {
-                LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "VdiSystemDbRestoreThreadFun start");
+                LogManager.Log(SnapMgrContracts.eLogLevel.Info, "VdiSystemDbRestoreThreadFun start");
                 SmPreRestoreRequest request = sender as SmPreRestoreRequest;
                 if (request == null) return;
                 SmSqlRestoreConfiguration configuration = request.RestoreContext.Configuration as SmSqlRestoreConfiguration;
@@ -381,7 +381,7 @@ namespace GaldaLor.SnapManager.Restore {
         /// if missing.
         /// </summary>
         private static string GetStandbyFile(SmSqlDb smsqlDb, SmSqlRestoreConfiguration configuration) {
-            if (configuration.RecoveryModel != SmSqlRecoveryModel.Standby) {
+            if (configuration.RecoveryModel != SmSqlRecoveryModel.ReadOnly) {
                 return null;
             }
 
@@ -405,17 +405,17 @@ namespace GaldaLor.SnapManager.Restore {
                 return;
             }
 
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "{0} log backups found to be restored for the database [{1}]....", smSqlBkupCompInfo.LogBackups.Count, smsqlDb.Name);
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "{0} log backups found to be restored for the database [{1}]....", smSqlBkupCompInfo.LogBackups.Count, smsqlDb.Name);
             // A point in time applies only to Incremental log restores. Otherwise logs are applied
             // to their end.
-            DateTime? pointInTime = (configuration.LogRestoreType == SmSqlLogRestoreType.Incremental) ? configuration.CutOffDateTime : null;
+            DateTime? pointInTime = (configuration.LogRestoreType == SmSqlLogRestoreType.BySpecificDate) ? configuration.CutOffDateTime : null;
             if (pointInTime != null) {
-                LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "PointInTime: " + pointInTime.Value);
+                LogManager.Log(SnapMgrContracts.eLogLevel.Info, "PointInTime: " + pointInTime.Value);
             }
 
             string standBy = GetStandbyFile(smsqlDb, configuration);
             if (standBy != null) {
-                LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Standby file [{0}] is used for saving uncommitted transactions of database [{1}]....", standBy, smsqlDb.Name);
+                LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Standby file [{0}] is used for saving uncommitted transactions of database [{1}]....", standBy, smsqlDb.Name);
             }
 
             //Restore all logs
@@ -430,9 +430,9 @@ namespace GaldaLor.SnapManager.Restore {
             // Only the last log may recover the database, and only when WithRecovery is requested.
             // Otherwise it stays restoring or standby.
             restoreObj.RestoreOneLog(smsqlDb, smSqlBkupCompInfo.LogBackups[countLogBackups],
-                (configuration.RecoveryModel == SmSqlRecoveryModel.WithRecovery),
+                (configuration.RecoveryModel == SmSqlRecoveryModel.Operational),
                 configuration.RetainReplicationSettings, pointInTime, standBy);
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Log backups of database [{0}] are successfully restored....", smsqlDb.Name);
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Log backups of database [{0}] are successfully restored....", smsqlDb.Name);
 
         }
 
@@ -488,7 +488,7 @@ namespace GaldaLor.SnapManager.Restore {
             }
          
             SmAuth = SmSqlHelper.GetSqlAccess(request, smsqlDb);
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Validating SQL Server version...");
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Validating SQL Server version...");
             SmoDb smoDb = new SmoDb(smsqlDb.SQLInstance, SmAuth);
             if (!smoDb.IsOwnerSysadmin()) {
                 throw new Exception("Login [" + smoDb.szOwner + "] is not a sysadmin. Sysadmin privileges are required for SmSql Restore operation.");
@@ -512,25 +512,25 @@ namespace GaldaLor.SnapManager.Restore {
                 return;
             }
             if (smsqlDb.Name.Equals(SmSqlHelper.MASTER_DATABASE, StringComparison.CurrentCultureIgnoreCase)) {
-                LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Master Database. Tail log is skipped...");
+                LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Master Database. Tail log is skipped...");
                 return;
             }
             if (smoDb.IsSimpleRecoveryMode(smsqlDb.Name)) {
-                LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Database is in simple recovery mode. Tail log is skipped...");
+                LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Database is in simple recovery mode. Tail log is skipped...");
                 return;
             }
             // Refreshes the database details from the server so IsSecondary reflects the current
             // availability group role.
             smoDb.GetSmSqlDatabase(smsqlDb.Name, ref smsqlDb, null, true); // Check if this is a secondary replica
             if (smsqlDb.IsSecondary) {
-                LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Tail log backup is not taken for databases in Secondary Availability group replica...");
+                LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Tail log backup is not taken for databases in Secondary Availability group replica...");
                 return;
             }
             resp.Result._errorCode = 10003;
         }
 
         private static void ValidateSqlInstance(SmSqlDb smsqlDb) {
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Validating SQL Server instance for Restore...");
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Validating SQL Server instance for Restore...");
             CIMV2Wrapper cimWrapper = new CIMV2Wrapper();
             ManagementObjectCollection objSqlSrvs = cimWrapper.GetServicesOfDisplayName(SmSqlHelper.SQLSRVDISPLAYNAME);
             if (smsqlDb == null) {
@@ -581,7 +581,7 @@ namespace GaldaLor.SnapManager.Restore {
         }
         #region SqlAdminServices
         private void StartSqlService(SmSqlDb smsqlDb, SmAuth smAuth) {
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "StartSqlService start");
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "StartSqlService start");
             // An instance name with a backslash after position 0 is named. Its service is MSSQL$
             // plus the instance name, and otherwise it is MSSQLSERVER.
             bool instance = smsqlDb.SQLInstance.IndexOf("\\") > 0;
@@ -599,7 +599,7 @@ namespace GaldaLor.SnapManager.Restore {
                               SmSqlHelper.GetInstanceName(smsqlDb.SQLInstance)
                         : "MSSQLSERVER"
             };
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Service Name: " + ctrl.ServiceName);
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Service Name: " + ctrl.ServiceName);
             // Start is not waited on. The call returns once the start request has been issued.
             if (ctrl.Status != ServiceControllerStatus.Running) {
                 ctrl.Start();
@@ -607,7 +607,7 @@ namespace GaldaLor.SnapManager.Restore {
         }
 
         private void StopSqlService(SmSqlDb smsqlDb, SmAuth smAuth) {
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "StopSqlService start");
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "StopSqlService start");
             SmoDb smsqldb = new SmoDb(smsqlDb.SQLInstance, SmAuth);
             bool instance = smsqlDb.SQLInstance.IndexOf("\\") > 0;
             // Clustered instances are taken offline through the cluster resource, not the local
@@ -625,7 +625,7 @@ namespace GaldaLor.SnapManager.Restore {
                               SmSqlHelper.GetInstanceName(smsqlDb.SQLInstance)
                         : "MSSQLSERVER"
             };
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "Service Name: " + ctrl.ServiceName);
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Service Name: " + ctrl.ServiceName);
             if (ctrl.Status != ServiceControllerStatus.Running) {
                 return;
             }
@@ -636,8 +636,8 @@ namespace GaldaLor.SnapManager.Restore {
         }
 
         void OfflineFciResource(SmSqlDb smsqlDb, SmAuth smAuth) {
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "OfflineFciResource start");
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "FCI Instance name: " + smsqlDb.SQLInstance);
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "OfflineFciResource start");
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "FCI Instance name: " + smsqlDb.SQLInstance);
             string smHostname;
             if (!SMOHelper.IsClusterNode(out smHostname)) {
                 throw new Exception("Failed to offline FCI resource. Not a cluster node");
@@ -662,16 +662,16 @@ namespace GaldaLor.SnapManager.Restore {
             }
             // Remembered so OnlineFciResource brings the same resource back online.
             FciResoruceName = sqlResource.strName;
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "OfflineFciResource End. Resource Name: {0}", FciResoruceName);
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "OfflineFciResource End. Resource Name: {0}", FciResoruceName);
         }
 
         void OnlineFciResource(SmSqlDb smsqlDb, SmAuth smAuth) {
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "OnlineFciResource start");
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "OnlineFciResource start");
             // Nothing to bring online when no resource was taken offline by this instance.
             if (string.IsNullOrEmpty(FciResoruceName)) {
                 return;
             }
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "FCI Resource name: " + FciResoruceName);
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "FCI Resource name: " + FciResoruceName);
             string smHostname;
             if (!SMOHelper.IsClusterNode(out smHostname)) {
                 throw new Exception("Failed to online FCI resource. Not a cluster node");
@@ -681,7 +681,7 @@ namespace GaldaLor.SnapManager.Restore {
             if (!onlineResult) {
                 throw new Exception("Failed to online FCI resource.");
             }
-            LogManager.Log(SnapMgrContracts.eLogLevel.Informational, "OnlineFciResource End.");
+            LogManager.Log(SnapMgrContracts.eLogLevel.Info, "OnlineFciResource End.");
         }
         #endregion
         /// <summary>

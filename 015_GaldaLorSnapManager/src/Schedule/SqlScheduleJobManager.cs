@@ -14,7 +14,7 @@ namespace GaldaLor.SnapManager.Schedule
     {
         public static SMCoreContracts.SMResult CreateScheduleJob(SMCoreContracts.SmCreatePolicyRequest request)
         {
-            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.DEV, "CreateScheduleJob start");
+            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Verbose, "CreateScheduleJob start");
             SMResult result = new SMResult();
 
             var instanceToSchedule = request.Policy.Schedule.SchedulerSQLInstance;
@@ -23,9 +23,9 @@ namespace GaldaLor.SnapManager.Schedule
                 throw new ArgumentException("SqlInstnace is null or empty");
             }
 
-            SMCoreContracts.SmAuth FCIAuth = new SMCoreContracts.SmAuth() { UserName = request.Policy.Schedule.UserName, Passpharse = request.Policy.Schedule.Password, AuthMode = request.Policy.Schedule.AuthMode ?? SmAuthMode.SQLAUTH };
+            SMCoreContracts.SmAuth FCIAuth = new SMCoreContracts.SmAuth() { UserName = request.Policy.Schedule.UserName, Passpharse = request.Policy.Schedule.Password, AuthMode = request.Policy.Schedule.AuthMode ?? SmAuthMode.SQL };
             
-            if (FCIAuth.AuthMode != SmAuthMode.WINDOWS)
+            if (FCIAuth.AuthMode != SmAuthMode.Windows)
             {
                 throw new  Exception("Windows RunAs account not found");
             }
@@ -35,7 +35,7 @@ namespace GaldaLor.SnapManager.Schedule
             
 
             //validate request
-            if (request.UserOperationContext.User.Auth == null || request.UserOperationContext.User.Auth.AuthMode != SmAuthMode.WINDOWS)
+            if (request.UserOperationContext.User.Auth == null || request.UserOperationContext.User.Auth.AuthMode != SmAuthMode.Windows)
             {
                 throw new ArgumentException("Invalid Input: request is not valid ");
             }
@@ -73,7 +73,7 @@ namespace GaldaLor.SnapManager.Schedule
                     return StartFCIAgent(FCIAuth, sqlInstance, result, smoJobAgent);
                 }
                 
-                SnapMgrContracts.LogUtility.WriteLog( eLogLevel.DEV,
+                SnapMgrContracts.LogUtility.WriteLog( eLogLevel.Verbose,
                     "Trying to start SQL Server Agent...");
 
                 var instanceName = SmSqlHelper.GetInstanceName(sqlInstance.Id);
@@ -95,16 +95,16 @@ namespace GaldaLor.SnapManager.Schedule
                     throw new Exception("Not able to find SQL Agent Service for " + sqlInstance.Id + " in the machine.");
                 if (sqlAgent.Status != ServiceControllerStatus.Running)
                 {
-                    SnapMgrContracts.LogUtility.WriteLog( eLogLevel.DEV, "Starting SQL Agent service " + sqlAgent.DisplayName + "...");
+                    SnapMgrContracts.LogUtility.WriteLog( eLogLevel.Verbose, "Starting SQL Agent service " + sqlAgent.DisplayName + "...");
                     TimeSpan timeout = TimeSpan.FromMilliseconds(60000);
                     sqlAgent.Start();
                     sqlAgent.WaitForStatus(ServiceControllerStatus.Running, timeout);
 
-                    SnapMgrContracts.LogUtility.WriteLog( eLogLevel.DEV, "SQL Server Agent started successfully.");
+                    SnapMgrContracts.LogUtility.WriteLog( eLogLevel.Verbose, "SQL Server Agent started successfully.");
                 }
                 else
                 {
-                    SnapMgrContracts.LogUtility.WriteLog( eLogLevel.DEV , "SQL Server Agent is already in running state.");
+                    SnapMgrContracts.LogUtility.WriteLog( eLogLevel.Verbose , "SQL Server Agent is already in running state.");
                 }
                 return true;
             }
@@ -112,7 +112,7 @@ namespace GaldaLor.SnapManager.Schedule
             catch (Exception ex)
             {
                 result.Set(-1, ex.Message);
-                SnapMgrContracts.LogUtility.WriteLog( eLogLevel.ERROR, ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog( eLogLevel.Error, ex.Message);
             }
             return false;
         }
@@ -131,11 +131,11 @@ namespace GaldaLor.SnapManager.Schedule
             //Check whether this is the current FCI owner or not
             if (!IsFCIOwner(smoJobAgent))
             {
-                SnapMgrContracts.LogUtility.WriteLog( eLogLevel.DEV,"This is not the Active FCI node so skipping SQL Schedule job creation.");
+                SnapMgrContracts.LogUtility.WriteLog( eLogLevel.Verbose,"This is not the Active FCI node so skipping SQL Schedule job creation.");
                 return false;
             }
 
-            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.DEV,
+            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Verbose,
                     "Trying to Bring SQL Server Agent Online on FCI...");
             try
             {
@@ -190,15 +190,15 @@ namespace GaldaLor.SnapManager.Schedule
                         throw new Exception("Failed to online SQL Server Agent on FCI.");
                     }
 
-                    LogUtility.WriteLog(eLogLevel.DEV,
+                    LogUtility.WriteLog(eLogLevel.Verbose,
                                         "SQL Server Agent on FCI started.");
 
-                    LogUtility.WriteLog(eLogLevel.DEV,
+                    LogUtility.WriteLog(eLogLevel.Verbose,
                         "Bringing Online SQL Server Agent finished on FCI.");
                 }
                 else
                 {
-                    LogUtility.WriteLog(eLogLevel.DEV,
+                    LogUtility.WriteLog(eLogLevel.Verbose,
                                         "SQL Server Agent is already Online on FCI.");
                 }
 
@@ -207,7 +207,7 @@ namespace GaldaLor.SnapManager.Schedule
             catch (Exception ex)
             {
                 result.Set(-1, ex.Message);
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, ex.Message);
             }
             return false;
         }
@@ -277,7 +277,7 @@ namespace GaldaLor.SnapManager.Schedule
                             {
                                 if (!IsFCIOwner(smoJobAgent))
                                 {
-                                    SnapMgrContracts.LogUtility.WriteLog(eLogLevel.DEV, "This is not the Active FCI node so skipping SQL Schedule job deletion.");
+                                    SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Verbose, "This is not the Active FCI node so skipping SQL Schedule job deletion.");
                                     continue;
                                 }
                             }
@@ -308,7 +308,7 @@ namespace GaldaLor.SnapManager.Schedule
 
         public static void AlterScheduledJob(SnapMgrContracts.SmSetSchedulerTaskActionRequest request)
         {
-            LogUtility.WriteLog(eLogLevel.DEV, "AlterScheduledJob start");
+            LogUtility.WriteLog(eLogLevel.Verbose, "AlterScheduledJob start");
              SMCoreContracts.SMResult result = new SMCoreContracts.SMResult();
 
                 foreach ( SMCoreContracts.SmSchedule schedule  in request.Scheduler)    
@@ -326,7 +326,7 @@ namespace GaldaLor.SnapManager.Schedule
                      {
                         if (!IsFCIOwner(smoJobAgent))
                         {
-                            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.DEV, "This is not the Active FCI node so skipping SQL Schedule altering job.");
+                            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Verbose, "This is not the Active FCI node so skipping SQL Schedule altering job.");
                             continue;
                         }
                      }
@@ -339,7 +339,7 @@ namespace GaldaLor.SnapManager.Schedule
         public static void GetSchedulers(SnapMgrContracts.SmGetSchedulerRequest request, SnapMgrContracts.SmGetSchedulerResponse response)
         {
 
-            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.DEV, "GetSchedulers start");
+            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Verbose, "GetSchedulers start");
             SMCoreContracts.SmAuth dbCred = SmSqlHelper.GetSqlAccess(request, request.SchedulerSQLInstance);
             global::SmSqlSMO.SmoJobAgent smoJobAgent = new global::SmSqlSMO.SmoJobAgent(request.SchedulerSQLInstance.Id, dbCred, SmSqlHelper.SQL_QUERY_TIMEOUT);
 

@@ -11,6 +11,7 @@ using SMCoreContracts;
 
 using SmSqlSMO;
 using SnapMgrContracts;
+using eLogLevel = SnapMgrContracts.eLogLevel;
 using SnapMgrHelper;
 using System.Collections.Specialized;
 
@@ -163,7 +164,7 @@ namespace GaldaLor.SnapManager.Verify
             {
               // Starts as Unknown so a component that fails before the DBCC check still reports a
               // result.
-              bkupComponent.BackupVerifyResult = new SmVerificationResult(string.Empty, SmVerificatinResultEnum.Unknown);
+              bkupComponent.BackupVerifyResult = new SmVerificationResult(string.Empty, SmVerificatinResultEnum.NotVerified);
               SmSqlBackupComponentInfo smSqlBkupCompInfo = bkupComponent as SmSqlBackupComponentInfo;
 
               // fail the verify request if smSqlBkupCompInfo object or Clone is empty 
@@ -271,7 +272,7 @@ namespace GaldaLor.SnapManager.Verify
         // Do a full restore instead of attaching the cloned files
         SmSqlRestoreConfiguration sqlRestoreConfigFull = new SmSqlRestoreConfiguration()
         {
-          RecoveryModel = SmSqlRecoveryModel.NoRecovery,
+          RecoveryModel = SmSqlRecoveryModel.NonOperational,
           RetainReplicationSettings = false,
         };
 
@@ -296,7 +297,7 @@ namespace GaldaLor.SnapManager.Verify
         if (!isDbAttached)
         {
           // Stays Unknown rather than Failed: the data was never checked.
-          smSqlBkupCompInfo.BackupVerifyResult = new SmVerificationResult("Failed to attach database", SmVerificatinResultEnum.Unknown);
+          smSqlBkupCompInfo.BackupVerifyResult = new SmVerificationResult("Failed to attach database", SmVerificatinResultEnum.NotVerified);
           throw new Exception(targetDestDb.Result._message);
         }
       }
@@ -321,12 +322,12 @@ namespace GaldaLor.SnapManager.Verify
           targetDestDb.ExecuteQueryWithDataSetResults(string.Format("DBCC CHECKDB ('{0}') ", EscapeLiteral(targetDb.Name)) + dbccOption);
         }
         //Finally set result  
-        smSqlBkupCompInfo.BackupVerifyResult = new SmVerificationResult(string.Empty, SmVerificatinResultEnum.Ok);
+        smSqlBkupCompInfo.BackupVerifyResult = new SmVerificationResult(string.Empty, SmVerificatinResultEnum.Verified_OK);
       }
       catch (Exception e)
       {
         SmSqlHelper.LogExceptionMessage(e);
-        smSqlBkupCompInfo.BackupVerifyResult = new SmVerificationResult(SmSqlHelper.GetExceptionMessage(e), SmVerificatinResultEnum.Failed);
+        smSqlBkupCompInfo.BackupVerifyResult = new SmVerificationResult(SmSqlHelper.GetExceptionMessage(e), SmVerificatinResultEnum.Verified_Failed);
       }
     }
 

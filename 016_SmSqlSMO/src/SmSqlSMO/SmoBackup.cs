@@ -133,11 +133,11 @@ namespace SmSqlSMO
 		/// <param name="args">The event arguments which the receiver of this event will have access to.</param>
         public void BackupOnPercentComplete(object sender, PercentCompleteEventArgs args)
 		{		 
-            LogManager.Log(eLogLevel.DEBUG, "Backup of database [{0}] percentage of completion : {1}...", _database.Name, args.Percent.ToString());
+            LogManager.Log(eLogLevel.Verbose, "Backup of database [{0}] percentage of completion : {1}...", _database.Name, args.Percent.ToString());
 
             if (args.Message != null)
             {
-                LogManager.Log(eLogLevel.DEBUG, args.Message);
+                LogManager.Log(eLogLevel.Verbose, args.Message);
             }
 		}
 	
@@ -156,10 +156,10 @@ namespace SmSqlSMO
 	        {
                 if (args.Error != null && args.Error.Message != null)
 	            {
-                LogManager.Log(eLogLevel.DEBUG, args.Error.Message);
+                LogManager.Log(eLogLevel.Verbose, args.Error.Message);
 	            }
 
-				LogManager.Log(eLogLevel.DEBUG, message + "is complete...");
+				LogManager.Log(eLogLevel.Verbose, message + "is complete...");
 
                 SmSqlBackupInfo bkupInfo = new SmSqlBackupInfo() {Name = _deviceName, Path = _bkPath};
 
@@ -235,7 +235,7 @@ namespace SmSqlSMO
 
                 _bkPath = GetBackupPath(_database);        
 
-                LogManager.Log(eLogLevel.DEBUG, "{0} backup for database [{1}] to the File {2} is starting...", _backup.Action.ToString(), _database.Name, _bkPath);
+                LogManager.Log(eLogLevel.Verbose, "{0} backup for database [{1}] to the File {2} is starting...", _backup.Action.ToString(), _database.Name, _bkPath);
 
                 // The file name is the current local time in SMSQL_DATETIME_FORMAT plus a log or
                 // full extension. Two backups with the same timestamp in one folder share a name.
@@ -292,16 +292,16 @@ namespace SmSqlSMO
             bool fSuccess = false;
             try
             {
-                LogManager.Log(eLogLevel.DEBUG,"Starting VerifyLogBackup");
+                LogManager.Log(eLogLevel.Verbose,"Starting VerifyLogBackup");
                 string strBackupFile = Path.Combine(_bkPath, _deviceName);
 
                 // A missing file is only logged; verification still runs and reports its own
                 // failure.
                 if (!File.Exists(strBackupFile))
                 {
-                    LogManager.Log(eLogLevel.ERROR,"Can't find log backup file\\directory path for database [{0}]", _database.Name);
+                    LogManager.Log(eLogLevel.Error,"Can't find log backup file\\directory path for database [{0}]", _database.Name);
                 }
-                LogManager.Log(eLogLevel.INFORM,"Verifying log backup from path : [{0}]", strBackupFile);
+                LogManager.Log(eLogLevel.Info,"Verifying log backup from path : [{0}]", strBackupFile);
 
                 //SMO Restore object and psasing backup file to its Device item
                 BackupDeviceItem deviceItem = new BackupDeviceItem(strBackupFile, DeviceType.File);
@@ -314,7 +314,7 @@ namespace SmSqlSMO
                 // it. Exceptions leave fSuccess false and put the message in errMsg.
                 fSuccess = objRestore.SqlVerify(Server, out errMsg);
 
-                LogManager.Log(eLogLevel.DEBUG,"Ending VerifyLogBackup");
+                LogManager.Log(eLogLevel.Verbose,"Ending VerifyLogBackup");
             }
             catch (Exception ex)
             {

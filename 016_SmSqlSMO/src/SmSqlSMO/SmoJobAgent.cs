@@ -284,10 +284,10 @@ namespace SmSqlSMO
 
             switch (taskAction)
             {
-                case SmSchedulerAction.Resume:
+                case SmSchedulerAction.Enable:
                     jobsServer.Jobs[jobName].IsEnabled = true;
                     break;
-                case SmSchedulerAction.Stop:
+                case SmSchedulerAction.Disable:
                     jobsServer.Jobs[jobName].IsEnabled = false;
                     break;
             }

@@ -76,7 +76,7 @@ namespace SmSqlSMO
             // reports the failure through errMsg.
             if (!File.Exists(strlogBackupPath))
             {
-                SnapMgrHelper.LogManager.Log(eLogLevel.Critical,
+                SnapMgrHelper.LogManager.Log(eLogLevel.Error,
                     "Can't find log backup file\\directory path for database [{0}]", smDb.Name);
             }
             SnapMgrHelper.LogManager.Log(eLogLevel.Warning, "Verifying log backup from path : [{0}]", strlogBackupPath);

@@ -614,7 +614,7 @@ namespace SnapDrive.Pelnetia.Core.CifsShareFootprintHelper
                 // A plain resource typed as a CIFS share is looked up by name to obtain an
                 // SDCIFSShare. If that lookup returns null, the message branch below reads
                 // hostResource.ResourceName.
-                if (inputHostResource.ResourceType == ResourceType.CIFS_SHARE && !(inputHostResource is SDCIFSShare))
+                if (inputHostResource.ResourceType == ResourceType.SDSMBShare && !(inputHostResource is SDCIFSShare))
                 {
                     hostResource = CifsShareUtils.GetCifsShare(hostResource.ResourceName, false);
                 }

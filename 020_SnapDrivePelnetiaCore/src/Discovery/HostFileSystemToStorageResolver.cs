@@ -72,7 +72,7 @@ namespace SnapDrive.Pelnetia.Core.Discovery
             Dictionary<SDStorageResource, SDStorageObjectGraph> resourceObjectGraphs = new Dictionary<SDStorageResource, SDStorageObjectGraph>();
             Dictionary<SDStorageResource, SDStorageObjectGraph> ontapResourceObjectGraphs = null;
             Dictionary<SDStorageResource, SDStorageObjectGraph> nonOntapResourceObjectGraphs = null;
-            StorageSystemOSType nonOntapStorageSystemsOSType = StorageSystemOSType.Default;
+            StorageSystemOSType nonOntapStorageSystemsOSType = StorageSystemOSType.DataOntap;
             try
             {
                 // One call returns the Default-type graphs and, through out parameters, the
@@ -80,13 +80,13 @@ namespace SnapDrive.Pelnetia.Core.Discovery
                 ontapResourceObjectGraphs = StorageResolverFactory.Resolver.GetResourceObjectGraphs(hostName, storageSystems, out nonOntapStorageSystemsOSType, out nonOntapResourceObjectGraphs);
                 // Volume details are filled in only when every system reported the Default OS
                 // type, and only on the Default-type graphs.
-                if (getDetailedInfo && nonOntapStorageSystemsOSType == StorageSystemOSType.Default)
+                if (getDetailedInfo && nonOntapStorageSystemsOSType == StorageSystemOSType.DataOntap)
                 {
-                    StorageFootprintResolverStrategy.GetStorageFootprintResolver(StorageSystemOSType.Default).SetStorageDetailInfo(ontapResourceObjectGraphs, getFlexCloneLevel);
+                    StorageFootprintResolverStrategy.GetStorageFootprintResolver(StorageSystemOSType.DataOntap).SetStorageDetailInfo(ontapResourceObjectGraphs, getFlexCloneLevel);
                 }
                 // When another OS type was reported, the Default-type graphs are left out and only
                 // the other-type graphs are returned.
-                if (nonOntapStorageSystemsOSType == StorageSystemOSType.Default)
+                if (nonOntapStorageSystemsOSType == StorageSystemOSType.DataOntap)
                 {
                     resourceObjectGraphs = ontapResourceObjectGraphs;
                 }

@@ -83,7 +83,7 @@ namespace SnapDrive.Pelnetia.Core.Discovery
             flashrayResourceObjectGraphs = new Dictionary<SDStorageResource, SDStorageObjectGraph>();
             // Defaults to ONTAP so the out value is set even when discovery fails or no FlashRay
             // disk is found.
-            storageSystemOSType = StorageSystemOSType.ONTAP;
+            storageSystemOSType = StorageSystemOSType.DataOntap;
 
             try
             {
@@ -101,7 +101,7 @@ namespace SnapDrive.Pelnetia.Core.Discovery
 
                     // Virtual disks skip the storage-system filter entirely, so sdStorageSystemId
                     // stays null and they fall into the ONTAP branch.
-                    if (!(fileSystem.VirtualDisk != null && fileSystem.VirtualDisk.ResourceType == ResourceType.VIRTUAL_DISK))
+                    if (!(fileSystem.VirtualDisk != null && fileSystem.VirtualDisk.ResourceType == ResourceType.SDVirtualDisk))
                     {
                         // With a null or empty filter list, no disk is filtered and
                         // sdStorageSystemId stays null for all of them.
@@ -149,7 +149,7 @@ namespace SnapDrive.Pelnetia.Core.Discovery
                         continue;
                     }
 
-                    if ( sdStorageSystemId == null || sdStorageSystemId.StorageSystemOSType == StorageSystemOSType.ONTAP)
+                    if ( sdStorageSystemId == null || sdStorageSystemId.StorageSystemOSType == StorageSystemOSType.DataOntap)
                     {
                         // Added only when the graph has no storage-system resource, there is no
                         // filter, or its storage system is in the filter; the key check keeps
@@ -161,9 +161,9 @@ namespace SnapDrive.Pelnetia.Core.Discovery
                             actgraph.Add(resourceObjectGraph.HostResource, resourceObjectGraph);
                         }
                     }
-                    else if (sdStorageSystemId.StorageSystemOSType == StorageSystemOSType.FlashRay)
+                    else if (sdStorageSystemId.StorageSystemOSType == StorageSystemOSType.Flashray)
                     {
-                        storageSystemOSType = StorageSystemOSType.FlashRay;
+                        storageSystemOSType = StorageSystemOSType.Flashray;
 
                         // Unlike the ONTAP branch this Add has no key check, so a repeated host
                         // resource throws; the catch below ends the whole loop and returns what

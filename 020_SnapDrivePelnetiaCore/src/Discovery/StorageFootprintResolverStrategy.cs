@@ -22,11 +22,11 @@ namespace SnapDrive.Pelnetia.Core.Discovery
         {
             // Default and any unrecognised OS type map to the ontap resolver; only
             // GaldalorFlashblade gets the other one.
-            if (storageSystemOSType == StorageSystemOSType.Default)
+            if (storageSystemOSType == StorageSystemOSType.DataOntap)
             {
                 return ontapResolver;
             }
-            else if (storageSystemOSType == StorageSystemOSType.GaldalorFlashblade)
+            else if (storageSystemOSType == StorageSystemOSType.Flashray)
             {
                 return flashrayResolver;
             }

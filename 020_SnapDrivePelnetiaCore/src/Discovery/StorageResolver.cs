@@ -42,7 +42,7 @@ namespace SnapDrive.Pelnetia.Core.Discovery
 				{
 					// Detailed info is always resolved with the DataOnTap resolver, whatever the
 					// OS type of the storage systems in the graph.
-					var untieAndCloningInfoProvider = StorageFootprintResolverStrategy.GetStorageFootprintResolver(StorageSystemOSType.DataOnTap);
+					var untieAndCloningInfoProvider = StorageFootprintResolverStrategy.GetStorageFootprintResolver(StorageSystemOSType.DataOntap);
 					untieAndCloningInfoProvider.SetStorageDetailInfo(graph, getFlexCloneLevel);
 				}
 				ResolveVirtualDiskStorageLayout(graph);
@@ -79,7 +79,7 @@ namespace SnapDrive.Pelnetia.Core.Discovery
 			flashrayResourceObjectGraphs = null;
 			// The out values are set before the try block so they are defined even when the lookup
 			// throws. If that happens, the caller sees DataOnTap and a null flash array graph.
-			storageSystemOSType = StorageSystemOSType.DataOnTap;
+			storageSystemOSType = StorageSystemOSType.DataOntap;
 			
 			try
 			{

@@ -129,7 +129,7 @@ namespace SnapDrive.Pelnetia.Core.Discovery
             flashrayResourceObjectGraphs = new Dictionary<SDStorageResource, SDStorageObjectGraph>();
 
             // Stays None in every path shown.
-            storageSystemOSType = StorageSystemOSType.None;
+            storageSystemOSType = StorageSystemOSType.DataOntap;
 
             try
             {

@@ -71,10 +71,10 @@ namespace SnapDrive.Pelnetia.Core.FeatureDiscovery
             {
                 PelnetiaLogger.LogBeginFunction();
                 // Physical hosts return false without asking for the hypervisor type.
-                if (SdHostInfo.GetHostType() == HostType.VirtualHost)
+                if (SdHostInfo.GetHostType() == HostType.guest)
                 {
                     var hypervisorType = SdHostInfo.GetHypervisorType();
-                    return hypervisorType == HyperVisorType.HyperV;
+                    return hypervisorType == HyperVisorType.hyperv;
                 }
 
             }
@@ -183,7 +183,7 @@ namespace SnapDrive.Pelnetia.Core.FeatureDiscovery
                 List<HostFileSystem> disks = hostDiscoveryManager.GetHostFileSystem(host);
                 foreach (HostFileSystem myDisk in disks)
                 {
-                    if ((myDisk.VirtualDisk != null) && (myDisk.VirtualDisk.ResourceType == ResourceType.VMDISK))
+                    if ((myDisk.VirtualDisk != null) && (myDisk.VirtualDisk.ResourceType == ResourceType.SDVirtualDisk))
                     {
                         return true;
                     }
@@ -208,10 +208,10 @@ namespace SnapDrive.Pelnetia.Core.FeatureDiscovery
             try
             {
                 PelnetiaLogger.LogBeginFunction();
-                if (SdHostInfo.GetHostType() == HostType.VirtualHost)
+                if (SdHostInfo.GetHostType() == HostType.guest)
                 {
                     var hypervisorType = SdHostInfo.GetHypervisorType();
-                    return hypervisorType == HyperVisorType.VMware;
+                    return hypervisorType == HyperVisorType.esx;
                 }
                
             }

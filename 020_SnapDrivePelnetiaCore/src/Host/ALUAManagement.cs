@@ -92,7 +92,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                     int targetPortGroupId = ScsiService.GetTargetPortGroupId(disk);
 
                     string diskInstanceName = hostFS.DiskInstanceName;
-                    if(GetAluaSupportFromDiskInstanceMap(diskInstanceToAluaStateMap, diskInstanceName) == ALUATransitionSupport.ALUATransition_NotSupported)
+                    if(GetAluaSupportFromDiskInstanceMap(diskInstanceToAluaStateMap, diskInstanceName) == ALUATransitionSupport.AluaNotSupported)
                     {
                         PelnetiaLogger.LogTrace(string.Format("skip FS lun '{0}' with ALUA not supported", storageSystemLun.LunPath));
                         continue;
@@ -102,7 +102,7 @@ namespace SnapDrive.Pelnetia.Core.Host
 
                     // Only NONOPTIMIZED paths are repaired. Any other state, including no match,
                     // is left untouched.
-                    if(GetAluaStateFromDiskInstanceMap(diskInstanceToAluaStateMap, diskInstanceName) != TargetPortGroupAsymmetricAccessState.TargetPortGroup_AAS_NONOPTIMIZED)
+                    if(GetAluaStateFromDiskInstanceMap(diskInstanceToAluaStateMap, diskInstanceName) != TargetPortGroupAsymmetricAccessState.ActiveUnoptimized)
                     {
                         PelnetiaLogger.LogTrace(string.Format("skip FS lun '{0}' with path already optimized", storageSystemLun.LunPath));
                         continue;
@@ -167,7 +167,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                     aluaDisk.TargetPortGroupId = targetPortGroupId;
                     // The state is reported as OPTIMIZED without checking it again after the
                     // rescans. It holds even when the add or remove step reported an error.
-                    aluaDisk.AsymmetricAccessState = TargetPortGroupAsymmetricAccessState.TargetPortGroup_AAS_OPTIMIZED;
+                    aluaDisk.AsymmetricAccessState = TargetPortGroupAsymmetricAccessState.ActiveOptimized;
 
                     response.AluaDisks.Add(aluaDisk);
                 }
@@ -264,7 +264,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                     PelnetiaLogger.LogTrace(string.Format("Checking ALUA support for disk instance {0}", diskInstanceName));
                     // Unlike the repair path, disks are listed whatever their state. Only
                     // unsupported or unmatched disks are left out.
-                    if(GetAluaSupportFromDiskInstanceMap(diskInstanceToAluaStateMap, diskInstanceName) == ALUATransitionSupport.ALUATransition_NotSupported)
+                    if(GetAluaSupportFromDiskInstanceMap(diskInstanceToAluaStateMap, diskInstanceName) == ALUATransitionSupport.AluaNotSupported)
                     {
                         PelnetiaLogger.LogTrace(string.Format("skip FS lun '{0}' with ALUA not supported", storageSystemLun.LunPath));
                         continue;
@@ -394,7 +394,7 @@ namespace SnapDrive.Pelnetia.Core.Host
         {
             // Defaults to OPTIMIZED when no map entry matches, so an unmatched disk is reported as
             // optimized and the repair loop skips it.
-            TargetPortGroupAsymmetricAccessState state = TargetPortGroupAsymmetricAccessState.TargetPortGroup_AAS_OPTIMIZED;
+            TargetPortGroupAsymmetricAccessState state = TargetPortGroupAsymmetricAccessState.ActiveOptimized;
             try
             {
                 PelnetiaLogger.LogBeginFunction();
@@ -426,7 +426,7 @@ namespace SnapDrive.Pelnetia.Core.Host
         {
             // Defaults to NotSupported when nothing matches or the lookup throws, so unmatched
             // disks are skipped by both public methods.
-            ALUATransitionSupport state = ALUATransitionSupport.ALUATransition_NotSupported;
+            ALUATransitionSupport state = ALUATransitionSupport.AluaNotSupported;
             try
             {
                 PelnetiaLogger.LogBeginFunction();

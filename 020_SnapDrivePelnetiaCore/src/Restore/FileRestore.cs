@@ -13,18 +13,10 @@ using SMCoreContracts;
 using SnapDrive.HostUtilities;
 using SnapDrive.HostUtilities.File;
 using SnapDrive.Resources;
-using SnapDrive.Pelnetia.Common.Exceptions;
 using SnapDrive.Pelnetia.Common.Logging;
-using SnapDrive.Pelnetia.Common.Reporting;
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Pelnetia.Common.Infrastructure.Utils;
-using SnapDrive.Pelnetia.Common.Infrastructure.CoreFramework;
 using SnapDrive.Pelnetia.Common.Infrastructure.JobCommon;
-using SnapDrive.Pelnetia.Common.Infrastructure.SerDe;
-using SnapDrive.Pelnetia.Common.Infrastructure.Inclusion;
-using SnapDrive.Pelnetia.Common.Infrastructure.Config.RDM;
-using SnapDrive.Pelnetia.Common.Infrastructure.Config.PropertiesIO;
-using SnapDrive.Pelnetia.Common.Infrastructure.Config.RemoteHost;
 using SnapDrive.Pelnetia.Core.Host;
 using SnapDrive.Pelnetia.Core.Restore;
 using SnapDrive.Pelnetia.Core.Storage;
@@ -308,7 +300,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
                 // converted into the response instead of being propagated.
                 PelnetiaLogger.LogTrace(String.Format("Catch exception in SubLunFileClone(), Error: {0}", ex.Message));
 
-                response.Result.SDError = SDResources._ERR_FAIL_RESTORE;
+                response.Result.SDError = (int)SDErrors.SnapRestoreError;
                 // Convert ex to SDmessage object
                 response.Result = ex.ToSDMessage();
             }
@@ -494,7 +486,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
             response.Message.SDError = 0;
 
             SmRequestBase parentReqBase = ThreadLocalStorage.GetSmRequestBase();
-            JobWrapper.CreateSDWSubTask(parentReqBase, SmTaskCode.SM_FLR, SmTaskCode.SM_FLR_PARENT_MOUNT, "Performing single file restore");
+            JobWrapper.CreateSDWSubTask(parentReqBase, SmTaskCode.Restore, SmTaskCode.RestoreSingleFileRestore, "Performing single file restore");
 
             try
             {
@@ -529,7 +521,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
                     null == responseSnapConnect.Message )
                 {
                     PelnetiaLogger.LogError(SDResources.SNAPCONNECT_FAIL);
-                    response.Message.SDError = SDResources._ERR_FAIL_RESTORE;
+                    response.Message.SDError = (int)SDErrors.SnapRestoreError;
                     response.Message.Message = SDResources.SNAPCONNECT_FAIL;
 
                     return response;
@@ -561,7 +553,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
                     PelnetiaLogger.LogError("Error: No resources mounted from snapshot for restore.");
 
                     // Error could be because of wrong resource path
-                    response.Message.SDError = SDResources._ERR_FAIL_RESTORE;
+                    response.Message.SDError = (int)SDErrors.SnapRestoreError;
                     response.Message.Message = "Error: No resources mounted from snapshot for restore.";
 
                     return response;
@@ -604,7 +596,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
 
                             if (connectedResources.Count() <= 0)
                             {
-                                smMessage.SDError = SDResources._ERR_FAIL_RESTORE;
+                                smMessage.SDError = (int)SDErrors.SnapRestoreError;
                                 smMessage.Message = String.Format("Error: No corresponding connected resource for {0}.", sanResources.MountPath);
                                 PelnetiaLogger.LogError(smMessage.Message);
                                 continue;
@@ -614,7 +606,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
                             if (String.IsNullOrEmpty(resourceName))
                             {
                                 PelnetiaLogger.LogError("Error: Cannot find the mounted resource.");
-                                smMessage.SDError = SDResources._ERR_FAIL_RESTORE;
+                                smMessage.SDError = (int)SDErrors.SnapRestoreError;
                                 smMessage.Message = "Error: Cannot find the mounted resource.";
                                 continue;
                             }
@@ -627,7 +619,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
                             if (null == sdStorageSystemResource)
                             {
                                 PelnetiaLogger.LogError(String.Format("Failed to get storage footprint for {0}.", resourceName));
-                                smMessage.SDError = SDResources._ERR_FAIL_RESTORE;
+                                smMessage.SDError = (int)SDErrors.SnapRestoreError;
                                 smMessage.Message = String.Format(SDResources.LUN_NO_STIREAGE_FOOTPRINT, resourceName);
                                 continue;
                             }
@@ -635,7 +627,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
                             SnapshotLocator snapLocator = sanResources.SnapLocator;
                             String srcLunPath = String.Empty;
                             // Create the DOT Path for sub lun restore
-                            PathUtils.MakeDOTPathInSnapshot(sdStorageSystemResource.LunPath, false, snapLocator.SnapshotName, out srcLunPath);
+                            PathUtils.MakeDOTPathInSnapshot(sdStorageSystemResource.LunPath, false, snapLocator.SnapshotName, ref srcLunPath);
                             // Trim the lun path to exclude \\.snapshot\\*** in the beginning
                             srcLunPath = PathUtils.GetFilePathInLunPath(srcLunPath);
                             // Remove Mount point., E:\SomeMountPoint\File
@@ -728,7 +720,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
                         {
                             PelnetiaLogger.LogError(String.Format("Failed to restore the file. Error: {0}", ex.Message));
 
-                            smMessage.SDError = SDResources._ERR_FAIL_RESTORE;
+                            smMessage.SDError = (int)SDErrors.SnapRestoreError;
                             // The text is appended, so any earlier error from this resource is
                             // kept.
                             smMessage.Message += ex.Message;
@@ -752,7 +744,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
                     if (null == responseSnapDisconnect || null == responseSnapDisconnect.Message)
                     {
                         PelnetiaLogger.LogError(SDResources.SNAPDISCONNECT_FAILED);
-                        response.Message.SDError = SDResources._ERR_FAIL_RESTORE;
+                        response.Message.SDError = (int)SDErrors.SnapRestoreError;
                         response.Message.Message += SDResources.SNAPSHOTDISCONNECT_SECONDARY_FAILED + Environment.NewLine;
                     }
 
@@ -771,7 +763,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
             finally
             {
                 // The subtask is concluded on every path, including early returns and exceptions.
-                JobWrapper.Conclude(response.Message, SmTaskCode.SM_FLR_PARENT_MOUNT);
+                JobWrapper.Conclude(response.Message, SmTaskCode.RestoreSingleFileRestore);
                 PelnetiaLogger.LogEndFunction();
             }
 
@@ -828,7 +820,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
                 PelnetiaLogger.LogBeginFunction();
 
                 var requestBase = ThreadLocalStorage.GetSmRequestBase();
-                JobWrapper.CreateSDWSubTask(requestBase, SmTaskCode.SM_FLR, SmTaskCode.SM_SVR_FLR_SECONDARY, "Restore file from SnapVault Secondary");
+                JobWrapper.CreateSDWSubTask(requestBase, SmTaskCode.Restore, SmTaskCode.RestoreFromSecondarySMB, "Restore file from SnapVault Secondary");
 
                 // A concurrent queue is used because Parallel.ForEach workers add to it at the
                 // same time.
@@ -887,7 +879,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
 
                         lock (response)
                         {
-                            response.Message.SDError = SDResources._ERR_FAIL_RESTORE;
+                            response.Message.SDError = (int)SDErrors.SnapRestoreError;
                             response.Message.Message += "Error: No corresponding connected resource." + Environment.NewLine;
                         }
 
@@ -962,7 +954,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
             }
             finally
             {
-                JobWrapper.Conclude(response.Message, SmTaskCode.SM_SVR_FLR_SECONDARY);
+                JobWrapper.Conclude(response.Message, SmTaskCode.RestoreFromSecondarySMB);
                 PelnetiaLogger.LogEndFunction();
             }
 

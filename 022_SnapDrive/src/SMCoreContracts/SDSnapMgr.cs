@@ -5,11 +5,7 @@ using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Pelnetia.Common.Logging;
 using SnapDrive.Pelnetia.Common.PowerShell;
 using SnapDrive.Resources;
-using DataONTAP.C.Types.Client;
-using Vec = SnapDrive.Pelnetia.Common.Infrastructure.VectorOperator;
 using DataONTAP.C.Types.Snapshot;
-using DataONTAP.C.Types.FlexClone;
-using DataONTAP.C.Types.OntapSnapshot;
 
 namespace SMCoreContracts
 {

@@ -298,7 +298,7 @@ namespace SmPSSnapin
                         });
                 }
 
-                request.ProtectionGroup.ProtectionGroupType = SmProtectionGroupType.DataProtection;
+                request.ProtectionGroup.ProtectionGroupType = SmProtectionGroupType.Backup;
                 request.UserOperationContext.User.Token = PSCmdLetBase.Token;
 
                 //Configuration               
@@ -359,7 +359,7 @@ namespace SmPSSnapin
                 // defaults to Never.
                 if (EnableEmail)
                 {
-                    EmailPreference = SmEmailNotificationPreference.OnInformationalSuccessAndFailure;
+                    EmailPreference = SmEmailNotificationPreference.Always;
                 }
 
                 if (EmailPreference == null)

@@ -206,7 +206,7 @@ namespace SmPSSnapin
             }
             catch (Exception e)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, "Add Data Set failed reason = " + e.Message);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Add Data Set failed reason = " + e.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(e.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));
             }
         }
@@ -237,7 +237,7 @@ namespace SmPSSnapin
                 request.ProtectionGroup.Name = DataSetName;
                 request.ProtectionGroup.Description = Description;
                 request.UserOperationContext.User.Token = Token;
-                request.ProtectionGroup.ProtectionGroupType = SmProtectionGroupType.DataProtection;
+                request.ProtectionGroup.ProtectionGroupType = SmProtectionGroupType.Backup;
                 request.ProtectionGroup.CustomSnapshotFormat = CustomSnapShotFomat;
                 request.ProtectionGroup.CustomText = CustomText;
 
@@ -390,7 +390,7 @@ namespace SmPSSnapin
             }
             catch (Exception e)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, "Get dataset failed reason = " + e.Message);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Get dataset failed reason = " + e.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(e.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));
             }
         }

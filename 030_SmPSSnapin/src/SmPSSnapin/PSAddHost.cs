@@ -148,7 +148,7 @@ HelpMessage = "EndPointURI (http://servername:port/directorynames/)")]
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, string.Format(@"Add Host failed reason = {0}", ex.Message));
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, string.Format(@"Add Host failed reason = {0}", ex.Message));
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));
             }
         }
@@ -185,7 +185,7 @@ HelpMessage = "EndPointURI (http://servername:port/directorynames/)")]
 
             // Plug-in settings are applied only for an explicit, non-None plug-in code. Otherwise
             // discovery stays as the DiscoverPlugins switch left it.
-            if (PluginCode != null && PluginCode.SmCode != SmPluginCode.None)
+            if (PluginCode != null && PluginCode.SmCode != SmPluginCode.NONE)
             {
                 if (this.PluginPort == 0)
                 {
@@ -197,7 +197,7 @@ HelpMessage = "EndPointURI (http://servername:port/directorynames/)")]
 
                 // Only the VMware plug-in is added as an explicit plug-in entry. Other codes only
                 // affect the discovery flag.
-                if (PluginCode.SmCode == SmPluginCode.VMwarePluginId)
+                if (PluginCode.SmCode == SmPluginCode.VSC)
                 {
                     request.HostEx.HostPluginInfos.Add(new SmPluginInfo()
                     {
@@ -269,7 +269,7 @@ HelpMessage = "EndPointURI (http://servername:port/directorynames/)")]
             {
                 HostName = HostName,
                 RunAsName = RunAsName,
-                AuthMode = SmAuthMode.WINDOWS,
+                AuthMode = SmAuthMode.Windows,
                 CheckforAdministratorPrivilage = true
             };
             request.UserOperationContext.User.Token = Token;
@@ -283,7 +283,7 @@ HelpMessage = "EndPointURI (http://servername:port/directorynames/)")]
 
             // A generic message is used when the server reports a failure without text.
             string errorMsg = string.IsNullOrEmpty(response.Result._message) ? "Unable to validate RunAs account." : response.Result._message;
-            LogUtility.WriteLog(eLogLevel.ERROR, errorMsg);
+            LogUtility.WriteLog(eLogLevel.Error, errorMsg);
             this.ThrowTerminatingError(new ErrorRecord(new Exception(errorMsg), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString("CREDENTIAL_INVALID"), ErrorCategory.AuthenticationError, this));
         }
 

@@ -50,7 +50,7 @@ namespace SmPSSnapin
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR , "Add Host failed reason = " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error , "Add Host failed reason = " + ex.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message), SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED),
                     ErrorCategory.OpenError, this));
             }

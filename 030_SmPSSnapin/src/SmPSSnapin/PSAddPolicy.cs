@@ -137,7 +137,7 @@ namespace SmPSSnapin
             if (this.backupSMSQLContext.AGBackupType.HasValue)
             {
                 sqlPolicy.AGBackupType = this.backupSMSQLContext.AGBackupType.Value;
-                if (this.backupSMSQLContext.AGBackupType.GetValueOrDefault() == SmSqlAGBackupType.Group)
+                if (this.backupSMSQLContext.AGBackupType.GetValueOrDefault() == SmSqlAGBackupType.UseSpecifiedBackupReplica)
                 {
                     // For group backups, the replica type defaults to Primary. Priority bounds are
                     // only checked for non-primary replicas.
@@ -216,12 +216,12 @@ namespace SmPSSnapin
                 sqlPolicy.UtmType = this.backupSMSQLContext.UtmType;
                 switch (this.backupSMSQLContext.UtmType.Value)
                 {
-                    case SmSqlUtmType.Days:
+                    case SmSqlUtmType.DayBase:
                         if (this.backupSMSQLContext.UtmDays == null || this.backupSMSQLContext.UtmDays == 0)
                             throw new Exception("Invalid value for UtmDays");
                         sqlPolicy.UtmDays = this.backupSMSQLContext.UtmDays;
                         break;
-                    case SmSqlUtmType.Counts:
+                    case SmSqlUtmType.CountBase:
                         if (this.backupSMSQLContext.UtmCount == null || this.backupSMSQLContext.UtmCount == 0)
                             throw new Exception("Invalid value for UtmCount");
                         sqlPolicy.UtmCounts = this.backupSMSQLContext.UtmCount;
@@ -250,7 +250,7 @@ namespace SmPSSnapin
             {
                 sqlPolicy.DeleteLogFolderSnapshot = true;
                 sqlPolicy.LogFolderSnapshotDays = this.backupSMSQLContext.DeleteLogFolderSnapshotOlderThan;
-                sqlPolicy.LogFolderSnapshotRetentionType = SmSqlLogFolderSnapshotRetentionType.RetentionDays;
+                sqlPolicy.LogFolderSnapshotRetentionType = SmSqlLogFolderSnapshotRetentionType.DayBase;
             }
             else
             {
@@ -261,7 +261,7 @@ namespace SmPSSnapin
             {
                 sqlPolicy.DeleteLogFolderSnapshot = true;
                 sqlPolicy.LogFolderSnapshotCounts = this.backupSMSQLContext.DeleteLogFolderSnapshotInExcess;
-                sqlPolicy.LogFolderSnapshotRetentionType = SmSqlLogFolderSnapshotRetentionType.RetentionCount;
+                sqlPolicy.LogFolderSnapshotRetentionType = SmSqlLogFolderSnapshotRetentionType.CountBase;
             }
             else
             {
@@ -386,7 +386,7 @@ namespace SmPSSnapin
 
             WriteObject(policyResponse.Policy);
 
-            if (policyResponse.Policy.Schedule != null && policyResponse.Policy.Schedule.SchedulerType != SmSchedulerType.NONE)
+            if (policyResponse.Policy.Schedule != null && policyResponse.Policy.Schedule.SchedulerType != SmSchedulerType.None)
             {
                 // The password is blanked before the schedule is written to the pipeline, so it
                 // does not appear in the output.
@@ -437,7 +437,7 @@ namespace SmPSSnapin
             }
             policy.PluginPolicyType = this.PluginPolicyType.SmCode;
 
-            if (dparams.ScheduleType != SmSchedulerType.NONE)
+            if (dparams.ScheduleType != SmSchedulerType.None)
             {
                 schedule = new SmSchedule();
                 schedule.SchedulerType = dparams.ScheduleType;
@@ -447,11 +447,11 @@ namespace SmPSSnapin
                 {
                     switch (dparams.SchedulerType)
                     {
-                        case SmAuthMode.LSM:
+                        case SmAuthMode.Server:
                             schedule.LocalScheduler = false;
                             schedule.AppType = false;
                             break;
-                        case SmAuthMode.WIN:
+                        case SmAuthMode.Windows:
                             schedule.AppType = true;
                             break;
                         default:

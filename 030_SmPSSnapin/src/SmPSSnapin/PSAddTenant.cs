@@ -56,7 +56,7 @@ namespace SmPSSnapin
             }
             catch (Exception e)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.FATAL, "Add tenant failed reason = " + e.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "Add tenant failed reason = " + e.Message);
                 this.ThrowTerminatingError(new ErrorRecord(new Exception(e.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));
             }
         }

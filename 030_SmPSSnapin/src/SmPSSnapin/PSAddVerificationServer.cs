@@ -227,7 +227,7 @@ namespace SmPSSnapin
             else
             {
                 // localhost case or SQL related case where server is the SqlServerName
-                if (this._PluginCode.SmCode == SmPluginCode.MSFT_SQL)
+                if (this._PluginCode.SmCode == SmPluginCode.SMSQL)
                 {
                     host.HostName = GetHostFromSQLInstanceName(this.Name);
                 }

@@ -48,7 +48,7 @@ namespace SmPSSnapin
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, "AssignResourcesToUser failed reason = " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "AssignResourcesToUser failed reason = " + ex.Message);
                 ErrorRecord err = new ErrorRecord(new Exception(ex.Message), SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this);
                 ThrowTerminatingError(err);
             }

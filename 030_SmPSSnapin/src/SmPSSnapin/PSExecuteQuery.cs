@@ -50,7 +50,7 @@ namespace SmPSSnapin
             }
             catch (Exception exc)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, "Execute Query failed reason = " + exc.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "Execute Query failed reason = " + exc.Message);
                 this.ThrowTerminatingError(new ErrorRecord(new Exception(exc.Message),
                     SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED),
                     ErrorCategory.OpenError, this));

@@ -46,7 +46,7 @@ namespace SmPSSnapin
             }
             catch (Exception exc)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, "Get CF failed reason = " + exc.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "Get CF failed reason = " + exc.Message);
                 this.ThrowTerminatingError(new ErrorRecord(new Exception(exc.Message),
                     SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED),
                     ErrorCategory.OpenError, this));

@@ -52,7 +52,7 @@ namespace SmPSSnapin
                         // Only the first app policy is written, and any others are dropped.
                         WriteObject(smPolicy.AppPolicies[0]);
                     }
-                    if (smPolicy.Schedule != null && smPolicy.Schedule.SchedulerType != SmSchedulerType.Manual)
+                    if (smPolicy.Schedule != null && smPolicy.Schedule.SchedulerType != SmSchedulerType.None)
                     {
                         // Clears the password on the returned object before it is written. Manual
                         // schedules are not written at all.
@@ -63,7 +63,7 @@ namespace SmPSSnapin
             }
             catch (Exception e)
             {
-                LogUtility.WriteLog(SnapMgrContracts.eLogLevel.LogError, "Get Policy failed reason = " + e.Message);
+                LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Get Policy failed reason = " + e.Message);
                 ThrowTerminatingError(
                     new ErrorRecord(
                         new Exception(e.Message),

@@ -44,7 +44,7 @@ namespace SmPSSnapin
             catch (Exception ex)
             {
 
-                LogUtility.WriteLog(eLogLevel.ERR,"Get Tenant failed reason = " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error,"Get Tenant failed reason = " + ex.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));
             }
         }

@@ -46,7 +46,7 @@ namespace SmPSSnapin
             }
             catch (Exception e)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.FATAL, "GetUserAssignedPermission failed reason = " + e.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "GetUserAssignedPermission failed reason = " + e.Message);
                 this.ThrowTerminatingError(new ErrorRecord(new Exception(e.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));
             }
         }

@@ -141,7 +141,7 @@ namespace SmPSSnapin
             }
             catch (Exception exc)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, "Install Plugin Packages failed reason = " + exc.Message);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Install Plugin Packages failed reason = " + exc.Message);
                 this.ThrowTerminatingError(new ErrorRecord(new Exception(exc.Message),
                     SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED),
                     ErrorCategory.OpenError, this));
@@ -200,7 +200,7 @@ namespace SmPSSnapin
 
                 // The SQL Server plug-in needs a RunAs account; without one the command stops
                 // before anything is sent to the server.
-                if (smPluginCode == SMCoreContracts.SmPluginCode.MicrosoftSqlServer2008)
+                if (smPluginCode == SMCoreContracts.SmPluginCode.SMSQL)
                 {
                     if (string.IsNullOrEmpty(this.RunAsName))
                     {

@@ -323,7 +323,7 @@ namespace SmPSSnapin
                     // Scheduler instance and RunAs name are checked against the given policies
                     // before any other validation, so a failure here surfaces ahead of resource or
                     // policy-existence errors.
-                    DataSet.IsSQLSchedulerPolicy(Policies, SmPolicyType.VERIFICATION_ONLY_POLICY.ToString(),SchedulerInstance,SchedulerRunAsName);
+                    DataSet.IsSQLSchedulerPolicy(Policies, SmPolicyType.Verification.ToString(),SchedulerInstance,SchedulerRunAsName);
                     // An explicit empty Resources array is rejected, whereas a null array is
                     // accepted and later means leave the resources unchanged.
                     if (Resources != null && !Resources.Any())
@@ -337,8 +337,8 @@ namespace SmPSSnapin
                     {
                         if (Policies.Count() > 0)
                         {
-                            SmPolicyType policyType = SmPolicyType.VERIFICATION_ONLY_POLICY;
-                            string sError = PSHelper.ValidatePolicy(Policies, policyType, SmSqlBackupType.SmBackupTypeFull, null);
+                            SmPolicyType policyType = SmPolicyType.Verification;
+                            string sError = PSHelper.ValidatePolicy(Policies, policyType, SmSqlBackupType.FullBackup, null);
                             if (!string.IsNullOrEmpty(sError))
                             {
                                 throw new Exception(string.Format(SnapMgrCoreResource.SnapMgrResourceAccessor.GetString("POLICY_DOES_NOT_EXISTS"), sError));
@@ -453,7 +453,7 @@ namespace SmPSSnapin
                 }
                 else if (Policies != null)
                 {
-                    Policies.ForEach(policy => request.ProtectionGroup.Policies.Add(new SmPolicy() { Name = policy, PolicyType = SmPolicyType.VERIFICATION_ONLY_POLICY }));
+                    Policies.ForEach(policy => request.ProtectionGroup.Policies.Add(new SmPolicy() { Name = policy, PolicyType = SmPolicyType.Verification }));
                 }
 
                 request.ProtectionGroup.ProtectionGroupType = SmProtectionGroupType.VERIFICATION;
@@ -496,21 +496,21 @@ namespace SmPSSnapin
 
                 request.ProtectionGroup.Configuration = cloneConfiguration;
                 request.ProtectionGroup.Configuration.Name = DataSetName;
-                request.ProtectionGroup.Configuration.ConfigurationType = SmConfigurationType.SMCONFIG_TYPE_CLONE;
+                request.ProtectionGroup.Configuration.ConfigurationType = SmConfigurationType.Clone;
                 request.ProtectionGroup.EnableAsupOnFailure = EnableAsupOnFailure;
                 request.ProtectionGroup.EnableSysLog = EnableSysLog;
 
                 // The legacy EnableEmail switch overrides any EmailPreference given on the same
                 // call and forces on-failure notification.
                 if (EnableEmail.IsPresent)
-                    EmailPreference = SmEmailNotificationPreference.ON_FAILURE;
+                    EmailPreference = SmEmailNotificationPreference.OnError;
 
                 // When neither email option is given, the preference and the EnableEmail flag stay
                 // at the request defaults; any preference other than NEVER turns email on.
                 if (EmailPreference != null)
                 {
                     request.ProtectionGroup.EmailNotificationPreference = EmailPreference;
-                    request.ProtectionGroup.EnableEmail = EmailPreference != SmEmailNotificationPreference.NEVER ? true : false;
+                    request.ProtectionGroup.EnableEmail = EmailPreference != SmEmailNotificationPreference.Never ? true : false;
                 }
 
                 request.ProtectionGroup.EmailSMTPServer = EmailSMTPServer;
@@ -573,7 +573,7 @@ namespace SmPSSnapin
 
             bool isValidated = true;
             SmGetArchivedDetailsRequest request = new SmGetArchivedDetailsRequest();
-            request.PluginCode = SmPluginCode.SQL;
+            request.PluginCode = SmPluginCode.SMSQL;
             // The token is copied only when present, so a request without a token still goes out.
             if (Token != null)
             {

@@ -147,7 +147,7 @@ namespace SmPSSnapin
                 // request to skip policy modification.
                 if ((Policies != null) && (Policies.Count() > 0))
                 {
-                    String errPolicy = PSHelper.ValidatePolicy(Policies, SmPolicyType.BackupPolicy, SmSqlBackupType.MigrateBackup, (IScheduledCmdLet)null);
+                    String errPolicy = PSHelper.ValidatePolicy(Policies, SmPolicyType.Backup, SmSqlBackupType.MigrateBackup, (IScheduledCmdLet)null);
                     // Any non-empty result from ValidatePolicy is reported as a missing policy,
                     // whatever text it returned.
                     if (!(String.IsNullOrEmpty(errPolicy)))
@@ -160,7 +160,7 @@ namespace SmPSSnapin
             }
             catch (Exception e)
             {
-                LogUtility.WriteLog(eLogLevel.LogError, "Modified Dataset failed reason = " + e.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Modified Dataset failed reason = " + e.Message);
                 // Rethrows only the message, so the original exception type and stack trace are
                 // not kept in the error record.
                 ThrowTerminatingError(

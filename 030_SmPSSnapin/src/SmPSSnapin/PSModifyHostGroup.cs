@@ -65,7 +65,7 @@ namespace SmPSSnapin
             }
             catch (Exception exception)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Add Host failed reason = " + exception.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Add Host failed reason = " + exception.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(exception.Message), SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));
             }
         }

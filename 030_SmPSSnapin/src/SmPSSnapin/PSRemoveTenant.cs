@@ -53,7 +53,7 @@ namespace SmPSSnapin
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, "Add Role failed reason = " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Add Role failed reason = " + ex.Message);
                 // Only the exception message is kept. The log line above reads "Add Role" even
                 // though this command removes a tenant.
                 ThrowTerminatingError(new ErrorRecord(new System.Exception(ex.Message), SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.NotSpecified, this));

@@ -58,7 +58,7 @@ namespace SmPSSnapin
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Remove verification server failed, reason = " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Remove verification server failed, reason = " + ex.Message);
                 // Every failure, including the terminating error thrown from
                 // RemoveVerificationServer, is caught here and rethrown with only its message, so
                 // the original exception type and stack are not passed to the caller.

@@ -57,7 +57,7 @@ namespace SmPSSnapin
             var request = new SmSetDatasetMaintenanceModeRequest();
             request.UserOperationContext.User.Token = Token;
 
-            if (MaintenanceStatus == SmMaintenanceStatus.SmMaintenanceStatusEnabled)
+            if (MaintenanceStatus == SmMaintenanceStatus.UnderMaintenance)
             {
                 string commandletName = MyInvocation.MyCommand.Name;
                 WriteDebug(string.Format("Proceeding with {0} before setting", commandletName));

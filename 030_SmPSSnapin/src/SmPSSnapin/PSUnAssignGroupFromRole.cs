@@ -110,7 +110,7 @@ namespace SmPSSnapin
             {
                 // Terminating errors raised inside the helper are also caught here and rethrown
                 // with only their message.
-                LogUtility.WriteLog(eLogLevel.ERROR, "UnAssignGroupToRole failed reason = " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "UnAssignGroupToRole failed reason = " + ex.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.InvalidOperation, this));
 
             }

@@ -64,7 +64,7 @@ namespace SmPSSnapin
             }
             catch (Exception e)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.FATAL, "UnAssignUserToRole failed reason = " + e.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "UnAssignUserToRole failed reason = " + e.Message);
                 this.ThrowTerminatingError(new ErrorRecord(new Exception(e.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));
             }
         }

@@ -42,7 +42,7 @@ namespace SmPSSnapin
             }
             catch (Exception ex)
             {
-                Contracts.LogUtility.WriteLog(Contracts.eLogLevel.ERROR, "SetMaintenanceMode failed reason = " + ex.Message);
+                Contracts.LogUtility.WriteLog(Contracts.eLogLevel.Error, "SetMaintenanceMode failed reason = " + ex.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));
             }
         }
@@ -58,7 +58,7 @@ namespace SmPSSnapin
             var request = new SmSetMaintenanceModeRequest();
             request.UserOperationContext.User.Token = Token;
 
-            if (MaintenanceStatus == SmMaintenanceStatus.SmMaintenanceStatusEnabled)
+            if (MaintenanceStatus == SmMaintenanceStatus.UnderMaintenance)
             {
                 string commandletName = MyInvocation.MyCommand.Name;
                 WriteDebug(string.Format("Proceeding with {0} before deletion", commandletName));

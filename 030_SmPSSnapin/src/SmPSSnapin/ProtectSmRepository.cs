@@ -75,13 +75,13 @@ namespace SmPSSnapin
                 // a terminating error.
                 if (smResult != null && smResult.Failed())
                 {
-                    SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, "Protect SmRepository failed reason = " + smResult._message);
+                    SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Protect SmRepository failed reason = " + smResult._message);
                     ThrowTerminatingError(new ErrorRecord(new Exception(smResult._message), "Protect-SmRepository failed", ErrorCategory.InvalidResult, this));
                 }
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, "Protect SmRepository failed reason = " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Protect SmRepository failed reason = " + ex.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message), "Protect-SmRepository failed", ErrorCategory.InvalidResult, this));
             }
         }
@@ -93,7 +93,7 @@ namespace SmPSSnapin
         private void FillRequestParameters(SnapMgrContracts.SmProtectRepositoryRequest request)
         {
             //Auth
-            if (AuthMode == SMCoreContracts.SmAuthMode.SmAuthInvalid)
+            if (AuthMode == SMCoreContracts.SmAuthMode.None)
             {
                 throw new Exception("Invalid authentication mode");
             }

@@ -48,7 +48,7 @@ namespace SmPSSnapin
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERR, "Get-SmResources failed! Reason = " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Get-SmResources failed! Reason = " + ex.Message);
                 // Here the failure is written as a non-terminating error, so a pipeline feeding
                 // several hosts continues with the next record.
                 WriteError(new ErrorRecord(new Exception(ex.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));

@@ -130,7 +130,7 @@ namespace SmPSSnapin
                 if (smSqlPolicy.VerificationAfterBackup && !string.IsNullOrEmpty(backupSMSQLContext.VerificationPolicy))
                 {
                     var ret = PSHelper.ValidatePolicy(new List<string>() { backupSMSQLContext.VerificationPolicy },
-                        SmPolicyType.VerificationPolicy, SmSqlBackupType.COPY_BACKUP, (IScheduledCmdLet)null);
+                        SmPolicyType.Verification, SmSqlBackupType.CopyOnly, (IScheduledCmdLet)null);
                     // A non-empty string back from ValidatePolicy means the lookup failed, and an
                     // empty one means the policy was found.
                     if (!string.IsNullOrEmpty(ret))
@@ -152,7 +152,7 @@ namespace SmPSSnapin
 
                 // Replica type and priority bounds apply only to the P_SYNC_SEL backup type; with
                 // any other AG backup type they are not sent.
-                if (backupSMSQLContext.AGBackupType == SmSqlAGBackupType.P_SYNC_SEL)
+                if (backupSMSQLContext.AGBackupType == SmSqlAGBackupType.UseSpecifiedBackupReplica)
                 {
                     if (backupSMSQLContext.AGBackupReplicaType != null)
                     {
@@ -209,7 +209,7 @@ namespace SmPSSnapin
             if (backupSMSQLContext.UtmType != null)
             {
                 smSqlPolicy.UtmType = backupSMSQLContext.UtmType;
-                if (backupSMSQLContext.UtmType.Value == SmSqlUtmType.Days)
+                if (backupSMSQLContext.UtmType.Value == SmSqlUtmType.DayBase)
                 {
                     // A Days retention type needs a non-zero day count, and a Count type needs a
                     // non-zero count; zero or omission fails instead of being sent.
@@ -220,7 +220,7 @@ namespace SmPSSnapin
 
                     smSqlPolicy.UtmDays = backupSMSQLContext.UtmDays;
                 }
-                else if (backupSMSQLContext.UtmType.Value == SmSqlUtmType.Count)
+                else if (backupSMSQLContext.UtmType.Value == SmSqlUtmType.CountBase)
                 {
                     if (backupSMSQLContext.UtmCount == null || backupSMSQLContext.UtmCount == 0)
                     {
@@ -259,14 +259,14 @@ namespace SmPSSnapin
             {
                 smSqlPolicy.DeleteLogFolderSnapshot = true;
                 smSqlPolicy.LogFolderSnapshotDays = context.DeleteLogFolderSnapshotOlderThan;
-                smSqlPolicy.LogFolderSnapshotRetentionType = SmSqlLogFolderSnapshotRetentionType.Days;
+                smSqlPolicy.LogFolderSnapshotRetentionType = SmSqlLogFolderSnapshotRetentionType.DayBase;
             }
 
             if (context.DeleteLogFolderSnapshotInExcess != null)
             {
                 smSqlPolicy.DeleteLogFolderSnapshot = true;
                 smSqlPolicy.LogFolderSnapshotCounts = context.DeleteLogFolderSnapshotInExcess;
-                smSqlPolicy.LogFolderSnapshotRetentionType = SmSqlLogFolderSnapshotRetentionType.Count;
+                smSqlPolicy.LogFolderSnapshotRetentionType = SmSqlLogFolderSnapshotRetentionType.CountBase;
             }
 
             if (context.VerifyLogBackup.IsPresent)
@@ -289,7 +289,7 @@ namespace SmPSSnapin
 
             switch (PolicyType)
             {
-                case SmPolicyType.BackupPolicy:
+                case SmPolicyType.Backup:
                     //Set applicable/modifiable prop for backup policy.
                     SmBackupPolicy smBackupPolicy = new SmBackupPolicy();
                     //Get parameters from context
@@ -335,11 +335,11 @@ namespace SmPSSnapin
                     // Generic fields and the schedule must be added before the SQL application
                     // policy.
                     AddGenericPolicy(smBackupPolicy);
-                    if (PluginPolicyType.SmCode == SmPluginCode.MSFTSQL)
+                    if (PluginPolicyType.SmCode == SmPluginCode.SMSQL)
                         AddSqlPolicy(smBackupPolicy);
                     smModifyPolicyRequest.Policy = smBackupPolicy;
                     break;
-                case SmPolicyType.ClonePolicy:
+                case SmPolicyType.Clone:
                     //Set applicable/modifiable prop for clone policy.
                     SmClonePolicy smClonePolicy = new SmClonePolicy();
 
@@ -358,7 +358,7 @@ namespace SmPSSnapin
                         // A referenced backup policy must already exist; it is checked before the
                         // name is stored on the clone policy.
                         string ret = PSHelper.ValidatePolicy(new List<string>() { cloneContext.BackupPolicyName },
-                            SmPolicyType.BackupPolicy, SmSqlBackupType.COPY_BACKUP, (IScheduledCmdLet)null);
+                            SmPolicyType.Backup, SmSqlBackupType.CopyOnly, (IScheduledCmdLet)null);
                         if (!string.IsNullOrEmpty(ret))
                             throw new Exception(SnapMgrCoreResource.SnapMgrResourceAccessor.GetString("POLICY_DOES_NOT_EXISTS"));
                         smClonePolicy.BackupPolicyName = cloneContext.BackupPolicyName;
@@ -367,7 +367,7 @@ namespace SmPSSnapin
                     AddGenericPolicy(smClonePolicy);
                     smModifyPolicyRequest.Policy = smClonePolicy;
                     break;
-                case SmPolicyType.VerificationPolicy:
+                case SmPolicyType.Verification:
                     //Set applicable/modifiable prop for verification policy.
                     SmVerificationPolicy smVerificationPolicy = new SmVerificationPolicy();
 
@@ -550,7 +550,7 @@ namespace SmPSSnapin
                         smschedule.LocalScheduler = false;
                         smschedule.AppType = false;
                         break;
-                    case SmAuthMode.App:
+                    case SmAuthMode.Windows:
                         smschedule.AppType = true;
                         break;
                     default:
@@ -636,13 +636,13 @@ namespace SmPSSnapin
         /// </summary>
         public object GetDynamicParameters()
         {
-            if (PolicyType == SmPolicyType.BackupPolicy || PolicyType == SmPolicyType.ClonePolicy)
+            if (PolicyType == SmPolicyType.Backup || PolicyType == SmPolicyType.Clone)
             {
                 backupOrcloneContext = new BackupOrCloneDynamicParameters();
                 context = backupOrcloneContext;
             }
 
-            if (PolicyType == SmPolicyType.BackupPolicy)
+            if (PolicyType == SmPolicyType.Backup)
             {
                 backupContext = new BackupDynamicParameters();
                 context = backupContext;
@@ -650,19 +650,19 @@ namespace SmPSSnapin
 
 
 
-            if ((PluginPolicyType != null) && (PluginPolicyType.SmCode == SmPluginCode.MSFTSQL) && (PolicyType == SmPolicyType.BackupPolicy))
+            if ((PluginPolicyType != null) && (PluginPolicyType.SmCode == SmPluginCode.SMSQL) && (PolicyType == SmPolicyType.Backup))
             {
                 backupSMSQLContext = new SMSQLBackupDynamicParameters();
                 context = backupSMSQLContext;
             }
 
-            if ((PluginPolicyType != null) && (PluginPolicyType.SmCode == SmPluginCode.MSFTSQL) && (PolicyType == SmPolicyType.ClonePolicy))
+            if ((PluginPolicyType != null) && (PluginPolicyType.SmCode == SmPluginCode.SMSQL) && (PolicyType == SmPolicyType.Clone))
             {
                 cloneContext = new SMSQLCloneDynamicParameters();
                 context = cloneContext;
             }
 
-            if ((PluginPolicyType != null) && (PluginPolicyType.SmCode == SmPluginCode.MSFTSQL) && (PolicyType == SmPolicyType.VerificationPolicy))
+            if ((PluginPolicyType != null) && (PluginPolicyType.SmCode == SmPluginCode.SMSQL) && (PolicyType == SmPolicyType.Verification))
             {
                 verificationContext = new SMSQLVerificationDynamicParameters();
                 context = verificationContext;

@@ -48,7 +48,7 @@ namespace SmPSSnapin
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, "Add Role failed reason = " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Add Role failed reason = " + ex.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.NotSpecified, this));
             }
         }
@@ -200,7 +200,7 @@ namespace SmPSSnapin
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, "Add Role failed reason = " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Add Role failed reason = " + ex.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.NotSpecified, this));
             }
         }
@@ -251,7 +251,7 @@ namespace SmPSSnapin
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, "Get Role failed reason = " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Get Role failed reason = " + ex.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.NotSpecified, this));
             }
         }
@@ -323,7 +323,7 @@ namespace SmPSSnapin
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, "Add Role failed reason = " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Add Role failed reason = " + ex.Message);
                 System.Text.StringBuilder message = new System.Text.StringBuilder();
                 message.Append(ex.Message);
                 // The inner exception message is appended directly after the outer one, so both
@@ -449,7 +449,7 @@ namespace SmPSSnapin
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, "Add Role failed reason = " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Add Role failed reason = " + ex.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.NotSpecified, this));
             }
         }

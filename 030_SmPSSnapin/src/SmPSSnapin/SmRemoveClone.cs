@@ -74,7 +74,7 @@ namespace SmPSSnapin
                 }
                 catch (Exception ex)
                 {
-                    LogUtility.WriteLog(eLogLevel.ERR, "Remove-SmClone failed reason = " + ex.Message);
+                    LogUtility.WriteLog(eLogLevel.Error, "Remove-SmClone failed reason = " + ex.Message);
 
                     // Any failure, including a missing clone, ends the pipeline with a terminating
                     // error and keeps only the original message.

@@ -79,7 +79,7 @@ namespace SmPSSnapin
             }
             catch (Exception e)
             {
-                LogUtility.WriteLog(SnapMgrContracts.eLogLevel.LogError, "Remove Policy failed reason = " + e.Message);
+                LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "Remove Policy failed reason = " + e.Message);
                 // The terminating error thrown inside the try is caught here and raised again with
                 // only its message.
                 ThrowTerminatingError(

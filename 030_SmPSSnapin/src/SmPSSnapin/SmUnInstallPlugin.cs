@@ -98,7 +98,7 @@ namespace SmPSSnapin
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Uninstall plugin failed reason = " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Uninstall plugin failed reason = " + ex.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message),
                                                               SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED),
                                                               ErrorCategory.OpenError,

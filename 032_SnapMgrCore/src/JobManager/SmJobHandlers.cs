@@ -14,14 +14,14 @@ namespace JobManager
         
         public void AddHandler(String smRequestType, Type smJobHandlerType)
         {
-            SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Debug, "Initializing job handler for {0}", smRequestType);
+            SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Verbose, "Initializing job handler for {0}", smRequestType);
             // Dictionary.Add throws if the request type is already registered.
             _jobHandlers.Add(smRequestType, smJobHandlerType);
         }
 
         public void RemoveHandler(String smRequestType)
         {
-            SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Debug, "Removing job handler for {0}", smRequestType);
+            SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Verbose, "Removing job handler for {0}", smRequestType);
             _jobHandlers.Remove(smRequestType);
         }
                         

@@ -41,7 +41,7 @@ namespace JobManager
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Debug, String.Format("Executing job {0}", request.Job.Id), null);
+                LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Verbose, String.Format("Executing job {0}", request.Job.Id), null);
                 // The Running status is written to the queue before execution, so the monitor,
                 // which only picks InQueue jobs, skips this job while it runs.
                 request.Job.Status = SmJobStatus.Running;
@@ -52,13 +52,13 @@ namespace JobManager
                 // Running, and the monitor never picks it up again.
                 if (response.Job.Status == SmJobStatus.Completed)
                 {
-                    LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Debug, String.Format("Job completed, removing from queue"), null);
+                    LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Verbose, String.Format("Job completed, removing from queue"), null);
                     _jobQ.Remove(request);
                 }
                 else if (response.Job.Status == SmJobStatus.Retry)
                 {
-                    LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Debug, String.Format("retrying job"), null);
-                    request.Job.Status = SmJobStatus.InQueue;
+                    LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Verbose, String.Format("retrying job"), null);
+                    request.Job.Status = SmJobStatus.Queued;
                     _jobQ.Update(request);
                 }
             }
@@ -85,7 +85,7 @@ namespace JobManager
             item.Job.Status = SmJobStatus.New;
             var response = new SmResponse(item);
 
-            LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Debug, "Adding job to queue", null);
+            LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Verbose, "Adding job to queue", null);
             _jobQ.Add(item);
             LogUtility.WriteLog("Job added to queue");
             
@@ -94,7 +94,7 @@ namespace JobManager
 
             switch (status)
             {
-                case SmStatus.Ok:
+                case SmStatus.eSuccess:
                     ThreadPool.QueueUserWorkItem(o =>
                     {
                         ExecuteAndUpdateQueue(item);
@@ -106,7 +106,7 @@ namespace JobManager
                     break;
 
                 default:
-                    item.Job.Status = SmJobStatus.InQueue;
+                    item.Job.Status = SmJobStatus.Queued;
                     _jobQ.Update(item);
                     break;
             }
@@ -126,14 +126,14 @@ namespace JobManager
             {
                 try
                 {
-                    if (queuedRequest != null && queuedRequest.Job.Status == SmJobStatus.InQueue)
+                    if (queuedRequest != null && queuedRequest.Job.Status == SmJobStatus.Queued)
                     {
                         // The job is marked New in the queue before CanExecute, so an overlapping
                         // pass no longer sees it as InQueue.
                         queuedRequest.Job.Status = SmJobStatus.New;
                         _jobQ.Update(queuedRequest);
 
-                        if (_consumerImpl.CanExecute(queuedRequest) == SmStatus.Ok)
+                        if (_consumerImpl.CanExecute(queuedRequest) == SmStatus.eSuccess)
                         {
                             // Running is set only on the in-memory copy; ExecuteAndUpdateQueue
                             // persists it.
@@ -145,7 +145,7 @@ namespace JobManager
                         }
                         else
                         {
-                            queuedRequest.Job.Status = SmJobStatus.InQueue;
+                            queuedRequest.Job.Status = SmJobStatus.Queued;
                             _jobQ.Update(queuedRequest);
                         }
                     }

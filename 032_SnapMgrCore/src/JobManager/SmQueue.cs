@@ -6,7 +6,6 @@ using System.Runtime.Serialization;
 using System.Security.Principal;
 using System.IO;
 
-using SnapManager.Log;
 using SMCoreContracts;
 using SnapMgrContracts;
 using SnapMgrHelper;
@@ -170,7 +169,7 @@ namespace JobManager
                 }
                 finally
                 {
-                    SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Debug, "Number of requests returned: " + items.Count, null);
+                    SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Verbose, "Number of requests returned: " + items.Count, null);
                 }
             }
 

@@ -3,18 +3,9 @@ using System.Collections.Generic;
 using System.Text;
 using Microsoft.Win32.TaskScheduler;
 using SMCoreContracts;
-using SnapDrive.Pelnetia.Common.Logging.LoggingUtils;
-using SnapManager.Log;
 using SnapMgrContracts;
-using SnapMgrContracts.Job;
-using SnapMgrContracts.Policy;
 using SnapMgrContracts.Workflow;
 using SnapMgrHelper;
-using SnapMgrHelper.AuditLog;
-using SnapMgrHelper.Config;
-using SnapMgrHelper.Database;
-using SnapMgrHelper.Notification;
-using SnapMgrHelper.Notification.EventBase;
 
 namespace SnapManager
 {
@@ -204,7 +195,7 @@ namespace SnapManager
             SnapMgrHelper.LogManager.LogReport("Executing scripts before backup", context);
             scriptRequest.PluginCode = scriptInfo.scriptPluginCode;
             scriptRequest.PluginEndPointURI = scriptInfo.scriptPluginEndPointURI;
-            scriptRequest.ScriptType = SmScriptType.PreScript;
+            scriptRequest.ScriptType = SmScriptType.PRE;
             scriptRequest.Script = scriptInfo.strPreScript;
             SnapMgrHelper.LogManager.LogReport(string.Format("Pre Script: {0}", scriptRequest.Script), context);
             string arguments = string.Empty;
@@ -216,7 +207,7 @@ namespace SnapManager
                 // For SCV the environment travels as the request context, and Arguments stays
                 // empty. For other plug-ins the non-empty values are joined with single spaces
                 // into Arguments. For example, values "a", "", "b" give "a b".
-                if (scriptRequest.PluginCode == SmPluginCode.SCV)
+                if (scriptRequest.PluginCode == SmPluginCode.VSC)
                 {
                     if (environmentResponse.Context != null && environmentResponse.Context.Context.Data.Count > 0)
                     {
@@ -255,7 +246,7 @@ namespace SnapManager
             // The phase entry is added to scriptRequest.Context, which for SCV was replaced by the
             // plug-in context above only when that context had data. Otherwise it goes into the
             // request's own default context.
-            if (scriptRequest.PluginCode == SmPluginCode.SCV && scriptInfo != null && workflowContext != null)
+            if (scriptRequest.PluginCode == SmPluginCode.VSC && scriptInfo != null && workflowContext != null)
             {
                 SmKeyValue phase = new SmKeyValue();
                 phase.Key = "BACKUP_PHASE";
@@ -273,14 +264,14 @@ namespace SnapManager
             SnapMgrHelper.LogManager.LogReport("Executing scripts after backup", context);
             scriptRequest.PluginCode = scriptInfo.scriptPluginCode;
             scriptRequest.PluginEndPointURI = scriptInfo.scriptPluginEndPointURI;
-            scriptRequest.ScriptType = SmScriptType.PostScript;
+            scriptRequest.ScriptType = SmScriptType.POST;
             scriptRequest.Script = scriptInfo.strPostScript;
             SnapMgrHelper.LogManager.LogReport(string.Format("Post Script: {0}", scriptRequest.Script), context);
             string arguments = string.Empty;
             SmGetScriptEnvironmentVariablesResponse environmentResponse = GetPluginEnvironmentVariables(scriptInfo.hostId, scriptInfo.jobId, scriptInfo.strPostArgs, scriptRequest.ScriptType, scriptRequest.PluginCode, scriptRequest.PluginEndPointURI);
             if (environmentResponse != null)
             {
-                if (scriptRequest.PluginCode == SmPluginCode.SCV)
+                if (scriptRequest.PluginCode == SmPluginCode.VSC)
                 {
                     if (environmentResponse.Context != null && environmentResponse.Context.Context.Data.Count > 0)
                     {
@@ -319,7 +310,7 @@ namespace SnapManager
             // "VSC_REGISTER_RESPONSE". A failed result sends FAILED_BACKUP, and error code 0 sends
             // POST_BACKUP with backup details. When there is no response, or no result, no phase
             // key is sent at all.
-            if (scriptRequest.PluginCode == SmPluginCode.SCV && scriptInfo != null && workflowContext != null)
+            if (scriptRequest.PluginCode == SmPluginCode.VSC && scriptInfo != null && workflowContext != null)
             {
                 SmRegisterBackupResponse registerResponse = workflowContext.Get<SmRegisterBackupResponse>("VSC_REGISTER_RESPONSE");
                 if (registerResponse != null)
@@ -337,7 +328,7 @@ namespace SnapManager
                         phase.Key = "BACKUP_PHASE";
                         phase.Value = "POST_BACKUP";
                         scriptRequest.Context.Context.Data.Add(phase);
-                        if (scriptRequest.PluginCode == SmPluginCode.SCV)
+                        if (scriptRequest.PluginCode == SmPluginCode.VSC)
                         {
                             ProcessBackupInfo(scriptRequest, workflowContext);
                         }
@@ -509,7 +500,7 @@ namespace SnapManager
                         url = string.Format("{0}/GetScriptEnvironmentVariables", pluginEndPointURI);
                         response = RestAdapter.InvokeXML<SmGetScriptEnvironmentVariablesRequest, SmGetScriptEnvironmentVariablesResponse>(request, "POST", url, false, false, true);
                         break;
-                    case SmPluginCode.SCV:
+                    case SmPluginCode.VSC:
                         url = string.Format("{0}/getScriptEnvironmentVariables", pluginEndPointURI);
                         response = RestAdapter.InvokeXML<SmGetScriptEnvironmentVariablesRequest, SmGetScriptEnvironmentVariablesResponse>(request, "POST", url, false, false, false);
                         break;

@@ -124,12 +124,12 @@ namespace SnapManager
         {
             switch (request.ScriptType)
             {
-                case SmScriptType.Pre:
+                case SmScriptType.PRE:
                     {
                         ProcessPreEnvironmentVariables(request, scriptProcess);
                         break;
                     }
-                case SmScriptType.Post:
+                case SmScriptType.POST:
                     {
                         ProcessPostEnvironmentVariables(request, scriptProcess);
                         break;

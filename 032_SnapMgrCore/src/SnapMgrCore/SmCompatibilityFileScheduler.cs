@@ -40,7 +40,7 @@ namespace SnapMgrCore
                                 Trigger tr = t.Definition.Triggers[0];
                                 if (!tr.Enabled)
                                 {
-                                    return CFShcheduleChoice.OFF;
+                                    return CFShcheduleChoice.Never;
                                 }
                                 // Twelve months (all flags set) gives 12; a count with no matching
                                 // enum member falls back to AUTO.
@@ -119,7 +119,7 @@ namespace SnapMgrCore
                 if (cfScheduledTask.Definition.Triggers[0] is MonthlyTrigger)
                 {
                     Trigger tr = cfScheduledTask.Definition.Triggers[0];
-                    if (choiceToSet == CFShcheduleChoice.OFF)
+                    if (choiceToSet == CFShcheduleChoice.Never)
                     {
                         tr.Enabled = false;
                     }

@@ -235,7 +235,7 @@ namespace SnapMgrCore
                         spRequest.TaskAction = request.TaskAction;                     
                         spRequest.UserOperationContext = request.UserOperationContext;
                         SmSetSchedulerTaskActionResponse spResponse = SnapMgrHelper.RestAdapter.InvokeUrl<SmSetSchedulerTaskActionRequest, SmSetSchedulerTaskActionResponse>(spRequest,
-                                                                                                                  SmPluginCode.MS_SQL,
+                                                                                                                  SmPluginCode.SMSQL,
                                                                                                                   "SqlManagementService",
                                                                                                                   "SchedulerTaskAction",
                                                                                                                   "http",
@@ -257,11 +257,11 @@ namespace SnapMgrCore
                             Task task = ts.RootFolder.Tasks[smShedule.TaskName];
                             if (task != null)
                             {
-                                if (request.TaskAction == SmSchedulerAction.Resume)
+                                if (request.TaskAction == SmSchedulerAction.Enable)
                                 {
                                     task.Definition.Settings.Enabled = true;
                                 }
-                                else if (request.TaskAction == SmSchedulerAction.Pause)
+                                else if (request.TaskAction == SmSchedulerAction.Disable)
                                 {
                                     task.Definition.Settings.Enabled = false;
                                 }
@@ -313,7 +313,7 @@ namespace SnapMgrCore
                     Trigger trigger = null;
                     switch (request.Policy.Schedule.SchedulerType)
                     {
-                        case SmSchedulerType.Once:
+                        case SmSchedulerType.OneTime:
                             #region Once
                             trigger = new TimeTrigger();
                             if (request.Policy.Schedule.StartTime != null)

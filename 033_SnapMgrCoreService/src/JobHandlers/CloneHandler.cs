@@ -16,7 +16,7 @@ namespace SnapMgrCoreService.JobHandlers
     {
         public SmResponse Execute(SmRequest request)
         {
-            LogUtility.WriteLog(eLogLevel.DEBUG, "CloneHandler.Execute");
+            LogUtility.WriteLog(eLogLevel.Verbose, "CloneHandler.Execute");
 
             SmCreateCloneRequest createCloneRequest = request as SmCreateCloneRequest;
             if (createCloneRequest == null)
@@ -45,7 +45,7 @@ namespace SnapMgrCoreService.JobHandlers
                 }
                 // The job is set to Complete after the event is raised, whether the workflow
                 // succeeded or failed.
-                request.Job.Status = SmJobStatus.Complete;
+                request.Job.Status = SmJobStatus.Completed;
             }
             // If the factory returns no workflow, the job stays Running and is returned without
             // any event.
@@ -59,7 +59,7 @@ namespace SnapMgrCoreService.JobHandlers
 
         public SmResponse PostExecute(SmRequest request, SmResponse response)
         {
-            LogUtility.WriteLog(eLogLevel.DEBUG, "CloneHandler.PostExecute");
+            LogUtility.WriteLog(eLogLevel.Verbose, "CloneHandler.PostExecute");
             // Completion is reported to the job status tracking after Execute, using the job and
             // host ids.
             UpdateJobStatusHelper.MarkJobComplete(request.Job.Id, request.HostEx.HostId);

@@ -16,7 +16,7 @@ namespace SnapMgrCoreService.JobHandlers
     {
         public SmResponse Execute(SmRequest request)
         {
-            LogUtility.WriteLog(eLogLevel.DEBUG, "DeleteCloneHandler.Execute");
+            LogUtility.WriteLog(eLogLevel.Verbose, "DeleteCloneHandler.Execute");
 
             SmDeleteCloneRequest createCloneRequest = request as SmDeleteCloneRequest;
             if (createCloneRequest == null)
@@ -43,7 +43,7 @@ namespace SnapMgrCoreService.JobHandlers
                 {
                     EventHelper.RegisterDeleteCloneSuccessEvent(createCloneRequest);
                 }
-                request.Job.Status = SmJobStatus.Complete;
+                request.Job.Status = SmJobStatus.Completed;
             }
             // The response type is the create-clone response, carrying the job for both clone and
             // delete.
@@ -57,7 +57,7 @@ namespace SnapMgrCoreService.JobHandlers
 
         public SmResponse PostExecute(SmRequest request, SmResponse response)
         {
-            LogUtility.WriteLog(eLogLevel.DEBUG, "DeleteCloneHandler.PostExecute");
+            LogUtility.WriteLog(eLogLevel.Verbose, "DeleteCloneHandler.PostExecute");
             // Completion is reported after Execute, using the job and host ids.
             UpdateJobStatusHelper.MarkJobComplete(request.Job.Id, request.HostEx.HostId);
             return response;

@@ -34,20 +34,20 @@ namespace SnapMgrCoreService.Migration
         /// </summary>
         public IEnumerable<SDStorageObjectGraph> GetStorageGraphs(List<SDStorageResource> sdResources, bool IncludeMissing = false)
         {
-            LogUtility.WriteLog(eLogLevel.Debug, "Invoking SnapDrive SDGetActiveStorage for " + sdResources.Count + " files.");
+            LogUtility.WriteLog(eLogLevel.Verbose, "Invoking SnapDrive SDGetActiveStorage for " + sdResources.Count + " files.");
 
             SDStorageResolutionChannel channel = SdProxyFactory.GetStorageResolutionProxy(hostEndpoint, 808).Proxy;
             SDGetActiveStoragesResponse response = channel.SDGetActiveStorages(new SDGetActiveStoragesRequest());
-            LogUtility.WriteLog(eLogLevel.Debug, "SnapDrive responded with : '{0}'", response.Result);
+            LogUtility.WriteLog(eLogLevel.Verbose, "SnapDrive responded with : '{0}'", response.Result);
 
             HashSet<SDStorageObjectGraph> footprints = new HashSet<SDStorageObjectGraph>();
             foreach(SDStorageResource resource in sdResources)
             {
-                LogUtility.WriteLog(eLogLevel.Debug, "Checking to see if resource {0} is part of active storage", resource.ResourceName);
+                LogUtility.WriteLog(eLogLevel.Verbose, "Checking to see if resource {0} is part of active storage", resource.ResourceName);
                 var footprint = FindFootprint(resource.ResourceName, response.StorageObjectGraphs);
                 if (footprint != null)
                 {
-                    LogUtility.WriteLog(eLogLevel.Debug, "Yes. Resource {0} is part of active storage resource: {1}", resource.ResourceName, footprint.GetStorageFootPrint().HostResource.ResourceName);
+                    LogUtility.WriteLog(eLogLevel.Verbose, "Yes. Resource {0} is part of active storage resource: {1}", resource.ResourceName, footprint.GetStorageFootPrint().HostResource.ResourceName);
                     footprints.Add(footprint);
 
                 } else {
@@ -97,7 +97,7 @@ namespace SnapMgrCoreService.Migration
                 LogUtility.WriteLog(eLogLevel.Warning, msg);
             } else
             {
-                LogUtility.WriteLog(eLogLevel.Debug, msg);
+                LogUtility.WriteLog(eLogLevel.Verbose, msg);
                 PruneBackups(groups, response.Snapshots, footprints);
             }
 
@@ -139,7 +139,7 @@ namespace SnapMgrCoreService.Migration
 
                         foreach (var file in files)
                         {
-                            LogUtility.WriteLog(eLogLevel.Trace, "Building snapshot locator for backup {0} and file path: {1}", backup.BackupName, file.Path);
+                            LogUtility.WriteLog(eLogLevel.Verbose, "Building snapshot locator for backup {0} and file path: {1}", backup.BackupName, file.Path);
                             var footprint = FindFootprint(file.Path, footprints);
 
                             // Files on storage that was not discovered get no locator;
@@ -165,12 +165,12 @@ namespace SnapMgrCoreService.Migration
                             {
                                 // We have not seen this key before so make sure we log a locator to check it 
 
-                                LogUtility.WriteLog(eLogLevel.Debug, "Adding snapshot locator for {0} on resource {1} with key={2}", backup.BackupName, resourceName, key);
+                                LogUtility.WriteLog(eLogLevel.Verbose, "Adding snapshot locator for {0} on resource {1} with key={2}", backup.BackupName, resourceName, key);
                                 locators.Add(locator);
                             } else
                             {
                                 // This key already exists so we don't need to check it again
-                                LogUtility.WriteLog(eLogLevel.Debug, "Already have a snapshot locator for backup {0} with key={1}", backup.BackupName, key);
+                                LogUtility.WriteLog(eLogLevel.Verbose, "Already have a snapshot locator for backup {0} with key={1}", backup.BackupName, key);
                             }
 
                         }
@@ -195,7 +195,7 @@ namespace SnapMgrCoreService.Migration
             var snapshotMap = new Dictionary<string, SDStorageSnapshot>();
             foreach (var sdSnapshot in sdSnapshots)
             {
-                LogUtility.WriteLog(eLogLevel.Trace, "Snapshot information found for name={0}, vol={1}, uid={2}", sdSnapshot.Snapshot.SnapshotName, sdSnapshot.Snapshot.StorageVolumeName, sdSnapshot.SnapshotUniqueId);
+                LogUtility.WriteLog(eLogLevel.Verbose, "Snapshot information found for name={0}, vol={1}, uid={2}", sdSnapshot.Snapshot.SnapshotName, sdSnapshot.Snapshot.StorageVolumeName, sdSnapshot.SnapshotUniqueId);
                 snapshotMap[GetSnapshotKey(sdSnapshot.Snapshot)] = sdSnapshot;
             }
 
@@ -207,13 +207,13 @@ namespace SnapMgrCoreService.Migration
 
                 foreach (var backup in backupGroup.SmBackup)
                 { 
-                    LogUtility.WriteLog(eLogLevel.Debug, "Checking for snapshot existence for backup {0} of type {1}", backup.BackupName, backup.BackupType);
+                    LogUtility.WriteLog(eLogLevel.Verbose, "Checking for snapshot existence for backup {0} of type {1}", backup.BackupName, backup.BackupType);
 
                     // Log backups are always kept, whatever their snapshots and footprints, and
                     // their components are left unchanged.
                     if ("Log Backup".Equals(backup.BackupType))
                     {
-                        LogUtility.WriteLog(eLogLevel.Debug, "Skipping snapshot validation for log backup named '{0}'", backup.BackupName);
+                        LogUtility.WriteLog(eLogLevel.Verbose, "Skipping snapshot validation for log backup named '{0}'", backup.BackupName);
                         newBackups.Add(backup);
                         continue;
                     }
@@ -234,7 +234,7 @@ namespace SnapMgrCoreService.Migration
                         // the mapping, and SmSnapshots is cleared before it is rebuilt below.
                         if (backupComponent.IsSecondary)
                         {
-                            LogUtility.WriteLog(eLogLevel.Debug, "Backup component for backup {0} is on secondary", backup.BackupName);
+                            LogUtility.WriteLog(eLogLevel.Verbose, "Backup component for backup {0} is on secondary", backup.BackupName);
                             // Just grab the first set since they should all be the same.
                             if (backupComponent.SmSnapshots != null && backupComponent.SmSnapshots.Count > 0)
                             {
@@ -268,7 +268,7 @@ namespace SnapMgrCoreService.Migration
                             // Same key format as the locators and the SAL snapshots, e.g.
                             // "bk1|vol1|svm1", so a match means the primary snapshot was found.
                             var snapshotKey = GetSnapshotKey(backup.BackupName, footprint);
-                            LogUtility.WriteLog(eLogLevel.Debug, "Processing file {0} found on {1} and resolving with snapshot key {2}", file.Path, footprint.GetStorageFootPrint().HostResource.ResourceName, snapshotKey);
+                            LogUtility.WriteLog(eLogLevel.Verbose, "Processing file {0} found on {1} and resolving with snapshot key {2}", file.Path, footprint.GetStorageFootPrint().HostResource.ResourceName, snapshotKey);
 
                             // First check if the snapshot exists - if it does not:
                             // 1. Fail migration if this is a primary (since that implies it has been deleted)
@@ -297,7 +297,7 @@ namespace SnapMgrCoreService.Migration
                                     backupComponent.IsPrimaryDeleted = !snapshotMap.ContainsKey(snapshotKey);
                                 }
 
-                                LogUtility.WriteLog(eLogLevel.Debug, "Creating snapshot locator for backup {0} (key={1}, primaryDeleted={2}, onSecondary={3}) ",backup.BackupName, snapshotKey, backupComponent.IsPrimaryDeleted, backupComponent.IsSecondary);
+                                LogUtility.WriteLog(eLogLevel.Verbose, "Creating snapshot locator for backup {0} (key={1}, primaryDeleted={2}, onSecondary={3}) ",backup.BackupName, snapshotKey, backupComponent.IsPrimaryDeleted, backupComponent.IsSecondary);
 
                                 var snapshotInfo = new SmSnapshotInfo
                                 {
@@ -319,7 +319,7 @@ namespace SnapMgrCoreService.Migration
 
                             // Add the file to the snapshot record
                             filesPerSnapshot[metadataKey].AppFiles.Add(file);
-                            LogUtility.WriteLog(eLogLevel.Debug, "Adding snapshot metadata for backup '{0}' and file '{1}'", backup.BackupName, file.Path);
+                            LogUtility.WriteLog(eLogLevel.Verbose, "Adding snapshot metadata for backup '{0}' and file '{1}'", backup.BackupName, file.Path);
                         }
 
                         // bail out early if a component is bad
@@ -329,12 +329,12 @@ namespace SnapMgrCoreService.Migration
                     // Add the valid backups
                     if (isSnapshotVerified)
                     {
-                        LogUtility.WriteLog(eLogLevel.Debug, "Backup {0} was validated and snapshot exists", backup.BackupName);
+                        LogUtility.WriteLog(eLogLevel.Verbose, "Backup {0} was validated and snapshot exists", backup.BackupName);
                         newBackups.Add(backup);
                     }
                 }
 
-                LogUtility.WriteLog(eLogLevel.Debug, "Backup group for dataset {0} finished. {1} backups originally and {2} backups marked as valid.", backupGroup.ProtectionGroup.Name, backupGroup.SmBackup.Count, newBackups.Count);
+                LogUtility.WriteLog(eLogLevel.Verbose, "Backup group for dataset {0} finished. {1} backups originally and {2} backups marked as valid.", backupGroup.ProtectionGroup.Name, backupGroup.SmBackup.Count, newBackups.Count);
 
                 // Replaced after the loop, so the walk over the original list is not disturbed.
                 backupGroup.SmBackup = newBackups;

@@ -81,17 +81,17 @@ namespace SnapMgrCoreService.Workflows
             Activities.AddRange(new List<SnapMgrContracts.Workflow.ISmActivity>()
             {
                 new SnapMgrCoreService.Workflows.Activities.RunPreScriptsActivity(),
-                new DiscoverResourcesActivity(SmPluginCode.SC_SMO),
+                new DiscoverResourcesActivity(SmPluginCode.SMO),
                 new SnapMgrCoreService.Workflows.Activities.HandleSMODiscoveryActivity(),
-                new DiscoverResourcesActivity(SmPluginCode.VIRTUALIZATION),
-                new SMOStorageResolutionActivity(SmPluginCode.VIRTUALIZATION,SmPluginCode.SC_SMO),
-                new QuiesceActivity(SmPluginCode.SC_SMO),
-                new QuiesceActivity(SmPluginCode.VIRTUALIZATION),
+                new DiscoverResourcesActivity(SmPluginCode.VSC),
+                new SMOStorageResolutionActivity(SmPluginCode.VSC,SmPluginCode.SMO),
+                new QuiesceActivity(SmPluginCode.SMO),
+                new QuiesceActivity(SmPluginCode.VSC),
                 new Common.Backup.SnapshotActivity(),
-                new UnquiesceActivity(SmPluginCode.VIRTUALIZATION),
-                new UnquiesceActivity(SmPluginCode.SC_SMO),
-                new MetadataObjectBuilderActivity(SmPluginCode.SC_SMO, populateDiscoverObjectGuidToComponentObject,setStorageDetailsToBackupComponents,SmPluginCode.VIRTUALIZATION),
-                RegisterMetadataActivity.GetRegisterMetadataActivityForThePluginCode(SmPluginCode.SC_SMO),
+                new UnquiesceActivity(SmPluginCode.VSC),
+                new UnquiesceActivity(SmPluginCode.SMO),
+                new MetadataObjectBuilderActivity(SmPluginCode.SMO, populateDiscoverObjectGuidToComponentObject,setStorageDetailsToBackupComponents,SmPluginCode.VSC),
+                RegisterMetadataActivity.GetRegisterMetadataActivityForThePluginCode(SmPluginCode.SMO),
                 new Activities.RunPostScriptsActivity()
             });
 

@@ -30,13 +30,13 @@ namespace SnapMgrCoreService.Workflows
             }
             switch(pluginCode.Value)
             {
-                case SMCoreContracts.SmPluginCode.SC_SCW:
+                case SMCoreContracts.SmPluginCode.SDW:
                     workflow = new VSCBackupWorkflow();
                     break;
-                case SMCoreContracts.SmPluginCode.SC_SQL:
+                case SMCoreContracts.SmPluginCode.SMSQL:
                     workflow = new SmSqlBackupWorkflow();
                     break;
-                case SMCoreContracts.SmPluginCode.SC_SMO:
+                case SMCoreContracts.SmPluginCode.SMO:
                     workflow = new SMOBackupWorkflow();
                     break;
             }

@@ -23,7 +23,7 @@ namespace SnapMgrCoreService.Workflows
             // percent with an unknown status.
             WorkflowContext[Task] = (request.Job != null && request.Job.Tasks.Any()) ? request.Job.Tasks.First() :
                                         UpdateJobStatusHelper.CreateTask(request.Job, Environment.MachineName, 0,
-                                                                            SmJobStatus.SM_JOB_STATUS_UNKNOWN,
+                                                                            SmJobStatus.None,
                                                                             UpdateStatusMode.UpdateSync);
 
             // The context and its key-value collection are created if missing, so activities can
@@ -61,7 +61,7 @@ namespace SnapMgrCoreService.Workflows
                 // can still replace it if errors were collected.
                 if (!execActivity.Result.Failed())
                 {
-                    UpdateJobStatusHelper.MarkJobAsCompleted(request, SmJobStatus.SM_JOB_STATUS_COMPLETED, "",
+                    UpdateJobStatusHelper.MarkJobAsCompleted(request, SmJobStatus.Completed, "",
                                                                 UpdateStatusMode.UpdateSync);
                 }
             }
@@ -69,9 +69,9 @@ namespace SnapMgrCoreService.Workflows
             {
                 LogUtility.WriteLog(eLogLevel.Error, string.Format("Workflow - {0}, Failed with exception: {1}", Name, e.Message));
                 Error = SmExceptionHandler.ToResult(e, "Execute");
-                UpdateJobStatusHelper.MarkTaskAsCompleted(task, SmJobStatus.SM_JOB_STATUS_FAILED,
+                UpdateJobStatusHelper.MarkTaskAsCompleted(task, SmJobStatus.Failed,
                                                             Error._message, UpdateStatusMode.UpdateSync);
-                UpdateJobStatusHelper.MarkJobAsCompleted(request, SmJobStatus.SM_JOB_STATUS_FAILED,
+                UpdateJobStatusHelper.MarkJobAsCompleted(request, SmJobStatus.Failed,
                                                            Error._message, UpdateStatusMode.UpdateSync);
             }
             finally

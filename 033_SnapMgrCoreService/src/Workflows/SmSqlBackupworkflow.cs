@@ -29,7 +29,7 @@ namespace SnapMgrCoreService.Workflows
         {
             // The endpoint is always the SC_SQL plugin URL, regardless of the request's plugin
             // code.
-            WorkflowContext.Set("EndPointURL", SnapMgrHelper.RestAdapter.GetUrl(SMCoreContracts.SmPluginCode.SC_SQL));
+            WorkflowContext.Set("EndPointURL", SnapMgrHelper.RestAdapter.GetUrl(SMCoreContracts.SmPluginCode.SMSQL));
 
             if (request != null && request.HostEx != null && request.HostEx.HostPluginInfos != null && request.HostEx.HostPluginInfos.Count() > 0)
             {

@@ -29,7 +29,7 @@ namespace SnapMgrCoreService.Workflows
 
         private void InitializeWorkflowContext(SMCoreContracts.SmRequest request)
         {
-            WorkflowContext.Set("EndPointURL", SmWorkflowHelper.InitializeURL(request, SMCoreContracts.SmPluginCode.SM_SMServer));
+            WorkflowContext.Set("EndPointURL", SmWorkflowHelper.InitializeURL(request, SMCoreContracts.SmPluginCode.Server));
 
             if (request != null && request.HostEx != null && request.HostEx.HostPluginInfos != null && request.HostEx.HostPluginInfos.Count > 0)
             {

@@ -10,18 +10,18 @@ namespace SnapMgrCoreService.Workflows
         {
             // The plugin code is fixed to SC_SQL, so only the SQL branch can run. The other cases
             // would return null.
-            var pluginCode = SmPluginCode.SC_SQL;
+            var pluginCode = SmPluginCode.SMSQL;
             SmWorkflow workflow = null;
             switch(pluginCode)
             {
-                case SmPluginCode.SC_SQL:
+                case SmPluginCode.SMSQL:
                     workflow = new SmSqlVerificationWorkflow();
                     break;
-                case SmPluginCode.SC_SCW:
+                case SmPluginCode.SDW:
                     break;
                 case SmPluginCode.SC_SPE:
                     break;
-                case SmPluginCode.SC_SMO:
+                case SmPluginCode.SMO:
                     break;
             }
             return workflow;

@@ -34,7 +34,7 @@ namespace SnapMgrCoreService.Workflows
         }
         private void InitializeWorkflowContext(SMCoreContracts.SmRequest request)
         {
-            WorkflowContext.Set("EndPointURL", SnapMgrCoreService.Workflows.Common.SmWorkflowHelper.InitializeURL(request, SmPluginCode.SM_SMServer));
+            WorkflowContext.Set("EndPointURL", SnapMgrCoreService.Workflows.Common.SmWorkflowHelper.InitializeURL(request, SmPluginCode.Server));
 
             if (request != null && request.HostEx != null && request.HostEx.HostPluginInfos != null && request.HostEx.HostPluginInfos.Count() > 0)
             {

@@ -74,7 +74,7 @@ namespace SnapMgrHelper.Event
             object[] parameters = { backupRequest.ProtectionGroup.Name, backupRequest.Policy.Name };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_BACKUP_STARTED,
+                SmCoreContracts.SmEventTypeEnum.BackupStart,
                 "Backup started",
                 String.Format("Backup of {0} using policy {1} started.", parameters[0], parameters[1]),
                 backupRequest.HostEx,
@@ -98,7 +98,7 @@ namespace SnapMgrHelper.Event
                 };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_BACKUP_FAILED,
+                SmCoreContracts.SmEventTypeEnum.BackupError,
                 "Backup failed",
                 String.Format(
                     "Backup of {0} using policy {1} on {2} failed with error: {3}",
@@ -122,7 +122,7 @@ namespace SnapMgrHelper.Event
                 };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_BACKUP_COMPLETED,
+                SmCoreContracts.SmEventTypeEnum.BackupComplete,
                 "Backup completed",
                 String.Format(
                     "Backup of {0} using policy {1} on {2} completed successfully.",
@@ -144,7 +144,7 @@ namespace SnapMgrHelper.Event
             object[] parameters = { parameter };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_RESTORE_STARTED,
+                SmCoreContracts.SmEventTypeEnum.RestoreStart,
                 "Restore started",
                 String.Format(
                     "Restore of backup {0} started.",
@@ -163,7 +163,7 @@ namespace SnapMgrHelper.Event
             object[] parameters = { parameter, FormatHostName(request.HostEx) };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_RESTORE_COMPLETED,
+                SmCoreContracts.SmEventTypeEnum.RestoreComplete,
                 "Restore completed",
                 String.Format(
                     "Restore of backup {0} on {1} completed successfully.",
@@ -184,7 +184,7 @@ namespace SnapMgrHelper.Event
             object[] parameters = { parameter, FormatHostName(request.HostEx), FormatErrorFromJob(request.Job) };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_RESTORE_FAILED,
+                SmCoreContracts.SmEventTypeEnum.RestoreError,
                 "Restore failed",
                 String.Format(
                     "Restore of backup {0} on {1} failed with error message: {2}",
@@ -203,7 +203,7 @@ namespace SnapMgrHelper.Event
             object[] parameters = { request.GetJobId() };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_VERIFY_STARTED,
+                SmCoreContracts.SmEventTypeEnum.VerifyStart,
                 "Verification started",
                 String.Format(
                     "Verification job started with job id [{0}].",
@@ -262,7 +262,7 @@ namespace SnapMgrHelper.Event
             object[] parameters = GetVerificationParameters(request);
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_VERIFY_COMPLETED,
+                SmCoreContracts.SmEventTypeEnum.VerifyComplete,
                 "Verification completed",
                 String.Format("Verification of {0} in {1} completed.", parameters[0], parameters[1]),
                 request.HostEx,
@@ -281,7 +281,7 @@ namespace SnapMgrHelper.Event
             parameters[2] = FormatErrorFromJob(request.Job);
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_VERIFY_FAILED,
+                SmCoreContracts.SmEventTypeEnum.VerifyError,
                 "Verification failed",
                 String.Format("Verification of {0} in {1} failed with error message: {2}", parameters[0], parameters[1], parameters[2]),
                 request.HostEx,
@@ -304,7 +304,7 @@ namespace SnapMgrHelper.Event
             };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_CLONE_STARTED,
+                SmCoreContracts.SmEventTypeEnum.CloneStart,
                 "Clone started",
                 String.Format("Clone of {0} backups started.", parameters[0]),
                 request.HostEx,
@@ -323,7 +323,7 @@ namespace SnapMgrHelper.Event
             };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_CLONE_SUCCESS,
+                SmCoreContracts.SmEventTypeEnum.CloneComplete,
                 "Clone success",
                 String.Format("Clone of {0} backups on {1} completed successfully.", parameters[0], parameters[1]),
                 request.HostEx,
@@ -342,7 +342,7 @@ namespace SnapMgrHelper.Event
             };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_CLONE_FAILED,
+                SmCoreContracts.SmEventTypeEnum.CloneError,
                 "Clone failed",
                 String.Format("Clone of {0} backups on {1} failed with error message: {2}", parameters[0], parameters[1], parameters[2]),
                 request.HostEx,
@@ -362,7 +362,7 @@ namespace SnapMgrHelper.Event
             };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_DELETE_CLONE_STARTED,
+                SmCoreContracts.SmEventTypeEnum.CloneDeleteStart,
                 "Delete clone started",
                 String.Format("Delete of {0} clones started.", parameters[0]),
                 request.HostEx,
@@ -381,7 +381,7 @@ namespace SnapMgrHelper.Event
             };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_DELETE_CLONE_SUCCESS,
+                SmCoreContracts.SmEventTypeEnum.CloneDeleteComplete,
                 "Delete clone success",
                 String.Format("Delete of {0} clones on {1} completed successfully.", parameters[0], parameters[1]),
                 request.HostEx,
@@ -400,7 +400,7 @@ namespace SnapMgrHelper.Event
             };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_DELETE_CLONE_FAILED,
+                SmCoreContracts.SmEventTypeEnum.CloneDeleteError,
                 "Delete clone failed",
                 String.Format("Delete of {0} clones on {1} failed with error message: {2}", parameters[0], parameters[1], parameters[2]),
                 request.HostEx,
@@ -423,7 +423,7 @@ namespace SnapMgrHelper.Event
             };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_POLICY_CREATED,
+                SmCoreContracts.SmEventTypeEnum.PolicyCreate,
                 "Policy created",
                 String.Format("Policy {0} created.", parameters[0]),
                 request.HostEx,
@@ -445,7 +445,7 @@ namespace SnapMgrHelper.Event
             };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_POLICY_DELETED,
+                SmCoreContracts.SmEventTypeEnum.PolicyDelete,
                 "Policy deleted",
                 String.Format("Policy {0} deleted.", parameters[0]),
                 request.HostEx,
@@ -466,7 +466,7 @@ namespace SnapMgrHelper.Event
             };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_POLICY_MODIFIED,
+                SmCoreContracts.SmEventTypeEnum.PolicyUpdate,
                 "Policy modified",
                 String.Format("Policy {0} modified.", parameters[0]),
                 request.HostEx,
@@ -487,7 +487,7 @@ namespace SnapMgrHelper.Event
             };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_DATASET_CREATED,
+                SmCoreContracts.SmEventTypeEnum.DataSetCreate,
                 "Dataset created",
                 String.Format("Dataset {0} created.", parameters[0]),
                 request.HostEx,
@@ -509,7 +509,7 @@ namespace SnapMgrHelper.Event
             };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_DATASET_DELETED,
+                SmCoreContracts.SmEventTypeEnum.DataSetDelete,
                 "Dataset deleted",
                 String.Format("Dataset {0} deleted.", parameters[0]),
                 request.HostEx,
@@ -530,7 +530,7 @@ namespace SnapMgrHelper.Event
             };
 
             SmCoreContracts.SmEvent e = SmEventFactory.GenerateEvent(
-                SmCoreContracts.SmEventTypeEnum.EV_SM_DATASET_MODIFIED,
+                SmCoreContracts.SmEventTypeEnum.DataSetUpdate,
                 "Dataset modified",
                 String.Format("Dataset {0} modified.", parameters[0]),
                 request.HostEx,
@@ -568,11 +568,11 @@ namespace SnapMgrHelper.Event
         {
             switch (detail.Level)
             {
-                case SmCoreContracts.SmEventLevel.INFORMATION:
+                case SmCoreContracts.SmEventLevel.Information:
                     return EventLogEntryType.Information;
-                case SmCoreContracts.SmEventLevel.ERROR:
+                case SmCoreContracts.SmEventLevel.Error:
                     return EventLogEntryType.Error;
-                case SmCoreContracts.SmEventLevel.WARNING:
+                case SmCoreContracts.SmEventLevel.Warning:
                     return EventLogEntryType.Warning;
                 default:
                     return EventLogEntryType.Information;
@@ -596,7 +596,7 @@ namespace SnapMgrHelper.Event
                 // and level.
                 if (e.Type == null)
                 {
-                    SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR,"SnapMgrHelper.Event.EventHelper: No event type was provided.");
+                    SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error,"SnapMgrHelper.Event.EventHelper: No event type was provided.");
                     // Thrown only to jump to the catch below, so this failure is logged a second
                     // time as "Error recording event".
                     throw new EventLogInvalidDataException("No event type was provided.");
@@ -605,7 +605,7 @@ namespace SnapMgrHelper.Event
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR,"Error recording event: " + ex);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error,"Error recording event: " + ex);
             }
         }
 
@@ -625,7 +625,7 @@ namespace SnapMgrHelper.Event
             }
             catch (Exception exc)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR,"EventHelper::PostEvent - " + exc.Message);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error,"EventHelper::PostEvent - " + exc.Message);
                 SMCoreContracts.SmCreateEventResponse response = new SMCoreContracts.SmCreateEventResponse();
                 response.Result = new SMCoreContracts.SMResult(exc);
                 return response;

@@ -19,54 +19,54 @@ namespace SnapMgrHelper.Event
         public static readonly Dictionary<SmCoreContracts.SmEventTypeEnum, SmCoreContracts.SmEventLevel> EventLevelMap =
         new Dictionary<SmCoreContracts.SmEventTypeEnum, SmCoreContracts.SmEventLevel>
         {
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_BACKUP_STARTED,  SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_BACKUP_COMPLETED, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_BACKUP_FAILED, SmCoreContracts.SmEventLevel.ERROR},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_RESTORE_STARTED, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_RESTORE_COMPLETED, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_RESTORE_FAILED, SmCoreContracts.SmEventLevel.ERROR},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_CLONE_STARTED,  SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_CLONE_SUCCESS, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_CLONE_FAILED,  SmCoreContracts.SmEventLevel.ERROR},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_VERIFY_STARTED, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_VERIFY_COMPLETED, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_VERIFY_FAILED, SmCoreContracts.SmEventLevel.ERROR},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_POLICY_CREATED, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_POLICY_MODIFIED, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_POLICY_DELETED, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_DATASET_CREATED, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_DATASET_DELETED, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_DATASET_MODIFIED, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_DELETE_CLONE_STARTED, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_DELETE_CLONE_SUCCESS, SmCoreContracts.SmEventLevel.INFORMATION},
-            { SmCoreContracts.SmEventTypeEnum.EV_SM_DELETE_CLONE_FAILED, SmCoreContracts.SmEventLevel.ERROR}
+            { SmCoreContracts.SmEventTypeEnum.BackupStart,  SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.BackupComplete, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.BackupError, SmCoreContracts.SmEventLevel.Error},
+            { SmCoreContracts.SmEventTypeEnum.RestoreStart, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.RestoreComplete, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.RestoreError, SmCoreContracts.SmEventLevel.Error},
+            { SmCoreContracts.SmEventTypeEnum.CloneStart,  SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.CloneComplete, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.CloneError,  SmCoreContracts.SmEventLevel.Error},
+            { SmCoreContracts.SmEventTypeEnum.VerifyStart, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.VerifyComplete, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.VerifyError, SmCoreContracts.SmEventLevel.Error},
+            { SmCoreContracts.SmEventTypeEnum.PolicyCreate, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.PolicyUpdate, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.PolicyDelete, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.DataSetCreate, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.DataSetDelete, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.DataSetUpdate, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.CloneDeleteStart, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.CloneDeleteComplete, SmCoreContracts.SmEventLevel.Information},
+            { SmCoreContracts.SmEventTypeEnum.CloneDeleteError, SmCoreContracts.SmEventLevel.Error}
         };
         // maps int code for an event type to its event ID number
         //
         public static readonly Dictionary<SmCoreContracts.SmEventTypeEnum, int> EventIdMap =
             new Dictionary<SmCoreContracts.SmEventTypeEnum, int>
             {
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_BACKUP_STARTED,  1001},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_BACKUP_COMPLETED, 1002},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_BACKUP_FAILED, 1003},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_RESTORE_STARTED, 2001},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_RESTORE_COMPLETED, 2002},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_RESTORE_FAILED, 2003},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_CLONE_STARTED, 3001},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_CLONE_SUCCESS, 3002},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_CLONE_FAILED, 3003},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_VERIFY_STARTED, 4001},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_VERIFY_COMPLETED, 4002},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_VERIFY_FAILED, 4003},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_POLICY_CREATED, 5001},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_POLICY_MODIFIED, 5002},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_POLICY_DELETED, 5003},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_DATASET_CREATED, 6001},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_DATASET_DELETED, 6003},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_DATASET_MODIFIED, 6002},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_DELETE_CLONE_STARTED, 3004},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_DELETE_CLONE_SUCCESS, 3005},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_DELETE_CLONE_FAILED, 3006}
+                { SmCoreContracts.SmEventTypeEnum.BackupStart,  1001},
+                { SmCoreContracts.SmEventTypeEnum.BackupComplete, 1002},
+                { SmCoreContracts.SmEventTypeEnum.BackupError, 1003},
+                { SmCoreContracts.SmEventTypeEnum.RestoreStart, 2001},
+                { SmCoreContracts.SmEventTypeEnum.RestoreComplete, 2002},
+                { SmCoreContracts.SmEventTypeEnum.RestoreError, 2003},
+                { SmCoreContracts.SmEventTypeEnum.CloneStart, 3001},
+                { SmCoreContracts.SmEventTypeEnum.CloneComplete, 3002},
+                { SmCoreContracts.SmEventTypeEnum.CloneError, 3003},
+                { SmCoreContracts.SmEventTypeEnum.VerifyStart, 4001},
+                { SmCoreContracts.SmEventTypeEnum.VerifyComplete, 4002},
+                { SmCoreContracts.SmEventTypeEnum.VerifyError, 4003},
+                { SmCoreContracts.SmEventTypeEnum.PolicyCreate, 5001},
+                { SmCoreContracts.SmEventTypeEnum.PolicyUpdate, 5002},
+                { SmCoreContracts.SmEventTypeEnum.PolicyDelete, 5003},
+                { SmCoreContracts.SmEventTypeEnum.DataSetCreate, 6001},
+                { SmCoreContracts.SmEventTypeEnum.DataSetDelete, 6003},
+                { SmCoreContracts.SmEventTypeEnum.DataSetUpdate, 6002},
+                { SmCoreContracts.SmEventTypeEnum.CloneDeleteStart, 3004},
+                { SmCoreContracts.SmEventTypeEnum.CloneDeleteComplete, 3005},
+                { SmCoreContracts.SmEventTypeEnum.CloneDeleteError, 3006}
             };
 
         // maps int code for an event type to its category Id
@@ -74,27 +74,27 @@ namespace SnapMgrHelper.Event
         public static readonly Dictionary<SmCoreContracts.SmEventTypeEnum, short> EventCategoryMap =
             new Dictionary<SmCoreContracts.SmEventTypeEnum, short>
             {
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_BACKUP_STARTED,  1},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_BACKUP_COMPLETED, 1},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_BACKUP_FAILED, 1},
-               { SmCoreContracts.SmEventTypeEnum.EV_SM_RESTORE_STARTED, 2},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_RESTORE_COMPLETED, 2},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_RESTORE_FAILED, 2},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_CLONE_STARTED, 3},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_CLONE_SUCCESS, 3},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_CLONE_FAILED, 3},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_VERIFY_STARTED, 4},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_VERIFY_COMPLETED, 4},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_VERIFY_FAILED, 4},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_POLICY_CREATED, 5},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_POLICY_MODIFIED, 5},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_POLICY_DELETED, 5},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_DATASET_CREATED, 6},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_DATASET_DELETED, 6},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_DATASET_MODIFIED, 6},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_DELETE_CLONE_STARTED, 3},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_DELETE_CLONE_SUCCESS, 3},
-                { SmCoreContracts.SmEventTypeEnum.EV_SM_DELETE_CLONE_FAILED, 3}
+                { SmCoreContracts.SmEventTypeEnum.BackupStart,  1},
+                { SmCoreContracts.SmEventTypeEnum.BackupComplete, 1},
+                { SmCoreContracts.SmEventTypeEnum.BackupError, 1},
+               { SmCoreContracts.SmEventTypeEnum.RestoreStart, 2},
+                { SmCoreContracts.SmEventTypeEnum.RestoreComplete, 2},
+                { SmCoreContracts.SmEventTypeEnum.RestoreError, 2},
+                { SmCoreContracts.SmEventTypeEnum.CloneStart, 3},
+                { SmCoreContracts.SmEventTypeEnum.CloneComplete, 3},
+                { SmCoreContracts.SmEventTypeEnum.CloneError, 3},
+                { SmCoreContracts.SmEventTypeEnum.VerifyStart, 4},
+                { SmCoreContracts.SmEventTypeEnum.VerifyComplete, 4},
+                { SmCoreContracts.SmEventTypeEnum.VerifyError, 4},
+                { SmCoreContracts.SmEventTypeEnum.PolicyCreate, 5},
+                { SmCoreContracts.SmEventTypeEnum.PolicyUpdate, 5},
+                { SmCoreContracts.SmEventTypeEnum.PolicyDelete, 5},
+                { SmCoreContracts.SmEventTypeEnum.DataSetCreate, 6},
+                { SmCoreContracts.SmEventTypeEnum.DataSetDelete, 6},
+                { SmCoreContracts.SmEventTypeEnum.DataSetUpdate, 6},
+                { SmCoreContracts.SmEventTypeEnum.CloneDeleteStart, 3},
+                { SmCoreContracts.SmEventTypeEnum.CloneDeleteComplete, 3},
+                { SmCoreContracts.SmEventTypeEnum.CloneDeleteError, 3}
             };
 
 
@@ -133,8 +133,8 @@ namespace SnapMgrHelper.Event
         /// </summary>
         protected static SmCoreContracts.SmEventTypeDetail SmEventTypeDetailFromEnum(SmCoreContracts.SmEventTypeEnum type)
         {
-            // The three lookups must agree on the set of types. For EV_SM_BACKUP_FAILED, for
-            // example, they give level ERROR, category 1 and event id 1003.
+            // The three lookups must agree on the set of types. For BackupError, for
+            // example, they give level Error, category 1 and event id 1003.
             SmCoreContracts.SmEventTypeDetail d = new SmCoreContracts.SmEventTypeDetail
             {
                 Type = type,

@@ -1,5 +1,6 @@
 using System.ServiceModel;
 using SMCoreContracts;
+using SnapMgrContracts;
 using SnapMgrHelper;
 using Xunit;
 

@@ -230,7 +230,7 @@ namespace SnapDrive.HostUtilities.DiskDiscovery
                 }
                 else if (!string.IsNullOrEmpty(vdsDisk.FriendlyName) && vdsDisk.FriendlyName.CaseInsensitiveContains("vmware"))
                 {
-                    diskResource.VirtualDisk =  new VirtualDisk{ResourceType = ResourceType.vmdk };
+                    diskResource.VirtualDisk =  new VirtualDisk{ResourceType = ResourceType.SDVirtualDisk_VMDK };
                     diskResource.VirtualDisk.DiskId = diskResource.DiskSerialNumber;
                     diskResource.VirtualDisk.ResourceName = diskResource.DiskSerialNumber;
                 }
@@ -244,7 +244,7 @@ namespace SnapDrive.HostUtilities.DiskDiscovery
                     var returnValue = SdHostInfo.EsxHost.GetVmfsDataStoreName(diskSerialNumber, out dataStoreName, out remStoreName);
                     // A datastore name is recorded only on success, and any successful lookup
                     // marks the disk as a raw device mapping.
-                    if (returnValue == VIR_API_STATUS.VIR_API_SUCCESS)
+                    if (returnValue == VIR_API_STATUS.eSuccess)
                     {
                         diskResource.DataStoreName      = dataStoreName;
                         diskResource.RdmFileName        = remStoreName;

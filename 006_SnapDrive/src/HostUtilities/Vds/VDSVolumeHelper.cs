@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices.ComTypes;
 using System.Runtime.InteropServices;
 using System.Security;
-using SnapDrive.Wmi;
 
 
 namespace SnapDrive.HostUtilities.Vds

@@ -153,7 +153,7 @@ namespace SnapDrive.HostUtilities.Vds
                 return false;
             }
 
-            if (disk.PartitionStyle == DiskPartitionStyle.None)
+            if (disk.PartitionStyle == PartitionStyle.Unknown)
             {
                 return true;
             }

@@ -2,27 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GaldaLor.SmSqlSMO;
-using GaldaLor.MeldeTro.SmSql;
-using GaldaLor.MeldeTro.SmSqlHelper;
-using GaldaLor.MeldeTro.Snapinfo;
-using GaldaLor.MeldeTro.StorHelper;
-using GaldaLor.MeldeTro.VfilerHelper;
 using SMCoreContracts;
-using SnapMgrCli;
-using GaldaLor.Smo;
-using SmSqlServiceCore.Common.DataProtection;
-using SmSqlServiceCore.Storage;
-using SnapMgrCore.Config;
-using GaldaLor.MeldeTro.Core.Discovery;
-using GaldaLor.MeldeTro.Core.Backup;
-using GaldaLor.MeldeTro.Core.Restore;
 using System.Net;
-using SmSqlServiceCore.Common;
 using SnapMgrContracts;
-using SnapMgrContracts.DataManagement;
-using SmSqlHelper;
 using SnapMgrHelper;
-namespace GaldaLor.MeldeTro.SmSqlMigrator
+namespace GaldaLor.SnapManager.SmSqlMigrator
 {
 public partial class SqlMigrationManager
 {
@@ -406,7 +390,7 @@ cgBackupRequesFromJob.m_RunCmdPost.m_strHost = szValue;
 
 private SmProtectionGroup GetDatasetFromAGJob(string[] commandTokenValueDictionary, SmDiscoverResourcesResponse discoverResoucesResponse)
 {
-LogManager.Log(eLogLevel.debug, "Inside GetDatasetFromAGJob");
+LogManager.Log(eLogLevel.Verbose, "Inside GetDatasetFromAGJob");
 SmProtectionGroup dataset = new SmProtectionGroup();
 dataset.HostResourceMaping = new List<SmHostResourceMapping>();
 
@@ -436,13 +420,13 @@ foreach (var agName in listAGnames)
 {
 SmSqlAvailabilityGroup ag = getAGFromDiscovery(discoverResoucesResponse, agName);
 hostResMapping.AppObjects.Add(ag);
-LogManager.Log(eLogLevel.debug, string.Format("Added AG = {0} in the Dataset", agName));
+LogManager.Log(eLogLevel.Verbose, string.Format("Added AG = {0} in the Dataset", agName));
 
 dataset.Description = dataset.Description + agName + ",";
 
 // The mapping ends up with the FQDN of the last AG's host, and that AG is given the same FQDN.
 hostResMapping.HostName = ag.Host;
-hostResMapping.HostName = SmSqlHelper.SmSqlHelper.GetFQDN(hostResMapping.HostName);
+hostResMapping.HostName = SmSqlHelper.GetFQDN(hostResMapping.HostName);
 ag.Host = hostResMapping.HostName;
 }
 
@@ -464,11 +448,11 @@ return dataset;
 
 private SmProtectionGroup GetDatasetFromJob(string[] commandTokenValueDictionary, SmDiscoverResourcesResponse discoverResoucesResponse)
 {
-LogManager.Log(eLogLevel.debug, "Inside GetDatasetFromJob ");
+LogManager.Log(eLogLevel.Verbose, "Inside GetDatasetFromJob ");
 // Password values are masked before the tokens reach the debug log, for both "-pwd" and
 // "-Password" with either dash form. Any other token is logged as it is.
 string[] loggedTokens = commandTokenValueDictionary.Select(t => t != null && (t.Trim().TrimStart('-', '–').StartsWith("pwd", StringComparison.OrdinalIgnoreCase) || t.Trim().TrimStart('-', '–').StartsWith("Password", StringComparison.OrdinalIgnoreCase)) ? "-pwd ****" : t).ToArray();
-LogManager.Log(eLogLevel.debug, string.Format("Creating Dataset from the job - {0}", string.Join(" ", loggedTokens)));
+LogManager.Log(eLogLevel.Verbose, string.Format("Creating Dataset from the job - {0}", string.Join(" ", loggedTokens)));
 
 SmProtectionGroup dataset = new SmProtectionGroup();
 dataset.HostResourceMaping = new List<SmHostResourceMapping>();
@@ -517,7 +501,7 @@ int indexOfInstance = _lstSqlServerInstances.FindIndex(p => p.Name.ToLower() == 
 if (indexOfInstance <0) return null;
 ((SmSQLServerInstance)_lstSqlServerInstances[indexOfInstance]).Host = System.Net.Dns.GetHostEntry("LocalHost").HostName;
 hostResMapping.AppObjects.Add(_lstSqlServerInstances[indexOfInstance]);
-LogManager.Log(eLogLevel.debug, string.Format("Adding Instance {0} to the Dataset.", _lstSqlServerInstances[indexOfInstance].Name));
+LogManager.Log(eLogLevel.Verbose, string.Format("Adding Instance {0} to the Dataset.", _lstSqlServerInstances[indexOfInstance].Name));
 
 if (dataset.Description.EndsWith("@"))
 dataset.Description = dataset.Description.Remove(dataset.Description.LastIndexOf("@"));
@@ -537,7 +521,7 @@ SmSqlDb sqlDB = db.Find(p => p.Name.ToLower() == dbname.ToLower() && p.SQLInstan
 if (sqlDB != null)
 {
 hostResMapping.AppObjects.Add(sqlDB);
-LogManager.Log(eLogLevel.debug, string.Format("Adding Database {0} to the Dataset.", sqlDB.Name));
+LogManager.Log(eLogLevel.Verbose, string.Format("Adding Database {0} to the Dataset.", sqlDB.Name));
 ((SmSqlDb)sqlDB).Host = System.Net.Dns.GetHostEntry("LocalHost").HostName;
 }
 }
@@ -568,7 +552,7 @@ var galdalorManagedInstanceDB = allDatabases.Where(a => galdalorManagedDBList.An
 if (galdalorManagedInstanceDB == null || galdalorManagedInstanceDB.Count != 0)
 {
 ((SmSQLServerInstance)discoveredInstance).Host = System.Net.Dns.GetHostEntry("LocalHost").HostName;
-LogManager.Log(eLogLevel.debug, string.Format("Adding Instance {0} to the Dataset.", discoveredInstance.Name));
+LogManager.Log(eLogLevel.Verbose, string.Format("Adding Instance {0} to the Dataset.", discoveredInstance.Name));
 hostResMapping.AppObjects.Add(discoveredInstance);
 dataset.Description = dataset.Description + discoveredInstance.Name + ",";
 }
@@ -617,7 +601,7 @@ break; // even we find even 1 instance we will break as we support Cross Instanc
 else
 {
 // host name of current dataset doesn't match with owner node of instance we won't consider
-LogManager.Log(eLogLevel.debug, "Cancelling the creation of Dataset as this host is not the owner of FCI");
+LogManager.Log(eLogLevel.Verbose, "Cancelling the creation of Dataset as this host is not the owner of FCI");
 return dataset = null;
 }
 }
@@ -644,7 +628,7 @@ break; // even we find even 1 instance we will break as we support Cross Instanc
 else
 {
 // host name of current dataset doesn't match with owner node of instance we won't consider
-LogManager.Log(eLogLevel.debug, "Cancelling the creation of Dataset as this host is not the owner of FCI");
+LogManager.Log(eLogLevel.Verbose, "Cancelling the creation of Dataset as this host is not the owner of FCI");
 return dataset = null;
 }
 }
@@ -661,18 +645,18 @@ return dataset = null;
 //generic to both FCI and NON-FCI
 if(isFCI)
 {
-LogManager.Log(eLogLevel.debug, "This is a FCI Job");
+LogManager.Log(eLogLevel.Verbose, "This is a FCI Job");
 string clusterName = string.Empty;
 //If Host Name is not set for job (like in case of wizard) and atleast 1 FCI instance or FCI databases are there
 if (SMOHelper.IsClusterNode(out clusterName))
 {
 if (!String.IsNullOrWhiteSpace(clusterName))
 {
-hostResMapping.HostName = SmSqlHelper.SmSqlHelper.GetFQDN(clusterName);
+hostResMapping.HostName = SmSqlHelper.GetFQDN(clusterName);
 }
 else
 {
-LogManager.Log(eLogLevel.debug, "GetDatasetFromJob : Can't find Cluster Name");
+LogManager.Log(eLogLevel.Verbose, "GetDatasetFromJob : Can't find Cluster Name");
 return null;
 }
 }

@@ -41,7 +41,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
 			db.SqlDbLogFiles = dbMetadata.DbMetadatalList.First().Logs.Select(metadataLogfile =>
 			Transform(metadataLogfile)).ToList();
 			// Status and system flag are fixed values here, not read from the metadata.
-			db.DbStatus = SmEnumDbStatus.ONLINE;
+			db.DbStatus = SmEnumDbStatus.Normal;
 			db.IsSystemDb = false;
 			db.Version = dbMetadata.DbMetadatalList.First().DbSqlVersion;
 			db.SQLInstance = dbMetadata.DbMetadatalList.First().InstanceName;

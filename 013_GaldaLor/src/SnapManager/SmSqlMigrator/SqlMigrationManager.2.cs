@@ -1,17 +1,10 @@
-using GaldaLor.SnapManager.SmSqlMigrator.cfg;
-using GaldaLor.SnapManager.SqlManager;
 using System;
 using System.Collections.Generic;
 using SMCoreContracts;
-using AlertDescription = GaldaLor.SnapManager.SqlManager.cfg.AlertDescription;
-using GaldaLor.SnapManager.SqlManager.cfg;
 using SnapMgrHelper;
 using System.Security.Cryptography;
 using System.Net;
 using Microsoft.Win32.TaskScheduler;
-using SMSQLVerifyData = GaldaLor.SnapManager.SmSqlMigrator.cfg.SMSQLVerifyData;
-using SQLServerHelper = GaldaLor.SnapManager.SmSqlMigrator.cfg.SQLServerHelper;
-using SnapMgrContracts.Service;
 
 namespace GaldaLor.SnapManager.SmSqlMigrator
 {
@@ -50,7 +43,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             SMSQLBackupData cgBackupRequesFromJob = new SMSQLBackupData();
             bool bVerifyPolicy = false;
 
-            SnapMgrHelper.LogManager.Log(SnapMgrContracts.eLogLevel.DEBUG, "GetPolicyFromAbackupJob Start");
+            SnapMgrHelper.LogManager.Log(SnapMgrContracts.eLogLevel.Verbose, "GetPolicyFromAbackupJob Start");
 
             if (JobType.ToLower() == "WINDOWSBACKUP".ToLower() || JobType.ToLower() == "SQLBACKUP".ToLower())
             {
@@ -578,7 +571,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     smVerificationServer.MountUseDrvAvail = driveAvail;
                     smVerificationServer.VerifySvrPlugin = new SmPluginInfo();
                     smVerificationServer.VerifySvrPlugin.HostName = smVerificationServer.Host;
-                    smVerificationServer.VerifySvrPlugin.PluginCode = SmPluginCode.SMSqlIPCC;
+                    smVerificationServer.VerifySvrPlugin.PluginCode = SmPluginCode.SMSQL;
                 }
             }
             return smVerificationServer;

@@ -9,8 +9,6 @@ using Microsoft.SqlServer.Management.Smo.Agent;
 using Microsoft.Win32;
 using Microsoft.Win32.TaskScheduler;
 using GaldaLor.SmSqlSMO;
-using GaldaLor.SmSqlServiceCore;
-using GaldaLor.SmSqlServiceCore.Helper;
 using SmSqlSMO;
 using SMCoreContracts;
 using SMCoreContracts.Migration;
@@ -28,21 +26,21 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
     {
         public SmGetMigratableResourcesResponse GetMigratableResources(SmGetMigratableResourcesRequest request)
         {
-            LogUtility.WriteLog(eLogLevel.DEBUG, "GetMigratableResourcesy StartTime :" + DateTime.Now);
+            LogUtility.WriteLog(eLogLevel.Verbose, "GetMigratableResourcesy StartTime :" + DateTime.Now);
             SmGetMigratableResourcesResponse response = new SmGetMigratableResourcesResponse();
             response.Result = new SMResult();
             response.NonMigratableResources = new List<SmNonMigratableData>();
             response.MigratableResources = new List<SmObject>();
 
 
-            LogUtility.WriteLog(eLogLevel.DEBUG, "Inside GetMigratableResources");
+            LogUtility.WriteLog(eLogLevel.Verbose, "Inside GetMigratableResources");
 
             long jobId = request.Job != null ? request.Job.Id : -1;
 
             try
             {
                 LogUtility.SetJobContext(jobId);
-                LogUtility.WriteLog(eLogLevel.DEBUG, "GetMigratableResources start");
+                LogUtility.WriteLog(eLogLevel.Verbose, "GetMigratableResources start");
 
                 SmCanMigrateResponse _tempResponse = null;
                 GetBaseSqlRegistry(out _tempResponse);
@@ -107,7 +105,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 if (dicBackupmetadata != null)
                 {
                     dicdbBackupmetadata = new Dictionary<string, SMSQLBackupMetadata>();
-                    foreach (KeyValuePair<string, List<SMSQLBackupMetadata>> pair in dicBackupmetadata)
+                    foreach (System.Collections.Generic.KeyValuePair<string, List<SMSQLBackupMetadata>> pair in dicBackupmetadata)
                     {
                         // First() is the most recent backup because GetDBBackupMetadataList sorts
                         // each list by backupTime descending; every list there holds at least one
@@ -163,13 +161,13 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     List<string> listOfUniqueInstancesWithSnapshotEntries = new List<string>();
                     if (response.MigratableResources != null && response.MigratableResources.Count > 0)
                     {
-                        LogManager.Log(eLogLevel.DEBUG, "List of Databases which are available for Migration");
+                        LogManager.Log(eLogLevel.Verbose, "List of Databases which are available for Migration");
                         foreach (var tempVariable in response.MigratableResources)
                         {
                             var db = (SmSqlDb)tempVariable;
                             if (db != null)
                             {
-                                LogManager.Log(eLogLevel.DEBUG, (db.SQLInstance + "\\" + db.Name));
+                                LogManager.Log(eLogLevel.Verbose, (db.SQLInstance + "\\" + db.Name));
                                 if (!listOfUniqueInstancesWithSnapshotEntries.Exists(p => p == db.SQLInstance))
                                 {
                                     listOfUniqueInstancesWithSnapshotEntries.Add(db.SQLInstance);
@@ -180,13 +178,13 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                         string logPathErrorMessage = ValidateLogDirectoryPathConfiguration(listOfUniqueInstancesWithSnapshotEntries, request);
                         if (!string.IsNullOrEmpty(logPathErrorMessage))
                         {
-                            LogManager.Log(eLogLevel.DEBUG, logPathErrorMessage);
+                            LogManager.Log(eLogLevel.Verbose, logPathErrorMessage);
                             SmSqlHelper.ReturnErrorResult(response.Result, logPathErrorMessage);
                         }
                     }
                     else
                     {
-                        LogManager.Log(eLogLevel.DEBUG, "No Databases are available for Migration");
+                        LogManager.Log(eLogLevel.Verbose, "No Databases are available for Migration");
                     }
                 }
 
@@ -220,7 +218,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             }
             finally
             {
-                LogManager.Log(eLogLevel.DEBUG, "GetMigratableResources Done");
+                LogManager.Log(eLogLevel.Verbose, "GetMigratableResources Done");
                 LogUtility.CloseJobFile(jobId);
             }
             // The response is kept on the instance together with the cached discovery results, so
@@ -295,7 +293,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
         /// </summary>
         private Dictionary<string, List<object>> GetSqlCurrentGenEnabledJobs(SmAuth userAuths)
         {
-            LogUtility.WriteLog(eLogLevel.DEBUG, "GetSqlCurrentGenEnabledJobs start");
+            LogUtility.WriteLog(eLogLevel.Verbose, "GetSqlCurrentGenEnabledJobs start");
             Dictionary<string, List<object>> sqlCurJobsList = new Dictionary<string, List<object>>();
             List<Object> lstSqlBackupCurrentGenSqlJobs = new List<object>();
             List<Object> lstSqlBackupVerifyCurrentGenSqlJobs = new List<object>();
@@ -312,8 +310,8 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
 
                     //Query Sql Agent Jobs
                     JobServer sqlJobServer = sqlInstanceServer.JobServer;
-                    LogManager.Log(eLogLevel.DEBUG, "Fetch jobs for Instance " + sqlInstance.Name);
-                    LogManager.Log(eLogLevel.DEBUG, "Job Found =" + sqlJobServer.Jobs.Count);
+                    LogManager.Log(eLogLevel.Verbose, "Fetch jobs for Instance " + sqlInstance.Name);
+                    LogManager.Log(eLogLevel.Verbose, "Job Found =" + sqlJobServer.Jobs.Count);
 
                     foreach (Job sqlagentJob in sqlJobServer.Jobs)
                     {
@@ -331,7 +329,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                             && !(sqlagentJob.JobSteps[0].Command.ToLower().Contains("-federatedgroups"))))
                             {
                                 lstSqlBackupVerifyCurrentGenSqlJobs.Add(sqlagentJob);
-                                LogUtility.WriteLog(eLogLevel.DEBUG, "SQL Backup With Verification JOB : " + sqlagentJob.JobSteps[0].Command);
+                                LogUtility.WriteLog(eLogLevel.Verbose, "SQL Backup With Verification JOB : " + sqlagentJob.JobSteps[0].Command);
                             }
                             else if (sqlagentJob.JobSteps != null && sqlagentJob.JobSteps.Count > 0 &&
                               sqlagentJob.JobSteps[0].Command != null &&
@@ -344,7 +342,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                               )
                             {
                                 lstSqlBackupCurrentGenSqlJobs.Add(sqlagentJob);
-                                LogUtility.WriteLog(eLogLevel.DEBUG, "SQL Backup JOB : " + sqlagentJob.JobSteps[0].Command);
+                                LogUtility.WriteLog(eLogLevel.Verbose, "SQL Backup JOB : " + sqlagentJob.JobSteps[0].Command);
                             }
                             else if (sqlagentJob.JobSteps != null && sqlagentJob.JobSteps.Count > 0 &&
                               sqlagentJob.JobSteps[0].Command != null &&
@@ -353,15 +351,15 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                              && !(sqlagentJob.JobSteps[0].Command.ToLower().Contains("-federatedgroups")))
                             {
                                 lstSqlBackupVerificationCurrentGenSqlJobs.Add(sqlagentJob);
-                                LogUtility.WriteLog(eLogLevel.DEBUG, "SQL Verification JOB : " + sqlagentJob.JobSteps[0].Command);
+                                LogUtility.WriteLog(eLogLevel.Verbose, "SQL Verification JOB : " + sqlagentJob.JobSteps[0].Command);
                             }
                         }
                     }
                 }
                 catch (Exception e)
                 {
-                    LogUtility.WriteLog(eLogLevel.DEBUG, "GetSqlCurrentGenEnabledJobs:Caugth Exception while processing Jobs for Sql Server " + sqlInstance.Name);
-                    LogUtility.WriteLog(eLogLevel.DEBUG, "GetSqlCurrentGenEnabledJobs Exception:" + e.Message);
+                    LogUtility.WriteLog(eLogLevel.Verbose, "GetSqlCurrentGenEnabledJobs:Caugth Exception while processing Jobs for Sql Server " + sqlInstance.Name);
+                    LogUtility.WriteLog(eLogLevel.Verbose, "GetSqlCurrentGenEnabledJobs Exception:" + e.Message);
                 }
             }// End foreach(SmSQLServerInstance sqlInstance in _lstSqlServerInstances)
 
@@ -370,7 +368,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             sqlCurJobsList.Add("SQLVERIFY", lstSqlBackupVerificationCurrentGenSqlJobs);
             sqlCurJobsList.Add("SQLBACKUPVERIFY", lstSqlBackupVerifyCurrentGenSqlJobs);
 
-            LogUtility.WriteLog(eLogLevel.DEBUG, "GetSqlCurrentGenEnabledJobs End");
+            LogUtility.WriteLog(eLogLevel.Verbose, "GetSqlCurrentGenEnabledJobs End");
             return sqlCurJobsList;
         }
 
@@ -387,7 +385,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
 
         private Dictionary<string, List<object>> GetWindowsSchedulerEnabledJobs()
         {
-            LogManager.Log(eLogLevel.DEBUG, "GetWindowsSchedulerEnabledJobs start");
+            LogManager.Log(eLogLevel.Verbose, "GetWindowsSchedulerEnabledJobs start");
             Dictionary<string, List<object>> windowsEnabledTasks = new Dictionary<string, List<object>>();
             string computerName = Dns.GetHostName();
 
@@ -398,7 +396,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
 
 
             int enabledTasksCount = lstTasks.Length;
-            LogManager.Log(eLogLevel.DEBUG, "Job Found in windows Scheduler =" + enabledTasksCount);
+            LogManager.Log(eLogLevel.Verbose, "Job Found in windows Scheduler =" + enabledTasksCount);
 
             List<Object> lstWindowsBackupEnabledJobs = new List<object>();
             List<Object> lstWindowsVerifyEnabledJobs = new List<object>();
@@ -421,7 +419,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                             if (taskArg.ToLower().Contains("-ver") || taskArg.ToLower().Contains("-verify"))
                             {
                                 lstWindowsBackupVerifyEnabledJobs.Add(enabledTask);
-                                LogUtility.WriteLog(eLogLevel.DEBUG, "Windows Scheduler Backup with Verify JOB : " + taskArg);
+                                LogUtility.WriteLog(eLogLevel.Verbose, "Windows Scheduler Backup with Verify JOB : " + taskArg);
                                 continue;
                             }
                         }
@@ -429,12 +427,12 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                         if (taskArg.ToLower().Contains("new-backup"))
                         {
                             lstWindowsBackupEnabledJobs.Add(enabledTask);
-                            LogUtility.WriteLog(eLogLevel.DEBUG, "Windows Scheduler Backup JOB : " + taskArg);
+                            LogUtility.WriteLog(eLogLevel.Verbose, "Windows Scheduler Backup JOB : " + taskArg);
                         }
                         else if (taskArg.ToLower().Contains("verify-backup"))
                         {
                             lstWindowsVerifyEnabledJobs.Add(enabledTask);
-                            LogUtility.WriteLog(eLogLevel.DEBUG, "Windows Scheduler Verification JOB : " + taskArg);
+                            LogUtility.WriteLog(eLogLevel.Verbose, "Windows Scheduler Verification JOB : " + taskArg);
                         }
                     }
                 }
@@ -444,7 +442,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             windowsEnabledTasks.Add("WINDOWSVERIFY", lstWindowsVerifyEnabledJobs);
             windowsEnabledTasks.Add("WINDOWSBACKUPVERIFY", lstWindowsBackupVerifyEnabledJobs);
 
-            LogManager.Log(eLogLevel.DEBUG, "GetWindowsSchedulerEnabledJobs End");
+            LogManager.Log(eLogLevel.Verbose, "GetWindowsSchedulerEnabledJobs End");
             return windowsEnabledTasks;
         }
 
@@ -455,7 +453,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
         /// <returns></returns>
         public string[] GetCommandTokenValueForBackupCommands(string command)
         {
-            LogUtility.WriteLog(eLogLevel.DEBUG, "GetCommandTokenValueForBackupCommands Started.");
+            LogUtility.WriteLog(eLogLevel.Verbose, "GetCommandTokenValueForBackupCommands Started.");
             //Provides the command tokens [i.e smsql cmd parameters
             string[,] ExistingStringWords = SmsqlScriptTokenProvider.getTokensForBackups();
             List<string> wordList = new List<string>();
@@ -494,7 +492,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 }
             }
 
-            LogUtility.WriteLog(eLogLevel.DEBUG, "GetCommandTokenValueForBackupCommands Completed.");
+            LogUtility.WriteLog(eLogLevel.Verbose, "GetCommandTokenValueForBackupCommands Completed.");
             return wordList.ToArray();
         }
 
@@ -511,7 +509,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
         /// </summary>
         private Dictionary<string, List<SMSQLBackupMetadata>> GetBackupNameWithBackupMetadataList(List<string> snapInfoPathList, SmAuth auth)
         {
-            LogManager.Log(eLogLevel.DEBUG, "GetBackupNameWithBackupMetadataList start");
+            LogManager.Log(eLogLevel.Verbose, "GetBackupNameWithBackupMetadataList start");
             Dictionary<string, List<string>> registeredSqlBackupSLMMap = null;
             Dictionary<string, List<SMSQLBackupMetadata>> backupNameWithBackupMetadatas = new Dictionary<string, List<SMSQLBackupMetadata>>();
 
@@ -572,7 +570,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                         backupNameWithBackupMetadatas.Add(item.Key, backupMetadataList);
                 }
             }
-            LogManager.Log(eLogLevel.DEBUG, "GetBackupNameWithBackupMetadataList End");
+            LogManager.Log(eLogLevel.Verbose, "GetBackupNameWithBackupMetadataList End");
             return backupNameWithBackupMetadatas;
         }
 
@@ -581,7 +579,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
         //Value of Dictionary is <Backupmetadata> for each <Database>
         private Dictionary<string, List<SMSQLBackupMetadata>> GetDBBackupMetadataList(Dictionary<string, List<SMSQLBackupMetadata>> backup_backupMetadatas)
         {
-            LogManager.Log(eLogLevel.DEBUG, "GetDBBackupMetadataList Started");
+            LogManager.Log(eLogLevel.Verbose, "GetDBBackupMetadataList Started");
             var dbBackupMetadatas = new Dictionary<string, List<SMSQLBackupMetadata>>();
             List<SMSQLBackupMetadata> listBackupMetadata = null;
             foreach (var backup_backupMetadata in backup_backupMetadatas)
@@ -636,7 +634,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     .OrderByDescending(x => x.backupTime)
                     .ToList();
             }
-            LogManager.Log(eLogLevel.DEBUG, "GetDBBackupMetadataList End");
+            LogManager.Log(eLogLevel.Verbose, "GetDBBackupMetadataList End");
             return dbBackupMetadatas;
         }
 

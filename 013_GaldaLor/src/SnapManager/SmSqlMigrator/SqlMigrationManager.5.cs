@@ -30,7 +30,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
         {
             // Reads one backup record file and builds its metadata; returns null when the file
             // cannot be read, has no "SnapShot Name=" line, or carries a "MIGRATED=" line.
-            LogManager.Log(eLogLevel.Normal, "GetBackupMetadata Start for Sml File :" + smlPath);
+            LogManager.Log(eLogLevel.Info, "GetBackupMetadata Start for Sml File :" + smlPath);
             string[] Lines = null;
             SMSQLBackupMetadata SQLBackupData = null;
             try
@@ -114,7 +114,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             }
 
             //VLD file path
-            LogManager.Log(eLogLevel.Normal, "GetBackupMetadata Reading vld disk detail");
+            LogManager.Log(eLogLevel.Info, "GetBackupMetadata Reading vld disk detail");
             // Disks are read from "VLD Drive-0=" to "VLD Drive-(n-1)="; missing or malformed
             // entries are skipped, so the list can hold fewer than Total Disks entries.
             List<string> vldDrives = Lines.Where(x => x.StartsWith("Total Disks=")).ToList();
@@ -156,7 +156,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             }
 
             //Description : Volumes Details
-            LogManager.Log(eLogLevel.Normal, "GetBackupMetadata Reading Volumes detail");
+            LogManager.Log(eLogLevel.Info, "GetBackupMetadata Reading Volumes detail");
             int TotalVolumes = 0;
             List<string> volcount = Lines.Where(x => x.StartsWith("Total Volumes=")).ToList();
             if (volcount.Count > 0)
@@ -224,7 +224,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
 
             //Database Details
             //Read all sml sections for Database if available , so that we cover multiple Database and instance migration requirement.
-            LogManager.Log(eLogLevel.Normal, "GetBackupMetadata Reading Database detail");
+            LogManager.Log(eLogLevel.Info, "GetBackupMetadata Reading Database detail");
             int DbCount = 0;
             // Matches any line starting with "Total database". With no such line the record is
             // treated as holding a single database, and an unparsable count gives zero databases.
@@ -410,7 +410,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 }
 
                 //FileGroup Details start.
-                LogManager.Log(eLogLevel.Normal, "GetBackupMetadata Reading FileGroup detail");
+                LogManager.Log(eLogLevel.Info, "GetBackupMetadata Reading FileGroup detail");
                 string FileGroupkey = "Total FileGroup" + keySuffix + "=";
                 int FileGrpCount = 0;
                 var arr_FGrpindex = Lines.Where(x => x.StartsWith(FileGroupkey)).ToList();
@@ -506,7 +506,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 }
 
                 //Log file Details
-                LogManager.Log(eLogLevel.Normal, "GetBackupMetadata Reading LogFiles detail");
+                LogManager.Log(eLogLevel.Info, "GetBackupMetadata Reading LogFiles detail");
                 int logcount = 0;
                 string LogFileKey = "Total Logs" + keySuffix + "=";
                 var arr_log_count = Lines.Where(x => x.StartsWith(LogFileKey)).ToList();
@@ -574,7 +574,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 }
 
                 //Metadata file name
-                LogManager.Log(eLogLevel.Normal, "GetBackupMetadata Reading Metadata file name and Devicename detail");
+                LogManager.Log(eLogLevel.Info, "GetBackupMetadata Reading Metadata file name and Devicename detail");
                 string metafileNameKey = "Metadata Name-" + dbindex + "=";
                 var metafileName = Lines.Where(x => x.StartsWith(metafileNameKey)).ToList();
                 if (metafileName.Count > 0)
@@ -763,7 +763,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 }
                 SQLBackupData.DbMetadatalList.Add(vssDBMData);
             }
-            LogManager.Log(eLogLevel.Normal, "GetBackupMetadata End");
+            LogManager.Log(eLogLevel.Info, "GetBackupMetadata End");
             return SQLBackupData;
         }
 

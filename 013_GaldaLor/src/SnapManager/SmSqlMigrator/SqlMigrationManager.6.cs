@@ -86,7 +86,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
         private string GetDatasetFromBackupMetadata(List<SMSQLBackupMetadata> smsqlBackupMetadataList)
         {
             SnapMgrHelper.LogManager.Log(
-                SnapMgrContracts.eLogLevel.Information, "GetDatasetFromBackupMetadata Start");
+                SnapMgrContracts.eLogLevel.Info, "GetDatasetFromBackupMetadata Start");
             var listDbName = new List<string>();
             foreach (var smsqlBackupMetadata in smsqlBackupMetadataList)
             {
@@ -110,7 +110,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 if (datasetName[0] == ' ')
                     datasetName.Remove(0, 1);
             }
-            SnapMgrHelper.LogManager.Log(SnapMgrContracts.eLogLevel.Information, "GetDatasetFromBackupMetadata End");
+            SnapMgrHelper.LogManager.Log(SnapMgrContracts.eLogLevel.Info, "GetDatasetFromBackupMetadata End");
 
             return datasetName.ToString();
         }
@@ -125,7 +125,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             try
             {
                 SnapMgrContracts.LogUtility.SetJobContext(jid);
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Information, "GetMigratableBackups start");
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Info, "GetMigratableBackups start");
                 // Resources, discovery results and the mapping are all cached in fields, and each
                 // one is fetched only while it is still null.
                 if (_smGetMigratableResourcesResponse == null)
@@ -136,7 +136,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     smGetMigratableResourcesRequest.HostEx = request.HostEx;
 
                     SnapMgrHelper.LogManager.Log(
-                        SnapMgrContracts.eLogLevel.Information,
+                        SnapMgrContracts.eLogLevel.Info,
                         "Going to Call  GetMigratableResources from GetMigratableBackups.");
                     _smGetMigratableResourcesResponse = GetMigratableResources(smGetMigratableResourcesRequest);
                 }
@@ -242,7 +242,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 if (_smDiscoverHostResourcesResponse == null)
                 {
                     SnapMgrHelper.LogManager.Log(
-                        SnapMgrContracts.eLogLevel.Information,
+                        SnapMgrContracts.eLogLevel.Info,
                         "Going to Call  Discovery from GetMigratableBackups.");
                     _smDiscoverHostResourcesResponse = GetSqlDiscoveredResouces(request.UserOperationContext.User.Auth, false);
                 }
@@ -250,7 +250,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 if (_smDiscoverClusterResourcesResponse == null)
                 {
                     SnapMgrHelper.LogManager.Log(
-                        SnapMgrContracts.eLogLevel.Information,
+                        SnapMgrContracts.eLogLevel.Info,
                         "Going to Call cluster  Discovery from GetMigratableBackups.");
                     _smDiscoverClusterResourcesResponse =
                         GetSqlDiscoveredResouces(request.UserOperationContext.User.Auth, true);
@@ -274,7 +274,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 if (request.ProposedDatasets != null && !request.OrphanedBackups)
                 {
                     SnapMgrHelper.LogManager.Log(
-                        SnapMgrContracts.eLogLevel.Information,
+                        SnapMgrContracts.eLogLevel.Info,
                         "Dataset/Policies for which backups is to be found");
                     LogProposedDataSet(request.ProposedDatasets[0]);
                     var datasetName1 = getStringDatasetFromProtectionGroup(
@@ -289,13 +289,13 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                                 .ToArray()[indexOfDatset];
                             listOfBackups = _dataset_BackupMapping[strKey];
                             SnapMgrHelper.LogManager.Log(
-                                SnapMgrContracts.eLogLevel.Information,
+                                SnapMgrContracts.eLogLevel.Info,
                                 "Backup Found for the Proposed dataset " +
                                 datasetName1);
                             if (listOfBackups != null)
                             {
                                 SnapMgrHelper.LogManager.Log(
-                                    SnapMgrContracts.eLogLevel.Information,
+                                    SnapMgrContracts.eLogLevel.Info,
                                     "Count of backup found= " +
                                     listOfBackups.Count);
                             }
@@ -317,7 +317,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     else
                     {
                         SnapMgrHelper.LogManager.Log(
-                            SnapMgrContracts.eLogLevel.Information,
+                            SnapMgrContracts.eLogLevel.Info,
                             "No Backups found for Dataset");
                     }
                 }
@@ -326,7 +326,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     //Now process the orphaned backups.
                     //Get Database which have not been associated with any backup.
                     SnapMgrHelper.LogManager.Log(
-                        SnapMgrContracts.eLogLevel.Information, "request.OrphanedBackups ==true");
+                        SnapMgrContracts.eLogLevel.Info, "request.OrphanedBackups ==true");
                     // The orphaned path runs in a fixed order. First, on-demand backups get a
                     // proposed group and policy. Then log backups are appended. Then everything is
                     // consolidated. Last, log backups are split out.
@@ -372,7 +372,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             }
             finally
             {
-                SnapMgrHelper.LogManager.Log(SnapMgrContracts.eLogLevel.Information, "GetMigratableBackups Done");
+                SnapMgrHelper.LogManager.Log(SnapMgrContracts.eLogLevel.Info, "GetMigratableBackups Done");
                 SnapMgrContracts.LogUtility.CloseJobFile(jid);
             }
             return response;
@@ -416,13 +416,13 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                             // Both conditions accept any AppPolicy, so the first app policy of the
                             // group is chosen whatever its backup type. Each cast reads
                             // AppPolicies[0], so an app policy needs at least one entry.
-                            if (policy.PolicyType == SmPolicyType.AppPolicy &&
+                            if (policy.PolicyType == SmPolicyType.Backup &&
                                 ((SmSqlPolicy)policy.AppPolicies[0]).SmSqlBackupType == SmSqlBackupType.FullBackup)
                             {
                                 onDemandPolicy = policy;
                                 break;
                             }
-                            if (policy.PolicyType == SmPolicyType.AppPolicy &&
+                            if (policy.PolicyType == SmPolicyType.Backup &&
                                 ((SmSqlPolicy)policy.AppPolicies[0]).SmSqlBackupType != SmSqlBackupType.FullBackup)
                             {
                                 onDemandPolicy = policy;
@@ -630,41 +630,41 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     foreach (var smBackup in sqlGroupBackup.SmBackup)
                     {
                         SnapMgrHelper.LogManager.Log(
-                            SnapMgrContracts.eLogLevel.Information, "BackupName=" + smBackup.BackupName);
+                            SnapMgrContracts.eLogLevel.Info, "BackupName=" + smBackup.BackupName);
                         SnapMgrHelper.LogManager.Log(
-                            SnapMgrContracts.eLogLevel.Information, "BackupType=" + smBackup.BackupType);
+                            SnapMgrContracts.eLogLevel.Info, "BackupType=" + smBackup.BackupType);
                         SnapMgrHelper.LogManager.Log(
-                            SnapMgrContracts.eLogLevel.Information, "Hostname=" + smBackup.Host);
+                            SnapMgrContracts.eLogLevel.Info, "Hostname=" + smBackup.Host);
                         foreach (var backupComponent in smBackup.BackupComponents)
                         {
                             var sqlBackupComponent = (SmSqlBackupComponentInfo)backupComponent;
                             var db = (SmSqlDb)backupComponent.ComponentObject;
                             SnapMgrHelper.LogManager.Log(
-                                SnapMgrContracts.eLogLevel.Information,
+                                SnapMgrContracts.eLogLevel.Info,
                                 "DB Name=" + db.SQLInstance + "\\" + db.Name);
                             if (sqlBackupComponent.FullBackup != null)
                             {
                                 SnapMgrHelper.LogManager.Log(
-                                    SnapMgrContracts.eLogLevel.Information,
+                                    SnapMgrContracts.eLogLevel.Info,
                                     "Full Backup Information is provided");
                             }
                             var lstLogBackups = sqlBackupComponent.LogBackups;
                             if (lstLogBackups != null && lstLogBackups.Count > 0)
                             {
                                 SnapMgrHelper.LogManager.Log(
-                                    SnapMgrContracts.eLogLevel.Information,
+                                    SnapMgrContracts.eLogLevel.Info,
                                     "LogBackup Information is provided");
                                 SnapMgrHelper.LogManager.Log(
-                                    SnapMgrContracts.eLogLevel.Information, "Total Log Backups=" + lstLogBackups.Count);
+                                    SnapMgrContracts.eLogLevel.Info, "Total Log Backups=" + lstLogBackups.Count);
                                 foreach (var sqlBackup in lstLogBackups)
                                 {
                                     SnapMgrHelper.LogManager.Log(
-                                        SnapMgrContracts.eLogLevel.Information, "Name=" + sqlBackup.Name);
+                                        SnapMgrContracts.eLogLevel.Info, "Name=" + sqlBackup.Name);
 
                                     if (sqlBackup.Path != null)
                                     {
                                         SnapMgrHelper.LogManager.Log(
-                                            SnapMgrContracts.eLogLevel.Information, "File Path Name=" + sqlBackup.Path);
+                                            SnapMgrContracts.eLogLevel.Info, "File Path Name=" + sqlBackup.Path);
                                     }
                                 }
                             }
@@ -695,14 +695,14 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             // policy and the wrapping policy.
             backupPolicyToUse.Name = System.Net.Dns.GetHostName() + "-Mig-";
 
-            policy.PolicyType = SmPolicyType.AppPolicy;
+            policy.PolicyType = SmPolicyType.Backup;
             backupPolicyToUse.Name = backupPolicyToUse.Name + "LogBackup";
-            backupPolicyToUse.SmSqlBackupType = SmSqlBackupType.TransactionLogBackup;
+            backupPolicyToUse.SmSqlBackupType = SmSqlBackupType.LogBackup;
             backupPolicyToUse.CopyOnlyLogBackup = false;
             backupPolicyToUse.CopyOnlyBackup = false;
             policy.Name = backupPolicyToUse.Name;
             backupPolicyToUse.AGReplicaType = SmSqlAgReplicaType.Primary;
-            backupPolicyToUse.AGBackupType = SmSqlAGBackupType.UseAgBackupPreference;
+            backupPolicyToUse.AGBackupType = SmSqlAGBackupType.UsePreferredBackupReplica;
             // With the priority range 1 to 100 and the availability group's backup preference, any
             // replica priority passes the filter.
             backupPolicyToUse.AGBackupPriorityMin = 1;

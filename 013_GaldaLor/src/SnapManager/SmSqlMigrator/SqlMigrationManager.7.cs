@@ -1,7 +1,6 @@
 using GaldaLor.SmSqlSMO;
 using SMCoreContracts;
 using SMCoreContracts.Migration;
-using SmSqlHelper;
 using SmSqlMigrator;
 using SnapMgrContracts;
 using SnapMgrHelper;
@@ -37,7 +36,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 // If no group can be built, no log backups are collected at all.
                 if (smProtGrpForAllLogBackups == null)
                 {
-                    SnapMgrHelper.SnapMgrHelper.LogManager.Log(eLogLevel.info, "FB Metadata not for for this DB=" + dsFromGeneratedString);
+                    SnapMgrHelper.LogManager.Log(eLogLevel.Info, "FB Metadata not for for this DB=" + dsFromGeneratedString);
                     return;
                 }
 
@@ -93,7 +92,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
 
                 if (smSQLDb == null)
                 {
-                    SnapMgrHelper.SnapMgrHelper.LogManager.Log(eLogLevel.info, "FB Metadata not for for this DB=" + db_LogInfo);
+                    SnapMgrHelper.LogManager.Log(eLogLevel.Info, "FB Metadata not for for this DB=" + db_LogInfo);
                     continue;
                 }
 
@@ -150,19 +149,19 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     // are still processed.
                     if (String.IsNullOrEmpty(filePath))
                     {
-                        SnapMgrHelper.SnapMgrHelper.LogManager.Log(eLogLevel.info, "Not able to find the Path of the TRB file =" + TRBFile + " DB Name=" + db_LogInfo);
-                        SnapMgrHelper.SnapMgrHelper.LogManager.Log(eLogLevel.info, "Skipping the file " + TRBFile + " for Migration");
+                        SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Not able to find the Path of the TRB file =" + TRBFile + " DB Name=" + db_LogInfo);
+                        SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Skipping the file " + TRBFile + " for Migration");
                         continue;
                     }
 
                     var sqlInstance = smSQLDb.SQLInstance;
                     var dbName = smSQLDb.Name;
-                    var hostName = SmSqlHelper.SmSqlHelper.ExtractName(sqlInstance, false);
+                    var hostName = SmSqlHelper.ExtractName(sqlInstance, false);
                     // The destination is derived from the log directory configured for this host.
-                    var sourcePath = SmSqlHelper.SmSqlHelper.GetLogDirectoryPath(request)[hostName];
+                    var sourcePath = SmSqlHelper.GetLogDirectoryPath(request)[hostName];
                     var destinationLogDirectory = MigrationUtility.CreateDestinationDirectory(sourcePath, sqlInstance, dbName);
                     if (TRBFile.ToLower().Contains("trb"))
-                        LogUtility.WriteLog(eLogLevel.info, "Copying file " + filePath + "to " + destinationLogDirectory);
+                        LogUtility.WriteLog(eLogLevel.Info, "Copying file " + filePath + "to " + destinationLogDirectory);
                     // With overwrite set to false, this throws if a file with the same generated
                     // name already exists. The random suffix makes that less likely.
                     System.IO.File.Copy(filePath, destinationLogDirectory + "\\" + finalFilename, false);
@@ -198,11 +197,11 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 SmGetMigratableResourcesRequest smGetMigratableResourcesRequest = new SmGetMigratableResourcesRequest();
                 smGetMigratableResourcesRequest.UserOperationContext.User.Auth = smAuth;
 
-                LogManager.Log(eLogLevel.info, "Going to Call  GetMigratableResources from GetMigratableBackups.");
+                LogManager.Log(eLogLevel.Info, "Going to Call  GetMigratableResources from GetMigratableBackups.");
                 _smGetMigratableResourcesResponse = GetMigratableResources(smGetMigratableResourcesRequest);
             }
 
-            var hostVsLogdirectory = SmSqlHelper.SmSqlHelper.GetLogDirectoryPath(request);
+            var hostVsLogdirectory = SmSqlHelper.GetLogDirectoryPath(request);
             var logDirectory = hostVsLogdirectory.Values;
             // Several hosts can share one directory, so each directory is scanned only once.
             var distinctDirectories = logDirectory.Distinct();
@@ -331,7 +330,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
         /// </summary>
         private SmProtectionGroup getSmProtectionGroupFromtheBackupGeneratedDS(string datasetGeneratedByBackup, SmAuth requestAuth)
         {
-            LogUtility.WriteLog(eLogLevel.info, "getSmProtectionGroupFromtheBackupGeneratedDS Started:");
+            LogUtility.WriteLog(eLogLevel.Info, "getSmProtectionGroupFromtheBackupGeneratedDS Started:");
 
             // Uses the same lazy fetch and cache as getListOfTRBFileNotCopied, so resources are
             // queried at most once.
@@ -340,7 +339,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 SmGetMigratableResourcesRequest smGetMigratableResourcesRequest = new SmGetMigratableResourcesRequest();
                 smGetMigratableResourcesRequest.UserOperationContext.User.Auth = requestAuth;
 
-                LogManager.Log(eLogLevel.info, "Going to Call  GetMigratableResources from GetMigratableBackups.");
+                LogManager.Log(eLogLevel.Info, "Going to Call  GetMigratableResources from GetMigratableBackups.");
                 _smGetMigratableResourcesResponse = GetMigratableResources(smGetMigratableResourcesRequest);
             }
 
@@ -389,12 +388,12 @@ currentTimeNow.Hour + "_" + currentTimeNow.Minute + "_" + currentTimeNow.Second 
                     {
                         if (!string.IsNullOrWhiteSpace(clusName))
                         {
-                            smHostResourceMapp.Host = SmSqlHelper.SmSqlHelper.GetFQDN(clusName);
+                            smHostResourceMapp.Host = SmSqlHelper.GetFQDN(clusName);
                             smHostResourceMapp.HostName = smHostResourceMapp.Host;
                         }
                         else
                         {
-                            SnapMgrHelper.SnapMgrHelper.LogManager.Log(eLogLevel.info, "GetDatasetFromJob : Can't find Cluster Name");
+                            SnapMgrHelper.LogManager.Log(eLogLevel.Info, "GetDatasetFromJob : Can't find Cluster Name");
                             return null;
                         }
                     }
@@ -417,12 +416,12 @@ currentTimeNow.Hour + "_" + currentTimeNow.Minute + "_" + currentTimeNow.Second 
                 }
                 if (!dbFound)
                 {
-                    LogUtility.WriteLog(eLogLevel.info, "Dataset Creation Failed for DS String="+ datasetGeneratedByBackup);
-                    LogUtility.WriteLog(eLogLevel.info, "Can't generate DB Object for db=" + protectionGroupDB);
+                    LogUtility.WriteLog(eLogLevel.Info, "Dataset Creation Failed for DS String="+ datasetGeneratedByBackup);
+                    LogUtility.WriteLog(eLogLevel.Info, "Can't generate DB Object for db=" + protectionGroupDB);
                 }
             }
 
-            LogUtility.WriteLog(eLogLevel.info, "getSmProtectionGroupFromtheBackupGeneratedDS Ended:");
+            LogUtility.WriteLog(eLogLevel.Info, "getSmProtectionGroupFromtheBackupGeneratedDS Ended:");
             return smProtectionGroup;
         }
 
@@ -490,7 +489,7 @@ currentTimeNow.Hour + "_" + currentTimeNow.Minute + "_" + currentTimeNow.Second 
 
                         smMigratableBackup.smbackup.BackupComponents[0].ComponentObject.Type = "SQL Database";
 
-                        smMigratableBackup.smbackup.BackupComponents[0].ComponentObject.Host = SmSqlHelper.SmSqlHelper.GetFQDN(System.Net.Dns.GetHostName());
+                        smMigratableBackup.smbackup.BackupComponents[0].ComponentObject.Host = SmSqlHelper.GetFQDN(System.Net.Dns.GetHostName());
                     }
 
                     // Policies below are added to this copy and not to Dataset itself.
@@ -505,9 +504,9 @@ currentTimeNow.Hour + "_" + currentTimeNow.Minute + "_" + currentTimeNow.Second 
                     {
                         if (bkup.pluginPolicy != null && bkup.pluginPolicy.IsFullWithLogBackup)
                         {
-                            if (smpObj.PolicyType == SmPolicyType.backup &&
+                            if (smpObj.PolicyType == SmPolicyType.Backup &&
                                 ((SmSqlPolicy)smpObj.AppPolicies[0]).SmSqlBackupType != null &&
-                                ((SmSqlPolicy)smpObj.AppPolicies[0]).SmSqlBackupType == SmSqlBackupType.both)
+                                ((SmSqlPolicy)smpObj.AppPolicies[0]).SmSqlBackupType == SmSqlBackupType.FullBackupAndLogBackup)
                             {
                                 smMigratableBackup.protectionGroup.Policies.Add(smpObj);
 
@@ -517,11 +516,11 @@ currentTimeNow.Hour + "_" + currentTimeNow.Minute + "_" + currentTimeNow.Second 
                         }
                         if (bkup.pluginPolicy != null && bkup.pluginPolicy.IsFullBackupOnly)
                         {
-                            if (smpObj.PolicyType == SmPolicyType.backup)
+                            if (smpObj.PolicyType == SmPolicyType.Backup)
                             {
                                 if (((SmSqlPolicy)smpObj.AppPolicies[0]).SmSqlBackupType != null)
                                 {
-                                    if (((SmSqlPolicy)smpObj.AppPolicies[0]).SmSqlBackupType != SmSqlBackupType.both)
+                                    if (((SmSqlPolicy)smpObj.AppPolicies[0]).SmSqlBackupType != SmSqlBackupType.FullBackupAndLogBackup)
                                     {
                                         smMigratableBackup.protectionGroup.Policies.Add(smpObj);
 
@@ -542,23 +541,23 @@ currentTimeNow.Hour + "_" + currentTimeNow.Minute + "_" + currentTimeNow.Second 
                         smBackupPolicy.AppPolicies = new List<SmAppPolicy>();
                         smBackupPolicy.AppPolicies.Add(smSqlPolicy);
                         smSqlPolicy.Name = Dns.GetHostName() + "-Mig-";
-                        smBackupPolicy.PolicyType = SmPolicyType.backup;
-                        smSqlPolicy.AGReplicaType = SmSqlAgReplicaType.primary;
-                        smSqlPolicy.AGBackupType = SmSqlAGBackupType.alwaysOn;//AlwaysOn = 0,PrimaryOnly = 1,PreferSecondary = 2,SecondaryOnly = 3,None = 4
+                        smBackupPolicy.PolicyType = SmPolicyType.Backup;
+                        smSqlPolicy.AGReplicaType = SmSqlAgReplicaType.Primary;
+                        smSqlPolicy.AGBackupType = SmSqlAGBackupType.UsePreferredBackupReplica;//AlwaysOn = 0,PrimaryOnly = 1,PreferSecondary = 2,SecondaryOnly = 3,None = 4
                         smSqlPolicy.AGBackupPriorityMin = 1;
                         smSqlPolicy.AGBackupPriorityMax = 100;
 
                         if (bkup.pluginPolicy != null && bkup.pluginPolicy.IsFullBackupOnly)
                         {
                             smSqlPolicy.Name += "FullBkppOnly";
-                            smSqlPolicy.SmSqlBackupType = SmSqlBackupType.bckFull;
+                            smSqlPolicy.SmSqlBackupType = SmSqlBackupType.FullBackup;
                             smSqlPolicy.CopyOnlyBackup = false;
                             smSqlPolicy.CopyOnlyLogBackup = false;
                         }
                         if(bkup.pluginPolicy != null && bkup.pluginPolicy.IsFullWithLogBackup)
                         {
                             smSqlPolicy.Name += "LogBkpAfterFull";
-                            smSqlPolicy.SmSqlBackupType = SmSqlBackupType.both;
+                            smSqlPolicy.SmSqlBackupType = SmSqlBackupType.FullBackupAndLogBackup;
                         }
 
                         // The backup policy and the SQL policy share one name, which forms part of

@@ -1,12 +1,7 @@
-using GaldaLor.SnapManager.VssHardwareProvider.Common;
-using GaldaLor.Strings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using SMCoreContracts=GaldaLor.SnapManager;
-using SmSqlHelper = GaldaLor.SnapManager;
-using GaldaLor.SnapManager.Strings;
 
 namespace GaldaLor.SnapManager.SmSqlMigrator
 {
@@ -45,7 +40,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             smBackup.BackupName = pluginBackup.DbMetadatalList[0].snapshotName;
             smBackup.BackupTime = pluginBackup.backupTime;
             
-            smBackup.Host = SmSqlHelper.SmSqlHelper.GetFQDN(pluginBackup.HostName);
+            smBackup.Host = SmSqlHelper.GetFQDN(pluginBackup.HostName);
             smBackup.Startime = pluginBackup.backupTime;
 
             if (pluginBackup.pluginPolicy != null)
@@ -75,12 +70,12 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             componentInfo.ComponentObject = protectionGroup.HostResourceMaping[0].AppObjects[0];
             // The host is replaced with this machine's FQDN whatever the record's host is, so the
             // result only fits backups taken on the local host.
-            componentInfo.ComponentObject.Host = SmSqlHelper.SmSqlHelper.GetFQDN(Dns.GetHostName());//since this function will only be for standalone so resource host name will always be the same.
+            componentInfo.ComponentObject.Host = SmSqlHelper.GetFQDN(Dns.GetHostName());//since this function will only be for standalone so resource host name will always be the same.
             componentInfo.ComponentObject.Type = "SQL Database";
 
             componentInfo.BackupVerifyResult = new SMCoreContracts.SmVerificationResult();
             if (pluginBackup.DbMetadatalList[0].IsVerified==true)
-                componentInfo.BackupVerifyResult.VerificationResult = SMCoreContracts.SmVerificatinResultEnum.Verified;
+                componentInfo.BackupVerifyResult.VerificationResult = SMCoreContracts.SmVerificatinResultEnum.Verified_OK;
             else
                 componentInfo.BackupVerifyResult.VerificationResult = SMCoreContracts.SmVerificatinResultEnum.NotVerified;
             
@@ -162,7 +157,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
         /// Groups with no host mapping are skipped. It returns null only when smProtectionGroups is
         /// null, otherwise a list that may be empty.
         /// </summary>
-        List<string> GetStringDatasetForAllProposedDataset(List<GaldaLor.SnapManager.SMCoreContracts.SmProtectionGroup> smProtectionGroups, List<SMCoreContracts.SmSqlDb> galdalorManagedDbList)
+        List<string> GetStringDatasetForAllProposedDataset(List<SMCoreContracts.SmProtectionGroup> smProtectionGroups, List<SMCoreContracts.SmSqlDb> galdalorManagedDbList)
         {
             if (smProtectionGroups == null)
                 return null;
@@ -383,7 +378,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
         public bool m_bPreferredBackupReplica = false;
         public bool m_bCopyOnlyLogBackup = false;
         public int[] m_nBackupPriority = null;
-        public EnumBackupToShareType m_nCopyLogBackupToShare = EnumBackupToShareType.BACKUP_PREF_LOGS_NOT_TO_REMOTE;
+        public EnumBackupToShareType m_nCopyLogBackupToShare = EnumBackupToShareType.NOTHING_TOSHARE;
         public bool m_bUpdateMirror = false;
         public string m_strManagementGroup = "standard";
         public bool m_bTransactionLogBackupOnly = false;
@@ -483,14 +478,14 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
         /// </summary>
         public static Dictionary<string, string> getPreScriptArgMap()
         {
-            return new Dictionary<string, string>() { { SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_DATABASE , SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_DATABASE}, { SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_INSTNACE, SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_INSTNACE}, };
+            return new Dictionary<string, string>() { { SmSqlHelper.CMD_VAR_SQL_DATABASE , SmSqlHelper.CMD_VAR_SQL_DATABASE}, { SmSqlHelper.CMD_VAR_SQL_INSTNACE, SmSqlHelper.CMD_VAR_SQL_INSTNACE}, };
         }
 
         public static Dictionary<string,string> getPostScriptArgMap()
         {
             // For post scripts, snapshot name, SnapInfo path and snapshot info map to different
             // tokens on the new platform.
-            return new Dictionary<string, string>() { { SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_DATABASE , SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_DATABASE}, { SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_INSTNACE, SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_INSTNACE}, { SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_SNAPSHOT_NAME, SmSqlHelper.SmSqlHelper.CMD_VAR_BACKUP_NAME}, { SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_LOGBACKUP, SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_LOGBACKUP }, { SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_SIF_PATH , SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_LOGDIRECTORY }, { SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_SNAPSHOT_INFO , SmSqlHelper.SmSqlHelper.CMD_VAR_SQL_LOGSNAPSHOT}, };
+            return new Dictionary<string, string>() { { SmSqlHelper.CMD_VAR_SQL_DATABASE , SmSqlHelper.CMD_VAR_SQL_DATABASE}, { SmSqlHelper.CMD_VAR_SQL_INSTNACE, SmSqlHelper.CMD_VAR_SQL_INSTNACE}, { SmSqlHelper.CMD_VAR_SQL_SNAPSHOT_NAME, SmSqlHelper.CMD_VAR_BACKUP_NAME}, { SmSqlHelper.CMD_VAR_SQL_LOGBACKUP, SmSqlHelper.CMD_VAR_SQL_LOGBACKUP }, { SmSqlHelper.CMD_VAR_SQL_SIF_PATH , SmSqlHelper.CMD_VAR_SQL_LOGDIRECTORY }, { SmSqlHelper.CMD_VAR_SQL_SNAPSHOT_INFO , SmSqlHelper.CMD_VAR_SQL_LOGSNAPSHOT}, };
 
         }
 

@@ -5,7 +5,6 @@ using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using System.Xml.XPath;
-using GaldaLor.SmSqlHelper;
 using GaldaLor.SmSqlSMO;
 using Microsoft.SqlServer.Management.Smo;
 using SMCoreContracts;
@@ -176,7 +175,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
         {
             // Runs SQL plugin discovery against this host, or against its cluster name when
             // cluster discovery is requested.
-            LogManager.Log(eLogLevel.EVENT, "GetSqlDiscoveredResouces Start");
+            LogManager.Log(eLogLevel.Info, "GetSqlDiscoveredResouces Start");
 
             SmDiscoverResourcesResponse discoverResoucesResponse = new SmDiscoverResourcesResponse();
             SmDiscoverResourcesRequest discoverResourceRequest = new SmDiscoverResourcesRequest();
@@ -196,7 +195,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     // On a non-cluster node, the method returns a response with an empty result
                     // and no resources. Callers therefore see no databases, not an error.
                     discoverResoucesResponse.Result = new SMResult();
-                    LogManager.Log(eLogLevel.EVENT, "GetSqlDiscoveredResouces Failed : This host is not part of cluster");
+                    LogManager.Log(eLogLevel.Info, "GetSqlDiscoveredResouces Failed : This host is not part of cluster");
                     return discoverResoucesResponse; ;
                 }
             }
@@ -206,7 +205,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             // update response object with result from  workflow
             discoverResoucesResponse.Result = discoveryWf.Error ?? new SMResult();
 
-            LogManager.Log(eLogLevel.EVENT, "GetSqlDiscoveredResouces End");
+            LogManager.Log(eLogLevel.Info, "GetSqlDiscoveredResouces End");
             return discoverResoucesResponse;
         }
 
@@ -221,7 +220,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             List<SmProtectionGroup> proposedDatasetPolicies = new List<SmProtectionGroup>();
             string commandletToBeParsed = null;
 
-            foreach (KeyValuePair<string, List<object>> job in jobList)
+            foreach (System.Collections.Generic.KeyValuePair<string, List<object>> job in jobList)
             {
                 if (job.Key.ToLower().Contains("SQL".ToLower()))
                 {
@@ -267,9 +266,9 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             // Parses one job command into a protection group and attaches policies built from the
             // job's schedules. The group is added to the list only if it gets a description and at
             // least one schedule.
-            LogManager.Log(eLogLevel.EVENT, "GetBackupProtectionGroup Start");
-            LogManager.Log(eLogLevel.EVENT, string.Format("Commandlet to be parsed {0}", commanletTobeParced));
-            LogManager.Log(eLogLevel.EVENT, string.Format("Job Type={0}", JobType));
+            LogManager.Log(eLogLevel.Info, "GetBackupProtectionGroup Start");
+            LogManager.Log(eLogLevel.Info, string.Format("Commandlet to be parsed {0}", commanletTobeParced));
+            LogManager.Log(eLogLevel.Info, string.Format("Job Type={0}", JobType));
             string[] tokenisedBackupCommand = GetCommandTokenValueForBackupCommands(commanletTobeParced);
             SmPolicy policy = null;
             SmProtectionGroup proposedProtectionGroup = null;
@@ -344,7 +343,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 }
             }
 
-            LogManager.Log(eLogLevel.EVENT, "GetBackupProtectionGroup End");
+            LogManager.Log(eLogLevel.Info, "GetBackupProtectionGroup End");
         }
         /// <summary>
         /// Copies schedule fields field by field into a fresh instance, so policies do not share
@@ -378,7 +377,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             // The source type is chosen by the short type name: "Task" means a scheduled task, and
             // anything else is treated as an SQL Agent Job. Triggers and schedules that cannot be
             // represented are skipped.
-            LogManager.Log(eLogLevel.EVENT, "GetSMScheduleFromWindowsAndSqlJobs Start");
+            LogManager.Log(eLogLevel.Info, "GetSMScheduleFromWindowsAndSqlJobs Start");
             Type objectType = backupJob.GetType();
             string[] split = objectType.ToString().Split('.');
             string type = split[split.Length - 1];

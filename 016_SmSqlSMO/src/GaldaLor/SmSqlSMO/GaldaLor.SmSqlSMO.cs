@@ -62,7 +62,7 @@ namespace GaldaLor.SmSqlSMO
 
                 else
                 {
-                    LogManager.Log(eLogLevel.info, "could not find log directory for: [{0}]", key);
+                    LogManager.Log(eLogLevel.Info, "could not find log directory for: [{0}]", key);
                 }
 
                 var smo = new SmoDb(grp.key, smAuth);
@@ -112,7 +112,7 @@ namespace GaldaLor.SmSqlSMO
         /// <returns></returns>
         public bool IsDatabaseOnline(string sqlDb)
         {
-            LogManager.Log(eLogLevel.detail, @"Checking if database [{0}] exists....", sqlDb);
+            LogManager.Log(eLogLevel.Verbose, @"Checking if database [{0}] exists....", sqlDb);
             // This only checks that the database is in the collection. It does not look at its
             // status, so a database that exists but is offline still returns true.
             return Server.Databases.Contains(sqlDb);
@@ -135,7 +135,7 @@ namespace GaldaLor.SmSqlSMO
                 var offlined = this.OfflineDatabase(sqlDb);
                 if (offlined == false)
                 {
-                    LogManager.Log(eLogLevel.warn, @"Database [{0}] is in [{1}] status, could not set to Offline ...",
+                    LogManager.Log(eLogLevel.Warning, @"Database [{0}] is in [{1}] status, could not set to Offline ...",
                         sqlDb, Server.Databases[sqlDb].Status.ToString());
                 }
                 //It might take more time to detach, so checking whether detach is success or not, if not then try drop
@@ -150,7 +150,7 @@ namespace GaldaLor.SmSqlSMO
                     }
                     else
                     {
-                        LogManager.Log(eLogLevel.detail, @"Database is detached from sql server...");
+                        LogManager.Log(eLogLevel.Verbose, @"Database is detached from sql server...");
                     }
                 }
                 return true;
@@ -227,7 +227,7 @@ namespace GaldaLor.SmSqlSMO
 
                 try
                 {
-                    LogManager.Log(eLogLevel.detail, @"Database [{0}] is going to be Offline...", sqlDb);
+                    LogManager.Log(eLogLevel.Verbose, @"Database [{0}] is going to be Offline...", sqlDb);
                     //Database have an action for offline, but since we need the rollback immediate option we are going to use tsql to perform the action
                     string offlineDatabaseCmd = string.Format(@"ALTER DATABASE ""{0}"" SET OFFLINE WITH ROLLBACK IMMEDIATE",
                         EscapeSqlIdentifier(sqlDb, "\""));
@@ -258,7 +258,7 @@ namespace GaldaLor.SmSqlSMO
             {
                 try
                 {
-                    LogManager.Log(eLogLevel.detail, @"Database [{0}] is going to be Online...", sqlDb);
+                    LogManager.Log(eLogLevel.Verbose, @"Database [{0}] is going to be Online...", sqlDb);
                     Server.Databases[sqlDb].SetOnline();
                     return true;
                 }
@@ -278,7 +278,7 @@ namespace GaldaLor.SmSqlSMO
         {
             try
             {
-                LogManager.Log(eLogLevel.detail, @"Detaching database [{0}]...", sqlDb);
+                LogManager.Log(eLogLevel.Verbose, @"Detaching database [{0}]...", sqlDb);
                 // The second argument is false, so statistics are not updated before detach.
                 Server.DetachDatabase(sqlDb, false);
                 return true;
@@ -289,7 +289,7 @@ namespace GaldaLor.SmSqlSMO
                 // can fall back to dropping the database.
                 if (!(string.IsNullOrEmpty(exp.Message)))
                 {
-                    LogManager.Log(eLogLevel.info, exp.Message + " This is an informational message only. No user action is required.");
+                    LogManager.Log(eLogLevel.Info, exp.Message + " This is an informational message only. No user action is required.");
                 }
             }
             return false;
@@ -318,7 +318,7 @@ namespace GaldaLor.SmSqlSMO
             bool setFileAccess = false;
             try
             {
-                LogManager.Log(eLogLevel.detail, @"Attaching database: [{0}]", sqlDb.Name);
+                LogManager.Log(eLogLevel.Verbose, @"Attaching database: [{0}]", sqlDb.Name);
                 if (dbFileList == null)
                 {
                     dbFileList = new StringCollection();
@@ -343,15 +343,15 @@ namespace GaldaLor.SmSqlSMO
             {
                 var exceptionMessage = SmSqlHelper.GetExceptionMessage(attachExp);
 
-                LogManager.Log(eLogLevel.error, exceptionMessage);
+                LogManager.Log(eLogLevel.Error, exceptionMessage);
 
-                LogManager.Log(eLogLevel.detail, "Failure HResult: " + attachExp.HResult);
+                LogManager.Log(eLogLevel.Verbose, "Failure HResult: " + attachExp.HResult);
 
                 // If the restore was called by the web application, we must not impersonate the user, or we will receive
                 // an access denied error since the web server identity has no rights on SQL Server. Hence we check if there
                 // are specific Auth credentials given - if not, we do not impersonate
                 if ((attachExp.HResult == SmSqlHelper.SQL_HRESULT_ACCESS_DENIED || exceptionMessage.ToUpper().Contains(SmSqlHelper.SQL_ERROR_ACCESS_DENIED)) &&
-                    sqlDb.Auth != null && !string.IsNullOrWhiteSpace(sqlDb.Auth.UserName) && sqlDb.Auth.AuthMode == SmAuthMode.SqlServerAuthentication)
+                    sqlDb.Auth != null && !string.IsNullOrWhiteSpace(sqlDb.Auth.UserName) && sqlDb.Auth.AuthMode == SmAuthMode.SQL)
                 {
                     //Setting the File ACLs as NT Authority/System has the rights to detach and attach dbs
                     setFileAccess = true;
@@ -360,14 +360,14 @@ namespace GaldaLor.SmSqlSMO
                 {
                     // Every other failure is final: the error is kept in Result and no retry is
                     // made.
-                    SmResultExtension.Set(Result, -1, exceptionMessage);
+                    Result.Set(-1, exceptionMessage);
                     return false;
                 }
             }
             //if access denied exception occurred, try to update file permissions
             if (setFileAccess)
             {
-                LogManager.Log(eLogLevel.detail, "Setting file permissions and trying to attach again...");
+                LogManager.Log(eLogLevel.Verbose, "Setting file permissions and trying to attach again...");
 
                 // If we get Access Denied connecting to the SQL Server, fix the permissions on the file system...
                 try
@@ -397,7 +397,7 @@ namespace GaldaLor.SmSqlSMO
         /// </summary>
         public bool DropDatabase(string sqlDb)
         {
-            LogManager.Log(eLogLevel.warn, "Dropping the database...");
+            LogManager.Log(eLogLevel.Warning, "Dropping the database...");
             try
             {
                 Server.KillAllProcesses(sqlDb);
@@ -477,7 +477,7 @@ namespace GaldaLor.SmSqlSMO
         {
             SMResult rslt = new SMResult();
 
-            LogUtility.WriteLog(eLogLevel.detail, "Start : " + MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, "Start : " + MethodBase.GetCurrentMethod().Name);
 
             try
             {
@@ -518,14 +518,14 @@ namespace GaldaLor.SmSqlSMO
                         instance.Id = instance.Name;
                         instance.ServiceState = serviceState;
                         instance.Owner = hostName;
-                        LogManager.Log(eLogLevel.detail, "Discovering SQL Server instance [{0}]...", instance.Name);
+                        LogManager.Log(eLogLevel.Verbose, "Discovering SQL Server instance [{0}]...", instance.Name);
 
                         // Instances that are not running are still added to the list, with only a
                         // warning logged, so the caller can see their state.
                         if (string.IsNullOrEmpty(instance.ServiceState) ||
                             !instance.ServiceState.Equals(SmSqlHelper.SERVICERUNNING, StringComparison.CurrentCultureIgnoreCase))
                         {
-                            LogManager.Log(eLogLevel.warn, "SQL Server [{0}] is not Running...", instance.Name);
+                            LogManager.Log(eLogLevel.Warning, "SQL Server [{0}] is not Running...", instance.Name);
                         }
 
                         appInstances.Add(instance);
@@ -540,7 +540,7 @@ namespace GaldaLor.SmSqlSMO
                     }
                 }
 
-                LogUtility.WriteLog(eLogLevel.detail, "End : " + MethodBase.GetCurrentMethod().Name);
+                LogUtility.WriteLog(eLogLevel.Verbose, "End : " + MethodBase.GetCurrentMethod().Name);
 
                 // everything went well
                 return rslt;
@@ -633,7 +633,7 @@ namespace GaldaLor.SmSqlSMO
 
         public void w_EnumerateAGsOfInstance(List<SmSqlAvailabilityGroup> aGs, string clusterName, Dictionary<string, SmSQLServerInstance> d_InstanceObject)
         {
-            LogUtility.WriteLog(eLogLevel.detail, "Start : " + MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, "Start : " + MethodBase.GetCurrentMethod().Name);
 
             aGs.ForEach(Ag =>
             {
@@ -649,9 +649,9 @@ namespace GaldaLor.SmSqlSMO
                             //To store Replica as SmsqlInstance objects
                             var Replica = new SmSqlAvailabilityGroupReplica();
                             Replica.BackupPriority = sqlReplica.BackupPriority;
-                            Replica.AvailabilityMode = sqlReplica.AvailabilityMode;
-                            Replica.FailoverMode = sqlReplica.FailoverMode;
-                            Replica.ReadableSecondary = sqlReplica.ConnectionModeInSecondaryRole;
+                            Replica.AvailabilityMode = sqlReplica.AvailabilityMode == AvailabilityReplicaAvailabilityMode.SynchronousCommit ? SmEnumAgAvailabilityMode.Synchronous : SmEnumAgAvailabilityMode.Asynchronous;
+                            Replica.FailoverMode = sqlReplica.FailoverMode == AvailabilityReplicaFailoverMode.Automatic ? SmEnumAgFailoverMode.Automatic : SmEnumAgFailoverMode.Manual;
+                            Replica.ReadableSecondary = SMOHelper.Get_SmSqlAg_ReadableSecondary(sqlReplica.ConnectionModeInSecondaryRole);
                             Replica.Type = "SQL Availability Group Replica";
                             Replica.Name = sqlReplica.Name;
                             Replica.Instance = buildSqlInstance(sqlReplica, clusterName, d_InstanceObject);
@@ -660,12 +660,12 @@ namespace GaldaLor.SmSqlSMO
                     }
                 }
             });
-            LogUtility.WriteLog(eLogLevel.detail, "End : " + MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, "End : " + MethodBase.GetCurrentMethod().Name);
         }
 
         public SmSQLServerInstance buildSqlInstance(AvailabilityReplica sqlReplica, string clusterName, Dictionary<string, SmSQLServerInstance> d_Instance)
         {
-            LogUtility.WriteLog(eLogLevel.detail, "Start " + MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, "Start " + MethodBase.GetCurrentMethod().Name);
             SmSQLServerInstance Replica;
             // d_Instance is a cache keyed by replica name, so two groups that share a replica get
             // the same instance object.
@@ -699,13 +699,13 @@ namespace GaldaLor.SmSqlSMO
                 Replica.ServiceState = SmSqlHelper.SERVICERUNNING;
             }
             d_Instance.Add(Replica.Name, Replica);
-            LogUtility.WriteLog(eLogLevel.detail, "End " + MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, "End " + MethodBase.GetCurrentMethod().Name);
             return Replica;
         }
 
         public List<SmSqlDb> GetAvailabilityGroupDbs(SmSqlAvailabilityGroup Ag, SmSqlPolicy sqlPolicy, SmAuth Auth)
         {
-            LogUtility.WriteLog(eLogLevel.detail, "Start " + MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, "Start " + MethodBase.GetCurrentMethod().Name);
             var sqlAg = Server.AvailabilityGroups[Ag.Name];
             
             Dictionary<string, string> d_InstVsState = new Dictionary<string, string>();
@@ -713,7 +713,7 @@ namespace GaldaLor.SmSqlSMO
             // skipped later.
             foreach (AvailabilityReplica sqlReplica in sqlAg.AvailabilityReplicas)
             {
-                LogUtility.WriteLog(eLogLevel.detail, MethodBase.GetCurrentMethod().Name + "Sql Instance Name : {0}, Service state {1}", sqlReplica.Name.ToString(), sqlReplica.ConnectionState.ToString());
+                LogUtility.WriteLog(eLogLevel.Verbose, MethodBase.GetCurrentMethod().Name + "Sql Instance Name : {0}, Service state {1}", sqlReplica.Name.ToString(), sqlReplica.ConnectionState.ToString());
 
                 if (sqlReplica.ConnectionState.ToString().Equals("Disconnected"))
                 {
@@ -741,23 +741,23 @@ namespace GaldaLor.SmSqlSMO
             //Prepare the Dblist for each Replica Server
             foreach (var Replica in Replicas)
             {
-                LogUtility.WriteLog(eLogLevel.detail, MethodBase.GetCurrentMethod().Name + ":: Replica Server Name : " + Replica.key.ToString());
+                LogUtility.WriteLog(eLogLevel.Verbose, MethodBase.GetCurrentMethod().Name + ":: Replica Server Name : " + Replica.key.ToString());
                 dblist = GetAllDbsFromDbReplicas(Replica.value, d_InstVsState, sqlPolicy, sqlAg.AvailabilityReplicas, Auth);
                 //Is Preferred hook is failed for one of the Database, then skip next databases 
-                if ((dblist.Count > 0) && (sqlPolicy.AGBackupType == SmSqlAGBackupType.AGOnly))
+                if ((dblist.Count > 0) && (sqlPolicy.AGBackupType == SmSqlAGBackupType.UsePreferredBackupReplica))
                     return dblist;
                 else
                 {
                     dblist.ForEach(db => { completeDatabaseList.Add(db); });
                 }
             }
-            LogUtility.WriteLog(eLogLevel.detail, "End " + MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, "End " + MethodBase.GetCurrentMethod().Name);
             return completeDatabaseList;
         }
 
         public List<SmSqlDb> GetAllDbsFromDbReplicas(IEnumerable<DatabaseReplicaState> dbreplicas, Dictionary<string, string> InstanceVsState, SmSqlPolicy sqlPolicy, AvailabilityReplicaCollection sqlReplicas, SmAuth Auth)
         {
-            LogUtility.WriteLog(eLogLevel.detail,"Start" + MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose,"Start" + MethodBase.GetCurrentMethod().Name);
             List<SmSqlDb> dblist = new List<SmSqlDb>();
             Boolean flag = false;
             Boolean IsSecondary = false;
@@ -788,9 +788,9 @@ namespace GaldaLor.SmSqlSMO
 
                     SmoDb smo = new SmoDb(Sqlinst, Auth);
 
-                    if (sqlPolicy.AGBackupType == SmSqlAGBackupType.AGOnly)
+                    if (sqlPolicy.AGBackupType == SmSqlAGBackupType.UsePreferredBackupReplica)
                     {
-                        LogUtility.WriteLog(eLogLevel.detail, MethodBase.GetCurrentMethod().Name + ": Sql Instance Name: " + Sqlinst + " Sql Policy : " + sqlPolicy.AGBackupType.ToString());
+                        LogUtility.WriteLog(eLogLevel.Verbose, MethodBase.GetCurrentMethod().Name + ": Sql Instance Name: " + Sqlinst + " Sql Policy : " + sqlPolicy.AGBackupType.ToString());
                         // AGOnly asks SQL Server whether this replica is the preferred backup
                         // replica for the first database.
                         if (CanDbsBeBackedUp(smo, dbreplica.AvailabilityDatabaseName.ToString()) == false)
@@ -798,9 +798,9 @@ namespace GaldaLor.SmSqlSMO
                             break;
                         }
                     }
-                    else if (sqlPolicy.AGBackupType == SmSqlAGBackupType.AGPreference)
+                    else if (sqlPolicy.AGBackupType == SmSqlAGBackupType.UseSpecifiedBackupReplica)
                     {
-                        LogUtility.WriteLog(eLogLevel.detail, MethodBase.GetCurrentMethod().Name + ": Sql Instance Name: " + Sqlinst + " Sql Policy : " + sqlPolicy.AGBackupType.ToString() + " Sql Replica Type : " + sqlPolicy.AGReplicaType.ToString());
+                        LogUtility.WriteLog(eLogLevel.Verbose, MethodBase.GetCurrentMethod().Name + ": Sql Instance Name: " + Sqlinst + " Sql Policy : " + sqlPolicy.AGBackupType.ToString() + " Sql Replica Type : " + sqlPolicy.AGReplicaType.ToString());
 
                         if (sqlPolicy.AGReplicaType == SmSqlAgReplicaType.Primary)
                         {
@@ -827,7 +827,7 @@ namespace GaldaLor.SmSqlSMO
                                             continue;
                                         else
                                         {
-                                            LogUtility.WriteLog(eLogLevel.info, "The Replica : " + sqlReplica.Name + " with priority : " + sqlReplica.BackupPriority + " is not in the range of Availability Group backup policy priority settings");
+                                            LogUtility.WriteLog(eLogLevel.Info, "The Replica : " + sqlReplica.Name + " with priority : " + sqlReplica.BackupPriority + " is not in the range of Availability Group backup policy priority settings");
                                             Break1 = true;
                                             break;
                                         }
@@ -836,7 +836,7 @@ namespace GaldaLor.SmSqlSMO
                                     {
                                         // This branch is only reached under All on the primary
                                         // replica, and it skips that primary.
-                                        LogUtility.WriteLog(eLogLevel.info, "SQL Availability Group preferred replica type is : " + sqlPolicy.AGReplicaType.ToString() + " hence skip the Primary replica server : " + Primary);
+                                        LogUtility.WriteLog(eLogLevel.Info, "SQL Availability Group preferred replica type is : " + sqlPolicy.AGReplicaType.ToString() + " hence skip the Primary replica server : " + Primary);
                                         Break1 = true;
                                         break;
                                     }
@@ -851,7 +851,7 @@ namespace GaldaLor.SmSqlSMO
                     flag = true;    // we are storing only the first DB in a group
 
                 }
-                LogUtility.WriteLog(eLogLevel.detail, MethodBase.GetCurrentMethod().Name + ": Sql Instance Name: " + Sqlinst + " Database name :" + dbreplica.AvailabilityDatabaseName);
+                LogUtility.WriteLog(eLogLevel.Verbose, MethodBase.GetCurrentMethod().Name + ": Sql Instance Name: " + Sqlinst + " Database name :" + dbreplica.AvailabilityDatabaseName);
 
                 SmSqlDb sqlDb = new SmSqlDb();
                 sqlDb.SQLInstance = Sqlinst;
@@ -862,13 +862,13 @@ namespace GaldaLor.SmSqlSMO
             }
 
 
-            LogUtility.WriteLog(eLogLevel.detail, "End " + MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, "End " + MethodBase.GetCurrentMethod().Name);
             return dblist;
         }
  
         private Boolean CanDbsBeBackedUp(SmoDb InstanceConnection, String DbName)
         {
-            LogUtility.WriteLog(eLogLevel.detail, MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, MethodBase.GetCurrentMethod().Name);
 
             string result = string.Empty;
             Dictionary<string, string> cloneList = new Dictionary<string, string>();
@@ -886,29 +886,29 @@ namespace GaldaLor.SmSqlSMO
 
         public Boolean IsConnected()
         {
-            LogUtility.WriteLog(eLogLevel.detail, "Start" + MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, "Start" + MethodBase.GetCurrentMethod().Name);
             try
             {
                 // Reading Version forces a connection, so any failure is taken to mean the
                 // instance cannot be reached.
                 var version = Server.Version;
-                LogUtility.WriteLog(eLogLevel.detail, "The SQL Instance is in running state");
+                LogUtility.WriteLog(eLogLevel.Verbose, "The SQL Instance is in running state");
                 return true;
             }
             catch (Exception exp)
             {
-                LogUtility.WriteLog(eLogLevel.error, "The SQL Instance is in stopped state or " + exp.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "The SQL Instance is in stopped state or " + exp.Message);
                 return false;
             }
             finally
             {
-                LogUtility.WriteLog(eLogLevel.detail, "End " + MethodBase.GetCurrentMethod().Name);    
+                LogUtility.WriteLog(eLogLevel.Verbose, "End " + MethodBase.GetCurrentMethod().Name);    
             }
         }
 
         public Boolean IsPartOfAg(string AgName)
         {
-            LogUtility.WriteLog(eLogLevel.detail, MethodBase.GetCurrentMethod().Name);
+            LogUtility.WriteLog(eLogLevel.Verbose, MethodBase.GetCurrentMethod().Name);
             var Ag = Server.AvailabilityGroups[AgName];
 
             if (Ag == null || Ag.AvailabilityReplicas.Count <= 0)
@@ -971,7 +971,7 @@ namespace GaldaLor.SmSqlSMO
 
                 Database smoDb = Server.Databases[dbName];
                 
-                LogManager.Log(eLogLevel.detail, @"Fetching Database [{0}] properties...", smoDb.Name);
+                LogManager.Log(eLogLevel.Verbose, @"Fetching Database [{0}] properties...", smoDb.Name);
 
                 smSqlDb.Name = smoDb.Name;
                 smSqlDb.Id = string.Format("{0}\\{1}", smoDb.Parent.Name, smoDb.Name);
@@ -1005,7 +1005,7 @@ namespace GaldaLor.SmSqlSMO
                         (ReadableSecondary.Equals("AllowReadIntentConnectionsOnly", StringComparison.CurrentCultureIgnoreCase)))
                 {
                     //Readable Secondary Replica
-                    LogUtility.WriteLog(eLogLevel.info, "The readable secondary option in the secondary replica is set to : " + ReadableSecondary);
+                    LogUtility.WriteLog(eLogLevel.Info, "The readable secondary option in the secondary replica is set to : " + ReadableSecondary);
                     BuildDataAndLogFilesDetails(smoDb, smSqlDb);
                 }
                 else
@@ -1080,7 +1080,7 @@ namespace GaldaLor.SmSqlSMO
         public void GetSelectable(SmSqlDb db)
         {
             //do not auto select tempdb
-            db.IsSelectable = !db.Name.Equals(SmSqlHelper.TEMPDB, StringComparison.CurrentCultureIgnoreCase) && db.DbStatus == SmEnumDbStatus.Online && this.IsOwnerSysadmin();
+            db.IsSelectable = !db.Name.Equals(SmSqlHelper.TEMPDB, StringComparison.CurrentCultureIgnoreCase) && db.DbStatus == SmEnumDbStatus.Normal && this.IsOwnerSysadmin();
         }
     }
 }

@@ -81,7 +81,7 @@ namespace GaldaLor.SmSqlSMO
         /// </summary>
         protected SmoBase(string sqlInstance, SmAuth smAuth, int queryTimeout=0)
         {
-            LogManager.Log(eLogLevel.DEBUG, "Connecting to SQL Server: [{0}]", sqlInstance);
+            LogManager.Log(eLogLevel.Verbose, "Connecting to SQL Server: [{0}]", sqlInstance);
 
             SmAuth = smAuth;
 
@@ -93,7 +93,7 @@ namespace GaldaLor.SmSqlSMO
             }
             else
             {
-                LogManager.Log(eLogLevel.DEBUG, "No login information found, using smsql service account to connect to sql server...");
+                LogManager.Log(eLogLevel.Verbose, "No login information found, using smsql service account to connect to sql server...");
 
                 ServerConnection = new ServerConnection(sqlInstance);
             }
@@ -126,7 +126,7 @@ namespace GaldaLor.SmSqlSMO
 
             if (smAuth == null || string.IsNullOrEmpty(smAuth.UserName) || string.IsNullOrEmpty(smAuth.Passpharse))
             {
-                LogManager.Log(eLogLevel.DEBUG, "Login information is incomplete, using smsql service account to connect to sql server...");
+                LogManager.Log(eLogLevel.Verbose, "Login information is incomplete, using smsql service account to connect to sql server...");
 
                 return serverConnection;
             }
@@ -223,7 +223,7 @@ namespace GaldaLor.SmSqlSMO
 
             try
             {
-                LogManager.Log(eLogLevel.DEBUG, sqlCommand);
+                LogManager.Log(eLogLevel.Verbose, sqlCommand);
 
                 var dataSet = ServerConnection.ExecuteWithResults(sqlCommand);
 
@@ -252,7 +252,7 @@ namespace GaldaLor.SmSqlSMO
 
             try
             {
-                LogManager.Log(eLogLevel.DEBUG, sqlCommand);
+                LogManager.Log(eLogLevel.Verbose, sqlCommand);
 
                 var dataSet = ServerConnection.ExecuteWithResults(sqlCommand);
 
@@ -278,7 +278,7 @@ namespace GaldaLor.SmSqlSMO
 
             try
             {
-                LogManager.Log(eLogLevel.DEBUG, sqlCommand);
+                LogManager.Log(eLogLevel.Verbose, sqlCommand);
 
                 dataSet = ServerConnection.ExecuteWithResults(sqlCommand);
 
@@ -313,7 +313,7 @@ namespace GaldaLor.SmSqlSMO
                 {
                     string resultStr = string.Format(">>> Result set {0}", iCount);
 
-                    LogManager.Log(eLogLevel.DEBUG, resultStr);
+                    LogManager.Log(eLogLevel.Verbose, resultStr);
 
                     string column_data = string.Empty;
 
@@ -323,7 +323,7 @@ namespace GaldaLor.SmSqlSMO
                         column_data += "---";
                     }
 
-                    LogManager.Log(eLogLevel.DEBUG, column_data);
+                    LogManager.Log(eLogLevel.Verbose, column_data);
 
                     foreach (DataRow row in table.Rows)
                     {
@@ -334,13 +334,13 @@ namespace GaldaLor.SmSqlSMO
                             resultStr += row[column].ToString();
                             resultStr += "---";
                         }
-                        LogManager.Log(eLogLevel.DEBUG, resultStr);
+                        LogManager.Log(eLogLevel.Verbose, resultStr);
 
                         OperationSucceeded = true;
                     }
                     resultStr = string.Format("Rows processed {0}", table.Rows.Count);
 
-                    LogManager.Log(eLogLevel.DEBUG, resultStr);
+                    LogManager.Log(eLogLevel.Verbose, resultStr);
 
                     iCount++;
                 }

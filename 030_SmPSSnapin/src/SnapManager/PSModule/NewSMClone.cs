@@ -218,7 +218,7 @@ namespace SnapManager.PSModule
                 }
                 catch (Exception e)
                 {
-                    SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.ERROR, "New-SmClone failed reason = " + e.Message);
+                    SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "New-SmClone failed reason = " + e.Message);
                     // Only the message of the original exception is kept; its type and stack trace
                     // are dropped.
                     ThrowTerminatingError(new ErrorRecord(new System.Exception(e.Message), SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.NotSpecified, this));
@@ -310,7 +310,7 @@ namespace SnapManager.PSModule
                 request.UserOperationContext.User.Token = string.IsNullOrEmpty(PSCmdLetBase.Token) ? Auth: PSCmdLetBase.Token;
                 // A false result stops quietly. No response is stored, so EndProcessing writes
                 // nothing.
-                if (!PSHelper.IsValidScheduledContext(this, request, request.Policy.Name, SmPolicyType.CLONE))
+                if (!PSHelper.IsValidScheduledContext(this, request, request.Policy.Name, SmPolicyType.Clone))
                 {
                     return;
                 }
@@ -323,7 +323,7 @@ namespace SnapManager.PSModule
 
                     cmdletPolicy.Add(this.Policy);
 
-                    policyCollection = PSHelper.ValidatePolicy(cmdletPolicy, out policyName, SmPolicyType.CLONE, SmSqlBackupType.UNKNOWN, this);
+                    policyCollection = PSHelper.ValidatePolicy(cmdletPolicy, out policyName, SmPolicyType.Clone, SmSqlBackupType.UNKNOWN, this);
                     if (!string.IsNullOrEmpty(policyName))
                     {
                         throw new Exception(string.Format(SnapMgrResourceAccessor.GetString("POLICY_DOES_NOT_EXISTS"), policyName));
@@ -419,7 +419,7 @@ namespace SnapManager.PSModule
                     sqlClone.LogRestoreType = this.LogRestoreType;
 
                     // The UNTIL_PIT branch ends the command when no cut-off time was given.
-                    if (sqlClone.LogRestoreType == SmSqlLogRestoreType.UNTIL_PIT)
+                    if (sqlClone.LogRestoreType == SmSqlLogRestoreType.BySpecificDate)
                     {
                         if (LogCutOffDateTime.HasValue)
                         {
@@ -431,7 +431,7 @@ namespace SnapManager.PSModule
                         }
                     }
 
-                    if (sqlClone.LogRestoreType == SmSqlLogRestoreType.UNTIL_SELECTION)
+                    if (sqlClone.LogRestoreType == SmSqlLogRestoreType.ByTransactionLogs)
                     {
                         sqlClone.LogCount = this.LogCount;
                     }
@@ -485,7 +485,7 @@ namespace SnapManager.PSModule
                 return false;
             }
             bool bSecondaryFound = true;
-            SmGetArchivedDetailsRequest getArchivedDetails = new SmGetArchivedDetailsRequest { PluginCode = SmPluginCode.SQL };
+            SmGetArchivedDetailsRequest getArchivedDetails = new SmGetArchivedDetailsRequest { PluginCode = SmPluginCode.SMSQL };
             if (PSCmdLetBase.Token != null)
             {
                 getArchivedDetails.UserOperationContext.User.Token = PSCmdLetBase.Token;

@@ -156,7 +156,7 @@ namespace SnapManager.PSModule
                 request.UserOperationContext.User.Token = string.IsNullOrEmpty(Token) ? Auth : Token;
                 // This runs after the request is fully built, because the request is passed in. A
                 // false result ends the run quietly, with no backup and no error.
-                if (PSHelper.IsValidScheduledContext(this, request, request.Policy.Name, SmPolicyType.Database) == false)
+                if (PSHelper.IsValidScheduledContext(this, request, request.Policy.Name, SmPolicyType.Backup) == false)
                 {
                     return;
                 }

@@ -80,7 +80,7 @@ namespace SnapManager.PSModule
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, "AddStoragConnection failed reason = " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "AddStoragConnection failed reason = " + ex.Message);
                 ErrorRecord err = new ErrorRecord(new Exception(ex.Message), SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this);
                 ThrowTerminatingError(err);
             }
@@ -95,7 +95,7 @@ namespace SnapManager.PSModule
             request.StorageConnection.Port = Port == null ? null : (int?)Port;
             // HTTPS overrides the port taken from Port with HttpPort (443 unless the field is
             // changed).
-            if (Protocol == ConnectProtocol.HTTPS)
+            if (Protocol == ConnectProtocol.Https)
                 request.StorageConnection.Port = (int?)HttpPort;
             request.StorageConnection.TransportType = Protocol;
             request.StorageConnection.UserName = Credential.UserName;

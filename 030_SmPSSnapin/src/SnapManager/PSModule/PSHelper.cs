@@ -343,7 +343,7 @@ namespace SnapManager.PSModule
                                                 request.RoleCollection.RoleAttributes.AddRange(host);
                                             break;
                                         case "dataset":
-                                            var dataset = SmRBacHelper.GetRoleAttributes(GetOperationCrud(op), SmOperationObjectType.ProtectionGroup.ToString());
+                                            var dataset = SmRBacHelper.GetRoleAttributes(GetOperationCrud(op), SmOperationObjectType.DataSet.ToString());
                                             if (dataset.Count() > 0)
                                                 request.RoleCollection.RoleAttributes.AddRange(dataset);
                                             break;
@@ -353,7 +353,7 @@ namespace SnapManager.PSModule
                                                 request.RoleCollection.RoleAttributes.AddRange(policy);
                                             break;
                                         case "provision":
-                                            var provision = SmRBacHelper.GetRoleAttributes(GetOperationCrud(op), SmOperationObjectType.VirtualMachine.ToString());
+                                            var provision = SmRBacHelper.GetRoleAttributes(GetOperationCrud(op), SmOperationObjectType.Provision.ToString());
                                             if (provision.Count() > 0)
                                                 request.RoleCollection.RoleAttributes.AddRange(provision);
                                             break;
@@ -375,25 +375,25 @@ namespace SnapManager.PSModule
                                             break;
                                         case "discovery":
                                             attribs = new SmRoleAttribute();
-                                            attribs.Name = SmOperationObjectType.ScanHost.ToString();
+                                            attribs.Name = SmOperationObjectType.Discovery.ToString();
                                             attribs.AttribCode = "Allow";
                                             request.RoleCollection.RoleAttributes.Add(attribs);
                                             break;
                                         case "plugin_installation":
                                             attribs = new SmRoleAttribute();
-                                            attribs.Name = SmOperationObjectType.PushInstall.ToString();
+                                            attribs.Name = SmOperationObjectType.Plugin_Installation.ToString();
                                             attribs.AttribCode = "Allow";
                                             request.RoleCollection.RoleAttributes.Add(attribs);
                                             break;
                                         case "reports":
                                             attribs = new SmRoleAttribute();
-                                            attribs.Name = SmOperationObjectType.Dashboard.ToString();
+                                            attribs.Name = SmOperationObjectType.DashBoard.ToString();
                                             attribs.AttribCode = "Allow";
                                             request.RoleCollection.RoleAttributes.Add(attribs);
                                             break;
                                         case "restore":
                                             attribs = new SmRoleAttribute();
-                                            attribs.Name = SmOperationObjectType.Resotre.ToString();
+                                            attribs.Name = SmOperationObjectType.Restore.ToString();
                                             attribs.AttribCode = "Allow";
                                             request.RoleCollection.RoleAttributes.Add(attribs);
                                             break;

@@ -42,9 +42,9 @@ namespace SnapManager.PSModule
         /// </summary>
         public static readonly Dictionary<string, SmPluginCode> SmPluginAssociation = new Dictionary<string, SmPluginCode>
         {
-            {VSC, SmPluginCode.Vsc},
+            {VSC, SmPluginCode.VSC},
             {SCW, SmPluginCode.Xen}, 
-            {MSFT_SQL,SmPluginCode.MsSqlServer}
+            {MSFT_SQL,SmPluginCode.SMSQL}
         };
     }
 

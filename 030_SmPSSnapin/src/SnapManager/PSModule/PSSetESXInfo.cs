@@ -47,7 +47,7 @@ namespace SnapManager.PSModule
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, "SetESXInfo failed reason = " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "SetESXInfo failed reason = " + ex.Message);
                 ErrorRecord err = new ErrorRecord(new Exception(ex.Message), SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this);
                 ThrowTerminatingError(err);
             }

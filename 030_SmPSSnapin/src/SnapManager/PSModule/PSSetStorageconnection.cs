@@ -97,7 +97,7 @@ namespace SnapManager.PSModule
             }
             catch (Exception exc)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, "SetStoragConnection failed reason = " + exc.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "SetStoragConnection failed reason = " + exc.Message);
                 this.ThrowTerminatingError(new ErrorRecord(new Exception(exc.Message),
                     SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED),
                     ErrorCategory.OpenError, this));
@@ -118,7 +118,7 @@ namespace SnapManager.PSModule
 
             // With https the Port parameter is ignored and 443 is always sent, even if the caller
             // gave a port.
-            if (Protocol == ConnectProtocol.https && Protocol != null)
+            if (Protocol == ConnectProtocol.Https && Protocol != null)
             {
                 request.StorageConnection.Port = HttpPort == null ? (int?)null : (int)HttpPort;
             }

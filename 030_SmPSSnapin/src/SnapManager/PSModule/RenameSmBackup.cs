@@ -67,7 +67,7 @@ namespace SnapManager.PSModule
 
                 // VSC backups must be sent as Vsc_Backup so the server gets the plugin-specific
                 // type. Other plugins use the base SmBackup.
-                if (PluginType.SmCode == SmPluginCode.SM_VSC_PLUGIN_CODE)
+                if (PluginType.SmCode == SmPluginCode.VSC)
                 {
                     backup = new Vsc_Backup();
                     backup.BackupName = BackupName;

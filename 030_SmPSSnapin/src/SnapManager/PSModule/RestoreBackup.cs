@@ -404,7 +404,7 @@ namespace SnapManager.PSModule
                 #region Build Configuration
                 // The SQL configuration must be built before alternate paths, because
                 // UpdateSQLAlternateRestoreParams casts request.Configuration to the SQL type.
-                if (this.PluginCode.SmCode == SmPluginCode.MSFT_SQL)
+                if (this.PluginCode.SmCode == SmPluginCode.SMSQL)
                 {
                     // set the configuration for SQL only
                     this.BuildSQLRestoreConfiguration(request);
@@ -423,7 +423,7 @@ namespace SnapManager.PSModule
                 // plugins only get the path pairs.
                 if (AlternatePath != null && AlternatePath.Any())
                 {
-                    if (this.PluginCode.SmCode == SmPluginCode.MSFT_SQL)
+                    if (this.PluginCode.SmCode == SmPluginCode.SMSQL)
                     {
                         // Update Configuration with SQL Info
                         this.UpdateSQLAlternateRestoreParams(request);
@@ -491,7 +491,7 @@ namespace SnapManager.PSModule
         {
             SMCoreContracts.SmSqlRestoreConfiguration sqlconfig = new SMCoreContracts.SmSqlRestoreConfiguration();
             // Without -RecoveryModel the default sent is NoRecovery.
-            sqlconfig.RecoveryModel = RecoveryModel.HasValue ? (SmSqlRecoveryModel)RecoveryModel.Value : SmSqlRecoveryModel.NoRecovery;
+            sqlconfig.RecoveryModel = RecoveryModel.HasValue ? (SmSqlRecoveryModel)RecoveryModel.Value : SmSqlRecoveryModel.NonOperational;
 
             sqlconfig.RestoreWhenOnline = this.RestoreWhenOnline;
             sqlconfig.CreateTransactionLog = this.CreateTransactionLog;
@@ -506,7 +506,7 @@ namespace SnapManager.PSModule
             // Without -LogRestoreType, LogCount and LogCutOffDateTime are ignored even if given.
             if (this.LogRestoreType != null)
             {
-                if (this.LogRestoreType == SmSqlLogRestoreType.NumberOfLogs)
+                if (this.LogRestoreType == SmSqlLogRestoreType.ByTransactionLogs)
                 {
                     // A count of 0 is rejected for NumberOfLogs; negative counts pass this check
                     // and are sent as given.
@@ -517,7 +517,7 @@ namespace SnapManager.PSModule
 
                     sqlconfig.LogCount = LogCount.Value;
                 }
-                else if (this.LogRestoreType == SmSqlLogRestoreType.CutOffDateTime)
+                else if (this.LogRestoreType == SmSqlLogRestoreType.BySpecificDate)
                 {
                     if (this.LogCutOffDateTime != null)
                     {

@@ -102,7 +102,7 @@ namespace SnapMgrCore.Ems
             this.Log().Debug("GetDataCollection called for plugin [{0}] endpoint [{1}]", request.PluginCode, smPluginInfo.EndpointURI);
             // Virtualization plugins are posted XML through the shared XmlSerializer-based
             // formatter; every other plugin code gets JSON.
-            var shouldPostXml = request.PluginCode == SmPluginCode.Virtualization;
+            var shouldPostXml = request.PluginCode == SmPluginCode.VSC;
             // The outgoing body is a fresh request with HostEx, Job, Context and
             // UserOperationContext set to null, so none of the caller's host or job data reaches
             // the plugin.
@@ -138,8 +138,8 @@ namespace SnapMgrCore.Ems
                 using (var client = new HttpClient())
                 {
                     var webResponse = await (shouldPostXml
-                        ? client.PostAsync(uri, request, XmlFormatter)
-                        : client.PostAsJsonAsync(uri, request));
+                        ? client.PostAsync(uri.ToString(), request, XmlFormatter)
+                        : client.PostAsJsonAsync(uri.ToString(), request));
                     if (!webResponse.IsSuccessStatusCode)
                     {
                         // The lambda defers reading the error body until the message is actually

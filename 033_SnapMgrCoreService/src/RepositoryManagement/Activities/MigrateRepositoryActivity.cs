@@ -27,7 +27,7 @@ namespace SnapMgrCoreService.RepositoryManagement.Activities
                 }
 
                 Workflows.Common.SmWorkflowHelper.GetEndPointURL(workflowContext, request, SmActivityPluginCode);
-                Result = RestAdapter.InvokeUrl<SmProtectRepositoryRequest, SMResult>(smProtectRepositoryRequest, SmPluginCode.Sql, "SqlManagementService", "MigrateRepositoryDataBase", "http", "localhost");
+                Result = RestAdapter.InvokeUrl<SmProtectRepositoryRequest, SMResult>(smProtectRepositoryRequest, SmPluginCode.SMSQL, "SqlManagementService", "MigrateRepositoryDataBase", "http", "localhost");
                 if (Result.Failed())
                 {
                     LogUtility.WriteLog("MigrateRepositoryActivity failed: " + Result._message);

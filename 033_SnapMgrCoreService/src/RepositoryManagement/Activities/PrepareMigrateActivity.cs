@@ -79,7 +79,7 @@ namespace SnapMgrCoreService.RepositoryManagement.Activities
                 }
 
                 // Get the file storage footprint info
-                workflowContext.Set("GetFileListOption", SmGetFileListOption.OSFilesOnly);
+                workflowContext.Set("GetFileListOption", SmGetFileListOption.SMSQL_DATABASE_FILES);
 
                 // prepare the sqldb files with the new path
                 discoveredSqlDb.SqlDbLogFiles = new List<SmAppFile>();
@@ -144,7 +144,7 @@ namespace SnapMgrCoreService.RepositoryManagement.Activities
         {
             var resourceInfo = new SmDiscoverResourceInfo
             {
-                PluginCode = SmPluginCode.Sql
+                PluginCode = SmPluginCode.SMSQL
             };
 
             var discoverResourcesRequest = new SmDiscoverResourcesRequest

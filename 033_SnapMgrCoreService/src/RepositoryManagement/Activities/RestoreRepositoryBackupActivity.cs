@@ -66,7 +66,7 @@ namespace SnapMgrCoreService.RepositoryManagement.Activities
             var smObjectId = String.Format("{0}\\{1}", smSqlDb.SQLInstance, smSqlDb.Name);
             var recoveryRequest = new SmRecoveryRequest
             {
-                PluginCode = SmPluginCode.Sql,
+                PluginCode = SmPluginCode.SMSQL,
                 AppObject = new SmObject
                 {
                     Id = smObjectId
@@ -75,13 +75,13 @@ namespace SnapMgrCoreService.RepositoryManagement.Activities
                 HostEx = { HostName = request.HostEx.HostName },
                 Configuration = new SmSqlRestoreConfiguration
                 {
-                    RecoveryModel = SmSqlRecoveryModel.Full,
+                    RecoveryModel = SmSqlRecoveryModel.Operational,
                     RestoreWhenOnline = true,
-                    LogRestoreType = SmSqlLogRestoreType.AllLogs,
+                    LogRestoreType = SmSqlLogRestoreType.All,
                 }
             };
 
-            recoveryRequest.HostEx.HostPluginInfos.Add(new SmPluginInfo { PluginCode = SmPluginCode.Sql });
+            recoveryRequest.HostEx.HostPluginInfos.Add(new SmPluginInfo { PluginCode = SmPluginCode.SMSQL });
             recoveryRequest.Context["IS_SC_PG"] = true.ToString();
             return recoveryRequest;
         }

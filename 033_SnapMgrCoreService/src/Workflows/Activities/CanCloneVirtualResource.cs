@@ -103,8 +103,8 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (Exception e)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Exception::CanCloneVirtualResource" + e.Message);
-                LogUtility.WriteLog(eLogLevel.ERROR, "Trace: " + e.StackTrace + " Inner exception " + e.InnerException);
+                LogUtility.WriteLog(eLogLevel.Error, "Exception::CanCloneVirtualResource" + e.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Trace: " + e.StackTrace + " Inner exception " + e.InnerException);
                 result.Set(-1, e.Message);
             }
             finally
@@ -159,7 +159,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (Exception e)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Failed in CanExecute for VirtualResourceClone" + e.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Failed in CanExecute for VirtualResourceClone" + e.Message);
             }
             return false;
         }

@@ -84,8 +84,8 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERR, "CloneActivity failed " + ex.Message);
-                LogUtility.WriteLog(eLogLevel.ERR, "Trace: " + ex.StackTrace);
+                LogUtility.WriteLog(eLogLevel.Error, "CloneActivity failed " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Trace: " + ex.StackTrace);
 
                 // Exceptions are turned into a -1 result rather than passed on to the workflow.
                 result._errorCode = -1;
@@ -116,7 +116,7 @@ namespace SnapMgrCoreService.Workflows.Activities
         {
             // The plugin code is assigned inside CanExecute, so it has to run before Execute or
             // the code is not set.
-            SmActivityPluginCode = SmPluginCode.Smsql;
+            SmActivityPluginCode = SmPluginCode.SMSQL;
             return true;
         }
     }

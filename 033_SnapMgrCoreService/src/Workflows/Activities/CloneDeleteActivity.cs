@@ -48,7 +48,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERR, "CloneDeleteActivity failed " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "CloneDeleteActivity failed " + ex.Message);
                 LogUtility.WriteLog("Trace: " + ex.StackTrace);
 
                 result._errorCode = -1;
@@ -77,7 +77,7 @@ namespace SnapMgrCoreService.Workflows.Activities
         public override bool CanExecute(SmWorkflowContext workflowContext, SmRequest request)
         {
             // As with cloning, CanExecute sets the plugin code that Execute relies on.
-            SmActivityPluginCode = SmPluginCode.Smsql;
+            SmActivityPluginCode = SmPluginCode.SMSQL;
             return true;
         }
     }

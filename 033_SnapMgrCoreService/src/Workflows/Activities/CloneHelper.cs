@@ -219,7 +219,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                     string resourceName = storageSystemDirectory.ResourceName;
                     LogUtility.WriteLog("Resource name, is storage system directory " + resourceName);
                     SDStorageVolume volume = new SDStorageVolume();
-                    volume.ResourceType = ResourceType.Volume;
+                    volume.ResourceType = ResourceType.SDStorageVolume;
                     volume.ResourceName = resourceName;
                     string[] volumeArray = resourceName.Split("/".ToCharArray());
                     if (volumeArray != null && volumeArray.Count() > 2)
@@ -281,7 +281,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                     //now build mount path, re-constructed volume is <vserver>:/vol/<volume>
                     SDStorageSystemDirectory storageSystemDirectory = new SDStorageSystemDirectory();
                     storageSystemDirectory.Volume = volume;
-                    storageSystemDirectory.ResourceType = ResourceType.StorageSystemDirectory;
+                    storageSystemDirectory.ResourceType = ResourceType.SDStorageDir;
                     storageSystemDirectory.StorageSystemId = new SDStorageSystemId();
                     storageSystemDirectory.StorageSystemId.Name = volume.Vserver;
                     storageSystemDirectory.ResourceName = volume.Vserver + ":/vol/" + volume.Name;
@@ -397,7 +397,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             else
             {
                 // Attach Succeeded
-                UpdateJobStatusHelper.MarkTaskAsCompleted(subTask, SmJobStatus.Success,
+                UpdateJobStatusHelper.MarkTaskAsCompleted(subTask, SmJobStatus.Completed,
                                                           Result._message, UpdateStatusMode.UpdateSync);
             }
         }

@@ -63,8 +63,8 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (Exception e)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Exception in CloneVirtualandStorageResource " + e.Message);
-                LogUtility.WriteLog(eLogLevel.ERROR, "STACKTRACE " + e.StackTrace + " Inner exception " + e.InnerException);
+                LogUtility.WriteLog(eLogLevel.Error, "Exception in CloneVirtualandStorageResource " + e.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "STACKTRACE " + e.StackTrace + " Inner exception " + e.InnerException);
                 result.Set(-1, e.Message);
             }
             finally
@@ -126,12 +126,12 @@ namespace SnapMgrCoreService.Workflows.Activities
                             // A null result is logged but does not stop cloning.
                             if (result == null)
                             {
-                                LogUtility.WriteLog(eLogLevel.ERROR, "Failed to invoke CanClone Virtual resource API");
+                                LogUtility.WriteLog(eLogLevel.Error, "Failed to invoke CanClone Virtual resource API");
                                 //ok to fall through
                             }
                             else if (result._errorCode != 0)
                             {
-                                LogUtility.WriteLog(eLogLevel.ERROR, "CanClone Virtual resource clone failed");
+                                LogUtility.WriteLog(eLogLevel.Error, "CanClone Virtual resource clone failed");
                                 throw new Exception(result._message);
                             }
                         }
@@ -172,7 +172,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                             result = CloneHelper.ExecuteActivity(workflowContext, virtualCloneActivity, request);
                             if (result._errorCode != 0)
                             {
-                                LogUtility.WriteLog(eLogLevel.ERROR, "Virtual resource clone failed");
+                                LogUtility.WriteLog(eLogLevel.Error, "Virtual resource clone failed");
                                 throw new Exception(result._message);
                             }
                         }
@@ -198,8 +198,8 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (Exception e)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Exception in PerformClone " + e.Message);
-                LogUtility.WriteLog(eLogLevel.ERROR, "STACKTRACE" + e.StackTrace + " inner exception " + e.InnerException);
+                LogUtility.WriteLog(eLogLevel.Error, "Exception in PerformClone " + e.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "STACKTRACE" + e.StackTrace + " inner exception " + e.InnerException);
                 // Rethrows with only the message, so the original stack trace exists only in the
                 // log.
                 throw new Exception("Failed to clone resources, error is " + e.Message);

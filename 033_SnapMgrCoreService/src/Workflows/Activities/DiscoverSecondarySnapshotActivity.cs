@@ -37,7 +37,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                     // names and resources.
                     if (!string.IsNullOrEmpty(backup.PrimaryBackup.BackupType) && backup.PrimaryBackup.BackupType.Equals("Log Backup"))
                     {
-                        LogUtility.WriteLog(eLogLevel.DBG, string.Format("Skipping secondary discovery for '{0}' of type '{1}'.", backup.PrimaryBackup.BackupName, backup.PrimaryBackup.BackupType));
+                        LogUtility.WriteLog(eLogLevel.Verbose, string.Format("Skipping secondary discovery for '{0}' of type '{1}'.", backup.PrimaryBackup.BackupName, backup.PrimaryBackup.BackupType));
                         continue;
                     }
 
@@ -153,7 +153,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                 // Exceptions, such as a request that is not a create-clone request or has null
                 // collections, become a -1 result.
                 result.Set(-1, ex.Message);
-                LogUtility.WriteLog(eLogLevel.ERR, string.Format("DiscoverSecondarySnapshotActivity:Execute exception: {0}", result._message));
+                LogUtility.WriteLog(eLogLevel.Error, string.Format("DiscoverSecondarySnapshotActivity:Execute exception: {0}", result._message));
                 LogUtility.WriteLog("Trace: " + ex.StackTrace);
             }
             finally

@@ -20,7 +20,7 @@ namespace SnapMgrCoreService.Workflows.Activities
         /// </summary>
         public override bool CanExecute(SmWorkflowContext workflow, SmRequest request)
         {
-            SmActivityPluginCode = SmPluginCode.HOSTPLUGIN;
+            SmActivityPluginCode = SmPluginCode.SDW;
             return true;
         }
     }

@@ -25,7 +25,7 @@ namespace SnapMgrCoreService.Workflows.Activities
         /// </summary>
         public override bool CanExecute(SnapMgrContracts.Workflow.SmWorkflowContext workflowContext, SMCoreContracts.SmRequest request)
         {
-            SmActivityPluginCode = SmPluginCode.HOSTPLUGIN;
+            SmActivityPluginCode = SmPluginCode.SDW;
             return true;
         }
     }

@@ -38,7 +38,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                 }    
                 
                 SmDeleteCloneResponse response = RestAdapter.InvokeUrl<SmDeleteCloneRequest, SmDeleteCloneResponse>(
-                    deleteCloneRequest, SmPluginCode.HOSTPLUGIN, "SnapDrivePlugIn",
+                    deleteCloneRequest, SmPluginCode.SDW, "SnapDrivePlugIn",
                     "PostDeleteClone", "http", "localhost", false, true);
                 LogUtility.WriteLog("FileSystemPostCloneDelete :: End");
 

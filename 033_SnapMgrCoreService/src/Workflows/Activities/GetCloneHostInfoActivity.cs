@@ -28,7 +28,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                 LogUtility.WriteLog("GetCloneHostInfoActivity :: entry");
                 // Stays WINDOWS unless the hypervisor is queried, which switches the igroup OS
                 // type to ESX.
-                IgroupOSTypeEnum ostype = IgroupOSTypeEnum.WINDOWS;
+                IgroupOSTypeEnum ostype = IgroupOSTypeEnum.windows;
                 //If input request does not carry a BIOS ID then call the host plugin to get LUN map and OS type information
                 SmGetHostInfoRequest vmRequest = GetHostInfoRequest(request);
                 SmGetHostInfoResponse response = new SmGetHostInfoResponse();
@@ -38,7 +38,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                 {
                     //get the BIOS ID
                     response = RestAdapter.InvokeUrl<SmGetHostInfoRequest, SmGetHostInfoResponse>(
-                    vmRequest, SmPluginCode.HOSTPLUGIN, "SnapDrivePlugIn", "GetHostInfo", "http", "localhost", false, true);
+                    vmRequest, SmPluginCode.SDW, "SnapDrivePlugIn", "GetHostInfo", "http", "localhost", false, true);
 
                     // These throws are caught below and become a fault result.
                     if (response == null)
@@ -61,7 +61,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                 {
                     // When virtual, this hypervisor reply replaces the host plug-in reply.
                     response = SmsRestHelper.Post<SmGetHostInfoRequest, SmGetHostInfoResponse>(esxRequest, "HypervisorService.svc", "GetHostInfo", true);
-                    ostype = IgroupOSTypeEnum.ESX;
+                    ostype = IgroupOSTypeEnum.vmware;
                 }
 
                 LogUtility.WriteLog("After Invoke");
@@ -227,7 +227,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                         LogUtility.WriteLog("Host BIOS ID " + response.HostInfo.Hosts[0].HostBIOSID);
                         workflowContext.Set("CLONE_HOST_BIOSID", response.HostInfo.Hosts[0].HostBIOSID);
                         esxRequest.HostBIOSID = response.HostInfo.Hosts[0].HostBIOSID;
-                        esxRequest.PluginCode = SmPluginCode.SMVPLUGIN; //call hypervisior plugin
+                        esxRequest.PluginCode = SmPluginCode.VSC; //call hypervisior plugin
                         esxRequest.HostEx = request.HostEx;
                         // Only the job id is copied, and a null request.Job throws here.
                         esxRequest.Job = new SmJob { Id = request.Job.Id };

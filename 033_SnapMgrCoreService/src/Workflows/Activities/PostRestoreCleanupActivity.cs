@@ -35,7 +35,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                     restoreCleanupRequest.Job.Id = request.Job.Id;
 
                     RestAdapter.InvokeUrl<SmPostRestoreCleanupRequest, SmPostRestoreCleanupResponse>(restoreCleanupRequest,
-                                         SmPluginCode.SqlServer,
+                                         SmPluginCode.SMSQL,
                                          "SqlRecoveryService",
                                          "PostRestoreCleanup",
                                          "http",

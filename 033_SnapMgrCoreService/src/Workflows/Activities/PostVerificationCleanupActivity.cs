@@ -39,7 +39,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                 // Only the job id is sent, so the SQL protection service has to find what to clean
                 // up from the job alone.
                 postVerificationCleanupRequest.Job.Id = request.Job.Id;
-                RestAdapter.InvokeUrl<SmPostVerificationCleanupRequest, SmPostVerificationCleanupResponse>(postVerificationCleanupRequest, SmPluginCode.SqlManagement, SMIDs.SqlProtectionService, "PostVerification");
+                RestAdapter.InvokeUrl<SmPostVerificationCleanupRequest, SmPostVerificationCleanupResponse>(postVerificationCleanupRequest, SmPluginCode.SMSQL, SMIDs.SqlProtectionService, "PostVerification");
             }
             catch (Exception ex)
             {

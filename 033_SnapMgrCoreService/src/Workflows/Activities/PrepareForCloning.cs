@@ -76,7 +76,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             {
                 result._errorCode = -1;
                 result._message = e.Message;
-                LogUtility.WriteLog(eLogLevel.ERROR, "Trace: " + e.StackTrace);
+                LogUtility.WriteLog(eLogLevel.Error, "Trace: " + e.StackTrace);
                 LogUtility.WriteLog(result._message);
             }
             finally
@@ -168,7 +168,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (Exception e)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, "Failed to mount storage " + e.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "Failed to mount storage " + e.Message);
                 // Rethrowing with "throw e" resets the stack trace, although the message still
                 // reaches Execute's result.
                 throw e;

@@ -93,8 +93,8 @@ namespace SnapMgrCoreService.Workflows.Activities
              }
             catch (Exception exc)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, "Failed in RegisterCloneMetadataActivity " + exc.Message);
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, "Trace: " + exc.StackTrace);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "Failed in RegisterCloneMetadataActivity " + exc.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "Trace: " + exc.StackTrace);
                 result.Set(-1, exc.Message);
             }
             return result;

@@ -53,8 +53,8 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (System.Exception e)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Exception::ReleaseCloneLock" + e.Message);
-                LogUtility.WriteLog(eLogLevel.ERROR, "Trace: " + e.StackTrace + " Inner exception " + e.InnerException);
+                LogUtility.WriteLog(eLogLevel.Error, "Exception::ReleaseCloneLock" + e.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Trace: " + e.StackTrace + " Inner exception " + e.InnerException);
                 result.Set(-1, e.Message);
             }
             finally

@@ -50,7 +50,7 @@ namespace SnapMgrCoreService.Workflows.Activities
 
                 switch (resourceType)
                 {
-                    case SmStorageResource.ResourceLUN:
+                    case SmStorageResource.SDStorageSystemLUN:
                         {
                             primaryLocation = sdStorageResource.ResourceName;
                             LogUtility.WriteLog("GetSecondary(SDStorageSystemLUN) - Primay Location: " + primaryLocation);
@@ -65,7 +65,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                             LogUtility.WriteLog("GetSecondary(SDStorageSystemLUN) - Primay Volume Name: " + sourceStorageVolumeName);
                         }
                         break;
-                    case SmStorageResource.ResourceVolume:
+                    case SmStorageResource.SDStorageVolume:
                         {
                             primaryLocation = sdStorageResource.ResourceName;
                             LogUtility.WriteLog("GetSecondary(SDStorageVolume) - Primay Location: " + primaryLocation);
@@ -78,7 +78,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                             LogUtility.WriteLog("GetSecondary(SDStorageVolume) - Primay Volume Name: " + sourceStorageVolumeName);
                         }
                         break;
-                    case SmStorageResource.ResourceDirectory:
+                    case SmStorageResource.SDStorageSystemDirectory:
                         {
                             primaryLocation = sdStorageResource.ResourceName;
                             LogUtility.WriteLog("GetSecondary(SDStorageSystemDirectory) - Primay Location: " + primaryLocation);
@@ -138,7 +138,7 @@ namespace SnapMgrCoreService.Workflows.Activities
 
                         switch (resourceType)
                         {
-                            case SmStorageResource.ResourceLUN:
+                            case SmStorageResource.SDStorageSystemLUN:
                                 {
                                     // A location with fewer than two parts cannot give a LUN path,
                                     // so that snapshot is left out of the result.
@@ -171,7 +171,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                                     LogUtility.WriteLog("GetSecondaryLocation(SDStorageSystemLUN) - Storage Volume Name: " + loc.StorageVolumeName);
                                 }
                                 break;
-                            case SmStorageResource.ResourceVolume:
+                            case SmStorageResource.SDStorageVolume:
                                 {
                                     string storageSystemName = string.Empty;
                                     var volume = sdStorageResource as SDStorageVolume;
@@ -193,7 +193,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                                     LogUtility.WriteLog("GetSecondaryLocation(SDStorageVolume) - Storage Volume Name: " + loc.StorageVolumeName);
                                 }
                                 break;
-                            case SmStorageResource.ResourceDirectory:
+                            case SmStorageResource.SDStorageSystemDirectory:
                                 {
                                     string storageSystemName = string.Empty;
                                     var sdStorageVolume = sdStorageResource as SDStorageSystemDirectory;
@@ -236,22 +236,22 @@ namespace SnapMgrCoreService.Workflows.Activities
             // through to the ResourceType check.
             if (sdStorageResource.GetType() == typeof(SDStorageSystemLUN))
             {
-                return SmStorageResource.ResourceLUN;
+                return SmStorageResource.SDStorageSystemLUN;
             }
             else if (sdStorageResource.GetType() == typeof(SDStorageVolume))
             {
-                return SmStorageResource.ResourceVolume;
+                return SmStorageResource.SDStorageVolume;
             }
             else if (sdStorageResource.GetType() == typeof(SDStorageSystemDirectory))
             {
-                return SmStorageResource.ResourceDirectory;
+                return SmStorageResource.SDStorageSystemDirectory;
             } 
-            else if (sdStorageResource.ResourceType.Equals(ResourceType.ResourceLunPath))
+            else if (sdStorageResource.ResourceType.Equals(ResourceType.SDStorageLunPath))
             {
-                return SmStorageResource.ResourceLUN;
+                return SmStorageResource.SDStorageSystemLUN;
             }
 
-            return SmStorageResource.ResourceNone;
+            return SmStorageResource.None;
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                                                                                .Where(c => c.relationshipStatus.SnapMirrorRelationshipType.Equals(mirrorType))
                                                                                .Select(c => c.relationshipStatus.SnapMirrorRelationship).ToList();
 
-            LogUtility.WriteLog(eLogLevel.Debug, string.Format("Found '{0}' mirror(s) of type '{1}'.", storageSystemVolumeSnapMirrorStatuses.Count, mirrorType));
+            LogUtility.WriteLog(eLogLevel.Verbose, string.Format("Found '{0}' mirror(s) of type '{1}'.", storageSystemVolumeSnapMirrorStatuses.Count, mirrorType));
 
             return storageSystemVolumeSnapMirrorStatuses;
         }

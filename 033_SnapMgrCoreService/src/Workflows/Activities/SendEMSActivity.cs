@@ -168,7 +168,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             catch (Exception e)
             {
                 Result = new SMResult(e);
-                LogUtility.WriteLog(eLogLevel.Fatal, "SendEMSActivity failed to execute " + e.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "SendEMSActivity failed to execute " + e.Message);
                 LogUtility.WriteLog(eLogLevel.Info, e.ToString());
             }
             finally

@@ -119,7 +119,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             catch (System.Exception e)
             {
                 Result.Set(-1, e.Message);
-                LogUtility.WriteLog(eLogLevel.ERROR, "SmsqlLicenseActivity failed to execute " + e.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "SmsqlLicenseActivity failed to execute " + e.Message);
 
             }
             return Result;

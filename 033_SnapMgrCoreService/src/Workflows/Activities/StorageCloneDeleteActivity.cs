@@ -92,7 +92,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             catch (Exception exc)
             {
                 result.Set(-1, exc.Message);
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, "Trace: " + exc.StackTrace);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "Trace: " + exc.StackTrace);
                 LogUtility.WriteLog(result._message);
             }
             finally

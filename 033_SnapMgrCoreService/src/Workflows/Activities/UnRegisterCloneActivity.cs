@@ -59,8 +59,8 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (Exception exc)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "error in unregister clone " + exc.ToString());
-                LogUtility.WriteLog(eLogLevel.ERROR, "Trace: " + exc.StackTrace);
+                LogUtility.WriteLog(eLogLevel.Error, "error in unregister clone " + exc.ToString());
+                LogUtility.WriteLog(eLogLevel.Error, "Trace: " + exc.StackTrace);
                 result.Set(-1, exc.Message);
             }
             finally

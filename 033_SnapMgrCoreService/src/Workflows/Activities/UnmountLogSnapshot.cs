@@ -74,7 +74,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                 SmActivity smSqlAppCloneDelete = new ApplicationCloneDelete();
                 // The application clone is deleted only on a failed job, because a normal run
                 // keeps it. It also needs the SmSql flag in the context.
-                if (workflowContext.Contains("JOB_FAILED") && workflowContext.Contains(SmPluginCode.SmSql.ToString()) && smSqlAppCloneDelete.CanExecute(workflowContext, _deleteCloneRequest))
+                if (workflowContext.Contains("JOB_FAILED") && workflowContext.Contains(SmPluginCode.SMSQL.ToString()) && smSqlAppCloneDelete.CanExecute(workflowContext, _deleteCloneRequest))
                 {
                     result = CloneHelper.ExecuteActivity(workflowContext, smSqlAppCloneDelete, _deleteCloneRequest);
                     if (result._errorCode != 0)
@@ -105,7 +105,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                 SmActivity resourceCloneDeleteActivity = new VirtualResourceCloneDelete();
                 // VirtualClone sets the SmVirtual key only after the service returns a clone.
                 // Without that step, virtual resource cleanup is skipped here.
-                if (workflowContext.Contains(SmPluginCode.SmVirtual.ToString()) && resourceCloneDeleteActivity.CanExecute(workflowContext, _deleteCloneRequest))
+                if (workflowContext.Contains(SmPluginCode.VSC.ToString()) && resourceCloneDeleteActivity.CanExecute(workflowContext, _deleteCloneRequest))
                 {
                     result = CloneHelper.ExecuteActivity(workflowContext, resourceCloneDeleteActivity, _deleteCloneRequest);
                     if (result._errorCode != 0)
@@ -144,7 +144,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (System.Exception e)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Failed in removing clone " + e.Message + " Please perform manual cleanup ");                
+                LogUtility.WriteLog(eLogLevel.Error, "Failed in removing clone " + e.Message + " Please perform manual cleanup ");                
                 // Log text asks for manual cleanup because the deletes done so far are not rolled
                 // back.
                 result = SmExceptionHandler.ToResult(e, "Execute");

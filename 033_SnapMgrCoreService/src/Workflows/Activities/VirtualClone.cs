@@ -70,7 +70,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                     // Only the first returned clone is kept, even if the service sends back
                     // several.
                     workflowContext.Set("CLONE", response.Clones[0]);
-                    workflowContext.Set(SmPluginCode.SmVirtual.ToString(), true);
+                    workflowContext.Set(SmPluginCode.VSC.ToString(), true);
                     
                 }
                 if (response.Result != null)
@@ -86,8 +86,8 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (System.Exception e)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Exception::VirtualClone" + e.Message);
-                LogUtility.WriteLog(eLogLevel.ERROR, "Trace: " + e.StackTrace + " Inner exception " + e.InnerException);
+                LogUtility.WriteLog(eLogLevel.Error, "Exception::VirtualClone" + e.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Trace: " + e.StackTrace + " Inner exception " + e.InnerException);
                 result.Set(-1, e.Message);
             }
             finally
@@ -104,7 +104,7 @@ namespace SnapMgrCoreService.Workflows.Activities
         /// </summary>
         public override bool CanExecute(SmWorkflowContext workflowContext, SmRequest request)
         {
-            SmActivityPluginCode = SmPluginCode.SmVirtual;
+            SmActivityPluginCode = SmPluginCode.VSC;
 
             try
             {
@@ -121,7 +121,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (System.Exception e)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Failed in CanExecute for VirtualResourceClone" + e.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Failed in CanExecute for VirtualResourceClone" + e.Message);
             }
             return false;
         }

@@ -61,13 +61,13 @@ namespace SnapMgrCoreService.Workflows.Activities
                 {
                         LogUtility.WriteLog("Setting clone information");
                         workflowContext.Set("CloneResources", response.Clones);
-                        workflowContext.Set((SmPluginCode.Hypervisor).ToString(), true);
+                        workflowContext.Set((SmPluginCode.VSC).ToString(), true);
                 }
             }
             catch (Exception exc)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Exception::VirtualResourceClone" + exc.Message);
-                LogUtility.WriteLog(eLogLevel.ERROR, "Trace: " + exc.StackTrace);
+                LogUtility.WriteLog(eLogLevel.Error, "Exception::VirtualResourceClone" + exc.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Trace: " + exc.StackTrace);
                 result.Set(-1, exc.Message);
             }
             finally
@@ -83,7 +83,7 @@ namespace SnapMgrCoreService.Workflows.Activities
         public override bool CanExecute(SmWorkflowContext workflowContext, SmRequest request)
         {
             // The plugin code is set even when the check fails.
-            SmActivityPluginCode = SmPluginCode.Hypervisor;
+            SmActivityPluginCode = SmPluginCode.VSC;
             try
             {
                 SmCreateCloneRequest cloneRequest = request as SmCreateCloneRequest;
@@ -94,7 +94,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (Exception exc)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Failed in CanExecute for VirtualResourceClone" + exc.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Failed in CanExecute for VirtualResourceClone" + exc.Message);
             }
             // Any exception, including a request of the wrong type, makes the step skip.
             return false;

@@ -48,8 +48,8 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
             catch (Exception exc)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Exception::VirtualResourceCloneDelete" + exc.Message);
-                LogUtility.WriteLog(eLogLevel.ERROR, "Trace: " + exc.StackTrace);
+                LogUtility.WriteLog(eLogLevel.Error, "Exception::VirtualResourceCloneDelete" + exc.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Trace: " + exc.StackTrace);
                 result.Set(-1, exc.Message);
             }
             finally
@@ -64,7 +64,7 @@ namespace SnapMgrCoreService.Workflows.Activities
         /// </summary>
         public override bool CanExecute(SmWorkflowContext workflowContext, SmRequest request)
         {
-            SmActivityPluginCode = SmPluginCode.Hypervisor;
+            SmActivityPluginCode = SmPluginCode.VSC;
             try
             {
                 SmDeleteCloneRequest cloneRequest = request as SmDeleteCloneRequest;
@@ -86,7 +86,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             {
                 // Exceptions, such as a request of another type or null components, make the step
                 // skip rather than fail.
-                LogUtility.WriteLog(eLogLevel.ERROR, "Failed in CanExecute for VirtualResourceCloneDelete" + exc.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Failed in CanExecute for VirtualResourceCloneDelete" + exc.Message);
             }
             return false;
         }

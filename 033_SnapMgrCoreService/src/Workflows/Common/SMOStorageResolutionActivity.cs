@@ -56,7 +56,7 @@ namespace SnapMgrCoreService.Workflows.Common
 
                 if (appFileResults != null && appFileResults.Any())
                 {
-                    UpdateJobStatusHelper.RegisterHostPluginInteraction(request, SmPluginCode.VirtualResourcePlugin,
+                    UpdateJobStatusHelper.RegisterHostPluginInteraction(request, SmPluginCode.VSC,
                         UpdateStatusMode.UpdateSync);
 
                     var response = DiscoverVirtualResources(appFileResults, workflowContext, request);

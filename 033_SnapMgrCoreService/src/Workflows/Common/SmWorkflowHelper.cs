@@ -84,9 +84,9 @@ namespace SnapMgrCoreService.Workflows.Common
             {
                 if(smDiscoverResourcesRequest.ResourceInfo.Any())
                 {
-                    if(smDiscoverResourcesRequest.ResourceInfo.First().PluginCode == SmPluginCode.SQL)
+                    if(smDiscoverResourcesRequest.ResourceInfo.First().PluginCode == SmPluginCode.SMSQL)
                     {
-                        url = RestAdapter.GetUrl(SmPluginCode.SQL, "", protocol, host, 809);
+                        url = RestAdapter.GetUrl(SmPluginCode.SMSQL, "", protocol, host, 809);
                     }
                 }
             }

@@ -30,9 +30,9 @@ namespace SnapMgrCoreService.Workflows.Common
                 StorageSystemName = storageName
             };
 
-            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Trace, $@"GetSnapshotUUID - Snapshot Name: {snapshotName}");
-            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Trace, $@"GetSnapshotUUID - Volume Name: {volumeName}");
-            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Trace, $@"GetSnapshotUUID - StorageSystemName: {storageName}");
+            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Verbose, $@"GetSnapshotUUID - Snapshot Name: {snapshotName}");
+            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Verbose, $@"GetSnapshotUUID - Volume Name: {volumeName}");
+            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Verbose, $@"GetSnapshotUUID - StorageSystemName: {storageName}");
 
             // The out value starts as empty, so callers always get a non-null string even on the
             // failure paths.
@@ -70,7 +70,7 @@ namespace SnapMgrCoreService.Workflows.Common
             // Only the first discovered snapshot is used. One locator is sent, so one match is
             // expected.
             snapshotUUID = discoverSnapshotsResponse.Snapshots.First().SnapshotUniqueId;
-            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Trace, $@"Snapshot UUID: {snapshotUUID}");
+            SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Verbose, $@"Snapshot UUID: {snapshotUUID}");
             return result;
         }
 
@@ -331,7 +331,7 @@ namespace SnapMgrCoreService.Workflows.Common
                 // Volume path for restore file is started with /vol/volume_name/...
                 pos = path.Path.ToLower().IndexOf("/", "/vol/".Length);
                 var restoreFile = pos != -1 ? path.Path.Substring(pos) : path.Path;
-                LogUtility.WriteLog(eLogLevel.Trace, "Restore file path: " + restoreFile);
+                LogUtility.WriteLog(eLogLevel.Verbose, "Restore file path: " + restoreFile);
                 restoreFileList.Add(restoreFile);
             }
 

@@ -11,8 +11,6 @@ using System.Xml.XPath;
 using System.ServiceProcess;
 using SnapDrive.Pelnetia.Common.Logging;
 using SnapDrive.Pelnetia.Common.Infrastructure.Utils;
-using SnapDrive.Pelnetia.Common.Logging.Utils;
-using SnapDrive.Pelnetia.Common.Infrastructure.JSONObjects;
 using SnapDrive.Resources;
 
 namespace SnapDrive.Pelnetia.Common.Infrastructure

@@ -32,7 +32,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
 
         /// <summary>
         /// Gets the host type for the host where this assembly resides.
-        /// Possible return values: actual, virtual.
+        /// Possible return values: physical, guest.
         /// </summary>
         /// <returns></returns>
         public static HostType GetHostType()
@@ -98,21 +98,21 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                     if (virtualServer == null)
                         virtualServer = new CVirtualServer();
 
-                    if ((ret = virtualServer.IsGuestOS(ref IsInGuestOS)) == VIR_API_STATUS.VIR_SUCCESS)
+                    if ((ret = virtualServer.IsGuestOS(out IsInGuestOS)) == VIR_API_STATUS.eSuccess)
                     {
                         if (IsInGuestOS)
                         {
                             PelnetiaLogger.LogTrace("guest=true");
-                            if ((ret = virtualServer.IsEsxEnabled(ref IsEsxEnabled)) == VIR_API_STATUS.VIR_SUCCESS)
+                            if ((ret = virtualServer.IsEsxEnabled(out IsEsxEnabled)) == VIR_API_STATUS.eSuccess)
                             {
                                 if (IsEsxEnabled)
                                 {
                                     PelnetiaLogger.LogTrace("esxenabled=true");
                                     // ESX counts as enabled only if the virtualization API also
-                                    // initializes; otherwise the host is reported as virtual with
+                                    // initializes; otherwise the host is reported as guest with
                                     // an unknown hypervisor.
                                     ret = virtualServer.Initialize();
-                                    if (ret != VIR_API_STATUS.VIR_SUCCESS)
+                                    if (ret != VIR_API_STATUS.eSuccess)
                                     {
                                         PelnetiaLogger.LogTrace("init failed, esxenabled=false");
                                         IsEsxEnabled = false;
@@ -123,16 +123,16 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                     }
 
                     // A failed IsGuestOS call leaves IsInGuestOS false, so the host is then
-                    // reported as actual, not unknown.
+                    // reported as physical, not unknown.
                     if (IsInGuestOS)
                     {
-                        hostType = HostType.@virtual;
+                        hostType = HostType.guest;
 
                         if (IsEsxEnabled)
                             hyperVisor = HyperVisorType.esx;
                     }
                     else
-                        hostType = HostType.actual;
+                        hostType = HostType.physical;
 
                     initialized = true;
                 }
@@ -171,7 +171,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
             HostInfo hostInfo = SdHostInfo.GetInfo();
             if (hostInfo != null)
             {
-                if (hostInfo.HostType != null && (hostInfo.HostType == HostType.@virtual))
+                if (hostInfo.HostType != null && (hostInfo.HostType == HostType.guest))
                 {
                     if (hostInfo.HypervisorType!= null)
                     {

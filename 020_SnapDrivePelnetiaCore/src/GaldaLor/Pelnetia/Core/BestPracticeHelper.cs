@@ -183,7 +183,7 @@ namespace GaldaLor.Pelnetia.Core
 
                 if(sharesWithoutContinuousAvailablity.Count > 0)
                 {
-                    result.Severity = Enum.GetName(typeof(Severity), Severity.WARNING);
+                    result.Severity = Enum.GetName(typeof(Severity), Severity.Warning);
                     result.Problem = Resources.SDResources.BESTPRAC_SHARE_PROP_PROB;
                     result.Impact = Resources.SDResources.BESTPRAC_SHARE_PROP_IMPACT;
                     result.Resolution = Resources.SDResources.BESTPRAC_SHARE_PROP_RES;
@@ -268,7 +268,7 @@ namespace GaldaLor.Pelnetia.Core
 
                 if (sharesWithEveryoneAcl.Count > 0)
                 {
-                    result.Severity = Enum.GetName(typeof(Severity), Severity.WARNING);
+                    result.Severity = Enum.GetName(typeof(Severity), Severity.Warning);
                     result.Problem = Resources.SDResources.BESTPRAC_ACL_PROB;
                     result.Impact = Resources.SDResources.BESTPRAC_ACL_IMPACT;
                     result.Resolution = Resources.SDResources.BESTPRAC_ACL_RES;
@@ -314,7 +314,7 @@ namespace GaldaLor.Pelnetia.Core
                 // The overall Result decides the warning, not the per-setting results.
                 if (null == responseValidate || null == responseValidate.Result || responseValidate.Result.SDError != (int)SDError.Success)
                 {
-                    result.Severity = Enum.GetName(typeof(Severity), Severity.WARNING);
+                    result.Severity = Enum.GetName(typeof(Severity), Severity.Warning);
                     result.Problem = string.Format(Resources.SDResources.BESTPRAC_STORCONN_PROB,
                                                    (null != responseValidate && null != responseValidate.Result) ? responseValidate.Result.Message : string.Empty);
                     result.Impact = Resources.SDResources.BESTPRAC_STORCONN_IMPACT;
@@ -383,7 +383,7 @@ namespace GaldaLor.Pelnetia.Core
                 //Check if response is null or the status is not OK.
                 if (null == responseExportRule || responseExportRule.ExportRuleList == null)
                 {
-                    result.Severity = Enum.GetName(typeof(Severity), Severity.WARNING);
+                    result.Severity = Enum.GetName(typeof(Severity), Severity.Warning);
                     result.Problem = Resources.SDResources.BESTPRAC_NOVSERVER;
                     result.Impact = Resources.SDResources.BESTPRAC_NOT_APPLICABLE;
                     result.Resolution = Resources.SDResources.BESTPRAC_NOT_APPLICABLE;
@@ -401,7 +401,7 @@ namespace GaldaLor.Pelnetia.Core
                 // The query is lazy, so Count and Aggregate each enumerate the rule list again.
                 if (errorEnumerable.Count() > 0)
                 {
-                    result.Severity = Enum.GetName(typeof(Severity), Severity.WARNING);
+                    result.Severity = Enum.GetName(typeof(Severity), Severity.Warning);
                     result.Problem = Resources.SDResources.BESTPRAC_EXP_POL_PROB;
                     result.Impact = Resources.SDResources.BESTPRAC_EXP_POL_IMPACT;
                     result.Resolution = Resources.SDResources.BESTPRAC_EXP_POL_RES;

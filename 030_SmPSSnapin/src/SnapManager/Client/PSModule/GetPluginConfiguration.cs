@@ -84,7 +84,7 @@ namespace SnapManager.Client.PSModule
                 }
                 catch (Exception ex)
                 {
-                    LogUtility.WriteLog(eLogLevel.ERROR, "GetPluginConfiguration failed reason = " + ex.Message);
+                    LogUtility.WriteLog(eLogLevel.Error, "GetPluginConfiguration failed reason = " + ex.Message);
                     ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message),
                                                           SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED),
                                                           ErrorCategory.OpenError,

@@ -41,7 +41,7 @@ namespace SnapManager.Client.PSModule
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, "Getting SmRepositoryBackup failed reason = " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "Getting SmRepositoryBackup failed reason = " + ex.Message);
                 ErrorRecord err = new ErrorRecord(new Exception(ex.Message), "Getting SmRepositoryBackup failed", ErrorCategory.InvalidResult, this);
                 ThrowTerminatingError(err);
             }
@@ -77,7 +77,7 @@ namespace SnapManager.Client.PSModule
             // A failed result is reported after the completion log entry has already been written.
             if (response != null && response.Result.Failed())
             {
-                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.ERROR, "Get-SmRepositoryBackup failed reason = " +
+                SnapMgrContracts.LogUtility.WriteLog(eLogLevel.Error, "Get-SmRepositoryBackup failed reason = " +
                                                                       response.Result._message);
                 ErrorRecord err = new ErrorRecord(new Exception(response.Result._message), "Getting SmRepositoryBackup failed",
                         ErrorCategory.InvalidResult, this);

@@ -37,7 +37,7 @@ namespace SnapManager.Client.PSModule
             try
             {
                 // Default is rejected, so the caller must pick an explicit authentication mode.
-                if ((AuthMode == SmAuthMode.Default))
+                if ((AuthMode == SmAuthMode.None))
                 {
                     throw new Exception("Invalid authentication mode");
                 }
@@ -57,7 +57,7 @@ namespace SnapManager.Client.PSModule
                 string password = SmEncryption.SecureStringToString(Credential.Password);
                 // SQL Server authentication needs an instance name. Other modes may leave
                 // InstanceName null.
-                if ((AuthMode == SmAuthMode.SqlSvrAuth && string.IsNullOrEmpty(InstanceName)))
+                if ((AuthMode == SmAuthMode.SQL && string.IsNullOrEmpty(InstanceName)))
                 {
                     throw new Exception(SnapMgrResourceAccessor.GetString("IDS_CMDLET_INSTANCE_NAME_REQUIRED"));
                 }

@@ -80,7 +80,7 @@ namespace SnapManager.Client.PSModule
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "PSAddResourceAuth failed - " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "PSAddResourceAuth failed - " + ex.Message);
                 this.ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message),
               SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED),
               ErrorCategory.OpenError, this));

@@ -61,7 +61,7 @@ namespace SnapManager.Client.PSModule
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERROR, "Add Policy failed reason = " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Add Policy failed reason = " + ex.Message);
                 this.ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message),
                     SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED),
                     ErrorCategory.OpenError, this));

@@ -65,7 +65,7 @@ namespace SnapManager.Client.PSModule
             {
 
                 // SM_AUTH_NONE and an empty name are rejected before any request is built.
-                if (AuthMode == SmAuthMode.SM_AUTH_NONE)
+                if (AuthMode == SmAuthMode.None)
                 {
                     throw new Exception("Invalid authentication mode");
                 }
@@ -83,7 +83,7 @@ namespace SnapManager.Client.PSModule
 
                 // SQL Server mode needs an instance name; other modes send whatever InstanceName
                 // holds, including null.
-                if (AuthMode == SmAuthMode.SM_AUTH_SQL_SERVER && String.IsNullOrEmpty(InstanceName))
+                if (AuthMode == SmAuthMode.SQL && String.IsNullOrEmpty(InstanceName))
                 {
                     throw new Exception(SnapMgrResourceAccessor.GetString("IDS_CMDLET_INSTANCE_NAME_REQUIRED"));
                 }
@@ -104,7 +104,7 @@ namespace SnapManager.Client.PSModule
             {
                 // Every failure, including a server error message, is logged at error level and
                 // then raised again as a terminating error.
-                LogUtility.WriteLog(eLogLevel.ERROR, "Add Policy failed reason = " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "Add Policy failed reason = " + ex.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message), SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));
             }
         }

@@ -90,7 +90,7 @@ namespace SnapManager.Client.PSModule
             }
             catch (Exception ex)
             {
-                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.FATAL, "GetResourceAuthsRequest failed - " + ex.Message);
+                SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error, "GetResourceAuthsRequest failed - " + ex.Message);
                 // Rethrowing with "throw ex" resets the stack trace, and ProcessRecord only keeps
                 // the message anyway.
                 throw ex;

@@ -54,7 +54,7 @@ namespace SnapManager.Client.PSModule
             }
             catch (Exception ex)
             {
-                SnapMgrContract.LogUtility.WriteLog(SnapMgrContract.eLogLevel.ERROR, "Remove Failed SmJobs commandlet failed with reason: " + ex.Message);
+                SnapMgrContract.LogUtility.WriteLog(SnapMgrContract.eLogLevel.Error, "Remove Failed SmJobs commandlet failed with reason: " + ex.Message);
                 var terminatingError = new ErrorRecord(new Exception(ex.Message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.InvalidOperation, this);
                 ThrowTerminatingError(terminatingError);
             }

@@ -90,13 +90,13 @@ namespace SnapManager.Client.PSModule
                 // a terminating error.
                 if (smResult != null && smResult.Failed())
                 {
-                    Contracts.LogUtility.WriteLog(Contracts.eLogLevel.ERROR, "Restore SmRepositoryBackup failed reason = " + smResult._message);
+                    Contracts.LogUtility.WriteLog(Contracts.eLogLevel.Error, "Restore SmRepositoryBackup failed reason = " + smResult._message);
                     ThrowTerminatingError(new ErrorRecord(new Exception(smResult._message), "Restore SmRepositoryBackup failed", ErrorCategory.InvalidResult, this));
                 }
             }
             catch (Exception ex)
             {
-                Contracts.LogUtility.WriteLog(Contracts.eLogLevel.ERROR, "Restore SmRepositoryBackup failed reason = " + ex.Message);
+                Contracts.LogUtility.WriteLog(Contracts.eLogLevel.Error, "Restore SmRepositoryBackup failed reason = " + ex.Message);
                 ThrowTerminatingError(new ErrorRecord(new Exception(ex.Message), "Restore SmRepositoryBackup failed", ErrorCategory.InvalidResult, this));
             }
         }
@@ -108,7 +108,7 @@ namespace SnapManager.Client.PSModule
         private void FillRequestParameters(Contracts.SmRecoveryRepositoryRequest request)
         {
             //Auth
-            if (AuthMode == SmAuthMode.SmAuthInvalid)
+            if (AuthMode == SmAuthMode.None)
             {
                 throw new Exception("Invalid authentication mode");
             }

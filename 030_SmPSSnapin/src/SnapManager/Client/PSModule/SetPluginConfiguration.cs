@@ -143,7 +143,7 @@ namespace SnapManager.Client.PSModule
                             // registered, because of short-circuit evaluation. Confirming then
                             // raises a terminating error, and declining falls through and still
                             // applies the configuration.
-                            if (response2.VirtualizationPluginStatus == VirtualizationPluginStatus.Registered 
+                            if (response2.VirtualizationPluginStatus == VirtualizationPluginStatus.Configured 
                                     && ShouldProcess(confirmation, confirmation, CmdletName, out shouldProcessReason))
                             {
                                 string errString = SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.IDS_REGISTER_SC_SERVER_ERR);

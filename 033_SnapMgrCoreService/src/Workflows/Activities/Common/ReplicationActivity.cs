@@ -50,7 +50,7 @@ namespace SnapMgrCoreService.Workflows.Activities.Common
             // The policy is cast without a null check, so a policy that is not an SmBackupPolicy
             // throws here.
             var backupPolicy = policy as SmBackupPolicy;
-            LogUtility.WriteLog(eLogLevel.Debug, string.Format("ReplicationActivity - UpdateSnapMirror ({0}), UpdateSnapVault ({1})", backupPolicy.ApplySnapMirrorUpdate.GetValueOrDefault(), backupPolicy.ApplySnapvaultUpdate));
+            LogUtility.WriteLog(eLogLevel.Verbose, string.Format("ReplicationActivity - UpdateSnapMirror ({0}), UpdateSnapVault ({1})", backupPolicy.ApplySnapMirrorUpdate.GetValueOrDefault(), backupPolicy.ApplySnapvaultUpdate));
             return backupPolicy.ApplySnapMirrorUpdate.GetValueOrDefault() || backupPolicy.ApplySnapvaultUpdate;
         }
 
@@ -97,7 +97,7 @@ namespace SnapMgrCoreService.Workflows.Activities.Common
                 var job = workflowContext.Get<SmJobTask>(SmJobWorkflow.Task);
                 foreach (var storageGroup in storageGroupings)
                 {
-                    LogUtility.WriteLog(eLogLevel.Debug, string.Format("ReplicationActivity - Storage : {0}, Volume : {1}, Snapshot : {2}", storageGroup.Key.StorageName, storageGroup.Key.StorageVolume, backupName));
+                    LogUtility.WriteLog(eLogLevel.Verbose, string.Format("ReplicationActivity - Storage : {0}, Volume : {1}, Snapshot : {2}", storageGroup.Key.StorageName, storageGroup.Key.StorageVolume, backupName));
 
                     var snapshotLocatorInfo = new SmSnapshotLocatorInfo
                     {
@@ -123,7 +123,7 @@ namespace SnapMgrCoreService.Workflows.Activities.Common
 
                     if (snapmirrorStatus.StorageVolumeSnapMirrorStatus == null || !snapmirrorStatus.StorageVolumeSnapMirrorStatus.Any())
                     {
-                        LogUtility.WriteLog(eLogLevel.Debug, "No SnapMirror destination(s) found.");
+                        LogUtility.WriteLog(eLogLevel.Verbose, "No SnapMirror destination(s) found.");
 
                         // A volume with no destinations is posted as a completed subtask, not an
                         // error.

@@ -28,7 +28,7 @@ namespace SnapMgrCoreService.Workflows.Activities.Common
 
             try
             {
-                UpdateJobStatusHelper.RegisterHostPluginInteraction(request, SmPluginCode.HostPlugin,
+                UpdateJobStatusHelper.RegisterHostPluginInteraction(request, SmPluginCode.SDW,
                     UpdateStatusMode.UpdateSync);
 
                 // Can return null when host disk discovery gives no response; the filter and the
@@ -42,7 +42,7 @@ namespace SnapMgrCoreService.Workflows.Activities.Common
                 // The hypervisor is contacted only when at least one file sits on a virtual disk.
                 if (appFileResults != null && appFileResults.Any())
                 {
-                    UpdateJobStatusHelper.RegisterHostPluginInteraction(request, SmPluginCode.VirtualResourcePlugin,
+                    UpdateJobStatusHelper.RegisterHostPluginInteraction(request, SmPluginCode.VSC,
                         UpdateStatusMode.UpdateSync);
 
                     var response = DiscoverVirtualResources(appFileResults, workflowContext, request);
@@ -96,7 +96,7 @@ namespace SnapMgrCoreService.Workflows.Activities.Common
 
             // Only the first resource's plugin code is checked; every other code ends in the
             // exception below.
-            if (discoverRequest.ResourceInfo.First().PluginCode == SmPluginCode.HostPlugin)
+            if (discoverRequest.ResourceInfo.First().PluginCode == SmPluginCode.SDW)
             {
                 var storageRetrieveService = new StorageResolutionService();
 
@@ -150,7 +150,7 @@ namespace SnapMgrCoreService.Workflows.Activities.Common
         {
             // The file-list option is read from the workflow context and defaults to General.
             var option = workflowContext.GetValueOrDefault("GetFileListOption",
-                SmGetFileListOption.General);
+                SmGetFileListOption.ALL);
             var appFiles = new List<SmObject>();
 
             resources.ForEach(resource =>
@@ -192,7 +192,7 @@ namespace SnapMgrCoreService.Workflows.Activities.Common
 
             var discoverResourcesResponse = string.IsNullOrEmpty(discoverResources)
                 ? RestAdapter.InvokeUrl<SmDiscoverResourcesRequest, SmDiscoverResourcesResponse>(
-                    discoverResourcesRequest, SmPluginCode.HostPlugin, "SnapDrivePlugIn",
+                    discoverResourcesRequest, SmPluginCode.SDW, "SnapDrivePlugIn",
                     "DiscoverResources", "http", "localhost", false, true)
                 : RestAdapter.InvokeXML<SmDiscoverResourcesRequest, SmDiscoverResourcesResponse>(
                     discoverResourcesRequest, "POST",

@@ -59,14 +59,14 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL
                     {
                         szVolumeName = lun.Volume.Name;
                     }
-                    StorageType = ResourceStorageType.LUN.ToString();
+                    StorageType = ResourceStorageType.SAN.ToString();
                 }
                 else if (storageSystemResource is SDStorageSystemDirectory)
                 {
                     SDStorageSystemDirectory dir = storageSystemResource as SDStorageSystemDirectory;
                     szFilerName =  dir.StorageSystemId == null ? null : dir.StorageSystemId.Name;
                     szVolumeName = dir.Volume == null ? null : dir.Volume.Name;
-                    StorageType = ResourceStorageType.CIFS.ToString();
+                    StorageType = ResourceStorageType.NAS.ToString();
                 }
             }
 
@@ -286,7 +286,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERR, "GetDatabasesOnVolume failed: " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "GetDatabasesOnVolume failed: " + ex.Message);
             }
         }
 
@@ -354,7 +354,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERR, "GroupingDatabasesRecusive failed: " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "GroupingDatabasesRecusive failed: " + ex.Message);
             }
         }
 
@@ -415,7 +415,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL
             }
             catch (Exception ex)
             {
-                LogUtility.WriteLog(eLogLevel.ERR, "GroupingDatabasesRecusive failed: " + ex.Message);
+                LogUtility.WriteLog(eLogLevel.Error, "GroupingDatabasesRecusive failed: " + ex.Message);
             }
         }
         

@@ -65,7 +65,7 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
                                                      }
                                              };
                 // With no PluginCode in the context, the hypervisor path is used.
-                var pluginCode = workflowContext.GetValueOrDefault<SmPluginCode>("PluginCode", SmPluginCode.HypervisorPluginCode);
+                var pluginCode = workflowContext.GetValueOrDefault<SmPluginCode>("PluginCode", SmPluginCode.VSC);
                 var pluginInfo = GetPluginInfo(request, pluginCode);
                 SmGetMetadataResponse getMetadataResponse = null;
 
@@ -81,7 +81,7 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
                             RestAdapter.InvokeXML<SmGetMetadataRequest, SmGetMetadataResponse>(getMetadataRequest, "POST",
                                                                                                serviceURL);
                         break;
-                    case SmPluginCode.SmOraclePluginCode:
+                    case SmPluginCode.SMO:
                     case SmPluginCode.OnCommandPluginCode:
                         endPointURL = SmWorkflowHelper.GetEndPointURL(workflowContext, request, SmActivityPluginCode);
                         serviceURL = string.Format("{0}/GetMetadata", endPointURL);
@@ -99,14 +99,14 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
                             RestAdapter.InvokeXML<SmGetMetadataRequest, SmGetMetadataResponse>(getMetadataRequest, "POST",
                                                                                                serviceURL);
                         break;
-                    case SmPluginCode.SmSqlPluginCode:
+                    case SmPluginCode.SMSQL:
                         var discoveredDbs = workflowContext.Get<List<SmObject>>("DISCOVER_RESOURCES");
                         getMetadataRequest.AppObjects.AddRange(discoveredDbs);
                         getMetadataResponse = RestAdapter.InvokeUrl<SmGetMetadataRequest, SmGetMetadataResponse>(
-                            getMetadataRequest, SmPluginCode.SmSqlPluginCode, "SqlProtectionService",
+                            getMetadataRequest, SmPluginCode.SMSQL, "SqlProtectionService",
                             "GetMetadata");
                         break;
-                    case SmPluginCode.HypervisorPluginCode:
+                    case SmPluginCode.VSC:
                         endPointURL = string.Format(@"{0}",
                             ConfigurationManager.AppSettings["SMSServerURL"]);
 
@@ -156,7 +156,7 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
         private SmPluginInfo GetPluginInfo(SmRequest request, SmPluginCode code)
         {
             var plugin = new SmPluginInfo();
-            if (code == SmPluginCode.HypervisorPluginCode)
+            if (code == SmPluginCode.VSC)
             {
                 plugin.PluginCode = code;
                 return plugin;

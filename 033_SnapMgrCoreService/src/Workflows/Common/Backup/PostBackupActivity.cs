@@ -30,7 +30,7 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
                 // Only an exception makes this step fail; the response is not inspected.
                 var smPostBackupResponse = SnapMgrHelper.RestAdapter.InvokeUrl<SmPostBackupRequest, SmPostBackupResponse>
                 (
-                    postRequest, SmPluginCode.SmSqlPluginCode,
+                    postRequest, SmPluginCode.SMSQL,
                     "SqlProtectionService", "PostBackup"
                 );
             }

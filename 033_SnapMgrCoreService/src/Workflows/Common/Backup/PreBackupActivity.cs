@@ -30,7 +30,7 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
                 // Only an exception makes this step fail; the plugin's response is not inspected.
                 var smPreBackupResponse = SnapMgrHelper.RestAdapter.InvokeUrl<SmPreBackupRequest, SmPreBackupResponse>
                 (
-                    preRequest, SmPluginCode.SmSqlPluginCode,
+                    preRequest, SmPluginCode.SMSQL,
                     "SqlProtectionService", "PreBackup"
                 );
             }

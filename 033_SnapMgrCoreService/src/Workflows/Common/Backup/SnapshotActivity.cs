@@ -154,7 +154,7 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
         /// </summary>
         public static void SetObjectOperationResults(ref List<SmObjectOperationResult> operationResults, SmWorkflowContext context, SmRequest request)
         {
-            if (request.PluginCode == SmPluginCode.SQL)
+            if (request.PluginCode == SmPluginCode.SMSQL)
             {
                 operationResults = context.Get<List<SmObjectOperationResult>>("GroupedResources");
                 return;

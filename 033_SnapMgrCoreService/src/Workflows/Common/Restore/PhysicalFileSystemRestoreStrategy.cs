@@ -23,10 +23,10 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
 
             SmJobTask task = workflowContext.Get<SmJobTask>(SmJobWorkflow.Task);
 
-            SmJobTask subtask = SnapManagerJobs.SmUpdateJobStatusHelper.CreateSubTask(task, "Preparing File System", SmJobStatus.Running, SmTaskCode.PreRestoreStorage, SmPluginCode.SnapDrive, 0);
+            SmJobTask subtask = SnapManagerJobs.SmUpdateJobStatusHelper.CreateSubTask(task, "Preparing File System", SmJobStatus.Running, SmTaskCode.PreRestore, SmPluginCode.SDW, 0);
             subtask.Post();
 
-            SmPreRestoreResponse preRestoreResponse = RestAdapter.InvokeUrl<SmPreRestoreRequest, SmPreRestoreResponse>(preRestoreRequest, SmPluginCode.SnapDrive, "SnapDrivePlugIn", SMAPIMethods.PreRestore);
+            SmPreRestoreResponse preRestoreResponse = RestAdapter.InvokeUrl<SmPreRestoreRequest, SmPreRestoreResponse>(preRestoreRequest, SmPluginCode.SDW, "SnapDrivePlugIn", SMAPIMethods.PreRestore);
 
             // If the plugin response is invalid, it is returned without creating clones.
             if (!RestoreHelper.IsValidResponse(preRestoreResponse))
@@ -63,12 +63,12 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
 
             SmJobTask task = workflowContext.Get<SmJobTask>(SmJobWorkflow.Task);
 
-            SmJobTask subtask = SnapManagerJobs.SmUpdateJobStatusHelper.CreateSubTask(task, "Restoring File System", SmJobStatus.Running, SmTaskCode.RestoreStorage, SmPluginCode.SnapDrive, 0);
+            SmJobTask subtask = SnapManagerJobs.SmUpdateJobStatusHelper.CreateSubTask(task, "Restoring File System", SmJobStatus.Running, SmTaskCode.Restore, SmPluginCode.SDW, 0);
             subtask.Post();
 
             // Unlike the pre-restore step, this response is passed back without any validity
             // check.
-            SmRestoreResponse restoreResponse = RestAdapter.InvokeUrl<SmRestoreRequest, SmRestoreResponse>(restoreRequest, SmPluginCode.SnapDrive, "SnapDrivePlugIn", SMAPIMethods.Restore);
+            SmRestoreResponse restoreResponse = RestAdapter.InvokeUrl<SmRestoreRequest, SmRestoreResponse>(restoreRequest, SmPluginCode.SDW, "SnapDrivePlugIn", SMAPIMethods.Restore);
 
             LogUtility.WriteLog("PhysicalFileSystemRestoreStrategy:Restore - Exit");
 
@@ -87,10 +87,10 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
 
             SmJobTask task = workflowContext.Get<SmJobTask>(SmJobWorkflow.Task);
 
-            SmJobTask subtask = SnapManagerJobs.SmUpdateJobStatusHelper.CreateSubTask(task, "Finalizing File System", SmJobStatus.Running, SmTaskCode.PostRestoreStorage, SmPluginCode.SnapDrive, 0);
+            SmJobTask subtask = SnapManagerJobs.SmUpdateJobStatusHelper.CreateSubTask(task, "Finalizing File System", SmJobStatus.Running, SmTaskCode.PostRestore, SmPluginCode.SDW, 0);
             subtask.Post();
 
-            SmPostRestoreResponse postRestoreResponse = RestAdapter.InvokeUrl<SmPostRestoreRequest, SmPostRestoreResponse>(postRestoreRequest, SmPluginCode.SnapDrive, "SnapDrivePlugIn", SMAPIMethods.PostRestore);
+            SmPostRestoreResponse postRestoreResponse = RestAdapter.InvokeUrl<SmPostRestoreRequest, SmPostRestoreResponse>(postRestoreRequest, SmPluginCode.SDW, "SnapDrivePlugIn", SMAPIMethods.PostRestore);
 
             LogUtility.WriteLog("PhysicalFileSystemRestoreStrategy:PostRestore - Exit");
 

@@ -34,11 +34,11 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
             // Plugin codes other than these two also return null.
             switch (pluginCode)
             {
-                case SmPluginCode.Virtualization:
+                case SmPluginCode.VSC:
                     restorStrategy = vscRestoreStrategy; 
                     break;
                     
-                case SmPluginCode.SQL:
+                case SmPluginCode.SMSQL:
                     restorStrategy = sqlRestoreStrategy;  
                     break;
             }

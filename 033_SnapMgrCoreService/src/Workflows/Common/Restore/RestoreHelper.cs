@@ -154,7 +154,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
         /// </summary>
         public static SmPluginCode GetVirtualizationPluginCode(SmRecoveryRequest request)
         {
-            return SmPluginCode.VMWare;
+            return SmPluginCode.VSC;
         }
 
         private static bool CanSnapMirrorRestore(SmSnapshotInfo source, SmSnapshotInfo destination)
@@ -221,7 +221,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
                 if (!skipClone && archivedRestore)
                 {
                     LogUtility.WriteLog("Archived restore");
-                    if (scope.RestoreMode == SmRestoreMode.LegacyRestore)
+                    if (scope.RestoreMode == SmRestoreMode.LCSR)
                     {
                         if (virtualized && IsNfsVmdk(scope.SourceSnapshotInfo) && CanSnapMirrorRestore(scope.SourceSnapshotInfo, scope.DestinationSnapshotInfo))
                         {
@@ -248,7 +248,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
                         LogUtility.WriteLog("It's a VMFS VMDK");
                         skipClone = true;
                     }
-                    else if (scope.RestoreMode == SmRestoreMode.LegacyRestore)
+                    else if (scope.RestoreMode == SmRestoreMode.LCSR)
                     {
                         // A legacy restore cannot reuse an NFS disk that has moved to another
                         // system or volume. Its mode changes to file-level restore, and the scope
@@ -256,7 +256,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
                         if (IsVmdkStorageMigrated(recoveryRequest, scope.SourceSnapshotInfo))
                         {
                             LogUtility.WriteLog("LCSR: It's a storage migrated NFS VMDK");
-                            scope.RestoreMode = SmRestoreMode.FileLevelRestore;
+                            scope.RestoreMode = SmRestoreMode.FLR;
                             skipClone = true;
                         }
                         else
@@ -430,7 +430,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
             {
                 // Only legacy-mode NFS scopes are handled here. Scopes switched to file-level
                 // restore during clone preparation are left for the normal restore path.
-                if (scope.RestoreMode == SmRestoreMode.LegacyRestore)
+                if (scope.RestoreMode == SmRestoreMode.LCSR)
                 {
                     LogUtility.WriteLog("RestoreNfsVmdks - Restore mode is LCSR, Check if NFS VMDK");
 
@@ -447,7 +447,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
                                 scope.DestinationSnapshotInfo.SnapshotLocator.StorageFootprint != null &&
                                 scope.DestinationSnapshotInfo.SnapshotLocator.StorageFootprint.StorageSystemResource is SDStorageVolume)
                             {
-                                LogUtility.WriteLog(eLogLevel.Debug, "RestoreNfsVmdks - Performing SnapMirror Restore");
+                                LogUtility.WriteLog(eLogLevel.Verbose, "RestoreNfsVmdks - Performing SnapMirror Restore");
 
                                 var sourceStorageResource = scope.SourceSnapshotInfo.SnapshotLocator.StorageFootprint.StorageSystemResource;
                                 var destinationStorageResource = scope.DestinationSnapshotInfo.SnapshotLocator.StorageFootprint.StorageSystemResource;
@@ -473,7 +473,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
                             }
                             else
                             {
-                                LogUtility.WriteLog(eLogLevel.Debug, "RestoreNfsVmdks - Skipping SnapMirror Restore");
+                                LogUtility.WriteLog(eLogLevel.Verbose, "RestoreNfsVmdks - Skipping SnapMirror Restore");
                                 // The continue keeps the mode unchanged, so a skipped scope is not
                                 // marked Completed.
                                 continue;
@@ -634,7 +634,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
                     }
 
                     // Any scope with at least one app file becomes a file-level restore.
-                    restoreScope.RestoreMode = SmRestoreMode.FileLevelRestore;
+                    restoreScope.RestoreMode = SmRestoreMode.FLR;
                     restoreScope.DestinationSnapshotInfo = restoreScope.DestinationSnapshotInfo ?? new SmSnapshotInfo();
                     restoreScope.DestinationSnapshotInfo.AppFiles = restoreScope.DestinationSnapshotInfo.AppFiles ?? new List<SmAppFile>();
                     restoreScope.DestinationSnapshotInfo.AppFiles.Add(alternatePath);

@@ -32,11 +32,11 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
             SmPreRestoreResponse fsPreRestoreResponse = null;
             LogUtility.WriteLog("SqlRestoreStrategy:PreRestore - Enter");
             SmJobTask task = workflowContext.Get<SmJobTask>(SmJobWorkflow.Task);
-            SmUpdateJobStatusHelper.CreateSubTask(task, "Preparing Database", SmJobStatus.Running, SmTaskCode.SmRestoreFSPreScript, SmPluginCode.SQL).Post();
+            SmUpdateJobStatusHelper.CreateSubTask(task, "Preparing Database", SmJobStatus.Running, SmTaskCode.PreRestore, SmPluginCode.SMSQL).Post();
 
             // Call SQL specific preRestore
             // -----------------------------------------------
-            var preSqlRestoreResponse = preRestoreRequest.InvokeUrl<SmPreRestoreRequest, SmPreRestoreResponse>(SmPluginCode.SQL, "SqlRecoveryService", "PreRestore");
+            var preSqlRestoreResponse = preRestoreRequest.InvokeUrl<SmPreRestoreRequest, SmPreRestoreResponse>(SmPluginCode.SMSQL, "SqlRecoveryService", "PreRestore");
             // An invalid plugin response ends the phase before any file-system work starts, and is
             // returned as it is.
             if (!RestoreHelper.IsValidResponse(preSqlRestoreResponse))
@@ -83,7 +83,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
         { 
             LogUtility.WriteLog("SqlRestoreStrategy:Restore - Enter");
             SmJobTask task = workflowContext.Get<SmJobTask>(SmJobWorkflow.Task);
-            SmUpdateJobStatusHelper.CreateSubTask(task, "Restoring Database", SmJobStatus.Running, SmTaskCode.SmRestoreRestore, SmPluginCode.SQL).Post();
+            SmUpdateJobStatusHelper.CreateSubTask(task, "Restoring Database", SmJobStatus.Running, SmTaskCode.Restore, SmPluginCode.SMSQL).Post();
             var fsPreRestoreResponse = workflowContext.Get<SmPreRestoreResponse>(typeof(SmPreRestoreResponse).Name);
 
             // A null here means PreRestore did not finish, so no restore is attempted.
@@ -116,7 +116,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
             try
             {
                 SmJobTask task = workflowContext.Get<SmJobTask>(SmJobWorkflow.Task);
-                SmUpdateJobStatusHelper.CreateSubTask(task, "Finalizing Database", SmJobStatus.Running, SmTaskCode.SmRestorePostRestore, SmPluginCode.SQL).Post();
+                SmUpdateJobStatusHelper.CreateSubTask(task, "Finalizing Database", SmJobStatus.Running, SmTaskCode.PostRestore, SmPluginCode.SMSQL).Post();
                 var fsPreRestoreResponse = workflowContext.Get<SmPreRestoreResponse>(typeof(SmPreRestoreResponse).Name);
                 if (fsPreRestoreResponse == null)
                 {
@@ -136,7 +136,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
                 // outcome of the file-system phase into the request that the plugin receives.
                 RestoreHelper.UpdateFileSystemRestoreFailure(postRestoreRequest,workflowContext);
 
-                response = postRestoreRequest.InvokeUrl<SmPostRestoreRequest, SmPostRestoreResponse>(SmPluginCode.SQL, "SqlRecoveryService", "PostRestore");
+                response = postRestoreRequest.InvokeUrl<SmPostRestoreRequest, SmPostRestoreResponse>(SmPluginCode.SMSQL, "SqlRecoveryService", "PostRestore");
                 RestoreHelper.IsValidResponse(response, convertToClone_result);
             }
             finally

@@ -62,7 +62,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.ClusterManagement
                 PelnetiaLogger.LogTrace(System.Reflection.MethodInfo.GetCurrentMethod().Name + " - Begin");
 
                 strName = string.Empty;
-                state = SdClusterResourceState.InvalidState;
+                state = SdClusterResourceState.ClusterResourceStateUnknown;
                 strOwner = string.Empty;
                 strStatus = string.Empty;
                 this._props = new Dictionary<string, CIMProperty>(StringComparer.OrdinalIgnoreCase);

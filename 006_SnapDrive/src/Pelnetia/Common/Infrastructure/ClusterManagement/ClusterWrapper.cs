@@ -2045,7 +2045,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.ClusterManagement
                         // The group name is matched with case-sensitive equality against the
                         // Available Storage name, and the state must be exactly Online.
                         if(clusGrp.strName.Equals( ResourceTypes._cluster_available_storage_group)
-                            && clusGrp.state == SMCoreContracts.SdClusterResourceState.Online)
+                            && clusGrp.state == SMCoreContracts.SdClusterResourceState.ClusterResourceOnline)
                         {
                             availGroupOnline = true;
                             break;

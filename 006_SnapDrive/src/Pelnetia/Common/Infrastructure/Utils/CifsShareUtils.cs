@@ -70,12 +70,12 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.Utils
                                 throw ex;
                             }
                             
-                            cifsShare.UNCPathType = SMCoreContracts.SMBPathType.SMB_PATH_DIRECTORY;
+                            cifsShare.UNCPathType = SMCoreContracts.SMBPathType.SMBDir;
                             PelnetiaLogger.LogTrace("Restore a directory");
                         }
                         else
                         {
-                            cifsShare.UNCPathType = SMCoreContracts.SMBPathType.SMB_PATH_FILE;
+                            cifsShare.UNCPathType = SMCoreContracts.SMBPathType.SMBFile;
                             PelnetiaLogger.LogTrace("Restore a file");
                         }
                     }
@@ -245,13 +245,13 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.Utils
                     string exceptionMessage = string.Empty;
                     long result = CommonUtilityExtensions.DirectoryExists(dirPath, retryInterval, maxRetry, out exceptionMessage);
                     //Only return immdiatly when the directory is accessiable. In other general cases, just go on trying.
-                    if (result == (Int32)WinErrors.ERROR_ACCESS_DENIED)
+                    if (result == (Int32)SDAPIErrors.SDAPI_ACCESS_DENIED)
                     {
                         PelnetiaLogger.LogError(String.Format(@"Access denied on {0}. Details: {1}", dirPath, exceptionMessage));
 
                         throw new PelnetiaException(exceptionMessage, SDResources.CHECK_ACCESSIBILITY);
                     }
-                    else if (result == (Int32)WinErrors.ERROR_PATH_NOT_FOUND)
+                    else if (result == (Int32)SDAPIErrors.SDAPI_OBJECT_DOES_NOT_EXIST)
                     {
                         PelnetiaLogger.LogTrace(String.Format("{0} - {1} doesn't exist", index - 1, dirPath));
                         dirPath = Path.GetDirectoryName(dirPath);

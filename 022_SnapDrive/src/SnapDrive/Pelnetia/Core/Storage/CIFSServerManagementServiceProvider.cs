@@ -11,14 +11,11 @@ namespace SnapDrive.Pelnetia.Core.Storage
     using SMCoreContracts.Cifs;
     using DataONTAP.C.Types.Cifs;
     using DataONTAP.C.Types.File;
-    using Constants = SnapDrive.Pelnetia.Common.Constants;
-    using GenericUtility = SnapDrive.Pelnetia.Common.Utility;
     using PelnetiaLogger = SnapDrive.Pelnetia.Common.Logging.PelnetiaLogger;
     using PelnetiaObjectHandle = SnapDrive.Pelnetia.Common.Infrastructure.PelnetiaObjectHandle<StorageConnection>;
-    using MetaDataInformation = SMCoreContracts.MetaDataInformation;
     using SDResources = SnapDrive.Resources.SDResources;
 
-    public class CIFSServerManagementServiceProvider : SDCIFSServerManagement
+    public partial class CIFSServerManagementServiceProvider : SDCIFSServerManagement
     {
         #region Public Methods
         /// <summary>

@@ -12,7 +12,6 @@ using System.Web.Script.Serialization;
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SMCoreContracts;
 using DataONTAP.C.Types.Snapshot;
-using DataONTAP.C.Types.Server;
 using SnapDrive.Resources;
 namespace SnapDrive.Pelnetia.Core.Storage
 {

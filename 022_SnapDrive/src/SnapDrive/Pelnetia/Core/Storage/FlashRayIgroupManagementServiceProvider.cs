@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics.CodeAnalysis;
 using SnapDrive.Pelnetia.Common;
+using Logging = SnapDrive.Pelnetia.Common.Logging;
+using Infrastructure = SnapDrive.Pelnetia.Common.Infrastructure;
 
 namespace SnapDrive.Pelnetia.Core.Storage
 {

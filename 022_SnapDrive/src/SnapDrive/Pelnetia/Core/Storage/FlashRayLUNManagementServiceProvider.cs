@@ -1057,7 +1057,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                 // Resize accepts only success, while the other methods reject only failed and
                 // inprocess, so any other status code is also treated as a failure here.
-                if (httpResponseObj.status.statusCode != replyCode.success)
+                if (httpResponseObj.status.statusCode != replyCode.SUCCESS)
                 {
                     throw new PelnetiaException(
                         string.Format(SDResources.FAILED_TO_RESIZE_LUN_ERROR,

@@ -4,7 +4,6 @@ using System.Linq;
 using SnapDrive.Pelnetia.Common.Logging;
 using SMCoreContracts;
 using DataONTAP.C.Types.Volume;
-using DataONTAP.C.Types.Aggregate;
 using System.Collections;
 using SnapDrive.Pelnetia.Common.PowerShell;
 using System.Management.Automation.Runspaces;
@@ -232,7 +231,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                             }
                             else
                             {
-                                volume.VolumeSecurityStyle = VolumeSecurityStyle.unknown;
+                                volume.VolumeSecurityStyle = VolumeSecurityStyle.Unknown;
                             }
                             PelnetiaLogger.LogTrace(string.Format("Volume Security Style: {0}", volume.VolumeSecurityStyle));
                             /*
@@ -336,7 +335,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
         /// Returns parent volume names nearest first, or an empty list if the system id is invalid
         /// or any step throws; exceptions are logged, not rethrown.
         /// </summary>
-        public static List<string> GetCloneVolumeParentList(SDStorageVolume volume, SmRequestBase request)
+        public static List<string> GetCloneVolumeParentList(this SDStorageVolume volume, SmRequestBase request)
         {
             PelnetiaLogger.LogBeginFunction();
             try

@@ -4,7 +4,6 @@ using System.Linq;
 using SMCoreContracts;
 using SnapDrive.HostUtilities;
 using SnapDrive.Pelnetia.Common.Logging;
-using SnapDrive.Pelnetia.Common.Constants;
 using SnapDrive.Resources;
 
 namespace SnapDrive.Pelnetia.Core.Storage
@@ -32,7 +31,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
             {
                 // Validation covers every initiator type on the host named by ".", so a single
                 // unknown initiator fails the whole request.
-                bool istrValidated = GeneralUtilities.ValidateInitiatorsOnRemoteHost(request.Initiators, GeneralUtilities.InitiatorValidationType.AllType, ".");
+                bool istrValidated = GeneralUtilities.ValidateInitiatorsOnRemoteHost(request.Initiators, GeneralUtilities.InitiatorValidationType.hostvalidation, ".");
                 if (!istrValidated)
                 {
                     var e = new PelnetiaException(SDResources.INVALID_INITIATOR_IGROUP, SDResources.CIFSSERV_PLEASEVERI_232);

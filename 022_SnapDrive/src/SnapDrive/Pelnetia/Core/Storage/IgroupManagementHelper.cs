@@ -62,7 +62,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
             iGroup.Initiators = new List<string>();
             if (iGroupInfo.Initiators != null && iGroupInfo.Initiators.Count() > 0)
             {
-                foreach (InitiatorInfo iGroupInitiatorInfo in iGroupInfo.Initiators)
+                foreach (DataONTAP.C.Types.Igroup.InitiatorInfo iGroupInitiatorInfo in iGroupInfo.Initiators)
                 {
                     iGroup.Initiators.Add(iGroupInitiatorInfo.InitiatorName as string);
                 }

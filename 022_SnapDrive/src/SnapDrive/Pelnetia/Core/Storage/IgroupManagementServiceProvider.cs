@@ -896,7 +896,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
             lunmappingInfoResponse = SnapDrive.Pelnetia.Core.Storage.StorageServiceProviderFactory.GetLunManagementManager(request.StorageSystem).GetLunMappingInfo(getLunMappingRequest);
             // The method throws unless mapping data came back with an OK code. So a response that
             // it returns always has LunMappingInfo set.
-            if (lunmappingInfoResponse.LunMappingInfo == null || lunmappingInfoResponse.Result.SDError != (int)SnapDrive.Pelnetia.Common.PowerShell.SDErrors.SDFS_ERR_OK)
+            if (lunmappingInfoResponse.LunMappingInfo == null || lunmappingInfoResponse.Result.SDError != (int)SDErrors.SDFS_ERR_OK)
             {
                 SMCoreContracts.PelnetiaException ex =
                     new SMCoreContracts.PelnetiaException("Did not find Lun", SDResources.CIFSSERV_PLEASEVERI_232);

@@ -4,7 +4,6 @@ using SnapDrive.Pelnetia.Common.Infrastructure;
 using System.Management.Automation.Runspaces;
 using SnapDrive.Pelnetia.Common.Logging;
 using SMCoreContracts;
-using SMCoreContracts.Utility;
 using SnapDrive.Pelnetia.Common.Configuration;
 using SnapDrive.Resources;
 

@@ -3,14 +3,10 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using SnapDrive.Pelnetia.Common.Logging;
-using SnapDrive.Pelnetia.Core.Storage.Helpers;
 using SMCoreContracts;
 using System.Threading.Tasks;
-using SnapDrive.Pelnetia.Core.Storage.Interfaces;
-using SnapDrive.Pelnetia.Common.Infrastructure.ExceptionManagement;
 using SnapDrive.Pelnetia.Common.Configuration;
 using SnapDrive.Resources;
-using SnapDrive.Pelnetia.Common.Interfaces;
 using SMCoreContracts.Network;
 
 namespace SnapDrive.Pelnetia.Core.Storage
@@ -38,7 +34,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                     mountResult.SDError = 0;
                     // Only STORAGE-type resources can be cloned here. Any other type, or a missing
                     // resource, is rejected with code 110.
-                    if (cloneResource.Resource == null || cloneResource.Resource.ResourceType != ResourceType.STORAGE)
+                    if (cloneResource.Resource == null || cloneResource.Resource.ResourceType != ResourceType.SDStorageVolume)
                     {
                         mountResult.SDError = 110;
                         mountResult.Message = SDResources.SNAPCONNECT_INVALID_INPUT;
@@ -246,7 +242,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 								PelnetiaLogger.LogTrace(string.Format("Get network NFS lif for owning VServer {0}",volOwnerVServerName));
                                 nlif = getInterfacesResponse.GetNetworkInterfacesResults
                                                      .Where(NLIT => NLIT.Interface.Vserver == volOwnerVServerName &&
-																	NLIT.Interface.Protocols.Contains(SDNetworkInterfaceProtocol.NFS))
+																	NLIT.Interface.Protocols.Contains(SDNetworkInterfaceProtocol.Nfs))
                                                      .FirstOrDefault();
                             }
                             // If the owning vserver has no NFS interface, or its name is empty,
@@ -256,7 +252,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 PelnetiaLogger.LogTrace(string.Format("Owning VServer {0} does not have NFS lif.",volOwnerVServerName));
                                 //owning vserver does not have NFS lif find any NFS lif and use it.
                                 nlif = getInterfacesResponse.GetNetworkInterfacesResults
-                                                             .Where(NLIT => NLIT.Interface.Protocols.Contains(SDNetworkInterfaceProtocol.NFS))
+                                                             .Where(NLIT => NLIT.Interface.Protocols.Contains(SDNetworkInterfaceProtocol.Nfs))
                                                              .FirstOrDefault();
                             }
 							else if (nlif.Interface.Address != null) {

@@ -105,14 +105,14 @@ namespace SnapDrive.Pelnetia.Core.Storage
                             // dropped.
                             foreach (string protocol in protocols)
                             {
-                                if (string.Compare(protocol, SDNetworkInterfaceProtocol.nfs.ToString(), true) == 0)
+                                if (string.Compare(protocol, SDNetworkInterfaceProtocol.Nfs.ToString(), true) == 0)
                                 {
-                                    networkInterface.Protocols.Add(SDNetworkInterfaceProtocol.nfs);
+                                    networkInterface.Protocols.Add(SDNetworkInterfaceProtocol.Nfs);
                                 }
 
-                                else if (string.Compare(protocol, SDNetworkInterfaceProtocol.cifs.ToString(), true) == 0)
+                                else if (string.Compare(protocol, SDNetworkInterfaceProtocol.Cifs.ToString(), true) == 0)
                                 {
-                                    networkInterface.Protocols.Add(SDNetworkInterfaceProtocol.cifs);
+                                    networkInterface.Protocols.Add(SDNetworkInterfaceProtocol.Cifs);
                                 }
 
                                 else if (string.Compare(protocol, SDNetworkInterfaceProtocol.fcp.ToString(), true) == 0)

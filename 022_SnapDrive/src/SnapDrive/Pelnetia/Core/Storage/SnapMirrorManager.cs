@@ -23,7 +23,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
         /// <param name="request">Request instance</param>
         /// <returns>Response instance</returns>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        public override GetSnapMirrorInfoResponse GetSnapMirrorInfo(GetSnapMirrorInfoRequest request)
+        public GetSnapMirrorInfoResponse GetSnapMirrorInfo(GetSnapMirrorInfoRequest request)
         {
             // Success is set first, so every early return that does not touch Result reports
             // success.
@@ -138,7 +138,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
         /// <param name="request">Request instance</param>
         /// <returns>Response instance</returns>
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        public override UpdateSnapMirrorResponse UpdateSnapMirror(UpdateSnapMirrorRequest request)
+        public UpdateSnapMirrorResponse UpdateSnapMirror(UpdateSnapMirrorRequest request)
         {
             UpdateSnapMirrorResponse response = new UpdateSnapMirrorResponse();
             response.Result.SDError = (int)SDFault.FaultCode.Success;
@@ -299,7 +299,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
         /// <param name="request">Request instance</param>
         /// <returns>Response instance</returns>
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        public override VolumeSnapmirrorStatusResponse GetVolumeSnapmirrorStatus(VolumeSnapmirrorStatusRequest request)
+        public VolumeSnapmirrorStatusResponse GetVolumeSnapmirrorStatus(VolumeSnapmirrorStatusRequest request)
         {
             VolumeSnapmirrorStatusResponse response = new VolumeSnapmirrorStatusResponse();
             response.Result.SDError = (int)SDFault.FaultCode.Success;
@@ -370,7 +370,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
         /// <param name="request">Request instance</param>
         /// <returns>Response instance</returns>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        public override GetRetentionPolicyResponse GetSnapMirrorPolicy(GetRetentionPolicyRequest request)
+        public GetRetentionPolicyResponse GetSnapMirrorPolicy(GetRetentionPolicyRequest request)
         {
             GetRetentionPolicyResponse response = new GetRetentionPolicyResponse();
             response.Result.SDError = (int)SDFault.FaultCode.Success;
@@ -472,7 +472,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
         /// <param name="request">Request instance</param>
         /// <returns>Response instance</returns>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        public override SetRetentionPolicyRuleResponse SetSnapMirrorPolicyRule(SetRetentionPolicyRuleRequest request)
+        public SetRetentionPolicyRuleResponse SetSnapMirrorPolicyRule(SetRetentionPolicyRuleRequest request)
         {
             SetRetentionPolicyRuleResponse response = new SetRetentionPolicyRuleResponse();
             response.Result.SDError = (int)SDFault.FaultCode.Success;
@@ -624,7 +624,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
         /// <param name="request">Request instance</param>
         /// <returns>Response instance</returns>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        public override RemoveRetentionPolicyRuleResponse RemoveSnapMirrorPolicyRule(RemoveRetentionPolicyRuleRequest request)
+        public RemoveRetentionPolicyRuleResponse RemoveSnapMirrorPolicyRule(RemoveRetentionPolicyRuleRequest request)
         {
             RemoveRetentionPolicyRuleResponse response = new RemoveRetentionPolicyRuleResponse();
             response.Result.SDError = (int)SDFault.FaultCode.Success;
@@ -735,7 +735,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
         /// <param name="request">Request instance</param>
         /// <returns>Response instance</returns>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        public override SnapMirrorRestoreResponse SnapMirrorRestore(SnapMirrorRestoreRequest request)
+        public SnapMirrorRestoreResponse SnapMirrorRestore(SnapMirrorRestoreRequest request)
         {
             SnapMirrorRestoreResponse response = new SnapMirrorRestoreResponse();
             response.Result.SDError = (int)SDFault.FaultCode.Success;
@@ -957,7 +957,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
         /// <param name="request">History retrieval request.</param>
         /// <returns>Response with snapmirror history.</returns>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        public override SnapMirrorHistoryResponse SnapMirrorHistory(SnapMirrorHistoryRequest request)
+        public SnapMirrorHistoryResponse SnapMirrorHistory(SnapMirrorHistoryRequest request)
         {
             SnapMirrorHistoryResponse response = new SnapMirrorHistoryResponse();
             response.Result.SDError = (int)SDFault.FaultCode.Success;

@@ -41,14 +41,14 @@ namespace SnapDrive.Pelnetia.Core.Storage
         {
             PelnetiaLogger.LogBeginFunction();
             var response = new CreateSnapshotResponse();
-            response.Result.SDError = (int)SDAPIErrors.Success;
+            response.Result.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
             try
             {
                 #region Validate request and generate default snapshot name if not provided
 
                 if (request == null || !request.IsValid())
                 {
-                    response.Result.SDError = (int)SDAPIErrors.BadInput;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                     response.Result.Message = SDResources.SNAPSHOT_ERRORTHECR_259;
                     PelnetiaLogger.LogCriticalError(response.Result.Message);
                     return response;
@@ -85,7 +85,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 var storageSystemId = StorageSystemManager.GetStorageSystemId(request.StorageSystemId);
                 if (null == storageSystemId || !storageSystemId.IsValid)
                 {
-                    response.Result.SDError = (int)SDAPIErrors.BadInput;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                     response.Result.Message = String.Format(SDResources.CIFSSERV_ERRORTHECR_227, request.StorageSystemId);
                     PelnetiaLogger.LogCriticalError(response.Result.Message);
                     return response;
@@ -126,7 +126,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
             }
             catch (Exception ex)
             {
-                response.Result.SDError = (int)SDAPIErrors.SnapshotCreateFailed;
+                response.Result.SDError = (int)SDAPIErrors.SDAPI_SNAP_CREATE_FAILED;
                 // Log Exception.
                 PelnetiaLogger.LogError("Error: Snapshot operation failed", ex);
                 var pelnetiaFault = new PelnetiaException(SDResources.SNAPSHOT_ERRORSNAPS_260, ex);
@@ -160,7 +160,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
             PelnetiaLogger.LogBeginFunction();
             var response = new RemoveSnapshotResponse();
 
-            response.Result.SDError = (int)SMCoreContracts.SDAPIErrors.Success;
+            response.Result.SDError = (int)SMCoreContracts.SDAPIErrors.SDAPI_SUCCESS;
             response.Result.Message = string.Empty;
 
             try
@@ -168,7 +168,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 #region Checking Input Parameters
                 if (request == null || !request.IsValid())
                 {
-                    response.Result.SDError = (int)SDAPIErrors.BadInput;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                     response.Result.Message = SDResources.SNAPSHOT_INPUTERROR_261;
                     response.SnapshotResults = null;
                     PelnetiaLogger.LogCriticalError(response.Result.Message);
@@ -182,7 +182,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 var storageSystemId = StorageSystemManager.GetStorageSystemId(request.StorageSystem);
                 if (null == storageSystemId || !storageSystemId.IsValid)
                 {
-                    response.Result.SDError = (int)SDAPIErrors.BadInput;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                     response.Result.Message = String.Format(SDResources.CIFSSERV_ERRORTHECR_227, request.StorageSystem);
                     response.SnapshotResults = null;
                     PelnetiaLogger.LogCriticalError(response.Result.Message);
@@ -293,7 +293,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
         public RenameSnapshotResponse RenameSnapshot(RenameSnapshotRequest request)
         {
             PelnetiaLogger.LogBeginFunction();
-            var response = new RenameSnapshotResponse((SDAPIErrors.Success), string.Empty);
+            var response = new RenameSnapshotResponse((SDAPIErrors.SDAPI_SUCCESS), string.Empty);
 
             try
             {
@@ -301,7 +301,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                 if (request == null || !request.IsValid())
                 {
-                    response.Result.SDError = (int)SDAPIErrors.BadInput;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                     response.Result.Message = SDResources.SNAPSHOT_RENAMESNAP_264;
                     response.SnapshotResults = null;
                     PelnetiaLogger.LogCriticalError(response.Result.Message);
@@ -318,7 +318,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 var storageSystemId = StorageSystemManager.GetStorageSystemId(request.StorageSystem);
                 if (null == storageSystemId || !storageSystemId.IsValid)
                 {
-                    response.Result.SDError = (int)SDAPIErrors.BadInput;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                     response.Result.Message = string.Format(SDResources.SNAPSHOT_RENAMESNAP_265, request.StorageSystem);
                     response.SnapshotResults = null;
                     PelnetiaLogger.LogCriticalError(response.Result.Message);
@@ -467,7 +467,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
         {
             PelnetiaLogger.LogBeginFunction();           
             var response = new RestoreSnapshotResponse();
-            response.Result.SDError = (int)SDAPIErrors.Success;
+            response.Result.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
             response.Result.Message = string.Empty;
             try
             {
@@ -475,7 +475,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                 if (request == null || !request.IsValid())
                 {
-                    response.Result.SDError = (int)SDAPIErrors.DoConnectFailsisBadInput;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                     response.Result.Message = SDResources.SNAPSHOT_INPUTERROR_261;
                     response.SnapshotResults = null;
                     PelnetiaLogger.LogCriticalError(response.Result.Message);
@@ -489,7 +489,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 var storageSystemId = StorageSystemManager.GetStorageSystemId(request.StorageSystem);
                 if (null == storageSystemId || !storageSystemId.IsValid)
                 {
-                    response.Result.SDError = (int)SDAPIErrors.DoConnectFailsisBadInput;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                     response.Result.Message = String.Format(SDResources.CIFSSERV_ERRORTHECR_227, request.StorageSystem);
                     response.SnapshotResults = null;
                     PelnetiaLogger.LogCriticalError(response.Result.Message);
@@ -596,7 +596,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
             PelnetiaLogger.LogBeginFunction();
             
             var response = new CreateCloneResponse();
-            response.Result.SDError = (int)SDAPIErrors.Success;
+            response.Result.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
             response.Result.Message = string.Empty;
 
             try
@@ -605,7 +605,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                 if (request == null || !request.IsValid())
                 {
-                    response.Result.SDError = (int)SDAPIErrors.DoConnectFailsisBadInput;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                     response.Result.Message = SDResources.SNAPSHOT_INPUTERROR_261;
                     response.CloneResult = null;
                     PelnetiaLogger.LogCriticalError(string.Format("Clone File {0}", response.Result.Message));
@@ -617,7 +617,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 var storageSystemId = StorageSystemManager.GetStorageSystemId(request.StorageSystem);
                 if (null == storageSystemId || !storageSystemId.IsValid)
                 {
-                    response.Result.SDError = (int)SDAPIErrors.DoConnectFailsisBadInput;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                     response.Result.Message = string.Format(SDResources.CIFSSERV_ERRORTHECR_227, request.StorageSystem);
                     response.CloneResult = null;
                     PelnetiaLogger.LogCriticalError(response.Result.Message);
@@ -756,7 +756,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 			PelnetiaLogger.LogBeginFunction();
 
             var response = new CreateCloneDirectoryResponse();
-            response.Result.SDError = (int)SDAPIErrors.Success;
+            response.Result.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
             response.Result.Message = string.Empty;
 			
             try
@@ -765,7 +765,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                 if (request == null || !request.IsValid())
                 {
-                    response.Result.SDError = (int)SDAPIErrors.DoConnectFailsisBadInput;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                     response.Result.Message = SDResources.SNAPSHOT_INPUTERROR_261;
                     response.CloneResult = null;
                     PelnetiaLogger.LogCriticalError(string.Format("Clone Directory {0}", response.Result.Message));
@@ -779,7 +779,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 var storageSystemId = StorageSystemManager.GetStorageSystemId(request.StorageSystem);
                 if (null == storageSystemId || !storageSystemId.IsValid)
                 {
-                    response.Result.SDError = (int)SDAPIErrors.DoConnectFailsisBadInput;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                     response.Result.Message = string.Format(SDResources.CIFSSERV_ERRORTHECR_227, request.StorageSystem);
                     response.CloneResult = null;
                     PelnetiaLogger.LogCriticalError(response.Result.Message);
@@ -878,7 +878,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
             {
                 PelnetiaLogger.LogBeginFunction();
                 var response = new GetSnapshotResponse();
-                response.Result.SDError = (int)SDAPIErrors.Success;
+                response.Result.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
 
                 try
                 {
@@ -886,7 +886,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                     if (request == null || !request.IsValid())
                     {
-                        response.Result.SDError = (int) SDAPIErrors.BadInput;
+                        response.Result.SDError = (int) SDAPIErrors.SDAPI_INVALID_INPUT;
                         response.Result.Message = SDResources.SNAPSHOT_ERRORTHESN_272;
                         PelnetiaLogger.LogCriticalError(response.Result.Message);
                         return response;
@@ -900,7 +900,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                     var storageSystemId = StorageSystemManager.GetStorageSystemId(request.StorageSystemId);
                     if (null == storageSystemId || !storageSystemId.IsValid)
                     {
-                        response.Result.SDError = (int)SDAPIErrors.BadInput;
+                        response.Result.SDError = (int)SDAPIErrors.SDAPI_INVALID_INPUT;
                         response.Result.Message = String.Format(SDResources.CIFSSERV_ERRORTHECR_227, request.StorageSystemId);
                         PelnetiaLogger.LogCriticalError(response.Result.Message);
                         return response;
@@ -1020,7 +1020,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 			var response = new SingleFileSnapshotRestoreResponse();
 			try
 			{
-				response.Result.SDError = (int)SDAPIErrors.Success;
+				response.Result.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
 
                 // The "/vol/" prefix is required because RestoreMissingDirectory parses the path
                 // by offsets from that prefix.
@@ -1236,7 +1236,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                     }
 
                     PelnetiaLogger.LogTrace("Get-NcFile is successful");
-                    response.Result.SDError = (int)SDAPIErrors.Success;
+                    response.Result.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
 
                     // An empty output leaves FileInfo null with Success. Callers read that as "no
                     // file information".
@@ -1283,7 +1283,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                 response = new SetSnapshotLabelResponse();
                 response.SnapshotSetAttributesResult.Message = new SDMessage();
-                response.SnapshotSetAttributesResult.Message.SDError = (int)SDAPIErrors.Success;
+                response.SnapshotSetAttributesResult.Message.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
                 response.SnapshotSetAttributesResult.Message.Message = string.Empty;
 
                 #region Validate Inputs
@@ -1317,7 +1317,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 var storageSystemId = StorageSystemManager.GetStorageSystemId(request.SnapLocator.StorageSystemName);
                 if (null == storageSystemId || !storageSystemId.IsValid)
                 {
-                    response.SnapshotSetAttributesResult.Message.SDError = (int)SDAPIErrors.CreateSnapshotFailed;
+                    response.SnapshotSetAttributesResult.Message.SDError = (int)SDAPIErrors.SDAPI_SNAP_CREATE_FAILED;
                     response.SnapshotSetAttributesResult.Message.Message = String.Format(SDResources.CIFSSERV_ERRORTHECR_227, request.SnapLocator.StorageSystemName);
                     PelnetiaLogger.LogCriticalError(string.Format("Error: The credentials for Storagesystem {0} is not configured", request.SnapLocator.StorageSystemName));
                     return response;
@@ -1389,7 +1389,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 // An PelnetiaException replaces the whole message object, then the code is forced to
                 // CreateSnapshotFailed.
                 response.SnapshotSetAttributesResult.Message = ex;
-                response.SnapshotSetAttributesResult.Message.SDError = (int)SDAPIErrors.CreateSnapshotFailed;
+                response.SnapshotSetAttributesResult.Message.SDError = (int)SDAPIErrors.SDAPI_SNAP_CREATE_FAILED;
             }
             catch (Exception ex)
             {
@@ -1401,7 +1401,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 var pelnetiaFault = new PelnetiaException(errorString, ex);
 
                 response.SnapshotSetAttributesResult.Message = pelnetiaFault;
-                response.SnapshotSetAttributesResult.Message.SDError = (int)SDAPIErrors.CreateSnapshotFailed;
+                response.SnapshotSetAttributesResult.Message.SDError = (int)SDAPIErrors.SDAPI_SNAP_CREATE_FAILED;
             }
             finally
             {
@@ -1525,7 +1525,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         var volumeToResourceInfoMapResponse = StorageServiceProviderFactory.VolumeManagementServiceProvider.GetVolumes(getVolumesByStorageSystemIdRequest);
 
                         if (volumeToResourceInfoMapResponse == null
-                            || volumeToResourceInfoMapResponse.Result.SDError != (int)SDAPIErrors.Success)
+                            || volumeToResourceInfoMapResponse.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                         {
                             var tmpResponseError = string.Format("An error occured while enumerating storage system volume information {0}",
                                 volumeToResourceInfoMapResponse != null && volumeToResourceInfoMapResponse.Result != null &&
@@ -1564,7 +1564,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 PelnetiaLogger.LogTrace(string.Format("volume: {0}", volume));
 
                                 var tmpResult = new SDMessage();
-                                tmpResult.SDError = (int)SDAPIErrors.Success;
+                                tmpResult.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
                                 // The result is added to the bag before any check, so each volume
                                 // has an entry and later failures are reported by editing
                                 // tmpResult in place.
@@ -1576,7 +1576,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                                 if (!isVolAvailable || mappedResources == null)
                                 {
-                                    tmpResult.SDError = (int)SDAPIErrors.InternalError;
+                                    tmpResult.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
                                     tmpResult.Message = string.Format(SDResources.INVALID_CLONE_INFO, volume);
                                     PelnetiaLogger.LogError(tmpResult.Message);
                                     return;
@@ -1586,7 +1586,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                                 if (matchingParentVolume == null)
                                 {
-                                    tmpResult.SDError = (int)SDAPIErrors.InternalError;
+                                    tmpResult.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
                                     tmpResult.Message = string.Format(SDResources.FAILED_GET_VOL_INFO, volume);
                                     PelnetiaLogger.LogError(tmpResult.Message);
                                     return;
@@ -1604,7 +1604,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 var createCloneResourcesResult = mountStrategy.CloneResources(cloneResourcesRequest);
 
                                 if (createCloneResourcesResult == null || createCloneResourcesResult.Result == null ||
-                                    createCloneResourcesResult.Result.SDError != (int)SDAPIErrors.Success)
+                                    createCloneResourcesResult.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                                 {
                                     tmpResult.SDError = (int)SDAPIErrors.CloneFailed;
 
@@ -1644,7 +1644,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         {
                             foreach (var flexVolResult in FlexVolResults)
                             {
-                                if (flexVolResult.SDError != (int)SDAPIErrors.Success)
+                                if (flexVolResult.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                                 {
                                     response.Result.Message += flexVolResult.Message + ", ";
                                     response.Result.SDError = flexVolResult.SDError;
@@ -1658,7 +1658,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                             // earlier are appended to the message again.
                             foreach (var mountResult in response.MountResults)
                             {
-                                if (mountResult.SDError != (int)SDAPIErrors.Success)
+                                if (mountResult.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                                 {
                                     response.Result.Message += mountResult.Message + ", ";
                                     response.Result.SDError = mountResult.SDError;
@@ -1812,7 +1812,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         // then used without a guard below.
                         if (volumeToResourceInfoMapResponse.Result != null)
                         {
-                            if (volumeToResourceInfoMapResponse.Result.SDError != (int)SDAPIErrors.Success ||
+                            if (volumeToResourceInfoMapResponse.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS ||
                                 volumeToResourceInfoMapResponse.GetVolumesResult == null ||
                                 volumeToResourceInfoMapResponse.GetVolumesResult.Count <= 0)
                             {
@@ -1823,7 +1823,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                                 lock (lockResponse)
                                 {
-                                    response.Result.SDError = (int)SDAPIErrors.InternalError;
+                                    response.Result.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
                                     response.Result.Message += tmpResponseError;
                                 }
 
@@ -1849,7 +1849,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 PelnetiaLogger.LogTrace(string.Format("volume: {0}", volume));
 
                                 var tmpResult = new SDMessage();
-                                tmpResult.SDError = (int)SDAPIErrors.Success;
+                                tmpResult.SDError = (int)SDAPIErrors.SDAPI_SUCCESS;
                                 FlexVolResults.Add(tmpResult);
 
                                 //for each volume dismount and then delete the clone
@@ -1858,7 +1858,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                                 if (!isVolAvailable || mappedResources == null)
                                 {
-                                    tmpResult.SDError = (int)SDAPIErrors.InternalError;
+                                    tmpResult.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
                                     tmpResult.Message = SDResources.INVALID_CLONE_INFO;
                                     PelnetiaLogger.LogError(SDResources.INVALID_CLONE_INFO);
                                     return;
@@ -1869,7 +1869,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                                 if (matchingParentVolumeResult == null)
                                 {
-                                    tmpResult.SDError = (int)SDAPIErrors.InternalError;
+                                    tmpResult.SDError = (int)SDAPIErrors.SDAPI_INTERNAL_ERROR;
                                     tmpResult.Message = string.Format("Cannot get storage volume information for volume name {0}", volume);
                                     PelnetiaLogger.LogError(tmpResult.Message);
                                     return;
@@ -1887,7 +1887,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 var dismountResourceResult = mountStrategy.DismountResource(dismountResourceRequest);
 
                                 if (dismountResourceResult == null ||
-                                    dismountResourceResult.SDError != (int)SDAPIErrors.Success)
+                                    dismountResourceResult.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                                 {
                                     // Dismount must succeed before the clone is deleted. A
                                     // dismounted-but-undeleted state is possible only when the
@@ -1909,7 +1909,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                                 if (deleteResourcesResult == null ||
                                     deleteResourcesResult.Result == null ||
-                                    deleteResourcesResult.Result.SDError != (int)SDAPIErrors.Success)
+                                    deleteResourcesResult.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                                 {
                                     var deleteResult = deleteResourcesResult.Result;
                                     tmpResult.SDError = deleteResult.SDError;
@@ -1934,7 +1934,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                             foreach (var flexVolResult in FlexVolResults)
                             {
-                                if (flexVolResult.SDError != (int)SDAPIErrors.Success)
+                                if (flexVolResult.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                                 {
                                     // Messages are concatenated without a separator, unlike the
                                     // mount path.
@@ -2147,7 +2147,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         request2.WithContent = false;
                         var response = CreateCloneDirectory(request2);
 
-                        if (response == null || response.Result.SDError != (int)SDAPIErrors.Success)
+                        if (response == null || response.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                         {
                             PelnetiaLogger.LogError(string.Format("Failed to restore directory: {0}", dir));
 

@@ -72,7 +72,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 }
 
                 if (!storageSystemId.StorageSystemOSType.HasValue
-                            || storageSystemId.StorageSystemOSType.Value == StorageSystemOSType.ONTAP)
+                            || storageSystemId.StorageSystemOSType.Value == StorageSystemOSType.DataOntap)
                 {
                     try
                     {
@@ -106,7 +106,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 // This runs for FlashRay ids, and for ids with no OS type once the ONTAP attempt
                 // failed with an error other than bad credentials.
                 if (!storageSystemId.StorageSystemOSType.HasValue
-                            || storageSystemId.StorageSystemOSType.Value == StorageSystemOSType.FlashRay)
+                            || storageSystemId.StorageSystemOSType.Value == StorageSystemOSType.Flashray)
                 {
                     InitializeFlashray(storageSystemId);
                 }
@@ -201,7 +201,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                             // null, no mode from an earlier connection is left behind; the OS type
                             // is then pinned to ONTAP for later calls.
                             StorageSystemId.Mode = string.Empty;
-                            StorageSystemId.StorageSystemOSType = StorageSystemOSType.ONTAP;
+                            StorageSystemId.StorageSystemOSType = StorageSystemOSType.DataOntap;
                             if (StorageSystem != null)
                             {
                                 PelnetiaLogger.LogTrace(string.Format("storage system = {0}, OntapiMajorVersion = {1}, OntapiMinorVersion = {2}, Version = {3}", 
@@ -265,7 +265,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 string sessionToken;
                 FlashRayHelper.GetSessionToken(url, storageSystemId, out sessionToken);
                 PelnetiaLogger.LogTrace("Get session token-successful");
-                StorageSystemId.StorageSystemOSType = StorageSystemOSType.FlashRay;
+                StorageSystemId.StorageSystemOSType = StorageSystemOSType.Flashray;
                 StorageSystemId.Mode = string.Empty;
                 // Even on FlashRay an NcController is built from the identity, so callers can
                 // always read StorageSystem through the same type.

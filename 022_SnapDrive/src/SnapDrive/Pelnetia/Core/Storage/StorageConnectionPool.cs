@@ -240,7 +240,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                     // Only a known OS type other than DATAONTAP skips the reconnect; an unset type
                     // is treated as DATAONTAP and written back to the shared id.
                     if (storageSystemId.StorageSystemOSType.HasValue &&
-                        storageSystemId.StorageSystemOSType.Value != StorageSystemOSType.DATAONTAP)
+                        storageSystemId.StorageSystemOSType.Value != StorageSystemOSType.DataOntap)
                     {
                         PelnetiaLogger.LogTrace("Storage system is not DataONTAP. No need to reconnect.");
                         return retPsObjects;
@@ -250,7 +250,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         //When the OSType has not been gotten. it will follow old logic
                         //At the same time it will set the default value to DataONTAP
                         storageSystemId.StorageSystemOSType =
-                            StorageSystemOSType.DATAONTAP; 
+                            StorageSystemOSType.DataOntap; 
                     }
 
                     PelnetiaLogger.LogTrace(String.Format("{0} is being removed from StorageConnnection Pool", storageSystemName));

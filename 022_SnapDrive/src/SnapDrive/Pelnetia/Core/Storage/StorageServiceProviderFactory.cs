@@ -119,13 +119,13 @@ namespace SnapDrive.Pelnetia.Core.Storage
             }
             
             if (storageSystemId.StorageSystemOSType.HasValue &&
-                storageSystemId.StorageSystemOSType == StorageSystemOSType.DATAONTAP)
+                storageSystemId.StorageSystemOSType == StorageSystemOSType.DataOntap)
             {
                 return igroupManagement;
             }
             
             if (storageSystemId.StorageSystemOSType.HasValue &&
-                storageSystemId.StorageSystemOSType == StorageSystemOSType.FLASHRAY)
+                storageSystemId.StorageSystemOSType == StorageSystemOSType.Flashray)
             {
                 return flashrayIgroupManagement;
             }
@@ -147,13 +147,13 @@ namespace SnapDrive.Pelnetia.Core.Storage
             }
 
             if (storageSystemId.StorageSystemOSType.HasValue &&
-                storageSystemId.StorageSystemOSType == StorageSystemOSType.DATAONTAP)
+                storageSystemId.StorageSystemOSType == StorageSystemOSType.DataOntap)
             {
                 return lunManager;      
             }
             
             if (storageSystemId.StorageSystemOSType.HasValue &&
-                storageSystemId.StorageSystemOSType == StorageSystemOSType.FLASHRAY)
+                storageSystemId.StorageSystemOSType == StorageSystemOSType.Flashray)
             {
                 return flashrayLunManager;
             }

@@ -11,7 +11,6 @@ using SnapDrive.Resources;
 
 namespace SnapDrive.Pelnetia.Core.Storage
 {
-    public delegate bool StorageSystemManagerChangeEvent(SDStorageSystemId storageSystem, SettingStorageConnection change, ConfigSettingChange settingChange);
 
     public static class StorageSystemManager
     {
@@ -108,17 +107,17 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
         public static IEnumerable<SDStorageSystemId> FlashrayStorageSystems
         {
-            get { return GetStorageSystemByType(StorageSystemOSType.FlashRay); }
+            get { return GetStorageSystemByType(StorageSystemOSType.Flashray); }
         }
 
         public static IEnumerable<SDStorageSystemId> ONTAPStorageSystems
         {
-            get { return GetStorageSystemByType(StorageSystemOSType.ONTAP); }
+            get { return GetStorageSystemByType(StorageSystemOSType.DataOntap); }
         }
 
         public static IEnumerable<SDStorageSystemId> ESeriesStorageSystems
         {
-            get { return GetStorageSystemByType(StorageSystemOSType.ESeries); }
+            get { return GetStorageSystemByType(StorageSystemOSType.Eseries); }
         }
 
         private static IEnumerable<SDStorageSystemId> storageSystemByProtocol(ConnectProtocol connectProtocol)
@@ -130,13 +129,13 @@ namespace SnapDrive.Pelnetia.Core.Storage
         }
         public static bool HasHttpS()
         {
-            var httpsStorageSystems = storageSystemByProtocol(ConnectProtocol.HTTPS);
+            var httpsStorageSystems = storageSystemByProtocol(ConnectProtocol.Https);
             // Count enumerates the whole filtered set. Any non-empty result gives true.
             return (httpsStorageSystems != null && httpsStorageSystems.Count() > 0);
         }
         public static bool HasHttp()
         {
-            var httpStorageSystems = storageSystemByProtocol(ConnectProtocol.HTTP);
+            var httpStorageSystems = storageSystemByProtocol(ConnectProtocol.Http);
             return (httpStorageSystems != null && httpStorageSystems.Count() > 0);
         }
         /// <summary>
@@ -157,7 +156,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                               || (storageSystemId.OntapiMajorVersion == SiConfigSettings.OntapMajorVersion
                                   && storageSystemId.OntapiMinorVersion >= SiConfigSettings.OntapMinorVersion)))
                         || 
-                        (null != storageSystemId.StorageSystemOSType && storageSystemId.StorageSystemOSType.Value == StorageSystemOSType.FlashRay)));
+                        (null != storageSystemId.StorageSystemOSType && storageSystemId.StorageSystemOSType.Value == StorageSystemOSType.Flashray)));
             }
         }
         #endregion
@@ -435,9 +434,9 @@ namespace SnapDrive.Pelnetia.Core.Storage
                     string storageSystemName = storageConnection.Name;
                     string userName = storageConnection.UserName;
                     System.Security.SecureString password = storageConnection.Password;
-                    ConnectProtocol connectProtocol = storageConnection.TransportType ?? ConnectProtocol.HTTPS;
+                    ConnectProtocol connectProtocol = storageConnection.TransportType ?? ConnectProtocol.Https;
                     int port = storageConnection.Port ?? 443;
-                    StorageSystemOSType storageSystemOSType = storageConnection.StorageSystemOSType ?? StorageSystemOSType.ONTAP;
+                    StorageSystemOSType storageSystemOSType = storageConnection.StorageSystemOSType ?? StorageSystemOSType.DataOntap;
                     int timeout = storageConnection.Timeout ?? 60000;
                     string preferredIpAddress = storageConnection.PreferredIpAddress;
                     string uuid = storageConnection.Uuid;
@@ -543,7 +542,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         sDStorageSystemId.Port = ((int)storageConnectionSetting.Port);
                         sDStorageSystemId.Timeout = ((int)storageConnectionSetting.Timeout);
                         // Any protocol other than HTTP is stored as HTTPS.
-                        sDStorageSystemId.TransportType = (storageConnectionSetting.Protocol == ConnectProtocol.HTTP) ? ConnectProtocol.HTTP : ConnectProtocol.HTTPS;
+                        sDStorageSystemId.TransportType = (storageConnectionSetting.Protocol == ConnectProtocol.Http) ? ConnectProtocol.Http : ConnectProtocol.Https;
                         sDStorageSystemId.ModifyTime = System.DateTime.Now;
                     }
                 }
@@ -576,9 +575,9 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 var userOperationContext = ThreadLocalStorage.UserName;
                 if ((storageConnectionSetting.RequestBase != null) &&
                     (storageConnectionSetting.RequestBase.UserOperationContext != null) &&
-                    (!String.IsNullOrEmpty(storageConnectionSetting.RequestBase.UserOperationContext.UserName)))
+                    (!String.IsNullOrEmpty(storageConnectionSetting.RequestBase.UserOperationContext.User.Name)))
                 {
-                    userOperationContext = storageConnectionSetting.RequestBase.UserOperationContext.UserName;
+                    userOperationContext = storageConnectionSetting.RequestBase.UserOperationContext.User.Name;
                     PelnetiaLogger.LogTrace(string.Format("The UserOperationContext from request is used - {0}.", userOperationContext));
                 }
 
@@ -607,7 +606,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 }
                 PelnetiaLogger.LogTrace("Creating SDStorageSystemId");
                 //  Generate storage system id from conneciton setting.
-                storageSystemId = new SDStorageSystemId(storageConnectionSetting.NetworkResourceId, storageConnectionSetting.UserName, storageConnectionSetting.Password, (storageConnectionSetting.Protocol == ConnectProtocol.HTTP) ? ConnectProtocol.HTTP : ConnectProtocol.HTTPS, (int)storageConnectionSetting.Port, storageSystemOSType, preferredIpAddress, (int)storageConnectionSetting.Timeout, null, userOperationContext);
+                storageSystemId = new SDStorageSystemId(storageConnectionSetting.NetworkResourceId, storageConnectionSetting.UserName, storageConnectionSetting.Password, (storageConnectionSetting.Protocol == ConnectProtocol.Http) ? ConnectProtocol.Http : ConnectProtocol.Https, (int)storageConnectionSetting.Port, storageSystemOSType, preferredIpAddress, (int)storageConnectionSetting.Timeout, null, userOperationContext);
                 PelnetiaLogger.LogTrace(string.Format("PreferredIP: <{0}>, StorageSystemOSType: <{1}>",
                     string.IsNullOrEmpty(preferredIpAddress) ? "empty" : preferredIpAddress,
                     (!storageSystemOSType.HasValue || storageSystemOSType == null) ? "empty" : storageSystemOSType.Value.ToString()
@@ -807,7 +806,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                 if (storageSystemId.StorageSystemOSType != null)
                 {
-                    if (storageSystemId.StorageSystemOSType.Value == StorageSystemOSType.FlashRay)
+                    if (storageSystemId.StorageSystemOSType.Value == StorageSystemOSType.Flashray)
                     {
                         return true;
                     }
@@ -854,7 +853,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 {
                     // Handlers are notified before the entry is removed, so they still receive the
                     // cached id. The CIFS handler is only called for ONTAP systems.
-                    case ConfigSettingChange.RemoveChange:
+                    case ConfigSettingChange.Remove:
                         {
                             // remove entry in storageSystemIdCache - it is not an error condition if it wasnt found there
                             newStorageSystemId = GetStorageSystemId(setting.StorageSystemName);
@@ -874,7 +873,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                             }
                             if (notifyCifsCacheOfSettingChange != null)
                             {
-                                if (null != newStorageSystemId && newStorageSystemId.StorageSystemOSType == StorageSystemOSType.ONTAP)
+                                if (null != newStorageSystemId && newStorageSystemId.StorageSystemOSType == StorageSystemOSType.DataOntap)
                                 {
                                     notifyCifsCacheOfSettingChange(newStorageSystemId, setting, change);
                                 }
@@ -886,7 +885,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         }
                         break;
 
-                    case ConfigSettingChange.AddChange:
+                    case ConfigSettingChange.Add:
                         {
                             // remove entry in storageIdcache if alread exists
                             newStorageSystemId = GetStorageSystemId(setting.StorageSystemName);
@@ -934,14 +933,14 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                             if (notifyCifsCacheOfSettingChange != null)
                             {
-                                if (newStorageSystemId.StorageSystemOSType == StorageSystemOSType.ONTAP)
+                                if (newStorageSystemId.StorageSystemOSType == StorageSystemOSType.DataOntap)
                                 {
                                     cacheUpdated = notifyCifsCacheOfSettingChange(newStorageSystemId, setting, change);
                                 }
                             }
                         }
                         break;
-                    case ConfigSettingChange.ModifyChange:
+                    case ConfigSettingChange.Modify:
                         {
                             // A modify for a system not yet in the cache falls back to adding it.
                             newStorageSystemId = ModifyStorageSystem(setting);

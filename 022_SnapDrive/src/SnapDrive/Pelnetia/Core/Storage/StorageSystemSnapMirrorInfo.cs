@@ -4,7 +4,6 @@ using System.Security.Policy;
 using System.Collections.Generic;
 using SnapDrive.Pelnetia.Common.Logging;
 using SMCoreContracts;
-using SnapDrive.Pelnetia.Common.Infrastructure.VolumeLayout;
 using SnapDrive.Resources;
 
 

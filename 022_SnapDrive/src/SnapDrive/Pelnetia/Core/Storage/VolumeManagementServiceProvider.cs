@@ -822,13 +822,13 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 }
                 else
                 {
-                    volumeAttributes.VolumeSecurityAttributes.Style = VolumeSecurityStyle.mixed;
+                    volumeAttributes.VolumeSecurityAttributes.Style = VolumeSecurityStyle.Mixed;
                 }
             }
             catch (Exception)
             {
                 PelnetiaLogger.LogCriticalError("Error: Unknown security style: " + settings.SecurityStyle);
-                volumeAttributes.VolumeSecurityAttributes.Style = VolumeSecurityStyle.mixed;
+                volumeAttributes.VolumeSecurityAttributes.Style = VolumeSecurityStyle.Mixed;
             }
             return volumeAttributes;
         }
@@ -1112,8 +1112,8 @@ namespace SnapDrive.Pelnetia.Core.Storage
                     throw pelnetiaEx;
                 }
                 // Any other VolumeState value is rejected before a connection is taken.
-                if ((request.VolumeState != VolumeState.Offline) && (request.VolumeState != VolumeState.Online) &&
-                    (request.VolumeState != VolumeState.Restricted))
+                if ((request.VolumeState != VolumeState.offline) && (request.VolumeState != VolumeState.online) &&
+                    (request.VolumeState != VolumeState.restricted))
                 {
                     PelnetiaException pelnetiaEx = new PelnetiaException(SDResources.VOLUMESTATE_INVALIDSTATE,
                                                           SDResources.CIFSSERV_PLEASEVERI_232);
@@ -1152,15 +1152,15 @@ namespace SnapDrive.Pelnetia.Core.Storage
                     Command cmdSetVolumeState = new Command("Set-NcVol");
                     cmdSetVolumeState.Parameters.Add("Controller", connection.StorageSystem);
                     cmdSetVolumeState.Parameters.Add("Name", request.Name);
-                    if (request.VolumeState == VolumeState.Offline)
+                    if (request.VolumeState == VolumeState.offline)
                     {
                         cmdSetVolumeState.Parameters.Add("Offline", true);
                     }
-                    else if (request.VolumeState == VolumeState.Online)
+                    else if (request.VolumeState == VolumeState.online)
                     {
                         cmdSetVolumeState.Parameters.Add("Online", true);
                     }
-                    else if(request.VolumeState == VolumeState.Restricted)
+                    else if(request.VolumeState == VolumeState.restricted)
                     {
                         cmdSetVolumeState.Parameters.Add("Restricted", true);
                     }
@@ -1198,15 +1198,15 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         // counts as success.
                         if (status.ToLower() == "offline")
                         {
-                                response.State = VolumeState.Offline;
+                                response.State = VolumeState.offline;
                         }
                         else if (status.ToLower() == "online")
                         {
-                                response.State = VolumeState.Online;
+                                response.State = VolumeState.online;
                         }
                         else if (status.ToLower() == "restricted")
                         {
-                            response.State = VolumeState.Restricted;
+                            response.State = VolumeState.restricted;
                         }
                     }
                     catch (Exception ex)

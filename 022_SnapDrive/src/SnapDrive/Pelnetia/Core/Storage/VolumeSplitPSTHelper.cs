@@ -14,7 +14,6 @@ using DataONTAP.C.Types.Volume;
 using DataONTAP.C.PowerShell.SDK.Cmdlets;
 
 using SMCoreContracts;
-using SnapDrive.Pelnetia.Common.Constants;
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Pelnetia.Common.PowerShell;
 using SnapDrive.Pelnetia.Common.Logging;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SnapDrive.Pelnetia.Common.Constants;
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SMCoreContracts;
 using SnapDrive.Pelnetia.Common.PowerShell;

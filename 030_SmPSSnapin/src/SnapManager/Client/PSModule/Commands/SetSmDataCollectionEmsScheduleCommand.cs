@@ -46,7 +46,7 @@ namespace SnapManager.Client.PSModule.Commands
                 RunAs = RunAs,
                 Schedule =
                 {
-                    SchedulerType = SmSchedulerType.SmDaily,
+                    SchedulerType = SmSchedulerType.Daily,
                     StartTime = StartDateTime,
                     DaysInterval = DaysInterval,
                 },

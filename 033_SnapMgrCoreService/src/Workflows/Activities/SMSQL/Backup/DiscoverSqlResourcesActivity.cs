@@ -42,11 +42,11 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
                 //check for multiple backup operation
                 if (workflowContext.Contains("MultiIterationBackup") && workflowContext.Get<bool>("IsLogBackup"))
                 {
-                    workflowContext.Set("GetFileListOption", SmGetFileListOption.LogFile);
+                    workflowContext.Set("GetFileListOption", SmGetFileListOption.SMSQL_LOG_DIRECTORY);
                 }
                 else
                 {
-                    workflowContext.Set("GetFileListOption", SmGetFileListOption.Normal);
+                    workflowContext.Set("GetFileListOption", SmGetFileListOption.ALL);
                 }
 
                 SQLStorageResolutionActivity storageResolutionActivity = new SQLStorageResolutionActivity();
@@ -69,7 +69,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
                 // then log files after validation passes.
                 if (!workflowContext.Contains("MultiIterationBackup") && workflowContext.Get<bool>("IsLogBackup"))
                 {
-                    workflowContext.Set("GetFileListOption", SmGetFileListOption.LogFile);                    
+                    workflowContext.Set("GetFileListOption", SmGetFileListOption.SMSQL_LOG_DIRECTORY);                    
                     storageResolutionResult = storageResolutionActivity.Execute(workflowContext, request);                   
                     if (storageResolutionResult.Failed())
                     {
@@ -96,7 +96,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
         /// </summary>
         private SmDiscoverResourcesRequest GenerateDiscoverResourcesRequest(SmRequest request)
         {
-            var resourceInfo = new SmDiscoverResourceInfo { PluginCode = SmPluginCode.SQL };
+            var resourceInfo = new SmDiscoverResourceInfo { PluginCode = SmPluginCode.SMSQL };
             var discoverReuqest = new SmDiscoverResourcesRequest()
             {
                 Job = request.Job,

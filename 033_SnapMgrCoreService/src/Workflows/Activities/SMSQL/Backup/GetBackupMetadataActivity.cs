@@ -67,7 +67,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
                 metaRequest.Context["BackupName", SnapMgrContracts.Types._str] = context.Get<string>("BackupName");
             }
 
-            var pluginResponse = RestAdapter.InvokeUrl<SmGetMetadataRequest, SmGetMetadataResponse>(metaRequest, SmPluginCode.SQL, "SqlProtectionService", "GetMetadata", "http", "localhost", false, true);
+            var pluginResponse = RestAdapter.InvokeUrl<SmGetMetadataRequest, SmGetMetadataResponse>(metaRequest, SmPluginCode.SMSQL, "SqlProtectionService", "GetMetadata", "http", "localhost", false, true);
             // Null responses and null backups are replaced with empty objects carrying an error,
             // so callers can always dereference Backup.
             if (pluginResponse == null)

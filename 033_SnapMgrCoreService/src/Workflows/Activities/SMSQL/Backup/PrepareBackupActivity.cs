@@ -59,7 +59,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
                     if (workflowContext.Contains("MultiIterationBackup"))
                     {
                         // log sql iteration
-                        workflowContext.Set("MultiIterationBackup", SmSqlBackupType.BackupLog);
+                        workflowContext.Set("MultiIterationBackup", SmSqlBackupType.LogBackup);
                         workflowContext.Set("IsLogBackup", true);
                         request.Context["IsLogBackup", SnapMgrContracts.Types._bool] = true.ToString();
                         workflowContext.Set(SmJobWorkflow.Task, UpdateJobStatusHelper.CreateSubTask(currentParentTask, "Log Backup", 0, default(SmJobStatus), subTaskUpdateMode));
@@ -68,22 +68,22 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
                     }
                     else
                     {
-                        request.PluginCode = SmPluginCode.SQL;
+                        request.PluginCode = SmPluginCode.SMSQL;
                         var createBackupRequest = (SmCreateBackupRequest)request;
                         var sqlPolicy = (SmSqlPolicy) createBackupRequest.Policy.AppPolicies.OfType<SmSqlPolicy>().First();
                         
                         // check for full database iteration
-                        if( sqlPolicy.SmSqlBackupType == SmSqlBackupType.Both)
+                        if( sqlPolicy.SmSqlBackupType == SmSqlBackupType.FullBackupAndLogBackup)
                         {
                             // Marks the first pass of a Both job as the full backup;
                             // GroupingActivity then leaves IsLastIteration false so the loop runs
                             // again.
-                            workflowContext.Set("MultiIterationBackup", SmSqlBackupType.BackupDatabase);
+                            workflowContext.Set("MultiIterationBackup", SmSqlBackupType.FullBackup);
                             workflowContext.Set(SmJobWorkflow.Task, UpdateJobStatusHelper.CreateSubTask(currentParentTask, "Full Backup", 0, default(SmJobStatus), subTaskUpdateMode));
                         }
 
                         // Get the user chosen backup level, SmSqlBackupType.BackupDatabase/SmSqlBackupType.BackupLog
-                        var isLogBackup = sqlPolicy.SmSqlBackupType == SmSqlBackupType.BackupLog;
+                        var isLogBackup = sqlPolicy.SmSqlBackupType == SmSqlBackupType.LogBackup;
                         workflowContext.Set("IsLogBackup", isLogBackup);
                         request.Context["IsLogBackup", SnapMgrContracts.Types._bool] = isLogBackup.ToString();
 

@@ -43,7 +43,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
 
                 req.Resources.AddRange(groupedResources);
 
-                var quiesceResponse = RestAdapter.InvokeUrl<SmQuiesceRequest, SmQuiesceResponse>(req, SmPluginCode.SQL, "SqlManagementService", "Quiesce", "http", "localhost", false, true);
+                var quiesceResponse = RestAdapter.InvokeUrl<SmQuiesceRequest, SmQuiesceResponse>(req, SmPluginCode.SMSQL, "SqlManagementService", "Quiesce", "http", "localhost", false, true);
                 // A missing or empty response marks the whole activity and every resource in the
                 // batch as failed.
                 if (quiesceResponse == null || quiesceResponse.QuiesceResults == null || !quiesceResponse.QuiesceResults.Any())

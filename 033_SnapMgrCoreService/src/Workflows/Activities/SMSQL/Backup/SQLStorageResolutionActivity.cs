@@ -40,7 +40,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
             try
             {
                 // Defaults to AppFilesWithParents when the workflow context holds no option.
-                var discoverResourcesOption = workflowContext.GetValueOrDefault<SmGetFileListOption>("GetFileListOption", SmGetFileListOption.AppFilesWithParents);
+                var discoverResourcesOption = workflowContext.GetValueOrDefault<SmGetFileListOption>("GetFileListOption", SmGetFileListOption.ALL);
 
                 StorageResolutionActivity activity = new StorageResolutionActivity();
                 // The generic storage resolution runs first because the footprint read below is

@@ -42,7 +42,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
                 // The resources are taken from the GroupedResources context list, and the marks
                 // made below are made on those items.
                 sqlReq.Resources.AddRange(resources);
-                var response = RestAdapter.InvokeUrl<SmVerifyResourcesRequest, SmVerifyResourcesResponse>(sqlReq, SmPluginCode.SmSql, "SqlManagementService", "VerifyLiveDatabase", "http", "localhost", false, true);
+                var response = RestAdapter.InvokeUrl<SmVerifyResourcesRequest, SmVerifyResourcesResponse>(sqlReq, SmPluginCode.SMSQL, "SqlManagementService", "VerifyLiveDatabase", "http", "localhost", false, true);
 
                 // No response or an empty result list fails every resource, while the activity
                 // result stays successful. Resources already failed keep their error, and the text

@@ -29,8 +29,8 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
         /// </summary>
         public static bool IsUtmRetentionEnabled(SmSqlPolicy policy)
         {
-            if (policy.SmSqlBackupType == SmSqlBackupType.SmSqlFullBackup) return false;
-            return (policy.UtmType.GetValueOrDefault() != SmSqlUtmType.SmSqlUtmNone);
+            if (policy.SmSqlBackupType == SmSqlBackupType.FullBackup) return false;
+            return (policy.UtmType.GetValueOrDefault() != SmSqlUtmType.None);
         }
 
         public override SMResult Execute(SmWorkflowContext workflowContext, SmRequest request)
@@ -102,7 +102,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
                 // The plugin deletes the backups before the metadata rows are removed; if it
                 // fails, the records stay so the backups remain listed.
                 var deleteBackupResponse = RestAdapter.InvokeUrl<SmDeleteBackupsRequest, SmDeleteBackupsResponse>(
-                    deleteBackupRequest, SmPluginCode.SmSqlPluginCode, "SqlProtectionService", "DeleteBackups");
+                    deleteBackupRequest, SmPluginCode.SMSQL, "SqlProtectionService", "DeleteBackups");
                 if ((deleteBackupResponse != null) && (deleteBackupResponse.Result != null) &&
                     (deleteBackupResponse.Result.Failed()))
                 {
@@ -113,7 +113,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
                 }
 
                 //Now delete the backup from the meta data DB.
-                deleteBackupRequest.PluginCode = SmPluginCode.SmSqlPluginCode;
+                deleteBackupRequest.PluginCode = SmPluginCode.SMSQL;
                 // The central delete call is given a full-backup SQL policy rather than the job's
                 // own policy.
                 deleteBackupRequest.Policy = new SmPolicy
@@ -122,7 +122,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
                     {
                         new SmSqlPolicy
                         {
-                            SmSqlBackupType = SmSqlBackupType.SmSqlFullBackup
+                            SmSqlBackupType = SmSqlBackupType.FullBackup
                         }
                     }
                 };

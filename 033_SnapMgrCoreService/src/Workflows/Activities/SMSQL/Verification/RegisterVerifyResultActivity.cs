@@ -95,7 +95,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Verification
 
             regReq.UserOperationContext = request.UserOperationContext;
 
-            regReq.PluginCode = SmPluginCode.SmSqlPluginCode;
+            regReq.PluginCode = SmPluginCode.SMSQL;
             return regReq;
         }
     }

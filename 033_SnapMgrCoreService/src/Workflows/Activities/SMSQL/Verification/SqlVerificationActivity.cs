@@ -18,7 +18,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Verification
         {
             Name = "SMSQL Backup Verification";
             ContinueOnError = true;
-            SmActivityPluginCode = SmPluginCode.SmSqlPluginCode;
+            SmActivityPluginCode = SmPluginCode.SMSQL;
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Verification
 
                 UpdateJobStatusHelper.RegisterHostPluginInteraction(request, SmActivityPluginCode, UpdateStatusMode.UpdateSync);
                 var response = RestAdapter.InvokeUrl<SmVerifyBackupRequest, SmVerifyBackupResponse>(
-                    verifyRequest, SmPluginCode.SmSqlPluginCode,
+                    verifyRequest, SmPluginCode.SMSQL,
                     "SqlProtectionService", "VerifyBackup");
 
                 if (response == null)

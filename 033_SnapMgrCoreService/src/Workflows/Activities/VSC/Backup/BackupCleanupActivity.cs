@@ -32,7 +32,7 @@ namespace SnapMgrCoreService.Workflows.Activities.VSC.Backup
                 // is recorded for them.
                 if (failedActivity.ContinueOnError)
                 {
-                    LogUtility.WriteLog(eLogLevel.INFO, string.Format("Skipping clean-up for activity ({0}) failed with warning ({1}).", failedActivity.Name, failedActivity.Result._message));
+                    LogUtility.WriteLog(eLogLevel.Info, string.Format("Skipping clean-up for activity ({0}) failed with warning ({1}).", failedActivity.Name, failedActivity.Result._message));
 
                     return Result;
                 }

@@ -1,0 +1,33 @@
+using System.Linq;
+using SnapDrive.HostUtilities.ClusApi;
+using Xunit;
+
+namespace SnapManager.Tests.P006
+{
+    public class ClusterPropertyListTests
+    {
+        // The buffer Resource.SetPrivateProperties hands to the cluster is the one GetProperties parses from
+        // the cluster's answer: the properties must come back with their names, formats and values.
+        [Fact]
+        public void PropertiesWrittenToAListAreReadBackInOrder()
+        {
+            using (var list = new PropertyList(64))
+            {
+                list.SetProperties(new[]
+                {
+                    new ClusterProperty { Name = "DiskSignature", PropertyFormat = CLUSTER_PROPERTY_FORMAT.Dword, PropertyType = CLUSTER_PROPERTY_TYPE.CLUSPROP_TYPE_LIST_VALUE, Value = 0x1A2B3C4Du },
+                    new ClusterProperty { Name = "DiskPath", PropertyFormat = CLUSTER_PROPERTY_FORMAT.FormatSz, PropertyType = CLUSTER_PROPERTY_TYPE.CLUSPROP_TYPE_LIST_VALUE, Value = @"C:\Mounts\Lun1" },
+                    new ClusterProperty { Name = "Nodes", PropertyFormat = CLUSTER_PROPERTY_FORMAT.MultiSz, PropertyType = CLUSTER_PROPERTY_TYPE.CLUSPROP_TYPE_LIST_VALUE, Value = new[] { "N1", "N2" } }
+                });
+
+                var read = list.GetProperties();
+
+                Assert.Equal(new[] { "DiskSignature", "DiskPath", "Nodes" }, read.Select(p => p.Name).ToArray());
+                Assert.Equal(0x1A2B3C4Du, read[0].Value);
+                Assert.Equal(CLUSTER_PROPERTY_FORMAT.FormatSz, read[1].PropertyFormat);
+                Assert.Equal(@"C:\Mounts\Lun1", read[1].Value);
+                Assert.Equal(new[] { "N1", "N2" }, (string[])read[2].Value);
+            }
+        }
+    }
+}
