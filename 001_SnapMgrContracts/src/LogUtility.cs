@@ -19,6 +19,11 @@ namespace SnapMgrContracts
 
         private const string JobContextKey = "JOBID";
 
+        /// <summary>
+        /// The job id of a call that runs for no job, as GetJobId gives when none is set.
+        /// </summary>
+        public const int NONE = -1;
+
         #endregion
 
         #region properties

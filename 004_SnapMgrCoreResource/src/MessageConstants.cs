@@ -608,5 +608,9 @@ namespace SnapMgrCoreResource
         public static string POLICY_HAVE_DATASETS_NORUNAS = "POLICY_HAVE_DATASETS_NORUNAS";
         public static string POLICY_HAVE_DATASETS_NOSQLINSTANCE = "POLICY_HAVE_DATASETS_NOSQLINSTANCE";
         public static string POLICY_SCHEDULER_TYPE_NO_CHANGE = "POLICY_SCHEDULER_TYPE_NO_CHANGE";
+        public const string PROCESS_STARTED = "PROCESS_STARTED";
+        public const string PROCESS_ENDED = "PROCESS_ENDED";
+        public const string IDS_PROCESS_START = "IDS_PROCESS_START";
+        public const string IDS_PROCESS_END = "IDS_PROCESS_END";
     }
 }

@@ -40,7 +40,7 @@ namespace SMCoreContracts
     /// </summary>
     [DataContract(Namespace = "")]
     [Serializable]
-    public class SmHost : SmObject
+    public partial class SmHost : SmObject
     {
         /// <summary>
         /// The collections and OsInfo are set here so that code building a host in memory can add

@@ -3,7 +3,7 @@ using System.Management.Automation;
 
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SM = SMCoreContracts;
-using SD_LUN = SnapDrive.Proxy.SDLUN_Channel;
+using SD_LUN = SnapDrive.Proxy.SDLun_Channel;
 using SnapDrive.Proxy;
 using SnapDrive.Pelnetia.Core.Storage;
 

@@ -4,7 +4,6 @@ using System.Management.Automation;
 using System.ServiceModel;
 using SnapDrive.Proxy;
 using SMCoreContracts;
-using SnapDrive.Pelnetia.Contracts;
 using SnapDrive.Pelnetia.Common.Logging;
 using SnapDrive.Pelnetia.Core;
 

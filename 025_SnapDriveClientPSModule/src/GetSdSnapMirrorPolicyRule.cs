@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management.Automation;
 using SnapDrive.Pelnetia.Common.Logging;
-using SnapDrive.Pelnetia.Common.Errors;
 using SnapDrive.Pelnetia.Core.Hypervisor;
 using SnapDrive.Pelnetia.ServiceProviders;
 using SnapDrive.Proxy;

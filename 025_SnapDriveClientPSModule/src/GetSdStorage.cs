@@ -176,7 +176,7 @@ namespace SnapDrive.Client.PSModule
                     // The test is an OR, so a result with an error code but a non-null graph is
                     // still written as success. A Success result with a null graph would fail when
                     // Graph is read.
-                    if (result.SDError == SDAPIErrors.SDAPI_SUCCESS ||
+                    if (result.SDError == (int)SDAPIErrors.SDAPI_SUCCESS ||
                         result.StorageObjectGraph != null)
                     {
                         foreach (var footprint in result.StorageObjectGraph.Graph)
@@ -317,7 +317,7 @@ namespace SnapDrive.Client.PSModule
                 int objCount = 0;
                 foreach (var result in response.StorageObjectGraphs)
                 {
-                    if (result.ErrorCode == SDAPIErrors.SDAPI_SUCCESS)
+                    if (result.ErrorCode == (int)SDAPIErrors.SDAPI_SUCCESS)
                     {
                         // With ExcludeStorageFootprint only each footprint's HostResource is
                         // written, so the output type differs from the declared

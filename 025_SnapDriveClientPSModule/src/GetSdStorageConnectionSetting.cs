@@ -306,7 +306,7 @@ namespace SnapDrive.Client.PSModule
                         continue;
                     }
                 }
-                StorageConnectSettingCommon.WriteConnectSetting(this, result.StorageConnectionSetting, sessionOnlyOption: true);
+                StorageConnectSettingCommon.WriteConnectSetting(this, result.StorageConnectionSetting, showObject: true);
             }
 
             return true;
@@ -324,7 +324,7 @@ namespace SnapDrive.Client.PSModule
             {
                 this.WriteWarning(Resources.SDResources.GETSDSTO_UNEXPECTED_27);
             }
-            StorageConnectSettingCommon.WriteProcessedSettings(this, responseGet.Result, responseGet.SettingsRetrieved, sessionOnlyOption: true);
+            StorageConnectSettingCommon.WriteProcessedSettings(this, responseGet.Result, responseGet.SettingsRetrieved, ShowWarning: true);
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace SnapDrive.Client.PSModule
     /// </example>
     /// 
     ///<para type="link">New-SdCloneVolume</para>
-    [OutputType(typeof(SplitStatusResults))]
+    [OutputType(typeof(SplitStatusResult))]
     [Cmdlet(VerbsCommon.Get, "SdVolumeCloneSplit", SupportsShouldProcess = true, SupportsTransactions = false, ConfirmImpact = ConfirmImpact.Medium)]
     public class GetSdVolumeSplit : SdVolumeSplitCmdlet
     {

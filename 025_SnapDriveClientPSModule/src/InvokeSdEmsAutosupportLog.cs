@@ -5,7 +5,6 @@ using System.Management.Automation;
 using SMCoreContracts;
 using SnapDrive.Proxy;
 using SnapDrive.Pelnetia.ServiceProviders;
-using appconfig = SnapDrive.Pelnetia.Common.Configuration.ApplicationConfiguration;
 
 using SnapDrive.Resources;
 

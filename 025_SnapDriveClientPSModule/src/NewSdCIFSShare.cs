@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Management.Automation;
-using SDWinMgmgtFramework;
 using SnapDrive.Pelnetia.Common.Logging;
 using SnapDrive.Pelnetia.ServiceProviders;
 using SnapDrive.Proxy;

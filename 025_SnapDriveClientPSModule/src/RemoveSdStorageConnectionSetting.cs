@@ -309,8 +309,8 @@ namespace SnapDrive.Client.PSModule
 
             // A success that needs a reboot still counts as success, and per-setting results are
             // then examined.
-            if (responseRemove.Result.SDError != SMCoreContracts.SDAPIErrors.SDAPI_SUCCESS && 
-                SDAPIErrors.SuccessRebootRequired != responseRemove.Result.SDError 
+            if (responseRemove.Result.SDError != (int)SMCoreContracts.SDAPIErrors.SDAPI_SUCCESS && 
+                (int)SDAPIErrors.SuccessRebootRequired != responseRemove.Result.SDError 
                 )
             {
                 bOperationSuccess = false;
@@ -327,14 +327,14 @@ namespace SnapDrive.Client.PSModule
                 // A failed setting produces a non-terminating error, so the remaining settings are
                 // still reported. Only successful ones are written, and they are emitted as
                 // objects only with PassThru.
-                if( settingResponse.Result.SDError != SDAPIErrors.SDAPI_SUCCESS )
+                if( settingResponse.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS )
                 {
                     bOperationSuccess = false;
                     strOperation = SDResources.REMOVESD_FAILEDTORE_59;
                     strErrMsg = string.Format(strOperation,
                     settingResponse.StorageConnectionSetting.GetStorageSystemNameDescription(),
                     settingResponse.Result.Message, 
-                    settingResponse.Result.SDError.GetSDErrorCodeMessage());
+                    ((SDAPIErrors)settingResponse.Result.SDError).GetSDErrorCodeMessage());
                     WriteError(new ErrorRecord(new Exception(strErrMsg), strErrMsg, ErrorCategory.DeviceError, settingResponse.StorageConnectionSetting.GetStorageSystemNameDescription()));
                 }
                 else 

@@ -6,7 +6,6 @@ using SnapDrive.HostUtilities;
 using SnapDrive.Proxy;
 using SnapDrive.Pelnetia.ServiceProviders;
 using SnapDrive.Pelnetia.Common.Logging;
-using SnapDrive.Pelnetia.Common.SDException;
 using SMCoreContracts;
 using resources = SnapDrive.Resources.SDResources;
 

@@ -149,7 +149,7 @@ namespace SnapDrive.Client.PSModule
                 if (IsStandaloneMode())
                 {
                     this.WriteDebug("Standalone Mode. The SDW API will be invoked.");
-                    SnapDrivePlugIn.SnapDrivePlugIn plugin = new SnapDrivePlugIn.SnapDrivePlugIn();
+                    SnapDrivePlugIn plugin = new SnapDrivePlugIn();
                     response = plugin.Restore(request);
                 }
                 else

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management.Automation;
 using SnapDrive.Resources;
-using SnapDrive.Commands;
 using ResourceType = SMCoreContracts.ResourceType;
 namespace SnapDrive.Client.PSModule
 {

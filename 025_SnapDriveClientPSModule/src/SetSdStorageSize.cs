@@ -4,7 +4,6 @@ using SnapDrive.Proxy;
 using SnapDrive.Pelnetia.ServiceProviders;
 using SnapDrive.HostUtilities;
 using SnapDrive.Pelnetia.Common.Logging;
-using SnapDrive.Pelnetia.Common.SDException;
 using SMCoreContracts;
 using resources = SnapDrive.Resources.SDResources;
 

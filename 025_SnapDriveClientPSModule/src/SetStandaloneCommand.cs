@@ -2,8 +2,6 @@ using Microsoft.Win32;
 using SnapDrive.Pelnetia.Common.Logging;
 using SnapDrive.Pelnetia.Common.Configuration;
 using SnapDrive.Pelnetia.Common.Infrastructure;
-using SnapDrive.Pelnetia.Common.SDException;
-using SnapDrive.Proxy.Replication;
 using System;
 using System.IO;
 using System.Management.Automation;

@@ -61,7 +61,7 @@ namespace SnapDrive.Client.PSModule
 
                 // Only the first result's status is checked; errors in later results are still
                 // written out as objects but not reported as errors.
-                if (response.SplitStartResults != null && response.SplitStartResults.Count() > 0 && response.SplitStartResults[0].Message.SDError != SDAPIErrors.SDAPI_SUCCESS)
+                if (response.SplitStartResults != null && response.SplitStartResults.Count() > 0 && response.SplitStartResults[0].Message.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                 {
                     this.bOperationSuccess = false;
                     this.WriteError(

@@ -99,7 +99,7 @@ namespace SnapDrive.Client.PSModule
 
                 // A null response or a null Message throws here and ends in the terminating error
                 // below.
-                if (response.Message.SDError != SDAPIErrors.SDAPI_SUCCESS)
+                if (response.Message.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                 {
                     this.bOperationSuccess = false;
                     this.WriteError(

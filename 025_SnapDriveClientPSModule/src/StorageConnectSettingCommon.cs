@@ -179,7 +179,7 @@ namespace SnapDrive.Client.PSModule
             }
 
             // get status description and english message
-            SDAPIErrors status = overallResult.SDError;
+            SDAPIErrors status = (SDAPIErrors)overallResult.SDError;
             string sOverallStatusDesc = status.GetSDErrorCodeMessage(); 
             string sOverallResultDesc = string.IsNullOrEmpty(overallResult.Message) ? SDResources.STORAGEC_MISSINGRES_118 : overallResult.Message;
 
@@ -193,7 +193,7 @@ namespace SnapDrive.Client.PSModule
             {
                 // Success with no per-setting results is unexpected and gets a warning; a failure
                 // with none is only logged.
-                if (overallResult.SDError == SDAPIErrors.SDAPI_SUCCESS)
+                if (overallResult.SDError == (int)SDAPIErrors.SDAPI_SUCCESS)
                 {
                     cmd.WriteWarning(SDResources.STORAGEC_UNEXPECTED_119);
                 }else
@@ -217,7 +217,7 @@ namespace SnapDrive.Client.PSModule
 
                 // get each result
                 string sStorageSystemDesc = configurationSettingResult.StorageConnectionSetting.GetStorageSystemNameDescription();
-                status = configurationSettingResult.Result.SDError; 
+                status = (SDAPIErrors)configurationSettingResult.Result.SDError; 
 
                 // ShowWarning lets callers suppress the empty-message warning; the placeholder
                 // text below is used either way.

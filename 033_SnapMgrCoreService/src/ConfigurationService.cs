@@ -1,13 +1,9 @@
 using SMCoreContracts;
 using System.ServiceModel;
-using SnapDrive.LunManager;
 using System;
-using SmHostProxy;
-using SmHostProxy.HostAgentProxys;
 using SnapMgrContracts;
 using SnapDrive.Pelnetia.Core;
 using SnapDrive.Pelnetia.ServiceProviders;
-using SMMessageHelper;
 using SnapDrive.Proxy;
 
 

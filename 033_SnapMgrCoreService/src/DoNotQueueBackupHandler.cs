@@ -1,15 +1,12 @@
 using SnapMgrHelper.Event;
 using SnapMgrContracts;
 using SnapMgrContracts.Workflow;
-using SnapMgrContracts.Utility;
 using SnapMgrCoreService.Workflows;
 using SMCoreContracts;
 using SMCoreContracts.Ems;
 using SnapMgrCoreService.Workflows.Common;
 using SnapMgrCoreService.Workflows.Common.Backup;
-using GaldaLor.SnapManager.Job.Shared;
 using SnapMgrCore.Ems;
-using SMMessageHelper;
 
 using SnapMgrHelper; 
 

@@ -63,11 +63,11 @@ namespace SnapMgrHelper.Utils
     public static class SmResponseExtensions
     {
         /// <summary>
-        /// True when a response came back and its result is not a failure.
+        /// RestoreHelper.IsValidResponse: a response came back with a result that is not a failure.
         /// </summary>
         public static bool IsValidResponse(this SmResponse response)
         {
-            return response != null && (response.Result == null || !response.Result.Failed());
+            return SnapMgrCoreService.Workflows.Common.Restore.RestoreHelper.IsValidResponse(response);
         }
 
         /// <summary>

@@ -1,13 +1,9 @@
 using SMCoreContracts;
 using System.ServiceModel;
-using SnapDrive.LunManager;
 using System;
-using SmHostProxy;
-using SmHostProxy.HostAgentProxys;
 using SnapMgrContracts;
 using SnapDrive.Pelnetia.Core.Storage;
 using SnapDrive.Pelnetia.Core;
-using SMMessageHelper;
 using SmJobsHelper;
 
 namespace SnapMgrCoreService

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SMCoreContracts;
+using SnapMgrContracts;
 
 namespace SnapMgrCoreService
 {

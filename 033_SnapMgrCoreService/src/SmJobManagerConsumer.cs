@@ -3,7 +3,6 @@ using JobManager;
 using SMCoreContracts;
 using SnapMgrContracts;
 using SnapMgrCoreService.Workflows;
-using SnapMgrCoreService.Workflows.Snapshot;
 using SnapMgrCoreService.JobHandlers;
 
 namespace SnapMgrCoreService

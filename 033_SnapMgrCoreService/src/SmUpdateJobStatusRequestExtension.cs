@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using SMCoreContracts;
 using SnapMgrContracts;
 using SnapMgrHelper;
-using SnapMgrContracts.Utility;
 
 namespace SnapMgrCoreService
 {

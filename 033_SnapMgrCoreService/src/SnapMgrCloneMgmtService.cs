@@ -4,7 +4,6 @@ using System.ServiceModel.Channels;
 using SMCoreContracts;
 using SnapMgrContracts;
 using SnapManager;
-using SnapMgrHelper.Backup;
 using SnapDrive.Pelnetia.ServiceProviders;
 using SnapDrive.Pelnetia.Core;
 

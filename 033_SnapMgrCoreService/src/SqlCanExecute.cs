@@ -1,7 +1,6 @@
 using SMCoreContracts;
 using SnapMgrContracts;
 using SnapMgrHelper;
-using SnapMgrContracts.Utility;
 
 namespace SnapMgrCoreService
 {

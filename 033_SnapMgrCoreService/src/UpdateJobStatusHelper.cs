@@ -2,7 +2,6 @@ using System;
 using SMCoreContracts;
 using SnapMgrContracts;
 using SnapMgrHelper;
-using SnapMgrContracts.Utility;
 
 namespace SnapMgrCoreService
 {

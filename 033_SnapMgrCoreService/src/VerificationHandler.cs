@@ -4,7 +4,6 @@ using System.ServiceProcess;
 using SMCoreContracts;
 using SnapDrive;
 using SnapMgrCoreService.Workflows;
-using SMMessageHelper;
 
 
 namespace SnapMgrCoreService
@@ -58,7 +57,7 @@ namespace SnapMgrCoreService
         {
             LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Info, "VerificationHandler.PostExecute");
             // Needs request.Job and request.HostEx to be non-null.
-            SmJobsHelper.UpdateJobStatusHelper.MarkJobComplete(request.Job.Id, request.HostEx.HostId);
+            UpdateJobStatusHelper.MarkJobComplete(request.Job.Id, request.HostEx.HostId);
             return response;
         }
     }

@@ -197,7 +197,7 @@ namespace SnapMgrHelper
         /// Sends the request as XML by POST or fetches it by GET; a null or empty methodType
         /// throws, and any other method falls through with an empty reply.
         /// </summary>
-        public static TRes InvokeXML<TReq, TRes>(TReq request, string methodType, string remoteURL, bool xmlSerializer = false, bool removeXMLNamespace = false, bool dataContractDeserializer = false)
+        public static TRes InvokeXML<TReq, TRes>(this TReq request, string methodType, string remoteURL, bool xmlSerializer = false, bool removeXMLNamespace = false, bool dataContractDeserializer = false)
         {
             try
             {
@@ -372,7 +372,7 @@ namespace SnapMgrHelper
             return svcURI;
         }
 
-        public static string ConfigureURL(this SmRequest request, string svcName, string MethodName)
+        public static string ConfigureURL(this SmRequestBase request, string svcName, string MethodName)
         {
             string svcURI;
             if (!string.IsNullOrEmpty(request.TargetServerUrl))
@@ -421,7 +421,7 @@ namespace SnapMgrHelper
         /// Posts XML to a plugin's port; an empty service or method, or any failure, gives
         /// default(TRes) and never throws.
         /// </summary>
-        public static TRes InvokeUrl<TReq, TRes>(TReq request,SmPluginCode pluginCode ,string service, string method, string protocol = "http", string hostName = "localhost",bool xmlSerializer = false, bool dataContractDeserializer = true)
+        public static TRes InvokeUrl<TReq, TRes>(this TReq request,SmPluginCode pluginCode ,string service, string method, string protocol = "http", string hostName = "localhost",bool xmlSerializer = false, bool dataContractDeserializer = true)
         {
             if (string.IsNullOrEmpty(service) || string.IsNullOrEmpty(method))
             {

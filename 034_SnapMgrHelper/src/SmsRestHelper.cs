@@ -8,8 +8,8 @@ namespace SnapMgrHelper
     /// </summary>
     public static class SmsRestHelper
     {
-        public static TRes Post<TReq, TRes>(TReq request, string serviceName, string methodName, bool isAuthorized)
-            where TReq : SmRequest
+        public static TRes Post<TReq, TRes>(TReq request, string serviceName, string methodName, bool isAuthorized = false)
+            where TReq : SmRequestBase
             where TRes : new()
         {
             string url = request.ConfigureURL(serviceName, methodName);

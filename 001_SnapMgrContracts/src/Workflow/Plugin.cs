@@ -31,7 +31,13 @@ namespace SnapMgrContracts.Workflow
         }
 
         public abstract SMResult Execute(SmWorkflowContext workflowContext, SmRequest request);
-        public abstract SMResult Cancel(SmRequest request);
+        /// <summary>
+        /// No step is cancelled while it runs; a step that can undo its work overrides this.
+        /// </summary>
+        public virtual SMResult Cancel(SmRequest request)
+        {
+            throw new NotImplementedException();
+        }
 
         public Boolean IsFailure()
         {

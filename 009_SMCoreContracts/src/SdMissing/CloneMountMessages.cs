@@ -111,6 +111,7 @@ namespace SMCoreContracts
     [Serializable]
     [KnownType(typeof(SANMountInfo))]
     [KnownType(typeof(NFSMountInfo))]
+    [KnownType(typeof(LUNMountInfo))]
     public class MountCloneInfo
     {
     }

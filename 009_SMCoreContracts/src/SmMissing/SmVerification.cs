@@ -44,41 +44,20 @@ namespace SMCoreContracts
         public List<SmVerificationServer> VerifySvrs { get; set; }
     }
 
+    /// <summary>
+    /// A verification mounts the backups as a clone does, so it is a clone request with the
+    /// verification settings added; CloneConfiguration says where the backups are mounted (an
+    /// SmCloneConfiguration).
+    /// </summary>
     [DataContract(Namespace = "")]
     [Serializable]
-    [KnownType(typeof(SmCloneConfiguration))]
-    [XmlInclude(typeof(SmCloneConfiguration))]
-    public class SmVerifyBackupRequest : SmRequest
+    public class SmVerifyBackupRequest : SmCreateCloneRequest
     {
-        public SmVerifyBackupRequest()
-        {
-            Backups = new List<SmBackupInfo>();
-            Clones = new List<SmClone>();
-        }
-
         [DataMember(Order = 0)]
-        public SmProtectionGroup ProtectionGroup { get; set; }
-
-        [DataMember(Order = 1)]
-        public SmPolicy Policy { get; set; }
-
-        [DataMember(Order = 2)]
-        public List<SmBackupInfo> Backups { get; set; }
-
-        [DataMember(Order = 3)]
-        public List<SmClone> Clones { get; set; }
-
-        [DataMember(Order = 4)]
         public int NumBackups { get; set; }
 
-        [DataMember(Order = 5)]
+        [DataMember(Order = 1)]
         public List<string> BackupPolicyNames { get; set; }
-
-        /// <summary>
-        /// Where the backups are mounted for verification (an SmCloneConfiguration).
-        /// </summary>
-        [DataMember(Order = 6)]
-        public SmConfiguration CloneConfiguration { get; set; }
     }
 
     [DataContract(Namespace = "")]

@@ -215,14 +215,14 @@ namespace GaldaLor.SnapManager.Clone
                     int count = 0;
                     while (count++ < loop)
                     {
-                        LogUtility.WriteLog(eLogLevel.Debug, "Validating Database File - {0}", dbFile);
+                        LogUtility.WriteLog(eLogLevel.Verbose, "Validating Database File - {0}", dbFile);
                         if (!string.IsNullOrWhiteSpace(dbFile))
                         {
                             // Directory.Exists is accepted too, so mount-point or folder paths
                             // pass as well as files.
                             if (File.Exists(dbFile) || Directory.Exists(dbFile))
                             {
-                                LogUtility.WriteLog(eLogLevel.Debug, "File path found - {0}", dbFile);
+                                LogUtility.WriteLog(eLogLevel.Verbose, "File path found - {0}", dbFile);
                                 missingFile = false;
                                 break;
                             }
@@ -236,7 +236,7 @@ namespace GaldaLor.SnapManager.Clone
                         {
                             if (missingFile)
                             {
-                                LogUtility.WriteLog(eLogLevel.Debug, "Validating database files with sleep for 5 seconds - retry ({0})", count);
+                                LogUtility.WriteLog(eLogLevel.Verbose, "Validating database files with sleep for 5 seconds - retry ({0})", count);
                                 System.Threading.Thread.Sleep(5 * 1000);
                             }
                         }
@@ -425,7 +425,7 @@ namespace GaldaLor.SnapManager.Clone
 
             var smAuth = SmSqlHelper.GetSqlAccess(request, cloneDb);
 
-            SnapMgrHelper.LogManager.Log(eLogLevel.Debug,
+            SnapMgrHelper.LogManager.Log(eLogLevel.Verbose,
                 "Detaching the cloned database [{0}]...", cloneDb.Name);
 
             SmoDb smo = new SmoDb(cloneDb.SQLInstance, smAuth);

@@ -37,7 +37,7 @@ namespace GaldaLor.SnapManager.Restore {
 
         public SmPreRestoreResponse PreRestore(SmPreRestoreRequest request) {
             SmPreRestoreResponse response = new SmPreRestoreResponse();
-            LogManager.Log(eLogLevel.Informational, "PreRestore is started...");
+            LogManager.Log(eLogLevel.Info, "PreRestore is started...");
             try {
                 if (request.BackupInfo == null || request.BackupInfo.PrimaryBackup == null || request.BackupInfo.PrimaryBackup.BackupComponents == null || !request.BackupInfo.PrimaryBackup.BackupComponents.Any()) {
                     throw new ArgumentException("Invalid Arguments");
@@ -102,13 +102,13 @@ namespace GaldaLor.SnapManager.Restore {
             } catch (Exception e) {
                 SmSqlHelper.ReturnErrorResult(response.Result, e.Message, -1);
             }
-            LogManager.Log(eLogLevel.Informational, "PreRestore is complete...");
+            LogManager.Log(eLogLevel.Info, "PreRestore is complete...");
             return response;
         }
 
         public SmPostRestoreResponse PostRestore(SmPostRestoreRequest request) {
             SmPostRestoreResponse response = new SmPostRestoreResponse();
-            LogManager.Log(eLogLevel.Informational, "PostRestore is started...");
+            LogManager.Log(eLogLevel.Info, "PostRestore is started...");
             try {
                 if (request.BackupInfo == null || request.BackupInfo.PrimaryBackup == null || request.BackupInfo.PrimaryBackup.BackupComponents == null || !request.BackupInfo.PrimaryBackup.BackupComponents.Any() || request.RestoreContext.Configuration == null) {
                     SmSqlHelper.ReturnErrorResult(response.Result, "Invalid Arguments", -1);
@@ -209,7 +209,7 @@ namespace GaldaLor.SnapManager.Restore {
         }
 
         private void GetLogDirectoryLogBackups(SmSqlDb smsqlDb, SmSqlBackupComponentInfo smSqlBkupCompInfo, SmRequest request) {
-            LogManager.Log(eLogLevel.Informational, "Updating log backups from the log directory...");
+            LogManager.Log(eLogLevel.Info, "Updating log backups from the log directory...");
             // The log directory is looked up by the short instance name. Without it, the log
             // backups already in the component info are kept unchanged.
             Dictionary<string, string> dbLogDirPaths = SmSqlHelper.GetLogDirectoryPath(request);
@@ -479,7 +479,7 @@ namespace GaldaLor.SnapManager.Restore {
             } catch (Exception e) {
                 SmSqlHelper.ReturnErrorResult(resp.Result, e.Message, 10005);
             }
-            LogManager.Log(eLogLevel.Informational, "ValidateRestore is complete...");
+            LogManager.Log(eLogLevel.Info, "ValidateRestore is complete...");
         }
         private void ValidateDatabaseRestore(SmValidateRestoreRequest request, SmSqlDb smsqlDb, SmResponse resp) {
             SmSqlRestoreConfiguration configuration = request.Configuration as SmSqlRestoreConfiguration;

@@ -50,7 +50,7 @@ namespace GaldaLor.SnapManager.Verify
       {
         SmSqlDb sqldb = liveDB.Target as SmSqlDb;
 
-        SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Starting LIVE DB verification of {0}", sqldb);
+        SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Starting LIVE DB verification of {0}", sqldb);
 
         // A target that is not an SmSqlDb stops the whole loop, because this throw is outside the
         // try below.
@@ -61,7 +61,7 @@ namespace GaldaLor.SnapManager.Verify
 
         SmAuth auth = SmSqlHelper.GetSqlAccess(this.Request, sqldb);
         SmoDb sourceDb = new SmoDb(sqldb.SQLInstance, SmSqlHelper.SQL_QUERY_TIMEOUT, auth);
-        SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Creating smo object for database {0}", sqldb.Name);
+        SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Creating smo object for database {0}", sqldb.Name);
 
         try
         {
@@ -69,7 +69,7 @@ namespace GaldaLor.SnapManager.Verify
           if (!sourceDb.IsOwnerSysadmin())
             throw new Exception("Login [" + sourceDb.szOwner + "] is not a sysadmin. Sysadmin privileges are required for SmSql verification operation.");
 
-          SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Calling MSSQL ExecuteQueryWithDataSetResults on [{0}]", sqldb.Name);
+          SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Calling MSSQL ExecuteQueryWithDataSetResults on [{0}]", sqldb.Name);
 
           // Live checks always pass NOINDEX and ignore the verification policy options.
           sourceDb.ExecuteQueryWithDataSetResults(string.Format("DBCC CHECKDB ('{0}', {1})", EscapeLiteral(sqldb.Name), this.dbccOptionLst[1]));
@@ -94,7 +94,7 @@ namespace GaldaLor.SnapManager.Verify
           });
         }
 
-        SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Completed LIVE DB verification of [{0}]...", sqldb.Name);
+        SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Completed LIVE DB verification of [{0}]...", sqldb.Name);
       });
     }
 
@@ -139,7 +139,7 @@ namespace GaldaLor.SnapManager.Verify
 
     public bool VerifyLogBackup(SMCoreContracts.SmSqlBackupComponentInfo bkCmpInfo, SmSqlDb smDb, SmAuth smAuth, out string errMsg)
     {
-      SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Starting VerifyLogBackup");
+      SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Starting VerifyLogBackup");
       SmoRestore smoRest = new SmoRestore(smDb.SQLInstance, smAuth, SmSqlHelper.SQL_QUERY_TIMEOUT);
       return smoRest.VerifyLogBackup(bkCmpInfo, smDb, smAuth, out errMsg);
     }
@@ -179,7 +179,7 @@ namespace GaldaLor.SnapManager.Verify
                 throw new ArgumentException("database not specified...");
               }
               
-              SnapMgrHelper.LogManager.Log(eLogLevel.DEBUG, "verifying backup of database: [{0}\\{1}]", smDb.SQLInstance, smDb.Name);
+              SnapMgrHelper.LogManager.Log(eLogLevel.Verbose, "verifying backup of database: [{0}\\{1}]", smDb.SQLInstance, smDb.Name);
 
               SmCloneConfiguration cloneConfig = this.Request.CloneConfiguration as SmCloneConfiguration;
               if (cloneConfig == null)
@@ -224,7 +224,7 @@ namespace GaldaLor.SnapManager.Verify
             // attach or restore was attempted.
             if (targetDb != null)
             {
-              SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "SmVerificationResult for database {0} is [{1}]", targetDb.Name, bkupComponent.BackupVerifyResult.VerificationResult);
+              SnapMgrHelper.LogManager.Log(eLogLevel.Info, "SmVerificationResult for database {0} is [{1}]", targetDb.Name, bkupComponent.BackupVerifyResult.VerificationResult);
               // detach mounted database - fire and forget
               SmoDb destDb = new SmoDb(targetDb.SQLInstance,targetDb.Auth);
               // Runs even when the attach or the check failed. The result is not examined.
@@ -305,11 +305,11 @@ namespace GaldaLor.SnapManager.Verify
       // Check Integrity using DBCC
       try
       {
-        SnapMgrHelper.LogManager.Log(eLogLevel.DEBUG, "verifying on server: [{0}]", targetDb.SQLInstance);
+        SnapMgrHelper.LogManager.Log(eLogLevel.Verbose, "verifying on server: [{0}]", targetDb.SQLInstance);
         // Check with and without (WITH) options
         string dbccOption = ComputeDbccOptions();
 
-        SnapMgrHelper.LogManager.Log(eLogLevel.INFO, "Running DBCC command on database: [{0}]", targetDb.Name);
+        SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Running DBCC command on database: [{0}]", targetDb.Name);
 
         if ((this.Request.Policy as SmVerificationPolicy).DBCC_NoIndex)
         { 

@@ -156,7 +156,7 @@ HelpMessage = "EndPointURI (http://servername:port/directorynames/)")]
         /// <summary>
         ///Add Host
         /// </summary>
-        private HostInfo RegisterHost()
+        private SnapManager.PSModule.HostInfo RegisterHost()
         {
             #region Parameter(s) Validation
             LogUtility.WriteLog("RegisterHost Enter");
@@ -165,7 +165,7 @@ HelpMessage = "EndPointURI (http://servername:port/directorynames/)")]
             ProgressRecord progressrecord = new ProgressRecord(1, "Add Host", "Resolving and Adding host ..Please wait!");
             this.WriteProgress(progressrecord);
 
-            HostInfo hostInfo = null;
+            SnapManager.PSModule.HostInfo hostInfo = null;
 
             // Only Windows hosts may be added without a RunAs account. Every other OS type must
             // name one before any request is built.

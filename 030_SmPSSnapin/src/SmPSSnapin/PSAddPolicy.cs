@@ -317,7 +317,7 @@ namespace SmPSSnapin
                     AddGenericPolicy(bPolicy);
                     // Only the MSSQL plugin gets a SQL sub-policy. For other plugins,
                     // backupSMSQLContext is null anyway.
-                    if (this.PluginPolicyType.SmCode == PluginCode.Mssql)
+                    if (this.PluginPolicyType.SmCode == SmPluginCode.SMSQL)
                     {
                         this.AddSqlPolicy(bPolicy);
                     }
@@ -515,14 +515,14 @@ namespace SmPSSnapin
             }
 
             // SmCore cannot be used as a plugin code for a policy.
-            if (this.PluginPolicyType.SmCode == PluginCode.SmCore)
+            if (this.PluginPolicyType.SmCode == SmPluginCode.SMCore)
             {
                 throw new Exception("Please specify a valid plugin code for plugin policy type.");
             }
 
             if ((BackupOrCloneDynamicParameters)context != null)
             {
-                QuiescenceInfo.ValidateScheduleInput((SmSchedulerType)((BackupOrCloneDynamicParameters)context).ScheduleType,
+                PSHelper.ValidatePolicyInputs((SmSchedulerType)((BackupOrCloneDynamicParameters)context).ScheduleType,
                                                      ((BackupOrCloneDynamicParameters)context).StartTime, (int)((BackupOrCloneDynamicParameters)context).DaysInterval,
                                                      ((BackupOrCloneDynamicParameters)context).DaysOfTheWeek, ((BackupOrCloneDynamicParameters)context).DaysoftheMonth,
                                                      ((BackupOrCloneDynamicParameters)context).MonthofTheYear, PolicyName, false, ((BackupOrCloneDynamicParameters)context).SchedulerType);
@@ -547,19 +547,19 @@ namespace SmPSSnapin
                 context = backupContext;
             }
 
-            if (PluginPolicyType != null && this.PluginPolicyType.SmCode.Equals(PluginCode.Mssql) && PolicyType.Equals(SmPolicyType.Backup))
+            if (PluginPolicyType != null && this.PluginPolicyType.SmCode.Equals(SmPluginCode.SMSQL) && PolicyType.Equals(SmPolicyType.Backup))
             {
                 backupSMSQLContext = new SMSQLBackupDynamicParameters() as SMSQLBackupDynamicParameters;
                 context = backupSMSQLContext;
             }
 
-            if (PluginPolicyType != null && this.PluginPolicyType.SmCode.Equals(PluginCode.Mssql) && PolicyType.Equals(SmPolicyType.Clone))
+            if (PluginPolicyType != null && this.PluginPolicyType.SmCode.Equals(SmPluginCode.SMSQL) && PolicyType.Equals(SmPolicyType.Clone))
             {
                 cloneContext = new SMSQLCloneDynamicParameters() as SMSQLCloneDynamicParameters;
                 context = cloneContext;
             }
 
-            if (PluginPolicyType != null && this.PluginPolicyType.SmCode.Equals(PluginCode.Mssql) && PolicyType.Equals(SmPolicyType.Verification))
+            if (PluginPolicyType != null && this.PluginPolicyType.SmCode.Equals(SmPluginCode.SMSQL) && PolicyType.Equals(SmPolicyType.Verification))
             {
                 verificationContext = new SMSQLVerificationDynamicParameters() as SMSQLVerificationDynamicParameters;
                 context = verificationContext;

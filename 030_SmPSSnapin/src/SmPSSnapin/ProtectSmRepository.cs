@@ -101,7 +101,7 @@ namespace SmPSSnapin
             // The path always ends in a backslash. For example, "D:\Backups" becomes
             // "D:\Backups\", while "D:\Backups\" is left unchanged.
             request.Path = Path.EndsWith("\\") ? Path : string.Format("{0}\\", Path);
-            request.ScheduleType = ScheduleType;
+            request.ScheduleType = (SMCoreContracts.SmSchedulerType)ScheduleType;
 
             request.SnapCenterDb = new SMCoreContracts.SmObject();
             string password = SmEncryption.SecureStringToString(InstanceCredential.Password);

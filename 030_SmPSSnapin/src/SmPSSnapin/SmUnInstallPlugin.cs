@@ -6,7 +6,6 @@ using SMCoreContracts;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using SnapMgrContracts;
-using SnapMgrCoreResources;
 using SnapManager.SMSProxy;
 using SnapManager.PSModule;
 

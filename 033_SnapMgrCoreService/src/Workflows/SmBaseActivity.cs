@@ -15,7 +15,7 @@ namespace SnapMgrCoreService.Workflows
         /// Sends the workflow's shared context along with the request, then stores the context from
         /// the response back into the workflow, so the next plugin call sees the updated state.
         /// </summary>
-        public override TRes InvokePlugin<TReq, TRes>(TReq request, string methodType, string remoteURL, SmWorkflowContext workflowContext, bool dataContractSerializer = false)
+        public TRes InvokePlugin<TReq, TRes>(TReq request, string methodType, string remoteURL, SmWorkflowContext workflowContext, bool dataContractSerializer = false)
         {
             SmContext context = workflowContext.Get<SmContext>("WorkflowContext");
             SmRequest subset = request as SmRequest;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SMCoreContracts;
-using SnapMgrCoreService.DataStore;
-using SnapMgrCoreService.Resources;
 using SnapMgrHelper;
 using SnapMgrContracts.Workflow;
 using SnapMgrContracts;

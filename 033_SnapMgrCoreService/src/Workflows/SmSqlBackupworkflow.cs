@@ -1,5 +1,4 @@
 using SnapMgrContracts.Workflow;
-using SnapMgrCoreService.Workflows.Activities.RemoteAgent;
 using SnapMgrCoreService.Workflows.Activities.SMSQL.Backup;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using SMCoreContracts;
 using SnapMgrContracts.Workflow;
-using SnapMgrCoreService.Workflows.Common.Verification;
 
 namespace SnapMgrCoreService.Workflows
 {

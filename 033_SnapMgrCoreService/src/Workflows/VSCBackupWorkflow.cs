@@ -1,5 +1,4 @@
 using SMCoreContracts;
-using SnapMgrCoreService.Workflows.Activities.RemoteAgent;
 using SnapMgrCoreService.Workflows.Activities.VSC.Backup;
 using SnapMgrCoreService.Workflows.Common;
 using SnapMgrCoreService.Workflows.Common.Backup;

@@ -146,7 +146,7 @@ namespace SnapManager.Tests.P018
                     handle.Instance.UnsubscribeToChangeNotification(listener);
                 }
             }
-            Assert.Equal(new[] { ConfigSettingChange.Add, ConfigSettingChange.Modify, ConfigSettingChange.Remove }, heard);
+            Assert.Equal(new[] { ConfigSettingChange.Add, ConfigSettingChange.Modify, ConfigSettingChange.Remove }, heard.ToArray());
         }
 
         [Fact]

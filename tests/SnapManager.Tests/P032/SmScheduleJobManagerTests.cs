@@ -127,7 +127,7 @@ namespace SnapManager.Tests.P032
         {
             var response = new SmScheduleJobManager().CreateJob(Request(new SmSchedule { SchedulerType = SmSchedulerType.Weekly }));
 
-            Assert.Equal((int)ErrorCodes.FAILED, response.Result._errorCode);
+            Assert.Equal((int)SnapMgrCore.ErrorCodes.FAILED, response.Result._errorCode);
             Assert.StartsWith("Please specify DaysOfTheWeek", response.Result._message);
             Assert.Null(Registered());
         }

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Text;
 using SMCoreContracts;
 using SnapManager.SMSProxy;
-using SnapManager.SMSProxy.ServiceLocator;
+using static SnapManager.SMSProxy.ServiceLocator;
 using SnapMgrContracts;
 using SnapMgrCoreResource;
 using SnapMgrHelper;

@@ -85,16 +85,15 @@ namespace SnapManager.PSModule
         public static string ValidatePolicy(List<string> Policies,SmPolicyType policyType = SmPolicyType.SingleDataset, SmSqlBackupType invalidSqlBackupType = SmSqlBackupType.Clone, IScheduledCmdLet scheduledCmdLet = null)
         {
             string policyString = null;
-            PSHelper.ValidatePolicy(Policies, policyString, policyType, invalidSqlBackupType, scheduledCmdLet);
+            PSHelper.ValidatePolicy(Policies, out policyString, policyType, invalidSqlBackupType, scheduledCmdLet);
             return policyString;
         }
 
         /// <summary>
         /// Asks the server which of the named policies exist and returns those it reports as
-        /// available. PolicyValidate is a by-value parameter, so the joined error text set below
-        /// stays local and is never seen by the caller.
+        /// available. PolicyValidate receives the names the server rejected, joined with commas.
         /// </summary>
-        public static List<SmPolicy> ValidatePolicy(List<string> Policies,string PolicyValidate, SmPolicyType policyType = SmPolicyType.SingleDataset, SmSqlBackupType invalidSqlBackupType = SmSqlBackupType.Clone, IScheduledCmdLet scheduledCmdLet = null)
+        public static List<SmPolicy> ValidatePolicy(List<string> Policies,out string PolicyValidate, SmPolicyType policyType = SmPolicyType.SingleDataset, SmSqlBackupType invalidSqlBackupType = SmSqlBackupType.Clone, IScheduledCmdLet scheduledCmdLet = null)
         {
             var validatePolicyReq = new SmvalidatePolicyRequest();
             validatePolicyReq.Policies = Policies;

@@ -1,11 +1,9 @@
 using System;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
-using Galdalor.SnapManager.Common.Enum;
 using Microsoft.Win32;
 using System.Resources;
 using SnapMgrContracts;
-using GaldaLor.SnapManager.Common;
 using SmPSSnapin;
 
 namespace SnapManager.PSModule

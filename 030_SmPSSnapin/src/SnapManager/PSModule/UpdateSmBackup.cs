@@ -7,7 +7,6 @@ using SnapManager.SMSProxy;
 using SMCoreContracts;
 using SnapMgrCoreResource;
 using SnapMgrContracts;
-using Galdalor.SnapManager.Common.Enum;
 
 namespace SnapManager.PSModule
 {

@@ -2,7 +2,6 @@ namespace SnapMgrCoreService.Workflows.Activities
 {
     using SMCoreContracts;
     using SmJobsHelper;
-    using SmJobsHelper.Workflow;
     using SnapDrive.Pelnetia.Core.Storage;
     using SnapMgrContracts;
     using SnapMgrContracts.Workflow;
@@ -55,7 +54,7 @@ namespace SnapMgrCoreService.Workflows.Activities
         public static List<MountResult> MountAllSnapshots(Dictionary<string, List<CloneResource>> resourcesToClone, SmRequest request, SmWorkflowContext workflowContext)
         {
             List<MountResult> mountResult = new List<MountResult>();
-            foreach (KeyValuePair<string, List<CloneResource>> pair in resourcesToClone)
+            foreach (var pair in resourcesToClone)
             {
                 mountResult.AddRange(
                     Mount(pair.Key, pair.Value, request, workflowContext)

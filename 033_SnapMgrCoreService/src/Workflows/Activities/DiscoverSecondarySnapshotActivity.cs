@@ -174,7 +174,7 @@ namespace SnapMgrCoreService.Workflows.Activities
         public override bool CanExecute(SmWorkflowContext workflowContext, SmRequest request)
         {
             var result = false;
-            result = request.IsSecondary();
+            result = SnapMgrHelper.CloneHelper.IsSecondary(request);
             return result;
         }
     }

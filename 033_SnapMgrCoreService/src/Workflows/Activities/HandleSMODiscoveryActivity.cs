@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SMCoreContracts;
 using SnapMgrContracts;
 using SnapMgrContracts.Workflow;
-using SnapMgrCorePlugin;
 using SnapMgrHelper;
 using SmJobsHelper;
 

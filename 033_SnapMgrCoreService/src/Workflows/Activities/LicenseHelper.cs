@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 
 using SMCoreContracts;
-using SnapMgrCoreResources;
 using SnapDrive.Pelnetia.Core;
 using SnapMgrHelper;
 using SnapDrive.Pelnetia.Core.Storage;
@@ -112,7 +111,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                 var out3 = (from resource in discoverFootPrintResults.Where(resource => resource.Result == null || !resource.Result.Failed())
                             from storageFootprint in resource.Target.GetStorageFootprint()
                             from sdstorageResource in storageFootprint.StorageSystemResources
-                            let storageResource = Common.Backup.SnapshotActivity.GetStorageResource(sdstorageResource, storageResourceMapping)
+                            let storageResource = Workflows.Common.Backup.SnapshotActivity.GetStorageResource(sdstorageResource, storageResourceMapping)
                             let storageSystemName = storageResource.GetStorageSystem()
                             where !string.IsNullOrEmpty(storageSystemName)
                             select new

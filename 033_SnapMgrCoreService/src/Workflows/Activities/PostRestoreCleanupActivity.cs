@@ -3,7 +3,6 @@ using SMCoreContracts;
 using SnapMgrHelper;
 using SnapMgrContracts;
 using SnapMgrContracts.Workflow;
-using SnapMgrContracts.Utility;
 
 namespace SnapMgrCoreService.Workflows.Activities
 {

@@ -28,7 +28,7 @@ namespace SnapMgrCoreService.Workflows.Activities
             }
         }
 
-        public static SMResult GetSecondary(SDStorageResource sdStorageResource, string snapshotVersionUuid, string snapshotName, SmUserOperationContext context, out List<SnapshotLocator> secondarySnapshotLocatorList, SmRequest request)
+        public static SMResult GetSecondary(this SDStorageResource sdStorageResource, string snapshotVersionUuid, string snapshotName, SmUserOperationContext context, out List<SnapshotLocator> secondarySnapshotLocatorList, SmRequest request)
         {
             SMResult result = new SMResult();
             SDStorageSnapshot[] storageSnapshotArray = null;

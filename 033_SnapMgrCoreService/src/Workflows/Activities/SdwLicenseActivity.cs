@@ -91,7 +91,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                 // by the lookup result.
                 if (workflowContext != null && request != null)
                     Result = LicenseHelper.GetUniqueStorageNames(workflowContext,
-                                                request, out StorageNames);
+                                                request, ref StorageNames);
 
                 // An empty storage list returns without any storage licence check.
                 if (Result._errorCode != 0 || StorageNames.Count() <= 0)

@@ -9,13 +9,9 @@ using SnapDrive.Proxy;
 using SnapMgrContracts;
 using SnapMgrContracts.Workflow;
 using SnapMgrCoreResource;
-using SnapMgrCoreService.Helpers;
-using SnapMgrCoreService.Helpers.Workflow;
-using SnapMgrCoreService.SnapManagerCoreService;
 using SnapMgrHelper;
 using Exception = System.Exception;
 using SnapMgrCore.Ems;
-using snapMgrCoreService.AppHelper;
 using SmJobsHelper;
 
 

@@ -80,7 +80,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                     StorageNames = null;
 
                     Result = LicenseHelper.GetUniqueStorageNames(workflowContext,
-                        request, out StorageNames);
+                        request, ref StorageNames);
                     // An empty storage list ends the check with the lookup's own result, which may
                     // be success.
                     if (Result._errorCode != 0 || StorageNames.Count() <= 0)

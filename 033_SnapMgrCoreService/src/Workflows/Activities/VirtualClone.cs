@@ -9,7 +9,6 @@ using SnapMgrContracts.Workflow;
 using SnapMgrContracts;
 using System;
 using SnapManager.Rbac;
-using SnapMgrContracts.Xml.CloneDefinition;
 using System.Data.SqlClient;
 
 

@@ -139,7 +139,7 @@ namespace SnapManager.Client.PSModule
                     {
                         // Each backup is converted by BackupInfo.GetBackupInfo before writing, so
                         // callers receive that shape rather than the raw SmBackup.
-                        WriteObject(BackupInfo.GetBackupInfo(smBackup));
+                        WriteObject(SnapManager.PSModule.BackupInfo.GetBackupInfo(smBackup));
                     }
                 }
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Management.Automation;
 using System.Text;
 using SnapMgrContracts;
-using SnapMgrCoreResources;
 using SnapManager.PSModule;
 using SnapManager.SMSProxy;
 

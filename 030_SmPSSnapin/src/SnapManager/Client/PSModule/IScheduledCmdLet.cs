@@ -1,10 +1,8 @@
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
-using Galdalor.SnapManager.Common.Enum;
 using Microsoft.Win32;
 using System.Resources;
 using SnapMgrContracts;
-using GaldaLor.SnapManager.Common;
 using SmPSSnapin;
 
 namespace SnapManager.Client.PSModule

@@ -5,6 +5,7 @@ namespace SnapManager.Client.PSModule
     using System;
     using System.Management.Automation;
     using System.Collections;
+    using SMCoreContracts;
     using System.Linq;
     using SnapManager.PSModule;
     using SnapMgrContracts;

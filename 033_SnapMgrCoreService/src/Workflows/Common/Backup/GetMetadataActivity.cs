@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SnapMgrHelper;
 using System.Configuration;
 using System.Linq;
-using SmJobHelper;
 using SMCoreContracts;
 using SnapMgrContracts;
 using SnapMgrContracts.Workflow;

@@ -1,5 +1,4 @@
 using System;
-using SmJobHelper;
 using SMCoreContracts;
 using SnapMgrContracts;
 using SnapMgrContracts.Workflow;

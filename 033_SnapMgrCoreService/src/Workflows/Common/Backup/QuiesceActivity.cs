@@ -71,7 +71,7 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
                 // steps can inspect it.
                 quiesceResponse = InvokePlugin<SmQuiesceRequest, SmQuiesceResponse>(quiesceRequest, "POST", quiesceURL, workflowContext, false);
 
-                workflowContext.Set<SmQuiesceResponse>(typeof(SmQuiesceResponse).Name, quiesceResponse);
+                workflowContext.Set(typeof(SmQuiesceResponse).Name, quiesceResponse);
                 // A null Result counts as success. A null quiesceResponse would throw here, and
                 // the catch turns that into a failure.
                 if (quiesceResponse.Result != null && quiesceResponse.Result.Failed())

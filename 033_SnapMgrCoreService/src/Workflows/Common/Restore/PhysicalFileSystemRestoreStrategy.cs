@@ -23,7 +23,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
 
             SmJobTask task = workflowContext.Get<SmJobTask>(SmJobWorkflow.Task);
 
-            SmJobTask subtask = SnapManagerJobs.SmUpdateJobStatusHelper.CreateSubTask(task, "Preparing File System", SmJobStatus.Running, SmTaskCode.PreRestore, SmPluginCode.SDW, 0);
+            SmUpdateJobStatusRequest subtask = SnapManagerJobs.SmUpdateJobStatusHelper.CreateSubTask(task, "Preparing File System", SmJobStatus.Running, SmTaskCode.PreRestore, SmPluginCode.SDW, 0);
             subtask.Post();
 
             SmPreRestoreResponse preRestoreResponse = RestAdapter.InvokeUrl<SmPreRestoreRequest, SmPreRestoreResponse>(preRestoreRequest, SmPluginCode.SDW, "SnapDrivePlugIn", SMAPIMethods.PreRestore);
@@ -63,7 +63,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
 
             SmJobTask task = workflowContext.Get<SmJobTask>(SmJobWorkflow.Task);
 
-            SmJobTask subtask = SnapManagerJobs.SmUpdateJobStatusHelper.CreateSubTask(task, "Restoring File System", SmJobStatus.Running, SmTaskCode.Restore, SmPluginCode.SDW, 0);
+            SmUpdateJobStatusRequest subtask = SnapManagerJobs.SmUpdateJobStatusHelper.CreateSubTask(task, "Restoring File System", SmJobStatus.Running, SmTaskCode.Restore, SmPluginCode.SDW, 0);
             subtask.Post();
 
             // Unlike the pre-restore step, this response is passed back without any validity
@@ -87,7 +87,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
 
             SmJobTask task = workflowContext.Get<SmJobTask>(SmJobWorkflow.Task);
 
-            SmJobTask subtask = SnapManagerJobs.SmUpdateJobStatusHelper.CreateSubTask(task, "Finalizing File System", SmJobStatus.Running, SmTaskCode.PostRestore, SmPluginCode.SDW, 0);
+            SmUpdateJobStatusRequest subtask = SnapManagerJobs.SmUpdateJobStatusHelper.CreateSubTask(task, "Finalizing File System", SmJobStatus.Running, SmTaskCode.PostRestore, SmPluginCode.SDW, 0);
             subtask.Post();
 
             SmPostRestoreResponse postRestoreResponse = RestAdapter.InvokeUrl<SmPostRestoreRequest, SmPostRestoreResponse>(postRestoreRequest, SmPluginCode.SDW, "SnapDrivePlugIn", SMAPIMethods.PostRestore);

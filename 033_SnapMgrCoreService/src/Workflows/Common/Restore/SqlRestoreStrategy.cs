@@ -8,11 +8,9 @@ using SnapMgrContracts;
 using SnapMgrContracts.Workflow;
 using SnapMgrHelper;
 using SnapDrive.Pelnetia.ServiceProviders;
-using SnapManagerDiscovery;
 using System.Net.Http;
 using SnapManager.Rbac;
 using SnapManagerJobs;
-using SnapManagerDbUtils;
 
 namespace SnapMgrCoreService.Workflows.Common.Restore
 {

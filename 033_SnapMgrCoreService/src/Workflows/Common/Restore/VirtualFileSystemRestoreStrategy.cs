@@ -24,7 +24,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
 
             // The sub-task is posted before any work starts, so the job shows this phase even when
             // the physical step fails and the method returns early.
-            SmJobTask subTask = SmUpdateJobStatusHelper.CreateSubTask(task, "Preparing Virtual Machine Disk", SmJobStatus.Running, SmTaskCode.PreRestore,
+            SmUpdateJobStatusRequest subTask = SmUpdateJobStatusHelper.CreateSubTask(task, "Preparing Virtual Machine Disk", SmJobStatus.Running, SmTaskCode.PreRestore,
                 SmPluginCode.Smhd, 0);
             subTask.Post();
 
@@ -54,7 +54,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
             LogUtility.WriteLog("VirtualFileSystemRestoreStrategy:Restore - Enter");
 
             SmJobTask task = workflowContext.Get<SmJobTask>(SmJobWorkflow.Task);
-            SmJobTask subTask = SmUpdateJobStatusHelper.CreateSubTask(task, "Restoring Virtual Machine Disk", SmJobStatus.Running, SmTaskCode.Restore,
+            SmUpdateJobStatusRequest subTask = SmUpdateJobStatusHelper.CreateSubTask(task, "Restoring Virtual Machine Disk", SmJobStatus.Running, SmTaskCode.Restore,
                 SmPluginCode.Smhd, 0);
             subTask.Post();
             // Any invalid response from the physical restore is returned unchanged, and neither
@@ -89,7 +89,7 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
             LogUtility.WriteLog("VirtualFileSystemRestoreStrategy:PostRestore - Enter");
 
             SmJobTask task = workflowContext.Get<SmJobTask>(SmJobWorkflow.Task);
-            SmJobTask subTask = SmUpdateJobStatusHelper.CreateSubTask(task, "Finalizing Virtual Machine Disk", SmJobStatus.Running, SmTaskCode.PostRestore,
+            SmUpdateJobStatusRequest subTask = SmUpdateJobStatusHelper.CreateSubTask(task, "Finalizing Virtual Machine Disk", SmJobStatus.Running, SmTaskCode.PostRestore,
                 SmPluginCode.Smhd, 0);
             subTask.Post();
 

@@ -1,6 +1,5 @@
 using System;
 using SMCoreContracts;
-using SmJobHelper;
 using SnapMgrContracts;
 using SnapMgrContracts.Workflow;
 using SnapMgrHelper;

@@ -42,7 +42,7 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
                 // from earlier steps.
                 unquiesceRequest.Resources.AddRange(sqlResource.Select(item => new SMCoreContracts.SmObjectOperationResult { Target = item.Target }));
 
-                SmUnQuiesceResponse unquiesceResponse = SnapMgrHelper.RestAdapter.InvokeUrl<SmUnQuiesceRequest, SmUnQuiesceResponse>(unquiesceRequest);
+                SmUnQuiesceResponse unquiesceResponse = SnapMgrHelper.RestAdapter.InvokeUrl<SmUnQuiesceRequest, SmUnQuiesceResponse>(unquiesceRequest, SmPluginCode.SMSQL, "SqlManagementService", "UnQuiesce");
 
                 // A null response, null results or an empty result list all count as the same
                 // unknown failure.

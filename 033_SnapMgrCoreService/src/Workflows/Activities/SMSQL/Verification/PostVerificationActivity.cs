@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SMCoreContracts;
-using SmJobHelper;
 using SnapMgrContracts;
 using SnapMgrContracts.Workflow;
 using SnapMgrHelper;

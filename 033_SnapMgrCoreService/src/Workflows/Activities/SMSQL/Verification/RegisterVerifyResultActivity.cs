@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using SmJobHelper;
 using SMCoreContracts;
 using SnapMgrContracts;
 using SnapMgrContracts.Workflow;

@@ -1,6 +1,5 @@
 using SMCoreContracts;
 using SnapMgrCoreService.Workflows.Common.Backup;
-using SnapMgrCoreResources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
