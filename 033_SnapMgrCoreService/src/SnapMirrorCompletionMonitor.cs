@@ -202,7 +202,7 @@ namespace SnapMgrCoreService
         private SmJob StartJob(SDSnapmirrorUpdateRequest request, SmJob parent)
         {
             CreateJobRequest jobRequest = new CreateJobRequest();
-            jobRequest.JobName = string.Format("SnapMirror update: {0}", string.Join(", ", request.SnapMirrorRelationships));
+            jobRequest.JobName = string.Format("SnapMirror update: {0}", string.Join<SnapMirrorRelationship>(", ", request.SnapMirrorRelationships));
             jobRequest.JobType = JobType.Replication;
             jobRequest.JobData = SmSerializer.SerializeBinaryToByteArr(request);
             // Throws when parent is null, and callers then only log the error.

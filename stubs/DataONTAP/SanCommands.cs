@@ -182,6 +182,8 @@ namespace DataONTAP.StandIn.Commands
         {
             Igroup g = SanCommands.RequireIgroup(Storage, Name);
             if (!ShouldProcess(Name)) return;
+            if (Storage.Volumes.SelectMany(v => v.Luns).Any(l => l.Maps.Any(m => m.Igroup == g)))
+                throw Error(9015, "Initiator group \"{0}\" has LUNs mapped to it; unmap them first.", Name);
             Storage.Igroups.Remove(g);
         }
     }

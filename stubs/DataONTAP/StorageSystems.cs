@@ -1,6 +1,6 @@
 // Stand-in for the ONTAP storage systems that the toolkit's commands reach: one in-memory
 // storage virtual machine (vserver) per controller name, with its aggregates, volumes (a
-// small file tree each), snapshots, clones, qtrees, igroups, port sets, export policies,
+// small file tree each), snapshots, clones, qtrees, LUNs and their maps, igroups, port sets, export policies,
 // CIFS server and shares, network interfaces, iSCSI target, licensed features, EMS log,
 // SnapMirror relations and policies, and jobs.
 //
@@ -84,6 +84,7 @@ namespace DataONTAP.StandIn
         ///     &lt;NetInterface Name="lif1" Address="127.0.0.1" Protocols="iscsi,cifs,nfs"/&gt;
         ///     &lt;CifsServer Name="SVM1" Domain="example.local"/&gt;
         ///     &lt;IscsiNodeName Name="iqn.1992-08.com.example:sn.1"/&gt;
+        ///     &lt;IscsiSession Initiator="iqn.1991-05.com.microsoft:host1"/&gt;
         ///     &lt;SnapmirrorPolicy Name="MirrorAllSnapshots"/&gt;
         ///   &lt;/StorageSystem&gt;
         /// &lt;/StorageSystems&gt;
@@ -103,6 +104,7 @@ namespace DataONTAP.StandIn
                     s.AddNetInterface((string)n.Attribute("Name"), (string)n.Attribute("Address"), ((string)n.Attribute("Protocols") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
                 foreach (XElement c in e.Elements("CifsServer")) s.SetCifsServer((string)c.Attribute("Name"), (string)c.Attribute("Domain"));
                 foreach (XElement i in e.Elements("IscsiNodeName")) s.IscsiNodeName = (string)i.Attribute("Name");
+                foreach (XElement i in e.Elements("IscsiSession")) s.AddIscsiSession((string)i.Attribute("Initiator"));
                 foreach (XElement p in e.Elements("SnapmirrorPolicy")) s.AddSnapmirrorPolicy((string)p.Attribute("Name"));
                 lock (sync)
                 {
@@ -200,6 +202,8 @@ namespace DataONTAP.StandIn
         internal readonly Dictionary<string, string> Features = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         internal readonly List<NetInterface> NetInterfaces = new List<NetInterface>();
         internal readonly List<IscsiConnection> IscsiConnections = new List<IscsiConnection>();
+        /// <summary>The initiator node names of the hosts logged in to this system over iSCSI.</summary>
+        internal readonly List<string> IscsiSessions = new List<string>();
         internal readonly List<Igroup> Igroups = new List<Igroup>();
         internal readonly List<Portset> Portsets = new List<Portset>();
         internal readonly List<ExportPolicy> ExportPolicies = new List<ExportPolicy>();
@@ -238,6 +242,12 @@ namespace DataONTAP.StandIn
         public void AddIscsiConnection(string localAddress, int localPort, string tpgroupName, int tpgroupTag)
         {
             lock (Sync) IscsiConnections.Add(new IscsiConnection { LocalAddress = localAddress, LocalPort = localPort, TpgroupName = tpgroupName, TpgroupTag = tpgroupTag });
+        }
+
+        /// <summary>Records an iSCSI session that a host (initiator node name) holds with this system.</summary>
+        public void AddIscsiSession(string initiatorNodeName)
+        {
+            lock (Sync) IscsiSessions.Add(initiatorNodeName);
         }
 
         public void SetCifsServer(string name, string domain)
@@ -488,6 +498,7 @@ namespace DataONTAP.StandIn
         public readonly SortedDictionary<string, FileNode> Files = new SortedDictionary<string, FileNode>(StringComparer.Ordinal);
         public readonly List<Snapshot> Snapshots = new List<Snapshot>();
         public readonly List<Qtree> Qtrees = new List<Qtree>();
+        public readonly List<Lun> Luns = new List<Lun>();
         public string ParentVolume;
         public string ParentSnapshot;
         /// <summary>Bytes a clone has written since it was made (what splitting it would copy is the rest).</summary>
@@ -496,7 +507,8 @@ namespace DataONTAP.StandIn
 
         public long UsedBytes
         {
-            get { return Files.Values.Where(f => !f.IsDirectory).Sum(f => f.Size); }
+            // A space-reserved LUN holds its whole size; a thin one holds nothing until written.
+            get { return Files.Values.Where(f => !f.IsDirectory).Sum(f => f.Size) + Luns.Where(l => l.Reserved).Sum(l => l.Size); }
         }
 
         public Snapshot FindSnapshot(string name)
@@ -575,6 +587,27 @@ namespace DataONTAP.StandIn
         public long Size;
         /// <summary>What holds the snapshot (a clone volume, a SnapMirror relation); a held snapshot is busy.</summary>
         public readonly List<string> Owners = new List<string>();
+    }
+
+    internal class Lun
+    {
+        /// <summary>The LUN's path within its volume ("/name" or "/qtree/name").</summary>
+        public string Name;
+        public string Qtree;
+        public long Size;
+        public bool Reserved;
+        public string OsType;
+        public string Comment;
+        public string SerialNumber;
+        public string Uuid = Guid.NewGuid().ToString();
+        public readonly List<LunMap> Maps = new List<LunMap>();
+        public readonly Dictionary<string, string> Attributes = new Dictionary<string, string>(StringComparer.Ordinal);
+    }
+
+    internal class LunMap
+    {
+        public Igroup Igroup;
+        public int LunId;
     }
 
     internal class Qtree

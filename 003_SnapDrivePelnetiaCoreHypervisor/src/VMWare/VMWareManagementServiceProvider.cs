@@ -10,8 +10,6 @@ using System.Net.NetworkInformation;
 using SnapDrive.Pelnetia.Common.Infrastructure.ClusterManagement;
 using SnapDrive.Resources;
 using SDVirtualAPI = SnapDrive.Pelnetia.Core.Hypervisor.VMWare;
-using LibWrapper;
-using SnapDrive.Pelnetia.Core.Management;
 using SnapDrive.Pelnetia.Common;
 using NFS=SnapDrive.Pelnetia.Core.Hypervisor.VMWare;
 using SnapDrive.Pelnetia.Core.Storage;
@@ -347,7 +345,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                 // A null server name asks for the datastores of this node itself.
                 string serverName = null;
                 uint vmfsDataStoreCount = 0;
-                VIR_API_STATUS result = SdHostInfo.EsxHost.GetNumberOfVmfsDataStores(serverName, ref vmfsDataStoreCount);
+                VIR_API_STATUS result = SdHostInfo.EsxHost.GetNumberOfVmfsDataStores(serverName, out vmfsDataStoreCount);
                 // Only VIR_API_ERROR stops here; any other non-success status is treated as
                 // success and the count is used as it stands.
                 if (result == VIR_API_STATUS.eError)
@@ -395,7 +393,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                         {
                             // vmfsDataStoreCount is reused and overwritten per member, so each
                             // loop below uses the count for that member only.
-                            result = SdHostInfo.EsxHost.GetNumberOfVmfsDataStores(clusterNodeMember, ref vmfsDataStoreCount);
+                            result = SdHostInfo.EsxHost.GetNumberOfVmfsDataStores(clusterNodeMember, out vmfsDataStoreCount);
                             if (result == VIR_API_STATUS.eError)
                             {
                                 response.Result.Message = "Failed to enumerate data stores";

@@ -11,7 +11,7 @@ namespace SnapManager.Tests.P006
         [Fact]
         public void PropertiesWrittenToAListAreReadBackInOrder()
         {
-            using (var list = new PropertyList(64))
+            using (var list = new PropertyList(4096))
             {
                 list.SetProperties(new[]
                 {

@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using GaldaLor.SnapManager.SmSqlMigrator;
+using SMCoreContracts;
+using Xunit;
+
+namespace SnapManager.Tests.P013
+{
+    public class MigrationParserTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "P013_" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            if (Directory.Exists(root))
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        private string Write(string relativePath, string text)
+        {
+            string path = Path.Combine(root, relativePath);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text, Encoding.Unicode);
+            return path;
+        }
+
+        [Fact]
+        public void EachBackupFolderUnderAGroupFolderMapsToItsRecordFiles()
+        {
+            string first = Write(Path.Combine("SQL__HOST1", "DB__Sales", "FG__", "Set1", "SnapInfo_1.sml"), "");
+            string second = Write(Path.Combine("SQL__HOST1", "DB__Sales", "FG__", "Set1", "SnapInfo_2.sml"), "");
+            Write(Path.Combine("SQL__HOST1", "DB__Sales", "FG__", "NoRecords", "notes.txt"), "");
+            Write(Path.Combine("SQL__HOST1", "DB__Sales", "Other", "Set2", "SnapInfo_3.sml"), "");
+
+            var map = new SqlMigrationManager().GetBackupSMLMap(new List<string> { root });
+
+            var entry = Assert.Single(map);
+            Assert.EndsWith("Set1", entry.Key);
+            Assert.Equal(new[] { first + "|" + root, second + "|" + root }, entry.Value.OrderBy(v => v, StringComparer.Ordinal));
+        }
+
+        [Fact]
+        public void ABackupRecordMarkedMigratedIsLeftOut()
+        {
+            string sml = Write("SnapInfo.sml", "SnapShot Name=03-15-2012_14.05.09\r\nHost Name=HOST1\r\nMIGRATED=2012-03-16 10:00:00.000\r\n");
+            var getBackupMetadata = typeof(SqlMigrationManager).GetMethod("GetBackupMetadata", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            Assert.Null(getBackupMetadata.Invoke(new SqlMigrationManager(), new object[] { sml, new SmAuth(), false, string.Empty }));
+        }
+
+        [Fact]
+        public void ABackupJobCommandKeepsOnlyTheKnownParameters()
+        {
+            var tokens = new SqlMigrationManager().GetCommandTokenValueForBackupCommands(
+                "SmsqlJobLauncher.exe new-backup -svr 'HOST1' -d 'HOST1\\INST1', 1, 'Sales' -unknown x –lb");
+
+            Assert.Equal(new[] { "new-backup", "-svr 'HOST1'", "-d 'HOST1\\INST1', 1, 'Sales'", "-lb" }, tokens);
+        }
+    }
+}
