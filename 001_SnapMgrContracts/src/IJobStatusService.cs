@@ -12,9 +12,11 @@ namespace SnapMgrContracts
     [ServiceContract]
     public interface IJobStatus
     {
+        [OperationContract]
         [WebInvoke(UriTemplate = "UpdateJobStatus", Method = "POST")]
         SmUpdateJobStatusResponse UpdateJobStatus(SmUpdateJobStatusRequest request);
 
+        [OperationContract]
         [WebInvoke(UriTemplate = "MarkJobComplete", Method = "POST")]
         SmResponse MarkJobComplete(SmMarkJobCompleteRequest request);
     }

@@ -82,5 +82,39 @@ namespace SnapDrive.Pelnetia.ServiceProviders
         }
 
         #endregion
+
+        #region Not served by this provider
+
+        public SDAdminAPIProxyResponse SDAdminAPIProxy(SDAdminAPIProxyRequest request)
+        {
+            throw new NotSupportedException();
+        }
+
+        public SDAdminLicenseListInfoResponse SDAdminLicenseListInfo(SDAdminLicenseListInfoRequest request)
+        {
+            throw new NotSupportedException();
+        }
+
+        public SDAdminLicenseSetResponse SDAdminLicenseSet(SDAdminLicenseSetRequest request)
+        {
+            throw new NotSupportedException();
+        }
+
+        public SDAdminProductListInfoResponse SDAdminProductListInfo(SDAdminProductListInfoRequest request)
+        {
+            throw new NotSupportedException();
+        }
+
+        public SDAdminProductSetConfigResponse SDAdminProductSetConfig(SDAdminProductSetConfigRequest request)
+        {
+            throw new NotSupportedException();
+        }
+
+        public SDAdminSetStorageSystemCredentialsResponse SDAdminSetStorageSystemCredentials(SDAdminSetStorageSystemCredentialsRequest request)
+        {
+            throw new NotSupportedException();
+        }
+
+        #endregion
     }
 }

@@ -154,7 +154,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 // Replaces any partial result with E_FAIL and the full exception text.
                 response.result = new SDMessage();
                 response.result.Message = ex.ToString();
-                response.result.SDError = (int)SDErrorCode.E_FAIL;
+                response.result.SDError = (int)SDCommonErrorCode.E_FAIL;
                 PelnetiaLogger.LogEvent(EventLogEntryType.Error, 2L, 3221488144L,
                     response.result.SDError.ToString(), response.result.Message);
             }
@@ -245,7 +245,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                     SDResources.SDCONFIG_FAILEDTOPR_498,
                     (request != null ? request.ToString() : "null"),
                     ex.ToString());
-                response.result.SDError = (int)SDErrorCode.E_FAIL;
+                response.result.SDError = (int)SDCommonErrorCode.E_FAIL;
 
                 // On failure the message includes the request text, or "null", together with the
                 // exception.
@@ -438,7 +438,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                     SDResources.SDCONFIG_FAILEDTOPR_486,
                     (request != null? request.ToString() : "null"),
                     ex.ToString());
-                response.result.SDError = (int)SDErrorCode.E_FAIL;
+                response.result.SDError = (int)SDCommonErrorCode.E_FAIL;
 
                 // Same event id as the batch catch in SDSetStorageConnection, so a failure is
                 // reported the same way on either path.
@@ -595,7 +595,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 SDGetInstallConfigurationResponse response = new SDGetInstallConfigurationResponse();
                 response.Result = new SDMessage();
                 response.Result.Message = ex.Message;
-                response.Result.SDError = (int)SDErrorCode.E_FAIL;
+                response.Result.SDError = (int)SDCommonErrorCode.E_FAIL;
 
                 PelnetiaLogger.LogError(ex);
 

@@ -245,5 +245,74 @@ namespace SnapDrive.Pelnetia.ServiceProviders
         }
 
         #endregion Remote API Implementation
+
+        #region Not served by this provider
+
+        public CreateStorageVolumeResponse CreateStorageVolume(CreateStorageVolumeRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public DeleteStorageVolumeResponse DeleteStorageVolume(DeleteStorageVolumeRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public RenameStorageVolumeResponse RenameStorageVolume(RenameStorageVolumeRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public GetVolumeListResponse GetVolumeList(GetVolumeListRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public GetAggregateListResponse GetAggregateList(GetAggregateListRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public SDProvisionAddInitiatorResponse SDProvisionAddInitiator(SDProvisionAddInitiatorRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public SDProvisionCancelOperationResponse SDProvisionCancelOperation(SDProvisionCancelOperationRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public SDProvisionCanConnectStorageResponse SDProvisionCanConnectStorage(SDProvisionCanConnectStorageRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public SDProvisionCanCreateStorageResponse SDProvisionCanCreateStorage(SDProvisionCanCreateStorageRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public SDProvisionGetOperationResultsResponse SDProvisionGetOperationResults(SDProvisionGetOperationResultsRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public SDProvisionGetOperationStatusResponse SDProvisionGetOperationStatus(SDProvisionGetOperationStatusRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public SDProvisionRemoveInitiatorResponse SDProvisionRemoveInitiator(SDProvisionRemoveInitiatorRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public SDProvisionValidateConnectStorageResponse SDProvisionValidateConnectStorage(SDProvisionValidateConnectStorageRequest request)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        #endregion
     }
 }

@@ -7,14 +7,14 @@ using SMCoreContracts.Storage;
 using SnapDrive.Pelnetia.Core;
 using SnapDrive.Pelnetia.Core.Discovery;
 using SnapDrive.Pelnetia.Common.Logging;
-using Resources = SnapDrive.Resources.SDResources;
 using SnapDrive.Pelnetia.Core.Storage;
 using System.Collections;
-using SnapDrive.Pelnetia.Core.Storage.Hoststorageconverters;
 using SnapDrive.Pelnetia.Core.CifsShareFootprintHelper;
 
 namespace SnapDrive.Pelnetia.ServiceProviders
 {
+    using Resources = SnapDrive.Resources.SDResources;
+
     public class SDStorageFootprintProvider : SDStorageResolution
     {
         #region PROPERTIES

@@ -5,7 +5,6 @@ using SnapDrive.Pelnetia.Core;
 using SnapDrive.Pelnetia.Core.Storage;
 using SnapDrive.Pelnetia.Core.Host;
 using SMCoreContracts;
-using SnapDrive.Pelnetia.Core.HyperVAPI;
 using SnapDrive.Pelnetia.ServiceProviders;
 using System.Linq;
 

@@ -1,25 +1,14 @@
 using System.ServiceModel;
 using System.Security.Cryptography;
-using SnapDrive.Pelnetia.Common.Internal.Configuration;
 using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Pelnetia.Common.Infrastructure.Utils;
-using SnapDrive.Pelnetia.Common.Infrastructure.FileSystem;
-using SnapDrive.Pelnetia.Common.Internal.Runtime;
-using SnapDrive.Pelnetia.Common.Internal.Guards;
 using SnapDrive.Pelnetia.Common.Logging;
-using SnapDrive.Pelnetia.Common.Reporting;
 using SnapDrive.Pelnetia.Core.Hypervisor;
 using SnapDrive.Pelnetia.Core.Host;
-using SnapDrive.Pelnetia.Core.HostInfrastructure;
-using SnapDrive.Pelnetia.Core.OntapSanProtocol;
-using SnapDrive.Pelnetia.Core.VirtualizationManagement;
 
 using SMCoreContracts;
 using SnapDrive.Pelnetia.Core.Storage;
 using SnapDrive.Pelnetia.ServiceProviders;
-using SnapDrive.Pelnetia.Core.Efs;
-using SnapDrive.Pelnetia.Core.FileSystem;
-using SnapDrive.Pelnetia.Common.Errors;
 using SnapDrive.Pelnetia.Core;
 
 namespace SnapDrivePlugIn

@@ -56,6 +56,7 @@ namespace SMCoreContracts
     {
         public const int NoError = 0;
         public const int SD_RESULT_SUCCESS = 0;
+        public const int SD_ERR_GENERIC_FAILURE = 102;
         public const int PartialSuccess = 105;
         public const int EncounteredRPCFailures = 106;
 

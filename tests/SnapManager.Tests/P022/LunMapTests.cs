@@ -75,7 +75,9 @@ namespace SnapManager.Tests.P022
             Assert.NotEqual(0, igroups.RemoveIgroup(new RemoveIgroupRequest(name) { IgroupName = "hosts" }).Result.SDError);
             luns.DeleteLUNMapping(new DeleteLunMappingRequest { StorageSystem = name, Path = "/vol/vol1/lun1", Igroup = "hosts" });
             Assert.Equal(0, igroups.RemoveIgroup(new RemoveIgroupRequest(name) { IgroupName = "hosts" }).Result.SDError);
-            Assert.Empty(igroups.GetIgroup(new GetIgroupRequest(name)).Igroups);
+            var left = igroups.GetIgroup(new GetIgroupRequest(name));
+            Assert.Equal(0, left.Result.SDError);
+            Assert.Null(left.Igroups);
         }
 
         [Fact]

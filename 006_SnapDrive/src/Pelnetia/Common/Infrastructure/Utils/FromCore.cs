@@ -156,7 +156,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.Utils
             return to + path.Substring(Math.Min(from.Length, path.Length));
         }
 
-        public static bool IsDirectory(string path)
+        public static bool IsDirectory(this string path)
         {
             return !string.IsNullOrEmpty(path) && Directory.Exists(path);
         }

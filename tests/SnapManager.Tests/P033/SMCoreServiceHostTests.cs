@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.ServiceProcess;
+using SMCoreContracts;
+using SMCoreServiceHost;
+using SnapMgrHelper;
+using Xunit;
+
+namespace SnapManager.Tests.P033
+{
+    /// <summary>
+    /// Runs the SMCore service's OnStart in an application domain that reads the service's own
+    /// SMCoreServiceHost.exe.config, so every provider opens its host from the shipped endpoints
+    /// and the Web API opens on ServicesBaseAddress; OnStop closes them again.
+    /// </summary>
+    public class SMCoreServiceFixture : IDisposable
+    {
+        public class Service : MarshalByRefObject
+        {
+            private ServiceBase host;
+
+            public void Start()
+            {
+                host = new SnapMgrServiceHost();
+                Invoke("OnStart", new object[] { new string[0] });
+            }
+
+            public void Stop()
+            {
+                Invoke("OnStop", null);
+            }
+
+            private void Invoke(string method, object[] args)
+            {
+                typeof(ServiceBase).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(host, args);
+            }
+        }
+
+        private readonly AppDomain domain;
+        private readonly Service service;
+
+        public SMCoreServiceFixture()
+        {
+            string directory = Path.GetDirectoryName(typeof(SMCoreServiceFixture).Assembly.Location);
+            var setup = new AppDomainSetup
+            {
+                ApplicationBase = directory,
+                ConfigurationFile = Path.Combine(directory, "SMCoreServiceHost.exe.config")
+            };
+            domain = AppDomain.CreateDomain("SMCoreService", null, setup);
+            service = (Service)domain.CreateInstanceAndUnwrap(typeof(Service).Assembly.FullName, typeof(Service).FullName);
+            service.Start();
+        }
+
+        public void Dispose()
+        {
+            service.Stop();
+            AppDomain.Unload(domain);
+        }
+    }
+
+    public class SMCoreServiceHostTests : IClassFixture<SMCoreServiceFixture>
+    {
+        [Fact]
+        public void GetVersionAnswersFromTheHostManagementService()
+        {
+            var response = RestAdapter.Invoke<SmGetVersionRequest, SmGetVersionResponse>(new SmGetVersionRequest(), "POST",
+                "http://localhost:8145/SMCoreHostManagementService/GetVersion", true);
+
+            Assert.False(response.Result.Failed());
+            Assert.False(string.IsNullOrEmpty(response.PluginVersion));
+        }
+
+        [Fact]
+        public void WebApiRefusesLogSettingsRequestWithoutSettings()
+        {
+            var client = new WebClient();
+            client.Headers["Content-type"] = "application/json";
+            var error = Assert.Throws<WebException>(() => client.UploadString("http://localhost:8145/services/Logs/SetLogSettings", "POST", "{}"));
+
+            var reply = (HttpWebResponse)error.Response;
+            Assert.Equal(HttpStatusCode.BadRequest, reply.StatusCode);
+            Assert.Contains("request.LogSettings must not be null", new StreamReader(reply.GetResponseStream()).ReadToEnd());
+        }
+    }
+}
