@@ -63,9 +63,9 @@ namespace SnapDrive.Service
                 int emsmessageTimerInterval = 7 * 24 * 60 * 60 * 1000;
                 int cloudTimerDelay = 10 * 60 * 1000;
                 int cloudTimerInterval = 24 * 60 * 60 * 1000;
-                // The values above are only defaults. Any of them, and both retry fields, can be
-                // overwritten through the ref parameters.
-                ConfigManager.GetEMSTimerIntervals(ref startDelay, ref firstTimerDelay, ref emsmessageTimerInterval, ref cloudTimerDelay, ref cloudTimerInterval, ref RetryStart, ref RetryFeature);
+                // The configuration sets all of them, and both retry fields, through the out
+                // parameters (its own defaults where it holds no value).
+                ConfigManager.GetEMSTimerIntervals(out startDelay, out firstTimerDelay, out emsmessageTimerInterval, out cloudTimerDelay, out cloudTimerInterval, out RetryStart, out RetryFeature);
 
                 // Fires after startDelay and then every RetryStart until a startup message is
                 // sent. After that the callback stops it.

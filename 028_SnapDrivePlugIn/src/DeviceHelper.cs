@@ -6,11 +6,6 @@ using SnapDrive.Pelnetia.Common.Logging;
 
 namespace SnapDrivePlugIn
 {
-    public enum NcErrorCodes
-    {
-        SUCCESS = 0
-    }
-
     /// <summary>
     /// Removes the disk device of a clone from this host through the Windows configuration
     /// manager, so that no stale device (and disk signature) stays behind once its LUN is gone.

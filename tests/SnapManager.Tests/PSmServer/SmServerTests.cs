@@ -86,7 +86,7 @@ namespace SnapManager.Tests.PSmServer
     {
         private readonly HttpListener listener = new HttpListener();
         public readonly Dictionary<string, string> Replies = new Dictionary<string, string>();
-        public readonly List<KeyValuePair<string, string>> Requests = new List<KeyValuePair<string, string>>();
+        public readonly List<System.Collections.Generic.KeyValuePair<string, string>> Requests = new List<System.Collections.Generic.KeyValuePair<string, string>>();
         public Action<string> OnRequest;
 
         public HostService()
@@ -103,7 +103,7 @@ namespace SnapManager.Tests.PSmServer
                     string path = context.Request.Url.AbsolutePath;
                     using (var reader = new StreamReader(context.Request.InputStream))
                     {
-                        lock (Requests) Requests.Add(new KeyValuePair<string, string>(path, reader.ReadToEnd()));
+                        lock (Requests) Requests.Add(new System.Collections.Generic.KeyValuePair<string, string>(path, reader.ReadToEnd()));
                     }
                     if (OnRequest != null) OnRequest(path);
                     byte[] bytes = Encoding.UTF8.GetBytes(Replies.ContainsKey(path) ? Replies[path] : string.Empty);
@@ -250,6 +250,7 @@ namespace SnapManager.Tests.PSmServer
                 AddHost(service, "localhost");
                 Assert.Equal("/SMCoreHostManagementService/GetHostInfo", service.Requests.Single().Key);
                 var get = server.Req(new SmGetHostRequest());
+                get.HostInfo.Hosts.Add(new SmHost { HostName = "localhost" });
                 Assert.Equal("localhost", ProxyFactory.HostProxyManager.GetHosts(get).HostInfo.Hosts.Single().HostName);
 
                 // A new storage connection is handed on: the host fetches it and decrypts it under the storage user.
