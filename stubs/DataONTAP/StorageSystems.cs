@@ -268,6 +268,12 @@ namespace DataONTAP.StandIn
             lock (Sync) LogEms(messageName, severity, eventText, Name);
         }
 
+        /// <summary>The system's EMS log, one "message-name: event" line per entry, oldest first.</summary>
+        public IEnumerable<string> EmsEntries()
+        {
+            lock (Sync) return EmsLog.Select(m => m.MessageName + ": " + m.Event).ToList();
+        }
+
         /// <summary>Creates a volume directly (as one made outside SnapDrive).</summary>
         public void AddVolume(string name, string aggregate, long sizeBytes, string junctionPath)
         {

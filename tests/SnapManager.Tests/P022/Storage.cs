@@ -20,7 +20,19 @@ namespace SnapManager.Tests.P022
 
         public static StorageSystem Connect(string prefix, out string name)
         {
-            name = prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            return Add(prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 8), out name);
+        }
+
+        /// <summary>A system named by an address of this machine, so that the name resolves as the core requires for some calls.</summary>
+        public static StorageSystem ConnectByAddress(out string name)
+        {
+            byte[] b = Guid.NewGuid().ToByteArray();
+            return Add(string.Format("127.{0}.{1}.{2}", b[0], b[1], 1 + b[2] % 254), out name);
+        }
+
+        private static StorageSystem Add(string systemName, out string name)
+        {
+            name = systemName;
             StorageSystem system = StorageSystems.Define(name, User, Password);
             system.AddAggregate(Aggregate, 1024 * GB);
             var password = new SecureString();

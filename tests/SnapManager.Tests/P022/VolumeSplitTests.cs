@@ -9,7 +9,7 @@ namespace SnapManager.Tests.P022
     {
         private static DataONTAP.StandIn.StorageSystem Clone(out string name, long splitBytesPerSecond)
         {
-            var system = Storage.Connect("p022-split", out name);
+            var system = Storage.ConnectByAddress(out name);
             system.SetFeature("flexclone", "on");
             system.CloneSplitBytesPerSecond = splitBytesPerSecond;
             system.AddVolume("vol1", Storage.Aggregate, 10 * Storage.GB, "/vol1");

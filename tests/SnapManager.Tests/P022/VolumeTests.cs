@@ -29,9 +29,25 @@ namespace SnapManager.Tests.P022
             Assert.Equal(20UL * 1024 * 1024 * 1024 * 90 / 100, volume.SizeTotal);
 
             // Remove-SdVolume: unmounted from its junction, taken offline, then destroyed.
-            var removed = VolumeProvisioningManager.DeleteVolume(new SDGetRemoveVolumeRequest { StorageSystem = name, Name = "vol_a" });
+            var removed = new ProvisioningManager().RemoveVolume(new SDGetRemoveVolumeRequest { StorageSystem = name, Name = "vol_a" });
             Assert.Equal(0, removed.Result.SDError);
             Assert.False(system.HasVolume("vol_a"));
+        }
+
+        [Fact]
+        public void MirroredVolumeIsNotRemoved()
+        {
+            string source, destination;
+            var primary = Storage.Connect("p022-vol", out source);
+            var secondary = Storage.Connect("p022-vol", out destination);
+            primary.AddVolume("vol_m", Storage.Aggregate, 10 * Storage.GB, "/vol_m");
+            secondary.AddVolume("vol_m_dst", Storage.Aggregate, 10 * Storage.GB, null);
+            DataONTAP.StandIn.StorageSystems.CreateSnapmirror(primary, "vol_m", secondary, "vol_m_dst", "MirrorAllSnapshots", null);
+
+            var removed = new ProvisioningManager().RemoveVolume(new SDGetRemoveVolumeRequest { StorageSystem = source, Name = "vol_m" });
+
+            Assert.NotEqual(0, removed.Result.SDError);
+            Assert.True(primary.HasVolume("vol_m"));
         }
 
         [Fact]

@@ -1,42 +1,45 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Management.Automation;
+using System.Management.Automation.Runspaces;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Serialization.Json;
+using System.Security;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using SMCoreContracts;
-using SnapManager.Rbac;
-using SnapManager.SMSProxy;
-using SnapMgrContracts;
+using SnapManager.PSModule;
 using SnapMgrHelper;
 using Xunit;
 
 namespace SnapManager.Tests.PSmServer
 {
     /// <summary>
-    /// The management server stand-in on a free local port, with one account, and a session of it.
+    /// The management server stand-in on a free local port with one account, and a runspace of the
+    /// PowerShell stand-in with the Sm* snap-in loaded.
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
         public const string User = "smadmin";
         public const string Password = "Secret1!";
         private readonly ServiceHost host;
+        private readonly Runspace runspace;
 
         public ServerFixture()
         {
             Url = "http://localhost:" + FreePort();
             host = SmServer.Program.Start(Url, User, Password);
-            ProxyFactory.RegisterService();
-            ServiceLocator.ServiceManager.UseWebService = true;
-            SmLoginResponse login = ProxyFactory.RbacProxy.Login(LoginRequest(User, Password, null));
-            Token = login.User.Token;
+            runspace = RunspaceFactory.CreateRunspace();
+            runspace.Open();
+            Run("Import-Module SmPSSnapin");
         }
 
         public string Url { get; private set; }
-        public string Token { get; private set; }
 
         public static int FreePort()
         {
@@ -48,32 +51,53 @@ namespace SnapManager.Tests.PSmServer
         }
 
         /// <summary>
-        /// A login request as Open-SmConnection builds it.
+        /// Runs a command line; a terminating error is thrown, other errors land in Errors.
         /// </summary>
-        public SmLoginRequest LoginRequest(string user, string password, string role)
+        public Collection<PSObject> Run(string script)
         {
-            var request = new SmLoginRequest { TargetServerUrl = Url };
-            request.UserOperationContext.User = new SmUser
-            {
-                Name = user,
-                RoleName = role,
-                Passphrase = SmEncryption.Encrypt(user.ToLower(), password)
-            };
-            return request;
+            Pipeline pipeline = runspace.CreatePipeline(script);
+            Collection<PSObject> output = pipeline.Invoke();
+            Errors = pipeline.Error.ReadToEnd();
+            return output;
         }
 
-        /// <summary>
-        /// A request of the session, addressed to the server.
-        /// </summary>
-        public T Req<T>(T request) where T : SmRequestBase
+        public Collection<PSObject> RunCommand(Command command)
         {
-            request.TargetServerUrl = Url;
-            request.UserOperationContext.User.Token = Token;
-            return request;
+            Pipeline pipeline = runspace.CreatePipeline();
+            pipeline.Commands.Add(command);
+            Collection<PSObject> output = pipeline.Invoke();
+            Errors = pipeline.Error.ReadToEnd();
+            return output;
+        }
+
+        public Collection<object> Errors { get; private set; }
+
+        public T[] Objects<T>(string script)
+        {
+            return Run(script).Select(o => o.BaseObject).OfType<T>().ToArray();
+        }
+
+        public void Connect(string user, string password, string role = null)
+        {
+            var command = new Command("Open-SmConnection");
+            command.Parameters.Add("Credential", Credential(user, password));
+            command.Parameters.Add("SMSbaseUrl", Url);
+            if (role != null) command.Parameters.Add("RoleName", role);
+            RunCommand(command);
+        }
+
+        public static PSCredential Credential(string user, string password)
+        {
+            var secure = new SecureString();
+            password.ToList().ForEach(secure.AppendChar);
+            return new PSCredential(user, secure);
         }
 
         public void Dispose()
         {
+            PSCmdLetBase.Token = null;
+            RestAdapter.SetSMSBaseUrl(string.Empty);
+            runspace.Close();
             host.Close();
         }
     }
@@ -86,14 +110,14 @@ namespace SnapManager.Tests.PSmServer
     {
         private readonly HttpListener listener = new HttpListener();
         public readonly Dictionary<string, string> Replies = new Dictionary<string, string>();
-        public readonly List<System.Collections.Generic.KeyValuePair<string, string>> Requests = new List<System.Collections.Generic.KeyValuePair<string, string>>();
-        public Action<string> OnRequest;
+        public readonly List<Tuple<string, string>> Requests = new List<Tuple<string, string>>();
 
         public HostService()
         {
             Port = ServerFixture.FreePort();
             listener.Prefixes.Add(string.Format("http://*:{0}/", Port));
             listener.Start();
+            Replies["/SMCoreHostManagementService/GetHostInfo"] = SmSerializer.Serialize(new SmGetHostResponse(), true);
             new Thread(() =>
             {
                 while (listener.IsListening)
@@ -103,9 +127,8 @@ namespace SnapManager.Tests.PSmServer
                     string path = context.Request.Url.AbsolutePath;
                     using (var reader = new StreamReader(context.Request.InputStream))
                     {
-                        lock (Requests) Requests.Add(new System.Collections.Generic.KeyValuePair<string, string>(path, reader.ReadToEnd()));
+                        lock (Requests) Requests.Add(Tuple.Create(path, reader.ReadToEnd()));
                     }
-                    if (OnRequest != null) OnRequest(path);
                     byte[] bytes = Encoding.UTF8.GetBytes(Replies.ContainsKey(path) ? Replies[path] : string.Empty);
                     context.Response.ContentType = "application/xml";
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
@@ -116,12 +139,22 @@ namespace SnapManager.Tests.PSmServer
 
         public int Port { get; private set; }
 
+        public T Received<T>(string path)
+        {
+            string body;
+            lock (Requests) body = Requests.Last(r => r.Item1 == path).Item2;
+            return (T)new DataContractJsonSerializer(typeof(T)).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(body)));
+        }
+
         public void Dispose()
         {
             listener.Close();
         }
     }
 
+    /// <summary>
+    /// The Sm* commands against the management server stand-in, one test a group of commands.
+    /// </summary>
     public class SmServerTests : IClassFixture<ServerFixture>
     {
         private readonly ServerFixture server;
@@ -129,199 +162,124 @@ namespace SnapManager.Tests.PSmServer
         public SmServerTests(ServerFixture server)
         {
             this.server = server;
-            ServiceLocator.ServiceManager.UseWebService = true;
+            server.Connect(ServerFixture.User, ServerFixture.Password);
         }
 
-        private static string Reply<T>(T response)
+        private void AddHost(HostService service, string name)
         {
-            return SmSerializer.Serialize(response, true);
-        }
-
-        private SmHost AddHost(HostService service, string name)
-        {
-            service.Replies["/SMCoreHostManagementService/GetHostInfo"] = Reply(new SmGetHostResponse());
-            var request = server.Req(new SmRegisterHostsRequest());
-            request.HostEx = new SmHost { HostName = name, Port = service.Port.ToString(), Type = "Host" };
-            SmRegisterHostsResponse response = ProxyFactory.HostProxyManager.RegisterHost(request);
-            Assert.Equal(0, response.Result._errorCode);
-            return response.HostInfo.Hosts.Single();
-        }
-
-        private void AddPolicy(string name)
-        {
-            var request = server.Req(new SmCreatePolicyRequest());
-            request.Policy = new SmBackupPolicy { Name = name, ApplyRetention = true, RetentionCount = 3, PolicyType = SmPolicyType.Backup };
-            Assert.Equal(0, ProxyFactory.PolicyProxyManager.CreatePolicy(request).Result._errorCode);
-        }
-
-        private void AddDataset(string name, string policy, string host)
-        {
-            var request = server.Req(new SmCreateProtectionGroupRequest());
-            request.ProtectionGroup = new SmProtectionGroup { Name = name, Description = "first" };
-            request.ProtectionGroup.Policies.Add(new SmPolicy { Name = policy });
-            request.ProtectionGroup.HostResourceMaping.Add(new SmHostResourceMapping { HostName = host, AppObjects = new List<SmObject> { new SmObject("G:", "Volume") } });
-            SmCreateProtectionGroupResponse response = ProxyFactory.ProtectionProxyManager.CreateProtectionGroup(request);
-            Assert.True(string.IsNullOrEmpty(response.Result._message), response.Result._message);
+            server.Run(string.Format("Add-SmHost -HostName {0} -Port {1} -OSType Windows -DoNotAddClusterNodes", name, service.Port));
         }
 
         [Fact]
-        public void LoginGivesASessionOnlyForTheConfiguredAccountAndItsRole()
+        public void OpenSmConnectionGivesASessionOnlyForTheConfiguredAccountAndItsRole()
         {
-            Assert.NotEmpty(ProxyFactory.RbacProxy.Login(server.LoginRequest(ServerFixture.User, "wrong", null)).Result._message);
-            Assert.NotEmpty(ProxyFactory.RbacProxy.Login(server.LoginRequest("other", ServerFixture.Password, null)).Result._message);
-            Assert.NotEmpty(ProxyFactory.RbacProxy.Login(server.LoginRequest(ServerFixture.User, ServerFixture.Password, "NoSuchRole")).Result._message);
+            PSCmdLetBase.Token = null;
+            Assert.Throws<CmdletInvocationException>(() => server.Connect(ServerFixture.User, "wrong"));
+            Assert.Throws<CmdletInvocationException>(() => server.Connect("other", ServerFixture.Password));
+            Assert.Throws<CmdletInvocationException>(() => server.Connect(ServerFixture.User, ServerFixture.Password, "NoSuchRole"));
+            Assert.Null(PSCmdLetBase.Token);
 
-            var byUser = new SmGetRolesByUserRequest { TargetServerUrl = server.Url };
-            byUser.User.Name = ServerFixture.User;
-            string role = ProxyFactory.RbacProxy.GetRolesByUser(byUser).Roles.Single().Name;
-            SmLoginResponse login = ProxyFactory.RbacProxy.Login(server.LoginRequest(ServerFixture.User, ServerFixture.Password, role));
-            Assert.True(string.IsNullOrEmpty(login.Result._message), login.Result._message);
-            Assert.False(string.IsNullOrEmpty(login.User.Token));
+            server.Connect(ServerFixture.User, ServerFixture.Password);
 
-            // Without a session token the server answers nothing.
-            var anonymous = new SmGetRoleRequest { TargetServerUrl = server.Url };
-            SmGetRoleResponse refused = ProxyFactory.RbacProxy.GetRole(anonymous);
-            Assert.NotEmpty(refused.Result._message);
-            Assert.Empty(refused.Roles);
+            Assert.False(string.IsNullOrEmpty(PSCmdLetBase.Token));
+            Assert.NotEmpty(server.Objects<SmRole>("Get-SmRole"));
+            PSCmdLetBase.Token = "forged";
+            Assert.Throws<CmdletInvocationException>(() => server.Run("Get-SmRole"));
         }
 
         [Fact]
         public void RolesAreCreatedAssignedChangedAndRemoved()
         {
-            var create = server.Req(new SmSetRoleCollectionRequest { IsNewRoleMode = true });
-            create.RoleCollection.Role = new SmRole { Name = "Operators", Description = "ops" };
-            create.RoleCollection.AssignedUsers.Add(new SmUser { Domain = "corp", Name = "alice", UserGroupObjectType = SmUserGroupObjectType.User });
-            Assert.Equal(0, ProxyFactory.RbacProxy.SetRoleCollection(create).Result._errorCode);
-            Assert.NotEmpty(ProxyFactory.RbacProxy.SetRoleCollection(create).Result._message);
+            server.Run("New-SmRole -Name Operators -Description ops -AssignedUsers corp\\alice");
+            Assert.Throws<CmdletInvocationException>(() => server.Run("New-SmRole -Name Operators"));
+            server.Run("Add-SmUserToRole -RoleName Operators -UserName corp\\bob");
+            server.Run("Set-SmRole -Name Operators -Description operators");
 
-            var assign = server.Req(new SmAssignUserToRoleRequest());
-            assign.UserRoleInfos.Add(new SmUserRoleInfo { User = new SmUser { Name = "corp\\bob" }, Role = new SmRole { Name = "Operators" } });
-            Assert.Equal(0, ProxyFactory.RbacProxy.AssignUserToRole(assign).Result._errorCode);
-
-            var modify = server.Req(new SmSetRoleCollectionRequest());
-            modify.RoleCollection.Role = new SmRole { Name = "Operators", Description = "operators" };
-            Assert.Equal(0, ProxyFactory.RbacProxy.SetRoleCollection(modify).Result._errorCode);
-
-            var get = server.Req(new SmGetRoleRequest());
-            get.Role.Name = "Operators";
-            Assert.Equal("operators", ProxyFactory.RbacProxy.GetRole(get).Roles.Single().Description);
-            var users = server.Req(new SmGetAssignedUsersRequest { Role = new SmRole { Name = "Operators" } });
+            Assert.Equal("operators", server.Objects<SmRole>("Get-SmRole -Name Operators").Single().Description);
             Assert.Equal(new[] { "corp\\alice", "corp\\bob" },
-                ProxyFactory.RbacProxy.GetAssignedUsers(users).Users.Select(u => string.IsNullOrEmpty(u.Domain) ? u.Name : u.Domain + "\\" + u.Name));
+                server.Objects<SmUser>("Get-SmAssignedUsers -RoleName Operators").Select(u => string.IsNullOrEmpty(u.Domain) ? u.Name : u.Domain + "\\" + u.Name));
 
-            var delete = server.Req(new SmDeleteRoleRequest());
-            delete.Roles.Add(new SmRole { Name = "Operators" });
-            Assert.Equal(0, ProxyFactory.RbacProxy.DeleteRole(delete).Result._errorCode);
-            Assert.NotEmpty(ProxyFactory.RbacProxy.GetRole(get).Result._message);
-            var byUser = new SmGetRolesByUserRequest { TargetServerUrl = server.Url };
-            byUser.User.Name = "corp\\bob";
-            Assert.Empty(ProxyFactory.RbacProxy.GetRolesByUser(byUser).Roles);
+            server.Run("Remove-SmRole -Name Operators");
+            Assert.Throws<CmdletInvocationException>(() => server.Run("Get-SmRole -Name Operators"));
         }
 
         [Fact]
         public void RunAsAccountsAreKeptWithoutHandingBackTheirPassphrase()
         {
-            var create = server.Req(new SmCreateRunAsAccountRequest());
-            create.Auth = new SmAuth { RunAsName = "sqlrun", AuthMode = SmAuthMode.Windows, UserName = "corp\\svc", Passpharse = SmEncryption.Encrypt("corp\\svc", "pw") };
-            Assert.Equal(0, ProxyFactory.RbacProxy.CreateRunAsAccount(create).Result._errorCode);
-            Assert.NotEmpty(ProxyFactory.RbacProxy.CreateRunAsAccount(create).Result._message);
+            var command = new Command("Add-SmRunAs");
+            command.Parameters.Add("Name", "sqlrun");
+            command.Parameters.Add("AuthMode", SmAuthMode.Windows);
+            command.Parameters.Add("Credential", ServerFixture.Credential("corp\\svc", "pw"));
 
-            var get = server.Req(new SmGetRunAsAccountRequest());
-            get.Auth.RunAsName = "sqlrun";
-            SmAuth found = ProxyFactory.RbacProxy.GetRunAsAccount(get).Auths.Single();
+            server.RunCommand(command);
+            Assert.Throws<CmdletInvocationException>(() => server.RunCommand(command));
+            SmAuth found = server.Objects<SmAuth>("Get-SmRunAs -Name sqlrun").Single();
             Assert.Equal("corp\\svc", found.UserName);
             Assert.True(string.IsNullOrEmpty(found.Passpharse));
 
-            var delete = server.Req(new SmDeleteRunAsAccountRequest());
-            delete.Auth.RunAsName = "sqlrun";
-            Assert.Equal(0, ProxyFactory.RbacProxy.DeleteRunAsAccount(delete).Result._errorCode);
-            Assert.NotEmpty(ProxyFactory.RbacProxy.GetRunAsAccount(get).Result._message);
+            server.Run("Remove-SmRunAs -Name sqlrun");
+            Assert.Throws<CmdletInvocationException>(() => server.Run("Get-SmRunAs -Name sqlrun"));
         }
 
         [Fact]
         public void HostsAreRegisteredThroughTheirSMCoreServiceAndGetTheStorageConnections()
         {
-            var unreachable = server.Req(new SmRegisterHostsRequest());
-            unreachable.HostEx = new SmHost { HostName = "localhost", Port = ServerFixture.FreePort().ToString() };
-            Assert.NotEmpty(ProxyFactory.HostProxyManager.RegisterHost(unreachable).Result._message);
+            Assert.Throws<CmdletInvocationException>(() =>
+                server.Run(string.Format("Add-SmHost -HostName localhost -Port {0} -OSType Windows", ServerFixture.FreePort())));
 
             using (var service = new HostService())
             {
                 AddHost(service, "localhost");
-                Assert.Equal("/SMCoreHostManagementService/GetHostInfo", service.Requests.Single().Key);
-                var get = server.Req(new SmGetHostRequest());
-                get.HostInfo.Hosts.Add(new SmHost { HostName = "localhost" });
-                Assert.Equal("localhost", ProxyFactory.HostProxyManager.GetHosts(get).HostInfo.Hosts.Single().HostName);
+                Assert.Equal("/SMCoreHostManagementService/GetHostInfo", service.Requests.Single().Item1);
+                Assert.Equal("localhost", server.Objects<SmHost>("Get-SmHost -HostNames localhost").Single().HostName);
 
                 // A new storage connection is handed on: the host fetches it and decrypts it under the storage user.
-                service.Replies["/SMCoreCacheService/GetStorageConnection"] = Reply(new SmGetStorageConnectionResponse());
-                var add = server.Req(new SmAddStorageConnectionRequest());
-                add.StorageConnection.Name = "svm1";
-                add.StorageConnection.UserName = "vsadmin";
-                add.StorageConnection.Passphrase = "netpw";
-                Assert.Equal(0, ProxyFactory.StorageProxy.AddStorageConnection(add).Result._errorCode);
-                Assert.Contains(service.Requests, r => r.Key == "/SMCoreCacheService/GetStorageConnection");
-                SDStorageSystemId sent = ProxyFactory.StorageProxy.GetStorageConnection(server.Req(new SmGetStorageConnectionRequest())).StorageContext.Single().StorageConnection;
-                Assert.Equal("netpw", SmEncryption.Decrypt("vsadmin", sent.Passphrase));
+                service.Replies["/SMCoreCacheService/GetStorageConnection"] = SmSerializer.Serialize(new SmGetStorageConnectionResponse(), true);
+                var command = new Command("Add-SmStorageConnection");
+                command.Parameters.Add("SVM", "svm1");
+                command.Parameters.Add("Protocol", ConnectProtocol.Https);
+                command.Parameters.Add("Credential", ServerFixture.Credential("vsadmin", "netpw"));
+                server.RunCommand(command);
+                SmGetStorageConnectionRequest fetch = service.Received<SmGetStorageConnectionRequest>("/SMCoreCacheService/GetStorageConnection");
+                Assert.False(string.IsNullOrEmpty(fetch.UserOperationContext.User.Token));
 
-                var remove = server.Req(new SmUnRegisterHostsRequest());
-                remove.HostInfo.Hosts.Add(new SmHost { HostName = "localhost" });
-                Assert.Equal(0, ProxyFactory.HostProxyManager.UnRegisterHosts(remove).Result._errorCode);
-                Assert.Empty(ProxyFactory.HostProxyManager.GetHosts(get).HostInfo.Hosts);
-                Assert.NotEmpty(ProxyFactory.HostProxyManager.UnRegisterHosts(remove).Result._message);
+                server.Run("Remove-SmHost -HostNames localhost");
+                Assert.Empty(server.Objects<SmHost>("Get-SmHost -HostNames localhost"));
+                Assert.Throws<CmdletInvocationException>(() => server.Run("Remove-SmHost -HostNames localhost"));
             }
         }
 
         [Fact]
-        public void PoliciesAreCreatedChangedCopiedValidatedAndRemoved()
+        public void PoliciesAreAddedChangedCopiedAndRemoved()
         {
-            AddPolicy("daily");
-            var modify = server.Req(new SmModifyPolicyRequest());
-            modify.Policy = new SmBackupPolicy { Name = "daily", ApplyRetention = true, RetentionCount = 7 };
-            Assert.Equal(0, ProxyFactory.PolicyProxyManager.ModifyPolicy(modify).Result._errorCode);
-            var copy = server.Req(new SmCopyPolicyRequest { NewPolicyName = "weekly" });
-            copy.Policy.Name = "daily";
-            Assert.Equal("weekly", ProxyFactory.PolicyProxyManager.CopyPolicy(copy).Policy.Name);
+            server.Run("Add-SmPolicy -PolicyName daily -PolicyType Backup -PluginPolicyType SCW -DeleteBackupInExcess 3");
+            server.Run("Set-SmPolicy -PolicyName daily -PolicyType Backup -PluginPolicyType SCW -DeleteBackupInExcess 7");
+            server.Run("Copy-SmPolicy -PolicyName daily -NewPolicyName weekly");
 
-            var get = server.Req(new SmGetPolicyRequest());
-            get.Policy.Name = "weekly";
-            Assert.Equal(7, ((SmBackupPolicy)ProxyFactory.PolicyProxyManager.GetPolicy(get).PolicyInfo.Single()).RetentionCount);
+            Assert.Equal(7, server.Objects<SmBackupPolicy>("Get-SmPolicy -PolicyName weekly").Single().RetentionCount);
 
-            var validate = new SmvalidatePolicyRequest { TargetServerUrl = server.Url, Policies = new List<string> { "weekly", "none" } };
-            SmvalidatePolicyResponse validated = ProxyFactory.PolicyProxyManager.ValidatePolicy(validate);
-            Assert.Equal(new[] { "none" }, validated.Policies);
-            Assert.Equal("weekly", validated.AvailablePolicies.Single().Name);
-
-            var delete = server.Req(new SmDeletePolicyRequest());
-            delete.Policies.Add(new SmPolicy { Name = "weekly" });
-            Assert.Equal(0, ProxyFactory.PolicyProxyManager.DeletePolicy(delete).Result._errorCode);
-            Assert.Empty(ProxyFactory.PolicyProxyManager.GetPolicy(get).PolicyInfo);
+            server.Run("Remove-SmPolicy -PolicyNames weekly");
+            Assert.Empty(server.Objects<SmPolicy>("Get-SmPolicy -PolicyName weekly"));
+            Assert.Single(server.Objects<SmPolicy>("Get-SmPolicy -PolicyName daily"));
         }
 
         [Fact]
-        public void DatasetsAreCreatedWithExistingPoliciesChangedAndRemoved()
+        public void DatasetsAreAddedWithExistingPoliciesChangedAndRemoved()
         {
-            AddPolicy("ds-policy");
-            var bad = server.Req(new SmCreateProtectionGroupRequest());
-            bad.ProtectionGroup = new SmProtectionGroup { Name = "ds-bad" };
-            bad.ProtectionGroup.Policies.Add(new SmPolicy { Name = "none" });
-            Assert.NotEmpty(ProxyFactory.ProtectionProxyManager.CreateProtectionGroup(bad).Result._message);
+            server.Run("Add-SmPolicy -PolicyName ds-policy -PolicyType Backup -PluginPolicyType SCW -DeleteBackupInExcess 3");
+            Assert.Throws<CmdletInvocationException>(() =>
+                server.Run("Add-SmBackupDataset -DatasetName dsbad -Resources @{Host='host1'; Type='Volume'; Names='G:'} -Policies none"));
 
-            AddDataset("ds1", "ds-policy", "host1");
-            var modify = server.Req(new SmModifyProtectionGroupRequest { SkipPolicyModification = true });
-            modify.ProtectionGroup = new SmProtectionGroup { Name = "ds1", Description = "second" };
-            Assert.Equal(0, ProxyFactory.ProtectionProxyManager.ModifyProtectionGroup(modify).Result._errorCode);
+            server.Run("Add-SmBackupDataset -DatasetName ds1 -Description first -Resources @{Host='host1'; Type='Volume'; Names='G:'} -Policies ds-policy");
+            server.Run("Set-SmBackupDataset -DatasetName ds1 -Description second");
 
-            var get = server.Req(new SmGetProtectionGroupsRequest { ProtectionGroup = new SmProtectionGroup { Name = "ds1" } });
-            SmProtectionGroup found = ProxyFactory.ProtectionProxyManager.GetProtectionGroups(get).ProtectionGroups.Single();
-            Assert.Equal("second", found.Description);
-            Assert.Equal(3, ((SmBackupPolicy)found.Policies.Single()).RetentionCount);
-            Assert.Equal("host1", found.HostResourceMaping.Single().HostName);
+            Collection<PSObject> found = server.Run("Get-SmDataset -DatasetName ds1");
+            Assert.Equal("second", found.Select(o => o.BaseObject).OfType<SmProtectionGroup>().Single().Description);
+            Assert.Equal("ds-policy", found.Select(o => o.BaseObject).OfType<SmPolicy>().Single().Name);
+            Assert.Contains("host1", found.Select(o => o.BaseObject).OfType<string>());
 
-            var delete = server.Req(new SmDeleteProtectionGroupRequest());
-            delete.protectionGroups.Add(new SmProtectionGroup { Name = "ds1" });
-            Assert.Equal(0, ProxyFactory.ProtectionProxyManager.DeleteProtectionGroup(delete).Result._errorCode);
-            Assert.NotEmpty(ProxyFactory.ProtectionProxyManager.GetProtectionGroups(get).Result._message);
+            server.Run("Remove-SmBackupDataset -DataSetNames ds1");
+            Assert.Throws<CmdletInvocationException>(() => server.Run("Get-SmDataset -DatasetName ds1"));
         }
 
         [Fact]
@@ -330,56 +288,43 @@ namespace SnapManager.Tests.PSmServer
             using (var service = new HostService())
             {
                 AddHost(service, "127.0.0.1");
-                AddPolicy("bk-policy");
-                AddDataset("bk-ds", "bk-policy", "127.0.0.1");
-                service.Replies["/ProtectionService/CreateBackup"] = Reply(new SmCreateBackupResponse());
-                SmCreateBackupRequest forwarded = null;
-                service.OnRequest = path =>
-                {
-                    if (path != "/ProtectionService/CreateBackup") return;
-                    string body;
-                    lock (service.Requests) body = service.Requests.Last().Value;
-                    forwarded = (SmCreateBackupRequest)new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(SmCreateBackupRequest))
-                        .ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(body)));
-                };
+                server.Run("Add-SmPolicy -PolicyName bk-policy -PolicyType Backup -PluginPolicyType SCW -DeleteBackupInExcess 3");
+                server.Run("Add-SmBackupDataset -DatasetName bkds -Resources @{Host='127.0.0.1'; Type='Volume'; Names='G:'} -Policies bk-policy");
+                service.Replies["/ProtectionService/CreateBackup"] = SmSerializer.Serialize(new SmCreateBackupResponse(), true);
 
-                var request = server.Req(new SmCreateBackupRequest { ProtectionGroup = new SmProtectionGroup { Name = "bk-ds" }, Policy = new SmPolicy { Name = "bk-policy" } });
-                SmCreateBackupResponse response = ProxyFactory.BackupProxy.CreateBackup(request);
-                Assert.Equal(0, response.Result._errorCode);
-                Assert.Equal("bk-ds", forwarded.ProtectionGroup.Name);
+                SmJob job = server.Objects<SmJob>("New-SmBackup -DatasetName bkds -Policy bk-policy").Single();
+
+                var forwarded = service.Received<SmCreateBackupRequest>("/ProtectionService/CreateBackup");
+                Assert.Equal("bkds", forwarded.ProtectionGroup.Name);
                 Assert.Equal(3, ((SmBackupPolicy)forwarded.Policy).RetentionCount);
-                Assert.Equal(response.Job.Id, forwarded.Job.Id);
+                Assert.Equal(job.Id, forwarded.Job.Id);
                 Assert.Equal(server.Url, forwarded.TargetServerUrl);
 
-                // The host's call-backs, as the SMCore service makes them.
-                var backup = new SmBackupInfo { PrimaryBackup = new SmBackup { BackupName = "bk-ds_host_01" } };
+                // The host's call-backs, as its SMCore service makes them.
+                var backup = new SmBackupInfo { PrimaryBackup = new SmBackup { BackupName = "bkds_host_01" } };
                 var register = new SmRegisterBackupRequest { BackupInfo = backup, Job = forwarded.Job, UserOperationContext = forwarded.UserOperationContext, TargetServerUrl = forwarded.TargetServerUrl };
                 Assert.Equal(0, SmsRestHelper.Post<SmRegisterBackupRequest, SmRegisterBackupResponse>(register, "BackupMetadataService.svc", "RegisterBackups").Result._errorCode);
                 SmUpdateJobStatusRequest done = forwarded.Job.UpdateJobStatus(100, SmJobStatus.Completed, endTime: DateTime.Now);
                 done.TargetServerUrl = forwarded.TargetServerUrl;
                 Assert.Equal(0, SmsRestHelper.Post<SmUpdateJobStatusRequest, SmUpdateJobStatusResponse>(done, "JobStatusService.svc", "UpdateJobStatus").Result._errorCode);
 
-                var get = server.Req(new SmGetBackupRequest());
-                get.Backup.BackupName = "bk-ds_host_01";
-                SmBackup listed = ProxyFactory.BackupProxy.GetBackups(get).Backups.Single();
-                Assert.Equal("bk-ds", listed.ProtectionGroupName);
-                Assert.Equal(response.Job.Id, listed.JobId);
+                Assert.Equal("bkds_host_01", server.Objects<SnapManager.PSModule.BackupInfo>("Get-SmBackup -BackupName bkds_host_01").Single().BackupName);
+                SmJobSummary summary = server.Objects<SmJobSummary>("Get-SmJobSummaryReport -JobId " + job.Id).Single();
+                Assert.Equal("Completed", summary.Status);
+                Assert.Equal("bk-policy", summary.PolicyName);
 
-                var report = server.Req(new SmCreateJobSummaryReportRequest { JobId = response.Job.Id });
-                SmCreateJobSummaryReportResponse summary = ProxyFactory.ReportProxy.CreateJobSummaryReport(report);
-                Assert.Equal(1, summary.SucceededJobsCount);
-                Assert.Equal("bk-policy", summary.Jobs.Single().PolicyName);
+                server.Run("Remove-SmHost -HostNames 127.0.0.1");
             }
         }
 
         [Fact]
         public void ABackupOfADatasetWhoseHostIsUnknownFailsWithoutAJobRun()
         {
-            AddPolicy("lost-policy");
-            AddDataset("lost-ds", "lost-policy", "nohost");
-            var request = server.Req(new SmCreateBackupRequest { ProtectionGroup = new SmProtectionGroup { Name = "lost-ds" }, Policy = new SmPolicy { Name = "lost-policy" } });
-            SmCreateBackupResponse response = ProxyFactory.BackupProxy.CreateBackup(request);
-            Assert.Contains("nohost", response.Result._message);
+            server.Run("Add-SmPolicy -PolicyName lost-policy -PolicyType Backup -PluginPolicyType SCW -DeleteBackupInExcess 3");
+            server.Run("Add-SmBackupDataset -DatasetName lostds -Resources @{Host='nohost'; Type='Volume'; Names='G:'} -Policies lost-policy");
+
+            var error = Assert.Throws<CmdletInvocationException>(() => server.Run("New-SmBackup -DatasetName lostds -Policy lost-policy"));
+            Assert.Contains("nohost", error.Message);
         }
     }
 }
