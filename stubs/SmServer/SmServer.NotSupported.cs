@@ -64,7 +64,6 @@ namespace SmServer
         public SmGetPolicyNamesResponse GetPolicyNames(SmGetPolicyNamesRequest request) { throw new NotSupportedException(); }
         public SmGetPolicyNamesByTypeResponse GetPolicyNamesByType(SmGetPolicyNamesByTypeRequest request) { throw new NotSupportedException(); }
         public List<SmKeyValue> GetPolicyDetails(Int64 Id, String name, String type) { throw new NotSupportedException(); }
-        public SmGetPolicySchedulerDetailsResponse GetPolicySchedulerDetails(SmGetPolicySchedulerDetailsRequest request) { throw new NotSupportedException(); }
         // IProtectionGroup
         public SmAttachPolicyResponse AttachPolicy(SmAttachPolicyRequest request) { throw new NotSupportedException(); }
         public SmDetachPolicyResponse DetachPolicy(SmDetachPolicyRequest request) { throw new NotSupportedException(); }

@@ -568,6 +568,23 @@ namespace SmServer
             }, true);
         }
 
+        public SmGetPolicySchedulerDetailsResponse GetPolicySchedulerDetails(SmGetPolicySchedulerDetailsRequest request)
+        {
+            // Asked, like ValidatePolicy, before a session token is sent: whether the named policies
+            // schedule backups, and whether by the SQL Server agent (the application's scheduler).
+            return Call<SmGetPolicySchedulerDetailsResponse>(request, response =>
+            {
+                List<SmSchedule> schedules = policies.Where(p => (request.Policies ?? new List<string>()).Any(n => Same(n, p.Name)))
+                    .Select(p => p.Schedule).Where(s => s != null && s.SchedulerType != SmSchedulerType.None).ToList();
+                response.KeyValue = new List<SmKeyValue>
+                {
+                    new SmKeyValue { Key = "HasScheduler", Value = (schedules.Count > 0).ToString() },
+                    new SmKeyValue { Key = ApplicationTypeConstants.IS_SQL_SCHEDULER, Value = schedules.Any(s => s.AppType == true).ToString() }
+                };
+                return null;
+            }, true);
+        }
+
         #endregion
 
         #region IProtectionGroup: datasets

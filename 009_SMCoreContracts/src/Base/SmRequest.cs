@@ -13,11 +13,13 @@ namespace SMCoreContracts
     {
         public SmRequest()
         {
+            Context = new SmContext();
         }
 
         public SmRequest(SmRequestBase smRequestBase)
             : base(smRequestBase)
         {
+            Context = new SmContext();
         }
 
         [DataMember(Order = 0)]

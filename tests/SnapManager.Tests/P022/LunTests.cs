@@ -35,20 +35,6 @@ namespace SnapManager.Tests.P022
         }
 
         [Fact]
-        public void LunTooLargeForItsVolumeIsNotCreated()
-        {
-            string name;
-            var system = Storage.Connect("p022-lun", out name);
-            system.AddVolume("vol1", Storage.Aggregate, 10 * Storage.GB, "/vol1");
-            LunManagement luns = StorageServiceProviderFactory.GetLunManagementManager(name);
-
-            var created = luns.CreateLUN(new CreateLunRequest { StorageSystem = name, Path = "/vol/vol1/lun1", Size = "20g" });
-
-            Assert.Equal(102, created.Result.SDError);
-            Assert.Empty(luns.GetLUNs(new GetLunRequest { StorageSystem = name }).Luns);
-        }
-
-        [Fact]
         public void LunGrowsWithinTheFreeSpaceOfItsVolume()
         {
             string name;

@@ -69,7 +69,7 @@ namespace SnapManager.Tests.P033
             var response = RestAdapter.Invoke<SmGetVersionRequest, SmGetVersionResponse>(new SmGetVersionRequest(), "POST",
                 "http://localhost:8145/SMCoreHostManagementService/GetVersion", true);
 
-            Assert.False(response.Result.Failed());
+            Assert.False(response.Result.Failed(), response.Result.Message);
             Assert.False(string.IsNullOrEmpty(response.PluginVersion));
         }
 

@@ -165,6 +165,20 @@ namespace SnapManager.Tests.PSmServer
             server.Connect(ServerFixture.User, ServerFixture.Password);
         }
 
+        /// <summary>
+        /// Add-SmPolicy (or Set-SmPolicy) of a backup policy keeping count backups; the plug-in code
+        /// goes as the object the command's parameter takes.
+        /// </summary>
+        private void Policy(string verb, string name, int count)
+        {
+            var command = new Command(verb + "-SmPolicy");
+            command.Parameters.Add("PolicyName", name);
+            command.Parameters.Add("PolicyType", SmPolicyType.Backup);
+            command.Parameters.Add("PluginPolicyType", new PluginCode("SCW"));
+            command.Parameters.Add("DeleteBackupInExcess", count);
+            server.RunCommand(command);
+        }
+
         private void AddHost(HostService service, string name)
         {
             server.Run(string.Format("Add-SmHost -HostName {0} -Port {1} -OSType Windows -DoNotAddClusterNodes", name, service.Port));
@@ -213,7 +227,8 @@ namespace SnapManager.Tests.PSmServer
 
             server.RunCommand(command);
             Assert.Throws<CmdletInvocationException>(() => server.RunCommand(command));
-            SmAuth found = server.Objects<SmAuth>("Get-SmRunAs -Name sqlrun").Single();
+            // Get-SmRunAs writes the accounts as one collection.
+            SmAuth found = server.Objects<IEnumerable<SmAuth>>("Get-SmRunAs -Name sqlrun").Single().Single();
             Assert.Equal("corp\\svc", found.UserName);
             Assert.True(string.IsNullOrEmpty(found.Passpharse));
 
@@ -252,8 +267,8 @@ namespace SnapManager.Tests.PSmServer
         [Fact]
         public void PoliciesAreAddedChangedCopiedAndRemoved()
         {
-            server.Run("Add-SmPolicy -PolicyName daily -PolicyType Backup -PluginPolicyType SCW -DeleteBackupInExcess 3");
-            server.Run("Set-SmPolicy -PolicyName daily -PolicyType Backup -PluginPolicyType SCW -DeleteBackupInExcess 7");
+            Policy("Add", "daily", 3);
+            Policy("Set", "daily", 7);
             server.Run("Copy-SmPolicy -PolicyName daily -NewPolicyName weekly");
 
             Assert.Equal(7, server.Objects<SmBackupPolicy>("Get-SmPolicy -PolicyName weekly").Single().RetentionCount);
@@ -266,7 +281,7 @@ namespace SnapManager.Tests.PSmServer
         [Fact]
         public void DatasetsAreAddedWithExistingPoliciesChangedAndRemoved()
         {
-            server.Run("Add-SmPolicy -PolicyName ds-policy -PolicyType Backup -PluginPolicyType SCW -DeleteBackupInExcess 3");
+            Policy("Add", "ds-policy", 3);
             Assert.Throws<CmdletInvocationException>(() =>
                 server.Run("Add-SmBackupDataset -DatasetName dsbad -Resources @{Host='host1'; Type='Volume'; Names='G:'} -Policies none"));
 
@@ -286,9 +301,10 @@ namespace SnapManager.Tests.PSmServer
         public void ABackupRunsOnTheDatasetsHostAndIsListedOnceTheHostRegistersIt()
         {
             using (var service = new HostService())
+            try
             {
                 AddHost(service, "127.0.0.1");
-                server.Run("Add-SmPolicy -PolicyName bk-policy -PolicyType Backup -PluginPolicyType SCW -DeleteBackupInExcess 3");
+                Policy("Add", "bk-policy", 3);
                 server.Run("Add-SmBackupDataset -DatasetName bkds -Resources @{Host='127.0.0.1'; Type='Volume'; Names='G:'} -Policies bk-policy");
                 service.Replies["/ProtectionService/CreateBackup"] = SmSerializer.Serialize(new SmCreateBackupResponse(), true);
 
@@ -312,7 +328,9 @@ namespace SnapManager.Tests.PSmServer
                 SmJobSummary summary = server.Objects<SmJobSummary>("Get-SmJobSummaryReport -JobId " + job.Id).Single();
                 Assert.Equal("Completed", summary.Status);
                 Assert.Equal("bk-policy", summary.PolicyName);
-
+            }
+            finally
+            {
                 server.Run("Remove-SmHost -HostNames 127.0.0.1");
             }
         }
@@ -320,7 +338,7 @@ namespace SnapManager.Tests.PSmServer
         [Fact]
         public void ABackupOfADatasetWhoseHostIsUnknownFailsWithoutAJobRun()
         {
-            server.Run("Add-SmPolicy -PolicyName lost-policy -PolicyType Backup -PluginPolicyType SCW -DeleteBackupInExcess 3");
+            Policy("Add", "lost-policy", 3);
             server.Run("Add-SmBackupDataset -DatasetName lostds -Resources @{Host='nohost'; Type='Volume'; Names='G:'} -Policies lost-policy");
 
             var error = Assert.Throws<CmdletInvocationException>(() => server.Run("New-SmBackup -DatasetName lostds -Policy lost-policy"));
