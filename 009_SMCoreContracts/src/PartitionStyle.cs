@@ -16,12 +16,6 @@ namespace SMCoreContracts
         [EnumMember]
         RAW,
         [EnumMember]
-        UNKNOWN,
-        [System.Xml.Serialization.XmlIgnore]
-        Mbr = MBR,
-        [System.Xml.Serialization.XmlIgnore]
-        Gpt = GPT,
-        [System.Xml.Serialization.XmlIgnore]
-        Default = UNKNOWN
+        UNKNOWN
     }
 }

@@ -259,15 +259,15 @@ namespace SnapDrive.Pelnetia.Core
                     // present, or the GPT GUID is empty, the default style is used.
                     if (signatureResponse.SignatureMbr.HasValue && signatureResponse.SignatureMbr.Value > 0)
                     {
-                        createParam.HostVolumeInfo.VolumeType.Partition = PartitionStyle.Mbr;
+                        createParam.HostVolumeInfo.VolumeType.Partition = PartitionStyle.MBR;
                     }
                     else if (signatureResponse.SignatureGpt.HasValue && signatureResponse.SignatureGpt.Value != Guid.Empty)
                     {
-                        createParam.HostVolumeInfo.VolumeType.Partition = PartitionStyle.Gpt;
+                        createParam.HostVolumeInfo.VolumeType.Partition = PartitionStyle.GPT;
                     }
                     else
                     {
-                        createParam.HostVolumeInfo.VolumeType.Partition = PartitionStyle.Default;
+                        createParam.HostVolumeInfo.VolumeType.Partition = PartitionStyle.UNKNOWN;
                     }
                 }
 
