@@ -107,7 +107,8 @@ namespace DataONTAP.StandIn.Commands
         /// <summary>clone-create: a copy of a file (from the active file system or a snapshot) under a new path of the volume.</summary>
         internal static void CreateFileClone(StorageSystem s, XElement request)
         {
-            if (!InvokeNcSystemApi.Flag(request, "bypass-license-check")) s.RequireLicense("flexclone");
+            // The FlexClone licence is checked whatever the request's bypass-license-check says.
+            s.RequireLicense("flexclone");
             Volume v = s.RequireVolume(InvokeNcSystemApi.Text(request, "volume"));
             string sourcePath = InvokeNcSystemApi.Text(request, "source-path");
             string destinationPath = InvokeNcSystemApi.Text(request, "destination-path");

@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.ServiceModel;
+using System.Threading;
 using SMCoreContracts;
 using SnapManager.Rbac;
 using SnapMgrContracts;
@@ -697,23 +698,27 @@ namespace SmServer
                 return null;
             });
             // Each host's SMCore service fetches the server's connections (GetStorageConnection) into its caches.
+            // That call comes back here, and Mono's WCF serves one request at a time: so it is asked after this reply.
             foreach (SmHost host in known ?? new List<SmHost>())
             {
-                string error;
-                try
+                ThreadPool.QueueUserWorkItem(state =>
                 {
-                    var hostResponse = Forward<SmGetStorageConnectionRequest, SmGetStorageConnectionResponse>(host, "SMCoreCacheService",
-                        "GetStorageConnection", new SmGetStorageConnectionRequest { UserOperationContext = request.UserOperationContext });
-                    error = hostResponse == null ? "no answer" : hostResponse.Result._message;
-                }
-                catch (Exception ex)
-                {
-                    error = ex.Message;
-                }
-                if (!string.IsNullOrEmpty(error))
-                {
-                    response.Result.Update(string.Format("Host {0}: {1}", host.HostName, error));
-                }
+                    string error;
+                    try
+                    {
+                        var hostResponse = Forward<SmGetStorageConnectionRequest, SmGetStorageConnectionResponse>(host, "SMCoreCacheService",
+                            "GetStorageConnection", new SmGetStorageConnectionRequest { UserOperationContext = request.UserOperationContext });
+                        error = hostResponse == null ? "no answer" : hostResponse.Result._message;
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex.Message;
+                    }
+                    if (!string.IsNullOrEmpty(error))
+                    {
+                        Console.WriteLine("Storage connection {0} on host {1}: {2}", request.StorageConnection.Name, host.HostName, error);
+                    }
+                });
             }
             return response;
         }

@@ -40,7 +40,7 @@ namespace SnapManager.Tests.P007
                 finally
                 {
                     // As the README stops it: SIGTERM, on which mono-service runs OnStop.
-                    using (Process kill = Process.Start("kill", service.Id.ToString()))
+                    using (Process kill = Process.Start("sh", "-c \"kill " + service.Id + "\""))
                     {
                         kill.WaitForExit();
                     }

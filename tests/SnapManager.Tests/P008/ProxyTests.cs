@@ -96,7 +96,7 @@ namespace SnapManager.Tests.P008
         {
             ServiceLocator.ServiceManager.UseWebService = false;
 
-            Assert.Null(new HypervisorProxy().ReleaseCloneLock(new SmReleaseCloneLockRequest { TargetServerUrl = "http://localhost:1" }));
+            Assert.Null(new JobsProxy().UpdateJobStatus(new SmUpdateJobStatusRequest()));
         }
 
         [Fact]

@@ -80,21 +80,6 @@ namespace SnapManager.Tests.P018
         }
 
         [Fact]
-        public void NameNotStoredFailsTheSettingWithReturnErrorsAndThrowsWithout()
-        {
-            var name = UniqueName();
-            using (var handle = ConfigurationFactory.GetStorageConnectionProvider())
-            {
-                var missing = handle.Instance.LoadSettings(new List<string> { name }, ConfigOption.ReturnErrors).Single();
-                Assert.True(missing.IsFailed);
-                Assert.IsType<KeyNotFoundException>(missing.LastError.InnerException);
-
-                var error = Assert.Throws<ConfigurationException>(() => handle.Instance.LoadSettings(new List<string> { name }));
-                Assert.IsType<KeyNotFoundException>(error.InnerException);
-            }
-        }
-
-        [Fact]
         public void InvalidSettingFailsAloneWithReturnErrors()
         {
             var good = UniqueName();

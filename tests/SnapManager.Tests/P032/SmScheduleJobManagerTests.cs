@@ -57,7 +57,7 @@ namespace SnapManager.Tests.P032
         }
 
         [Fact]
-        public void DailyPolicyRegistersADailyTaskThatLaunchesTheBackup()
+        public void DailyPolicyRegistersADailyTaskThatLaunchesTheBackupWithANeverExpiringToken()
         {
             var start = new DateTime(2030, 1, 1, 22, 0, 0);
             var response = new SmScheduleJobManager().CreateJob(Request(new SmSchedule
@@ -79,16 +79,11 @@ namespace SnapManager.Tests.P032
             Assert.Equal(" New-SmBackup -ScheduleName \"SnapCenter_pg1_nightly\"", action.Arguments);
             Assert.StartsWith(" New-SmBackup -Auth '", task.Definition.Data);
             Assert.EndsWith("' -DatasetName 'pg1' -Policy 'nightly' -IsScheduled $true -ScheduleName 'SnapCenter_pg1_nightly'", task.Definition.Data);
-        }
 
-        [Fact]
-        public void ScheduledTokenNeverExpires()
-        {
-            new SmScheduleJobManager().CreateJob(Request(new SmSchedule { SchedulerType = SmSchedulerType.Daily }));
-
-            string data = Registered().Definition.Data;
-            int start = data.IndexOf("-Auth '") + "-Auth '".Length;
-            string token = data.Substring(start, data.IndexOf('\'', start) - start);
+            // The scheduled token never expires.
+            string data = task.Definition.Data;
+            int tokenStart = data.IndexOf("-Auth '") + "-Auth '".Length;
+            string token = data.Substring(tokenStart, data.IndexOf('\'', tokenStart) - tokenStart);
             SmUserOperationContext context = SmSecurity.RetrieveUserFromToken(token);
             Assert.Equal("admin", context.User.Name);
             Assert.True(context.User.TokenTime > DateTime.UtcNow.AddYears(10));

@@ -14,6 +14,8 @@ using System.Text;
 using System.Threading;
 using SMCoreContracts;
 using SnapManager.PSModule;
+using SnapManager.Rbac;
+using SnapManager.SMSProxy;
 using SnapMgrHelper;
 using Xunit;
 
@@ -139,10 +141,17 @@ namespace SnapManager.Tests.PSmServer
 
         public int Port { get; private set; }
 
+        /// <summary>
+        /// The last request to path, waited for a few seconds.
+        /// </summary>
         public T Received<T>(string path)
         {
-            string body;
-            lock (Requests) body = Requests.Last(r => r.Item1 == path).Item2;
+            string body = null;
+            for (int wait = 0; body == null && wait < 100; wait++)
+            {
+                lock (Requests) body = Requests.LastOrDefault(r => r.Item1 == path)?.Item2;
+                if (body == null) Thread.Sleep(100);
+            }
             return (T)new DataContractJsonSerializer(typeof(T)).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(body)));
         }
 
@@ -248,7 +257,7 @@ namespace SnapManager.Tests.PSmServer
                 Assert.Equal("/SMCoreHostManagementService/GetHostInfo", service.Requests.Single().Item1);
                 Assert.Equal("localhost", server.Objects<SmHost>("Get-SmHost -HostNames localhost").Single().HostName);
 
-                // A new storage connection is handed on: the host fetches it and decrypts it under the storage user.
+                // A new storage connection is handed on: the host is asked to fetch the server's connections.
                 service.Replies["/SMCoreCacheService/GetStorageConnection"] = SmSerializer.Serialize(new SmGetStorageConnectionResponse(), true);
                 var command = new Command("Add-SmStorageConnection");
                 command.Parameters.Add("SVM", "svm1");
@@ -256,7 +265,11 @@ namespace SnapManager.Tests.PSmServer
                 command.Parameters.Add("Credential", ServerFixture.Credential("vsadmin", "netpw"));
                 server.RunCommand(command);
                 SmGetStorageConnectionRequest fetch = service.Received<SmGetStorageConnectionRequest>("/SMCoreCacheService/GetStorageConnection");
-                Assert.False(string.IsNullOrEmpty(fetch.UserOperationContext.User.Token));
+                Assert.Equal("svm1", server.Objects<SDStorageSystemId>("Get-SmStorageConnection -SVM svm1").Single().Name);
+                // What the host then fetches: the passphrase encrypted under the storage user.
+                SDStorageSystemId sent = ProxyFactory.StorageProxy.GetStorageConnection(new SmGetStorageConnectionRequest { UserOperationContext = fetch.UserOperationContext })
+                    .StorageContext.Single(c => c.StorageConnection.Name == "svm1").StorageConnection;
+                Assert.Equal("netpw", SmEncryption.Decrypt("vsadmin", sent.Passphrase));
 
                 server.Run("Remove-SmHost -HostNames localhost");
                 Assert.Empty(server.Objects<SmHost>("Get-SmHost -HostNames localhost"));

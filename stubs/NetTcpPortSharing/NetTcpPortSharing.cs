@@ -1,8 +1,10 @@
+// Stand-in for the Windows Net.Tcp Port Sharing service, which lets the many WCF hosts of one
+// process listen on one net.tcp port. Mono has none: each host listens on a free loopback port and
+// one listener on the shared port passes each connection on to the host its Via names.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
@@ -12,7 +14,7 @@ using System.ServiceModel.Description;
 using System.Text;
 using System.Threading;
 
-namespace SnapDrive.Service
+namespace NetTcpPortSharing
 {
     /// <summary>
     /// The service behaviour (named netTcpPortSharing in the configuration) that lets every
