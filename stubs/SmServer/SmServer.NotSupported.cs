@@ -24,7 +24,6 @@ namespace SmServer
         public SmAssignPermissionToRoleResponse AssignPermissionToRole(SmAssignPermissionToRoleRequest request) { throw new NotSupportedException(); }
         public SmUnAssignPermissionFromRoleResponse UnAssignPermissionFromRole(SmUnAssignPermissionFromRoleRequest request) { throw new NotSupportedException(); }
         public SmGetUserAssignedPermissionsResponse GetUserAssignedPermissions(SmGetUserAssignedPermissionsRequest request) { throw new NotSupportedException(); }
-        public SmGetRoleAssignedPermissionsResponse GetRoleAssignedPermissions(SmGetRoleAssignedPermissionsRequest request) { throw new NotSupportedException(); }
         public SmIsOperationAuthorizedResponse IsOperationAuthorized(SmIsOperationAuthorizedRequest request) { throw new NotSupportedException(); }
         public SmIsObjectAuthorizedResponse IsObjectAuthorized(SmIsObjectAuthorizedRequest request) { throw new NotSupportedException(); }
         public SmGetObjectPermissionsResponse GetObjectPermissions(SmGetObjectPermissionsRequest request) { throw new NotSupportedException(); }

@@ -345,6 +345,21 @@ namespace SmServer
             return Call<SmGetAssignedRolesResponse>(request, response => { response.Roles = RolesOf(request.User == null ? null : Key(request.User)); return null; });
         }
 
+        public SmGetRoleAssignedPermissionsResponse GetRoleAssignedPermissions(SmGetRoleAssignedPermissionsRequest request)
+        {
+            return Call<SmGetRoleAssignedPermissionsResponse>(request, response =>
+            {
+                string name = request.Role == null ? null : request.Role.Name;
+                if (FindRole(name) == null)
+                {
+                    return string.Format("Role {0} does not exist", name);
+                }
+                List<SmRoleAttribute> attributes;
+                response.RoleAtributes = permissions.TryGetValue(name, out attributes) ? attributes : new List<SmRoleAttribute>();
+                return null;
+            });
+        }
+
         public SmCreateRunAsAccountResponse CreateRunAsAccount(SmCreateRunAsAccountRequest request)
         {
             return Call<SmCreateRunAsAccountResponse>(request, response =>

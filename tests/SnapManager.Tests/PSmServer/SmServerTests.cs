@@ -213,12 +213,13 @@ namespace SnapManager.Tests.PSmServer
         [Fact]
         public void RolesAreCreatedAssignedChangedAndRemoved()
         {
-            server.Run("New-SmRole -Name Operators -Description ops -AssignedUsers corp\\alice");
+            server.Run("New-SmRole -Name Operators -Description ops -Permissions backup:create,read -AssignedUsers corp\\alice");
             Assert.Throws<CmdletInvocationException>(() => server.Run("New-SmRole -Name Operators"));
             server.Run("Add-SmUserToRole -RoleName Operators -UserName corp\\bob");
             server.Run("Set-SmRole -Name Operators -Description operators");
 
             Assert.Equal("operators", server.Objects<SmRole>("Get-SmRole -Name Operators").Single().Description);
+            Assert.Equal(new[] { "read", "create" }, server.Objects<SmRoleAttribute>("Get-SmRoleAssignedPermission -RoleName Operators").Select(a => a.AttribCode));
             Assert.Equal(new[] { "corp\\alice", "corp\\bob" },
                 server.Objects<SmUser>("Get-SmAssignedUsers -RoleName Operators").Select(u => string.IsNullOrEmpty(u.Domain) ? u.Name : u.Domain + "\\" + u.Name));
 

@@ -1,0 +1,54 @@
+// Stand-in for the PowerShell console host (powershell.exe -Command "..."): runs one command text in a
+// runspace of the PowerShell stand-in and prints what it returns, one property a line, and its errors.
+using System;
+using System.Collections;
+using System.Linq;
+using System.Management.Automation;
+using System.Management.Automation.Runspaces;
+
+namespace PowerShellHost
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string command = string.Join(" ", args);
+            if (command.StartsWith("-Command ", StringComparison.OrdinalIgnoreCase))
+                command = command.Substring("-Command ".Length);
+            using (Runspace runspace = RunspaceFactory.CreateRunspace())
+            {
+                runspace.Open();
+                Pipeline pipeline = runspace.CreatePipeline(command);
+                try
+                {
+                    foreach (PSObject item in pipeline.Invoke())
+                        Print(item);
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine(e.Message);
+                    return 1;
+                }
+                foreach (object error in pipeline.Error.ReadToEnd())
+                    Console.Error.WriteLine(error);
+                return pipeline.Error.Count > 0 ? 1 : 0;
+            }
+        }
+
+        private static void Print(PSObject item)
+        {
+            object value = item == null ? null : item.BaseObject;
+            if (value == null || value is string || value.GetType().IsPrimitive || value.ToString() != value.GetType().ToString())
+            {
+                Console.WriteLine(value);
+                return;
+            }
+            foreach (PSPropertyInfo property in item.Properties)
+            {
+                object v = property.Value;
+                Console.WriteLine("{0,-24}: {1}", property.Name, v is IEnumerable && !(v is string) ? "{" + string.Join(", ", ((IEnumerable)v).Cast<object>()) + "}" : v);
+            }
+            Console.WriteLine();
+        }
+    }
+}
