@@ -213,7 +213,7 @@ namespace SnapManager.Tests.PSmServer
         [Fact]
         public void RolesAreCreatedAssignedChangedAndRemoved()
         {
-            server.Run("New-SmRole -Name Operators -Description ops -Permissions backup:create,read -AssignedUsers corp\\alice");
+            server.Run("New-SmRole -Name Operators -Description ops -Permissions 'backup:create,read' -AssignedUsers corp\\alice");
             Assert.Throws<CmdletInvocationException>(() => server.Run("New-SmRole -Name Operators"));
             server.Run("Add-SmUserToRole -RoleName Operators -UserName corp\\bob");
             server.Run("Set-SmRole -Name Operators -Description operators");
