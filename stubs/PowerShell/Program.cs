@@ -1,10 +1,12 @@
 // Stand-in for the PowerShell console host (powershell.exe -Command "..."): runs one command text in a
 // runspace of the PowerShell stand-in and prints what it returns, one property a line, and its errors.
+// A user name given to a credential parameter is prompted for its password, read from standard input.
 using System;
 using System.Collections;
 using System.Linq;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
+using System.Security;
 
 namespace PowerShellHost
 {
@@ -15,6 +17,7 @@ namespace PowerShellHost
             string command = string.Join(" ", args);
             if (command.StartsWith("-Command ", StringComparison.OrdinalIgnoreCase))
                 command = command.Substring("-Command ".Length);
+            Runspace.PromptForCredential = PromptForPassword;
             using (Runspace runspace = RunspaceFactory.CreateRunspace())
             {
                 runspace.Open();
@@ -33,6 +36,15 @@ namespace PowerShellHost
                     Console.Error.WriteLine(error);
                 return pipeline.Error.Count > 0 ? 1 : 0;
             }
+        }
+
+        private static PSCredential PromptForPassword(string userName)
+        {
+            Console.Error.Write("Password for user {0}: ", userName);
+            var password = new SecureString();
+            foreach (char c in Console.In.ReadLine() ?? string.Empty)
+                password.AppendChar(c);
+            return new PSCredential(userName, password);
         }
 
         private static void Print(PSObject item)

@@ -1,5 +1,6 @@
-// Stand-in for the central management server that the Sm* commands call: the contract operations
-// that none of the commands it serves (nor the SMCore call-backs) use; each refuses.
+// Stand-in for the central management server that the Sm* commands call: the contract operations it
+// does not serve (other Sm* commands, other host call-backs). Each throws NotSupportedException,
+// which the caller receives as HTTP 500.
 using System;
 using System.Collections.Generic;
 using SMCoreContracts;

@@ -523,6 +523,12 @@ namespace System.Management.Automation
                 return type == typeof(bool) ? (object)b : new SwitchParameter(b);
             }
             if (type == typeof(string) && !(value is Array)) return value.ToString();
+            if (type == typeof(PSCredential) && value is string)
+            {
+                if (Runspace.PromptForCredential == null)
+                    throw Fail(value, type, "A command that prompts the user failed because the host program or the command type does not support user interaction.");
+                return Runspace.PromptForCredential((string)value);
+            }
             if (type.IsArray)
             {
                 Type element = type.GetElementType();
@@ -571,6 +577,8 @@ namespace System.Management.Automation
                     if (type == typeof(Guid)) return new Guid(s);
                     if (type == typeof(TimeSpan)) return TimeSpan.Parse(s, CultureInfo.InvariantCulture);
                     if (type == typeof(Uri)) return new Uri(s, UriKind.RelativeOrAbsolute);
+                    ConstructorInfo fromText = type.GetConstructor(new[] { typeof(string) });
+                    if (fromText != null) return fromText.Invoke(new object[] { s });
                 }
                 if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(type))
                     return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);

@@ -50,6 +50,12 @@ namespace System.Management.Automation.Runspaces
 
     public class Runspace : IDisposable
     {
+        /// <summary>
+        /// The host's prompt for the password of a user name given to a credential parameter; a
+        /// host without user interaction leaves it unset, and such a binding then fails.
+        /// </summary>
+        public static Func<string, PSCredential> PromptForCredential { get; set; }
+
         private readonly Dictionary<string, Type> commands = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
         private readonly List<Assembly> imported = new List<Assembly>();
 

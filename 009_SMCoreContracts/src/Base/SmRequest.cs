@@ -9,6 +9,12 @@ namespace SMCoreContracts
     /// </summary>
     [Serializable]
     [DataContract(Namespace = "")]
+    [KnownType(typeof(SmCreateBackupRequest))]
+    [KnownType(typeof(SmVerifyBackupRequest))]
+    [KnownType(typeof(SmRecoveryRequest))]
+    [KnownType(typeof(SmCreateCloneRequest))]
+    [KnownType(typeof(SmDeleteCloneRequest))]
+    [KnownType(typeof(SmRestartJobRequest))]
     public class SmRequest : SmRequestBase
     {
         public SmRequest()
