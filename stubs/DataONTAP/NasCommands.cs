@@ -223,26 +223,13 @@ namespace DataONTAP.StandIn.Commands
 
         internal override void Run()
         {
-            NasCommands.RequireCifsServer(Storage);
-            if (Storage.CifsShares.Any(s => string.Equals(s.Name, Name, StringComparison.OrdinalIgnoreCase)))
-                throw Error(17, "Share \"{0}\" already exists in Vserver \"{1}\".", Name, Storage.Name);
-            string rel;
-            Volume v = Storage.VolumeOfNamespacePath(Path, out rel);
-            FileNode dir;
-            if (v == null || !v.Files.TryGetValue(rel, out dir) || !dir.IsDirectory)
-                throw SnapshotCommands.NoSuchFile(Path);
-            CifsShare share = new CifsShare
-            {
-                Name = Name,
-                Path = FileNode.Normalize(Path),
-                Comment = Comment,
-                FileUmask = FileUmask,
-                DirUmask = DirUmask,
-                AttributeCacheTtl = AttributeCacheTtl,
-                ShareProperties = ShareProperties ?? new[] { "oplocks", "browsable", "changenotify" },
-                SymlinkProperties = SymlinkProperties ?? new[] { "enable" },
-            };
-            Storage.CifsShares.Add(share);
+            CifsShare share = Storage.CreateCifsShare(Name, Path);
+            share.Comment = Comment;
+            share.FileUmask = FileUmask;
+            share.DirUmask = DirUmask;
+            share.AttributeCacheTtl = AttributeCacheTtl;
+            share.ShareProperties = ShareProperties ?? share.ShareProperties;
+            share.SymlinkProperties = SymlinkProperties ?? share.SymlinkProperties;
             Emit(NasCommands.ToInfo(Storage, share));
         }
     }

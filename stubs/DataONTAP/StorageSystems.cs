@@ -83,9 +83,12 @@ namespace DataONTAP.StandIn
         ///     &lt;Feature Name="flexclone" Status="on"/&gt;
         ///     &lt;NetInterface Name="lif1" Address="127.0.0.1" Protocols="iscsi,cifs,nfs"/&gt;
         ///     &lt;CifsServer Name="SVM1" Domain="example.local"/&gt;
+        ///     &lt;Volume Name="vol1" Aggregate="aggr1" Size="10g" [JunctionPath="/vol1"]/&gt;
+        ///     &lt;CifsShare Name="share1" Path="/vol1"/&gt;  (needs the CIFS server; Path is a namespace path)
         ///     &lt;IscsiNodeName Name="iqn.1992-08.com.example:sn.1"/&gt;
         ///     &lt;IscsiSession Initiator="iqn.1991-05.com.microsoft:host1"/&gt;
         ///     &lt;SnapmirrorPolicy Name="MirrorAllSnapshots"/&gt;
+        ///     &lt;EmsMessage Name="cifs.shadowcopy.failure" Severity="error" Event="..."/&gt;
         ///   &lt;/StorageSystem&gt;
         /// &lt;/StorageSystems&gt;
         /// </summary>
@@ -103,9 +106,13 @@ namespace DataONTAP.StandIn
                 foreach (XElement n in e.Elements("NetInterface"))
                     s.AddNetInterface((string)n.Attribute("Name"), (string)n.Attribute("Address"), ((string)n.Attribute("Protocols") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
                 foreach (XElement c in e.Elements("CifsServer")) s.SetCifsServer((string)c.Attribute("Name"), (string)c.Attribute("Domain"));
+                foreach (XElement v in e.Elements("Volume"))
+                    s.AddVolume((string)v.Attribute("Name"), (string)v.Attribute("Aggregate"), Commands.NcCommand.ParseSize((string)v.Attribute("Size")), (string)v.Attribute("JunctionPath"));
+                foreach (XElement c in e.Elements("CifsShare")) s.AddCifsShare((string)c.Attribute("Name"), (string)c.Attribute("Path"));
                 foreach (XElement i in e.Elements("IscsiNodeName")) s.IscsiNodeName = (string)i.Attribute("Name");
                 foreach (XElement i in e.Elements("IscsiSession")) s.AddIscsiSession((string)i.Attribute("Initiator"));
                 foreach (XElement p in e.Elements("SnapmirrorPolicy")) s.AddSnapmirrorPolicy((string)p.Attribute("Name"));
+                foreach (XElement m in e.Elements("EmsMessage")) s.AddEmsMessage((string)m.Attribute("Name"), (string)m.Attribute("Severity"), (string)m.Attribute("Event"));
                 lock (sync)
                 {
                     systems.RemoveAll(x => x.Answers(s.Name));
@@ -280,6 +287,12 @@ namespace DataONTAP.StandIn
             lock (Sync) CreateVolume(name, aggregate, sizeBytes, junctionPath);
         }
 
+        /// <summary>Creates a CIFS share of a namespace path directly (as one made outside SnapDrive).</summary>
+        public void AddCifsShare(string name, string path)
+        {
+            lock (Sync) CreateCifsShare(name, path);
+        }
+
         /// <summary>Writes a file of the given size into a volume, making its directories.</summary>
         public void WriteFile(string volume, string path, long size)
         {
@@ -391,6 +404,27 @@ namespace DataONTAP.StandIn
             Volume vol = new Volume(this, name, aggregate, size) { JunctionPath = junctionPath };
             Volumes.Add(vol);
             return vol;
+        }
+
+        internal CifsShare CreateCifsShare(string name, string path)
+        {
+            Commands.NasCommands.RequireCifsServer(this);
+            if (CifsShares.Any(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase)))
+                throw new OntapException(17, string.Format("Share \"{0}\" already exists in Vserver \"{1}\".", name, Name));
+            string rel;
+            Volume v = VolumeOfNamespacePath(path, out rel);
+            FileNode dir;
+            if (v == null || !v.Files.TryGetValue(rel, out dir) || !dir.IsDirectory)
+                throw Commands.SnapshotCommands.NoSuchFile(path);
+            CifsShare share = new CifsShare
+            {
+                Name = name,
+                Path = FileNode.Normalize(path),
+                ShareProperties = new[] { "oplocks", "browsable", "changenotify" },
+                SymlinkProperties = new[] { "enable" },
+            };
+            CifsShares.Add(share);
+            return share;
         }
 
         internal long AggregateFree(string aggregate)

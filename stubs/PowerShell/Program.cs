@@ -1,5 +1,5 @@
 // Stand-in for the PowerShell console host (powershell.exe -Command "..."): runs one command text in a
-// runspace of the PowerShell stand-in and prints what it returns, one property a line, and its errors.
+// runspace of the PowerShell stand-in and prints what it returns (a collection item by item), one property a line, and its errors.
 // A user name given to a credential parameter is prompted for its password, read from standard input.
 using System;
 using System.Collections;
@@ -50,6 +50,13 @@ namespace PowerShellHost
         private static void Print(PSObject item)
         {
             object value = item == null ? null : item.BaseObject;
+            if (value is IEnumerable && !(value is string) && !(value is IDictionary))
+            {
+                // As the console's output does, a collection is shown item by item.
+                foreach (object element in (IEnumerable)value)
+                    Print(element == null ? null : element as PSObject ?? new PSObject(element));
+                return;
+            }
             if (value == null || value is string || value.GetType().IsPrimitive || value.ToString() != value.GetType().ToString())
             {
                 Console.WriteLine(value);

@@ -803,43 +803,48 @@ namespace SmServer
             {
                 return response;
             }
-            string error = null;
-            foreach (SmHost host in targets)
+            // The hosts' SMCore services report the job's progress (UpdateJobStatus) back here while their
+            // CreateBackup is under way, and Mono's WCF serves one request at a time: so they are asked after this reply,
+            // and a host that fails the backup fails the job.
+            ThreadPool.QueueUserWorkItem(state =>
             {
-                var hostRequest = new SmCreateBackupRequest
+                string error = null;
+                foreach (SmHost host in targets)
                 {
-                    ProtectionGroup = group,
-                    Policy = policy,
-                    BackupName = request.BackupName,
-                    PluginCode = policy.PluginPolicyType,
-                    Job = response.Job,
-                    UserOperationContext = request.UserOperationContext
-                };
-                try
-                {
-                    var hostResponse = Forward<SmCreateBackupRequest, SmCreateBackupResponse>(host, "ProtectionService", "CreateBackup", hostRequest);
-                    error = hostResponse == null ? "No answer from the SMCore service on " + host.HostName
-                        : hostResponse.Result.Failed() ? hostResponse.Result._message : null;
-                }
-                catch (Exception ex)
-                {
-                    error = string.Format("Unable to reach the SMCore service on {0}: {1}", host.HostName, ex.Message);
+                    var hostRequest = new SmCreateBackupRequest
+                    {
+                        ProtectionGroup = group,
+                        Policy = policy,
+                        BackupName = request.BackupName,
+                        PluginCode = policy.PluginPolicyType,
+                        Job = response.Job,
+                        UserOperationContext = request.UserOperationContext
+                    };
+                    try
+                    {
+                        var hostResponse = Forward<SmCreateBackupRequest, SmCreateBackupResponse>(host, "ProtectionService", "CreateBackup", hostRequest);
+                        error = hostResponse == null ? "No answer from the SMCore service on " + host.HostName
+                            : hostResponse.Result.Failed() ? hostResponse.Result._message : null;
+                    }
+                    catch (Exception ex)
+                    {
+                        error = string.Format("Unable to reach the SMCore service on {0}: {1}", host.HostName, ex.Message);
+                    }
+                    if (error != null)
+                    {
+                        break;
+                    }
                 }
                 if (error != null)
                 {
-                    break;
+                    lock (sync)
+                    {
+                        response.Job.Status = SmJobStatus.Failed;
+                        response.Job.Error = error;
+                        response.Job.EndTime = DateTime.Now;
+                    }
                 }
-            }
-            if (error != null)
-            {
-                lock (sync)
-                {
-                    response.Job.Status = SmJobStatus.Failed;
-                    response.Job.Error = error;
-                    response.Job.EndTime = DateTime.Now;
-                }
-                response.Result = new SMResult(error);
-            }
+            });
             return response;
         }
 

@@ -116,9 +116,11 @@ namespace System.Management.Automation
             foreach (object v in Engine.Elements(value))
             {
                 if (v == null) continue;
-                var c = v as IComparable;
-                object min = Convert.ChangeType(MinRange, v.GetType());
-                object max = Convert.ChangeType(MaxRange, v.GetType());
+                // Numbers of different types (an int against a uint bound) are compared in a common type, as PowerShell does.
+                bool numbers = Converter.IsNumber(v) && Converter.IsNumber(MinRange) && Converter.IsNumber(MaxRange);
+                var c = numbers ? Convert.ToDecimal(v) : v as IComparable;
+                object min = numbers ? Convert.ToDecimal(MinRange) : Convert.ChangeType(MinRange, v.GetType());
+                object max = numbers ? Convert.ToDecimal(MaxRange) : Convert.ChangeType(MaxRange, v.GetType());
                 if (c.CompareTo(min) < 0)
                     throw new ValidationMetadataException(string.Format("The {0} argument is less than the minimum allowed range of {1}. Supply an argument that is greater than or equal to {1} and then try the command again.", v, MinRange));
                 if (c.CompareTo(max) > 0)

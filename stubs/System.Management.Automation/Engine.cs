@@ -599,7 +599,7 @@ namespace System.Management.Automation
             return null;
         }
 
-        private static bool IsNumber(object value)
+        internal static bool IsNumber(object value)
         {
             return value is int || value is long || value is double || value is decimal || value is short || value is byte
                 || value is uint || value is ulong || value is ushort || value is float || value is sbyte;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using SMCoreContracts;
 using SMCoreContracts.Cifs;
 using SnapDrive.Pelnetia.Common.Configuration;
@@ -82,25 +83,11 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
         private static void Load()
         {
-            List<SettingStorageConnection> settings;
-            using (PelnetiaObjectHandle<IConfigProviderStorageConnection> provider = ConfigurationFactory.GetStorageConnectionProvider())
-            {
-                settings = provider.Instance.LoadAllSettings();
-            }
-            if (settings == null)
-            {
-                return;
-            }
-
-            foreach (SettingStorageConnection setting in settings)
+            // The storage systems with a connection setting, stored or set for this host only.
+            foreach (SDStorageSystemId storageSystemId in StorageSystemManager.StorageSystems.ToList())
             {
                 try
                 {
-                    SDStorageSystemId storageSystemId = StorageSystemManager.GetStorageSystemId(setting.StorageSystemName);
-                    if (storageSystemId == null)
-                    {
-                        continue;
-                    }
                     SDGetCifsServerResponse response = StorageServiceProviderFactory.CIFSServerMgmtServiceProvider.GetCifsServer(new SDGetCifsServerRequest(storageSystemId));
                     if (response == null || response.CifsServer == null || response.CifsServer.Id == null)
                     {
@@ -116,7 +103,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 }
                 catch (Exception ex)
                 {
-                    PelnetiaLogger.LogTrace(string.Format("No CIFS server of {0}: {1}", setting.StorageSystemName, ex.Message));
+                    PelnetiaLogger.LogTrace(string.Format("No CIFS server of {0}: {1}", storageSystemId.Name, ex.Message));
                 }
             }
         }
