@@ -55,7 +55,7 @@ namespace SnapDrive.Pelnetia.Core
 
                 // Only file systems, CIFS shares and NFS shares are accepted here, even though the
                 // factory also maps directories.
-                if (hostResources.Select(resource => resource).Where(resource => resource.ResourceType != ResourceType.SDSMBShare && resource.ResourceType != ResourceType.SDFileSystem && resource.ResourceType != ResourceType.SDNFSMountPoint).Count() != 0)
+                if (hostResources.Select(resource => resource).Where(resource => resource.ResourceType != ResourceType.SDSMBShare && resource.ResourceType != ResourceType.SDFileSystem && resource.ResourceType != ResourceType.SDNASDir).Count() != 0)
                 {
                     throw new PelnetiaException(SDResources.HOSTTOST_CURRENTVER_376);
 

@@ -29,7 +29,7 @@ namespace SnapDrive.Pelnetia.Core
             {
                 return windowsFileSystemToStorageConverter;
             }
-            else if (hostResources.FirstOrDefault().ResourceType == ResourceType.SDNFSMountPoint)
+            else if (hostResources.FirstOrDefault().ResourceType == ResourceType.SDNASDir)
             {
                 return nfsShareToStorageConverter;
             }

@@ -10,7 +10,8 @@ namespace SnapDrive.Pelnetia.Core
     /// <summary>
     /// Finds the storage behind NFS shares. A share is named "server:/path" (or \\server\path);
     /// the server is a storage system (or the vserver of a CIFS server), and the share lies in
-    /// the volume whose junction path is the longest leading part of the path.
+    /// the volume whose junction path is the longest leading part of the path. An exported
+    /// directory (SDNASDir) gives the path, and its first data path (an NFS data lif) the server.
     /// </summary>
     public class NFStoStrorageConverter : IHostToStorageConverter
     {
@@ -25,7 +26,11 @@ namespace SnapDrive.Pelnetia.Core
                     var graph = new SDStorageObjectGraph(hostResource);
                     try
                     {
-                        graph.AddEdge(new SDStorageFootprint(hostResource, GetVolume(hostResource.ResourceName)));
+                        // An exported directory names its path alone; its data lif is the server.
+                        var nasDir = hostResource as SDNASDir;
+                        string shareName = nasDir != null && nasDir.DataPaths != null && nasDir.DataPaths.Count != 0 && !hostResource.ResourceName.Contains(":")
+                            ? nasDir.DataPaths[0].DataPath + ":" + hostResource.ResourceName : hostResource.ResourceName;
+                        graph.AddEdge(new SDStorageFootprint(hostResource, GetVolume(shareName)));
                     }
                     catch (Exception ex)
                     {
@@ -73,7 +78,7 @@ namespace SnapDrive.Pelnetia.Core
             }
 
             var response = StorageServiceProviderFactory.VolumeManagementServiceProvider.GetVolumes(
-                new GetVolumesRequest(storageSystemId.Identity, new List<string>()));
+                new GetVolumesRequest(storageSystemId.Identity, "*"));
             if (response == null || response.Result == null || response.Result.SDError != 0 || response.GetVolumesResult == null)
             {
                 throw new PelnetiaException(response != null && response.Result != null ? response.Result.Message : "Failed to get the volumes");

@@ -89,6 +89,8 @@ namespace DataONTAP.StandIn
         ///     &lt;IscsiSession Initiator="iqn.1991-05.com.microsoft:host1"/&gt;
         ///     &lt;SnapmirrorPolicy Name="MirrorAllSnapshots"/&gt;
         ///     &lt;EmsMessage Name="cifs.shadowcopy.failure" Severity="error" Event="..."/&gt;
+        ///     &lt;Snapmirror SourceVolume="vol1" [DestinationSystem="svm2"] DestinationVolume="vol1_dst" [Policy="MirrorAllSnapshots" Type="vault"]/&gt;
+        ///       (a relation from a volume of this system, see CreateSnapmirror; the destination system defaults to this one)
         ///   &lt;/StorageSystem&gt;
         /// &lt;/StorageSystems&gt;
         /// </summary>
@@ -119,6 +121,10 @@ namespace DataONTAP.StandIn
                     systems.Add(s);
                 }
             }
+            foreach (XElement e in root.Elements("StorageSystem"))
+                foreach (XElement m in e.Elements("Snapmirror"))
+                    CreateSnapmirror(Find((string)e.Attribute("Name")), (string)m.Attribute("SourceVolume"), Find((string)m.Attribute("DestinationSystem") ?? (string)e.Attribute("Name")),
+                        (string)m.Attribute("DestinationVolume"), (string)m.Attribute("Policy"), (string)m.Attribute("Type"));
         }
 
         /// <summary>

@@ -937,6 +937,18 @@ namespace SmServer
                     return string.Format("Job {0} does not exist", request.JobId);
                 }
                 record.Job.EndTime = record.Job.EndTime ?? DateTime.Now;
+                // A host that ends its part (handler PostExecute) after its workflow failed early, or never ran,
+                // has posted no final status: a job still under way then failed there.
+                SmJobStatus status = record.Job.Status;
+                if (status == SmJobStatus.Running || status == SmJobStatus.RunningWithErrors || status == SmJobStatus.Queued
+                    || status == SmJobStatus.New || status == SmJobStatus.None)
+                {
+                    SmJobTask failed = record.Job.Tasks.Find(t => t.Status == SmJobStatus.Failed && !string.IsNullOrEmpty(t.Error));
+                    record.Job.Status = SmJobStatus.Failed;
+                    record.Job.Error = !string.IsNullOrEmpty(record.Job.Error) ? record.Job.Error : failed != null ? failed.Error
+                        : string.Format("Host {0} ended the job without reporting a result (see its SMCore job log)",
+                            hosts.Where(h => h.HostId == request.HostId).Select(h => h.HostName).FirstOrDefault() ?? request.HostId.ToString());
+                }
                 return null;
             }, true);
         }

@@ -350,6 +350,34 @@ namespace SnapManager.Tests.PSmServer
         }
 
         [Fact]
+        public void ABackupWhoseHostEndsItWithoutAResultIsReportedFailed()
+        {
+            using (var service = new HostService())
+            try
+            {
+                AddHost(service, "127.0.0.1");
+                Policy("Add", "end-policy", 3);
+                server.Run("Add-SmBackupDataset -DatasetName endds -Resources @{Host='127.0.0.1'; Type='Volume'; Names='G:'} -Policies end-policy");
+                service.Replies["/ProtectionService/CreateBackup"] = SmSerializer.Serialize(new SmCreateBackupResponse(), true);
+
+                SmJob job = server.Objects<SmJob>("New-SmBackup -DatasetName endds -Policy end-policy").Single();
+                var forwarded = service.Received<SmCreateBackupRequest>("/ProtectionService/CreateBackup");
+
+                // The host's handler, its workflow having failed before any status was posted, only marks its part done.
+                var complete = new SmMarkJobCompleteRequest { JobId = job.Id, HostId = forwarded.HostEx.HostId, TargetServerUrl = forwarded.TargetServerUrl };
+                Assert.Equal(0, SmsRestHelper.Post<SmMarkJobCompleteRequest, SmResponse>(complete, "JobStatusService.svc", "MarkJobComplete").Result._errorCode);
+
+                SmJobSummary summary = server.Objects<SmJobSummary>("Get-SmJobSummaryReport -JobId " + job.Id).Single();
+                Assert.Equal("Failed", summary.Status);
+                Assert.Contains("127.0.0.1", summary.JobError);
+            }
+            finally
+            {
+                server.Run("Remove-SmHost -HostNames 127.0.0.1");
+            }
+        }
+
+        [Fact]
         public void ABackupOfADatasetWhoseHostIsUnknownFailsWithoutAJobRun()
         {
             Policy("Add", "lost-policy", 3);
