@@ -7,12 +7,6 @@ namespace GaldaLor.SnapManager.Log
     /// </summary>
     public interface ILogger
     {
-        void Debug(object message);
-        void Info(object message);
-        void Warn(object message);
-        void Error(object message);
-        void Fatal(object message);
-
         void Debug(string message);
         void Info(string message);
         void Warn(string message);
@@ -23,18 +17,8 @@ namespace GaldaLor.SnapManager.Log
         void Info(string format, params object[] args);
         void Warn(string format, params object[] args);
         void Error(string format, params object[] args);
-        void Fatal(string format, params object[] args);
 
-        void Debug(Func<Object> callback);
-        void Info(Func<Object> callback);
-        void Warn(Func<Object> callback);
-        void Error(Func<Object> callback);
-        void Fatal(Func<Object> callback);
-
-        void Debug(Func<Object> callback, Exception exception);
-        void Info(Func<Object> callback, Exception exception);
-        void Warn(Func<Object> callback, Exception exception);
-        void Error(Func<Object> callback, Exception exception);
-        void Fatal(Func<Object> callback, Exception exception);
+        void Error(Func<object> callback);
+        void Error(Func<object> callback, Exception exception);
     }
 }
