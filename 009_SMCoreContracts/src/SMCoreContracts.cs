@@ -43,7 +43,7 @@ namespace SMCoreContracts
     public partial class SmHost : SmObject
     {
         /// <summary>
-        /// The collections and OsInfo are set here so that code building a host in memory can add
+        /// The collections, OsInfo and Auth are set here so that code building a host in memory can add
         /// to them at once. DataContract deserialization does not run constructors, so a received
         /// host can still hold null for these when the sender omitted them.
         /// </summary>
@@ -52,6 +52,7 @@ namespace SMCoreContracts
             Members = new List<String>();
             OsInfo = new SmOperatingSystemInfo();
             HostPluginInfos = new List<SmPluginInfo>();
+            Auth = new SmAuth();
         }
 
         [DataMember(Order = 0)]

@@ -172,18 +172,18 @@ namespace SnapMgrCoreService
                                 poPlugin.Port = 809;
                             }
                             pluginName = "SqlManagementService";
-                            url = string.Format("http://{0}:{1}/{2}/discoverplugin", request.HostEx.HostName, poPlugin.Port, pluginName);
+                            url = string.Format("http://{0}:{1}/{2}/DiscoverPlugin", request.HostEx.HostName, poPlugin.Port, pluginName);
                             poPluginInfo.PluginCode = SmPluginCode.SMSQL;
                             serviceName = "SCSQLPluginService";
                             break;
                         case SmPluginCode.SdDataOntap:
                             pluginName = "SMCorePlugin_SMO";
-                            url = string.Format("http://{0}:{1}/{2}/discoverplugin", request.Host.HostName, poPlugin.Port, pluginName);
+                            url = string.Format("http://{0}:{1}/{2}/DiscoverPlugin", request.Host.HostName, poPlugin.Port, pluginName);
                             poPluginInfo.PluginCode = SmPluginCode.SdDataOntap;
                             break;
                         case SmPluginCode.SqlPluginDataOntap:
                             pluginName = "SMCorePlugin_SDU";
-                            url = string.Format("http://{0}:{1}/{2}/discoverplugin", request.Host.HostName, poPlugin.Port, pluginName);
+                            url = string.Format("http://{0}:{1}/{2}/DiscoverPlugin", request.Host.HostName, poPlugin.Port, pluginName);
                             poPluginInfo.PluginCode = SmPluginCode.SqlPluginDataOntap;
                             break;
                         case SmPluginCode.SDW:
@@ -192,7 +192,7 @@ namespace SnapMgrCoreService
                                 poPlugin.Port = Convert.ToUInt16(PluginHelper.GetPort(SmPluginCode.SDW));
                             }
                             pluginName = "SnapDrivePlugIn";
-                            url = string.Format("http://{0}:{1}/{2}/discoverplugin", request.HostEx.HostName, poPlugin.Port, pluginName);
+                            url = string.Format("http://{0}:{1}/{2}/DiscoverPlugin", request.HostEx.HostName, poPlugin.Port, pluginName);
                             poPluginInfo.PluginCode = SmPluginCode.SDW;
                             serviceName = "SCWPluginService";
                             break;

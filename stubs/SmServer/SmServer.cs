@@ -96,8 +96,26 @@ namespace SmServer
         {
             string token = request == null || request.UserOperationContext == null || request.UserOperationContext.User == null
                 ? null : request.UserOperationContext.User.Token;
-            SmUser session;
-            return token != null && sessions.TryGetValue(token, out session) ? session : null;
+            SmUser session = null;
+            if (token == null || sessions.TryGetValue(token, out session))
+            {
+                return session;
+            }
+            // A scheduled job carries the token that its host made from a session's user (SmSecurity.GenerateToken):
+            // it holds while that user still has the role and the token has not expired.
+            SmUserOperationContext context;
+            try
+            {
+                context = SmSecurity.RetrieveUserFromToken(token);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+            SmUser holder = context.User;
+            return context.Result.Failed() || holder == null || string.IsNullOrEmpty(holder.Name)
+                || !RolesOf(holder.Name).Any(r => Same(r.Name, holder.RoleName)) ? null
+                : new SmUser { Name = holder.Name, RoleName = holder.RoleName, Token = token, IsAdmin = holder.RoleName == ApplicationTypeConstants.SnapAdminRole };
         }
 
         /// <summary>
@@ -412,12 +430,19 @@ namespace SmServer
             {
                 return response;
             }
-            // The host's SMCore service tells what it is (cluster, hypervisor); a host it can't reach isn't added.
+            // The host's SMCore service tells what it is (cluster, hypervisor) and, when asked, its plug-ins;
+            // a host it can't reach, or whose answer fails, isn't added.
             SmGetHostResponse info;
+            SmDiscoverPluginResponse found = new SmDiscoverPluginResponse();
             try
             {
                 info = Forward<SmGetHostRequest, SmGetHostResponse>(host, "SMCoreHostManagementService", "GetHostInfo",
                     new SmGetHostRequest { UserOperationContext = request.UserOperationContext });
+                if (host.DiscoverPlugin && info != null && !info.Result.Failed())
+                {
+                    found = Forward<SmDiscoverPluginRequest, SmDiscoverPluginResponse>(host, "SMCoreHostManagementService", "DiscoverPlugin",
+                        new SmDiscoverPluginRequest { UserOperationContext = request.UserOperationContext });
+                }
             }
             catch (Exception ex)
             {
@@ -427,6 +452,11 @@ namespace SmServer
             if (info == null || info.Result.Failed())
             {
                 response.Result = new SMResult(info == null ? "No answer from the SMCore service on " + host.HostName : info.Result._message);
+                return response;
+            }
+            if (found.Result.Failed())
+            {
+                response.Result = new SMResult(found.Result._message);
                 return response;
             }
             SmHost facts = info.HostInfo.Hosts.FirstOrDefault();
@@ -439,6 +469,7 @@ namespace SmServer
                     host.HostBIOSID = facts.HostBIOSID;
                     host.HypervisorType = facts.HypervisorType;
                 }
+                host.HostPluginInfos.AddRange(found.Plugins);
                 host.HostId = long.Parse(NextId());
                 host.Id = host.HostId.ToString();
                 host.HostStatus = SmHostStatus.eHostUp;
@@ -607,7 +638,8 @@ namespace SmServer
 
         public SmCreateProtectionGroupResponse CreateProtectionGroup(SmCreateProtectionGroupRequest request)
         {
-            return Call<SmCreateProtectionGroupResponse>(request, response =>
+            var schedules = new List<Tuple<SmHost, SmCreatePolicyRequest>>();
+            var created = Call<SmCreateProtectionGroupResponse>(request, response =>
             {
                 SmProtectionGroup group = request.ProtectionGroup;
                 if (group == null || string.IsNullOrEmpty(group.Name))
@@ -627,8 +659,43 @@ namespace SmServer
                 group.CreationTime = group.ModificationTime = DateTime.Now;
                 groups.Add(group);
                 response.ProtectionGroup = Resolved(group);
+                // Each scheduled policy is scheduled on the dataset's hosts, to run as the dataset's scheduler RunAs account.
+                SmAuth account = group.Auth == null ? null : runAs.Find(a => Same(a.RunAsName, group.Auth.RunAsName));
+                SmUser session = Session(request);
+                foreach (SmPolicy policy in response.ProtectionGroup.Policies.Where(p => p.Schedule != null && p.Schedule.SchedulerType != SmSchedulerType.None))
+                {
+                    SmPolicy scheduled = Copy(policy);
+                    scheduled.Schedule.TaskName = string.Format("{0}_{1}", group.Name, policy.Name);
+                    scheduled.Schedule.UserName = account == null ? null : account.UserName;
+                    scheduled.Schedule.Password = account == null ? null : account.Passpharse;
+                    foreach (SmHost host in hosts.Where(h => group.HostResourceMaping.Any(m => Same(m.HostName, h.HostName))))
+                    {
+                        var context = new SmUserOperationContext { User = new SmUser { Name = session.Name, RoleName = session.RoleName } };
+                        schedules.Add(Tuple.Create(host, new SmCreatePolicyRequest { Policy = scheduled, ProtectionGroupName = group.Name, UserOperationContext = context }));
+                    }
+                }
                 return null;
             });
+            // The host's SMCore service registers the task whose job launcher runs New-SmBackup with a token of this session.
+            foreach (var schedule in schedules)
+            {
+                SmCreatePolicyResponse hostResponse;
+                try
+                {
+                    hostResponse = Forward<SmCreatePolicyRequest, SmCreatePolicyResponse>(schedule.Item1, "SMCorePolicyService", "CreatePolicy", schedule.Item2);
+                }
+                catch (Exception ex)
+                {
+                    created.Result = new SMResult(string.Format("Unable to reach the SMCore service on {0}: {1}", schedule.Item1.HostName, ex.Message));
+                    break;
+                }
+                if (hostResponse != null && hostResponse.Result.Failed())
+                {
+                    created.Result = hostResponse.Result;
+                    break;
+                }
+            }
+            return created;
         }
 
         public SmGetProtectionGroupsResponse GetProtectionGroups(SmGetProtectionGroupsRequest request)
@@ -763,6 +830,7 @@ namespace SmServer
             SmProtectionGroup group = null;
             SmPolicy policy = null;
             List<SmHost> targets = null;
+            var contexts = new Dictionary<SmHost, SmUserOperationContext>();
             var response = Call<SmCreateBackupResponse>(request, r =>
             {
                 group = groups.Find(g => request.ProtectionGroup != null && Same(g.Name, request.ProtectionGroup.Name));
@@ -786,6 +854,13 @@ namespace SmServer
                     return string.Format("Host {0} is not registered", unknown);
                 }
                 targets = hosts.Where(h => names.Any(n => Same(n, h.HostName))).ToList();
+                // A host's plug-ins act as the host's RunAs account.
+                foreach (SmHost host in targets)
+                {
+                    SmAuth account = host.Auth == null ? null : runAs.Find(a => Same(a.RunAsName, host.Auth.RunAsName));
+                    contexts[host] = Copy(request.UserOperationContext);
+                    contexts[host].User.Auth = account == null ? null : Copy(account);
+                }
                 group = Resolved(group);
                 var job = new SmJob
                 {
@@ -818,7 +893,7 @@ namespace SmServer
                         BackupName = request.BackupName,
                         PluginCode = policy.PluginPolicyType,
                         Job = response.Job,
-                        UserOperationContext = request.UserOperationContext
+                        UserOperationContext = contexts[host]
                     };
                     try
                     {

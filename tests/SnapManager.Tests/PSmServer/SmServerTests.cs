@@ -12,7 +12,9 @@ using System.Security;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
+using Microsoft.Win32.TaskScheduler;
 using SMCoreContracts;
+using SnapMgrCoreService;
 using SnapManager.PSModule;
 using SnapManager.Rbac;
 using SnapManager.SMSProxy;
@@ -112,6 +114,7 @@ namespace SnapManager.Tests.PSmServer
     {
         private readonly HttpListener listener = new HttpListener();
         public readonly Dictionary<string, string> Replies = new Dictionary<string, string>();
+        public readonly Dictionary<string, Func<string, string>> Handlers = new Dictionary<string, Func<string, string>>();
         public readonly List<Tuple<string, string>> Requests = new List<Tuple<string, string>>();
 
         public HostService()
@@ -127,11 +130,14 @@ namespace SnapManager.Tests.PSmServer
                     HttpListenerContext context;
                     try { context = listener.GetContext(); } catch (Exception) { return; }
                     string path = context.Request.Url.AbsolutePath;
+                    string body;
                     using (var reader = new StreamReader(context.Request.InputStream))
                     {
-                        lock (Requests) Requests.Add(Tuple.Create(path, reader.ReadToEnd()));
+                        body = reader.ReadToEnd();
+                        lock (Requests) Requests.Add(Tuple.Create(path, body));
                     }
-                    byte[] bytes = Encoding.UTF8.GetBytes(Replies.ContainsKey(path) ? Replies[path] : string.Empty);
+                    string reply = Replies.ContainsKey(path) ? Replies[path] : Handlers.ContainsKey(path) ? Handlers[path](body) : string.Empty;
+                    byte[] bytes = Encoding.UTF8.GetBytes(reply);
                     context.Response.ContentType = "application/xml";
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();
@@ -152,6 +158,11 @@ namespace SnapManager.Tests.PSmServer
                 lock (Requests) body = Requests.LastOrDefault(r => r.Item1 == path)?.Item2;
                 if (body == null) Thread.Sleep(100);
             }
+            return Json<T>(body);
+        }
+
+        public static T Json<T>(string body)
+        {
             return (T)new DataContractJsonSerializer(typeof(T)).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(body)));
         }
 
@@ -254,9 +265,13 @@ namespace SnapManager.Tests.PSmServer
 
             using (var service = new HostService())
             {
-                AddHost(service, "localhost");
-                Assert.Equal("/SMCoreHostManagementService/GetHostInfo", service.Requests.Single().Item1);
-                Assert.Equal("localhost", server.Objects<SmHost>("Get-SmHost -HostNames localhost").Single().HostName);
+                var plugins = new SmDiscoverPluginResponse();
+                plugins.Plugins.Add(new SmPluginInfo { PluginCode = SmPluginCode.SMSQL, Port = 809 });
+                service.Replies["/SMCoreHostManagementService/DiscoverPlugin"] = SmSerializer.Serialize(plugins, true);
+                server.Run(string.Format("Add-SmHost -HostName localhost -Port {0} -OSType Windows -DoNotAddClusterNodes -DiscoverPlugins", service.Port));
+                Assert.Equal(new[] { "/SMCoreHostManagementService/GetHostInfo", "/SMCoreHostManagementService/DiscoverPlugin" }, service.Requests.Select(r => r.Item1));
+                SmHost added = server.Objects<SmHost>("Get-SmHost -HostNames localhost").Single();
+                Assert.Equal(SmPluginCode.SMSQL, added.HostPluginInfos.Single().PluginCode);
 
                 // A new storage connection is handed on: the host is asked to fetch the server's connections.
                 service.Replies["/SMCoreCacheService/GetStorageConnection"] = SmSerializer.Serialize(new SmGetStorageConnectionResponse(), true);
@@ -346,6 +361,48 @@ namespace SnapManager.Tests.PSmServer
             finally
             {
                 server.Run("Remove-SmHost -HostNames 127.0.0.1");
+            }
+        }
+
+        [Fact]
+        public void AScheduledPolicyOfADatasetRunsByTheJobLauncherFromTheTaskItsHostRegistered()
+        {
+            string tasks = Path.Combine(Path.GetTempPath(), "PSmServer-tasks-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable(TaskService.FolderVariable, tasks);
+            using (var service = new HostService())
+            try
+            {
+                // The host's SMCore policy service registers the task, in this process.
+                service.Handlers["/SMCorePolicyService/CreatePolicy"] = body =>
+                    SmSerializer.Serialize(new PolicyManagementService().CreatePolicy(HostService.Json<SmCreatePolicyRequest>(body)), true);
+                service.Replies["/ProtectionService/CreateBackup"] = SmSerializer.Serialize(new SmCreateBackupResponse(), true);
+                AddHost(service, "127.0.0.1");
+                var runAs = new Command("Add-SmRunAs");
+                runAs.Parameters.Add("Name", "scheduler");
+                runAs.Parameters.Add("AuthMode", SmAuthMode.Windows);
+                runAs.Parameters.Add("Credential", ServerFixture.Credential("svc", "pw"));
+                server.RunCommand(runAs);
+                var policy = new Command("Add-SmPolicy");
+                policy.Parameters.Add("PolicyName", "nightly");
+                policy.Parameters.Add("PolicyType", SmPolicyType.Backup);
+                policy.Parameters.Add("PluginPolicyType", new PluginCode("SCW"));
+                policy.Parameters.Add("ScheduleType", SmSchedulerType.Daily);
+                policy.Parameters.Add("SchedulerType", SmAuthMode.Server);
+                server.RunCommand(policy);
+
+                server.Run("Add-SmBackupDataset -DatasetName nightds -Resources @{Host='127.0.0.1'; Type='Volume'; Names='G:'} -Policies nightly -SchedulerRunAsName scheduler");
+
+                int exitCode = SnapManager.Tests.P005.SmJobLauncherTests.Launch(new Uri(server.Url).Port, tasks, "New-SmBackup", "-ScheduleName", "nightds_nightly");
+                Assert.Equal(0, exitCode);
+                var forwarded = service.Received<SmCreateBackupRequest>("/ProtectionService/CreateBackup");
+                Assert.Equal("nightds", forwarded.ProtectionGroup.Name);
+                Assert.Equal("nightly", server.Objects<SmJobSummary>("Get-SmJobSummaryReport -JobId " + forwarded.Job.Id).Single().PolicyName);
+            }
+            finally
+            {
+                server.Run("Remove-SmHost -HostNames 127.0.0.1");
+                Environment.SetEnvironmentVariable(TaskService.FolderVariable, null);
+                if (Directory.Exists(tasks)) Directory.Delete(tasks, true);
             }
         }
 
