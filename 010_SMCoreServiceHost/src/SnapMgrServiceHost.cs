@@ -51,6 +51,9 @@ namespace SMCoreServiceHost
             // controller XController, action Y.
             var baseAddress = ConfigurationManager.AppSettings["ServicesBaseAddress"];
             var selfHostConfiguration = new HttpSelfHostConfiguration(baseAddress);
+            // Under Mono each pending receive of the self-host holds a pool thread; the default (100 per
+            // processor) takes the whole pool, and the services' own outgoing calls never get a thread.
+            selfHostConfiguration.MaxConcurrentRequests = 10;
             selfHostConfiguration.Routes.MapHttpRoute(
                 "RpcApi",
                 "services/{controller}/{action}");
