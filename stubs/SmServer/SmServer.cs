@@ -867,6 +867,7 @@ namespace SmServer
                     Id = long.Parse(NextId()),
                     Name = string.Format("Backup of dataset {0} with policy {1}", group.Name, policy.Name),
                     Owner = Session(request).Name,
+                    IsScheduled = request.Job != null && request.Job.IsScheduled,
                     Status = SmJobStatus.Running,
                     StartTime = DateTime.Now
                 };

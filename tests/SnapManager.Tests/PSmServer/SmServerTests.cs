@@ -396,7 +396,9 @@ namespace SnapManager.Tests.PSmServer
                 Assert.Equal(0, exitCode);
                 var forwarded = service.Received<SmCreateBackupRequest>("/ProtectionService/CreateBackup");
                 Assert.Equal("nightds", forwarded.ProtectionGroup.Name);
-                Assert.Equal("nightly", server.Objects<SmJobSummary>("Get-SmJobSummaryReport -JobId " + forwarded.Job.Id).Single().PolicyName);
+                SmJobSummary summary = server.Objects<SmJobSummary>("Get-SmJobSummaryReport -JobId " + forwarded.Job.Id).Single();
+                Assert.Equal("nightly", summary.PolicyName);
+                Assert.True(summary.IsScheduled);
             }
             finally
             {
