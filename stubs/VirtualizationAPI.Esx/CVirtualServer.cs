@@ -1,9 +1,14 @@
 // Stand-in for the VMware vCenter/ESX side of VirtualizationAPI.IVirtualServer (the host's view of the
-// hypervisor it may run on). No vCenter or ESX server is reachable from here: the host checks
-// (guest detection, stored credentials) are answered from this machine, every vCenter operation fails.
+// hypervisor it may run on), answering from the vCenters its starter configures (StandIn.VCenters):
+// this machine is a VMware guest when a configured ESX host runs a virtual machine of its name;
+// credentials are validated against the named vCenter's account and kept in the registry; once the
+// stored ones are a configured vCenter's account, its session is open (Initialize) and the datastores,
+// raw device mappings and HBA rescan of this machine's ESX host are answered from it. The other
+// vCenter operations fail.
 using System;
-using System.Management;
+using System.Linq;
 using Microsoft.Win32;
+using VirtualizationAPI.StandIn;
 
 namespace VirtualizationAPI
 {
@@ -15,30 +20,12 @@ namespace VirtualizationAPI
         private const string EsxSettingsKey = @"System\CurrentControlSet\Services\SCWPluginService\Parameters\VMwareESX";
 
         /// <summary>
-        /// A VMware guest shows "VMware-" or "VMW" in its BIOS serial number; eError when the BIOS cannot be read.
+        /// True when an ESX host of a configured vCenter runs a virtual machine named as this machine.
         /// </summary>
         public VIR_API_STATUS IsGuestOS(out bool bGuestOS)
         {
-            bGuestOS = false;
-            try
-            {
-                using (var searcher = new ManagementObjectSearcher(@"root\CIMV2", "SELECT SerialNumber FROM Win32_BIOS"))
-                {
-                    foreach (ManagementBaseObject bios in searcher.Get())
-                    {
-                        string serial = bios["SerialNumber"] as string;
-                        if (serial != null && (serial.Contains("VMware-") || serial.Contains("VMW")))
-                        {
-                            bGuestOS = true;
-                        }
-                    }
-                }
-                return VIR_API_STATUS.eSuccess;
-            }
-            catch (Exception)
-            {
-                return VIR_API_STATUS.eError;
-            }
+            bGuestOS = VCenters.FindVirtualMachine(Environment.MachineName) != null;
+            return VIR_API_STATUS.eSuccess;
         }
 
         /// <summary>
@@ -64,9 +51,27 @@ namespace VirtualizationAPI
             return VIR_API_STATUS.eSuccess;
         }
 
-        // No vCenter/ESX server can be reached: the session cannot be set up and every operation on it fails.
+        /// <summary>
+        /// The configured vCenter whose account the stored credentials are (the session is open with it), or null.
+        /// </summary>
+        private VCenter Session()
+        {
+            EsxServerUserCredentials credentials;
+            if (GetUserCredentials(out credentials) != VIR_API_STATUS.eSuccess) return null;
+            VCenter vcenter = VCenters.Find(credentials.url);
+            return vcenter != null && vcenter.Accepts(credentials.userName, credentials.Password) ? vcenter : null;
+        }
 
-        public VIR_API_STATUS Initialize() { return VIR_API_STATUS.eError; }
+        /// <summary>
+        /// The virtual machine of that name (this machine when null) in the session's vCenter, or null.
+        /// </summary>
+        private VirtualMachine SessionVirtualMachine(string name)
+        {
+            VCenter vcenter = Session();
+            return vcenter == null ? null : vcenter.FindVirtualMachine(name ?? Environment.MachineName);
+        }
+
+        public VIR_API_STATUS Initialize() { return Session() != null ? VIR_API_STATUS.eSuccess : VIR_API_STATUS.eError; }
 
         public VIR_API_STATUS MapVirtualDisk(string strLunSerialNo, uint nLunId, string strDataStoreName, string strFilerName,
             ulong nSizeInKB, bool bRDMFileSpecified, string strRDMFileName, bool bShared, EnumAdapterType eAdapterType,
@@ -76,7 +81,15 @@ namespace VirtualizationAPI
             return VIR_API_STATUS.eError;
         }
 
-        public VIR_API_STATUS UnmapVirtualDisk(string strLunSerialNo, bool bOwner, bool bEsxIscsi) { return VIR_API_STATUS.eError; }
+        /// <summary>
+        /// Removes the raw device mapping of that LUN from this machine; eError when it has none.
+        /// </summary>
+        public VIR_API_STATUS UnmapVirtualDisk(string strLunSerialNo, bool bOwner, bool bEsxIscsi)
+        {
+            VirtualMachine vm = SessionVirtualMachine(null);
+            if (vm == null) return VIR_API_STATUS.eError;
+            lock (vm.Disks) return vm.Disks.RemoveAll(d => d.LunSerial == strLunSerialNo) > 0 ? VIR_API_STATUS.eSuccess : VIR_API_STATUS.eError;
+        }
 
         public VIR_API_STATUS GetNumberOfLsiLogicAdapters(out uint nLsiLogicAdapters)
         {
@@ -96,33 +109,57 @@ namespace VirtualizationAPI
             return VIR_API_STATUS.eError;
         }
 
-        public VIR_API_STATUS DeleteStaleEntry(string[] strDiskSerialNos) { return VIR_API_STATUS.eError; }
+        /// <summary>
+        /// Drops whatever mappings of those disks this machine still has.
+        /// </summary>
+        public VIR_API_STATUS DeleteStaleEntry(string[] strDiskSerialNos)
+        {
+            VirtualMachine vm = SessionVirtualMachine(null);
+            if (vm == null) return VIR_API_STATUS.eError;
+            lock (vm.Disks) vm.Disks.RemoveAll(d => strDiskSerialNos.Contains(d.LunSerial));
+            return VIR_API_STATUS.eSuccess;
+        }
 
         public V_HBA_STATUS RescanHBA(string strHbaName) { return V_HBA_STATUS.V_HBA_STATUS_ERROR; }
 
         public V_HBA_STATUS FindAndRescanHBA(EnumAdapterType eAdapterType, string strInitiatorName) { return V_HBA_STATUS.V_HBA_STATUS_ERROR; }
 
-        public V_HBA_STATUS RescanAllHBA() { return V_HBA_STATUS.V_HBA_STATUS_ERROR; }
+        /// <summary>
+        /// The ESX host of this machine rescans its adapters: there is nothing new for it to find here.
+        /// </summary>
+        public V_HBA_STATUS RescanAllHBA()
+        {
+            return SessionVirtualMachine(null) != null ? V_HBA_STATUS.V_HBA_STATUS_OK : V_HBA_STATUS.V_HBA_STATUS_ERROR;
+        }
 
         public V_HBA_STATUS RefreshAdapterInformation() { return V_HBA_STATUS.V_HBA_STATUS_ERROR; }
 
+        /// <summary>
+        /// The datastores of the ESX host that runs the virtual machine (this machine when VMName is null).
+        /// </summary>
         public VIR_API_STATUS GetNumberOfVmfsDataStores(string VMName, out uint nVmfsDataStores)
         {
-            nVmfsDataStores = 0;
-            return VIR_API_STATUS.eError;
+            VirtualMachine vm = SessionVirtualMachine(VMName);
+            nVmfsDataStores = vm == null ? 0 : (uint)vm.Host.Datastores.Count;
+            return vm == null ? VIR_API_STATUS.eError : VIR_API_STATUS.eSuccess;
         }
 
         public VIR_API_STATUS GetVmfsDataStoreName(string strLunSerialNo, out string vmfsDataStoreName, out string rdmFileName)
         {
-            vmfsDataStoreName = null;
-            rdmFileName = null;
-            return VIR_API_STATUS.eError;
+            VirtualMachine vm = SessionVirtualMachine(null);
+            RawDeviceMapping disk = null;
+            if (vm != null) lock (vm.Disks) disk = vm.Disks.FirstOrDefault(d => d.LunSerial == strLunSerialNo);
+            vmfsDataStoreName = disk == null ? null : disk.Datastore;
+            rdmFileName = disk == null ? null : disk.File;
+            return disk == null ? VIR_API_STATUS.eError : VIR_API_STATUS.eSuccess;
         }
 
         public VIR_API_STATUS GetVSDataStores(int index, out v_vs_DataStores vmfsDataStore, string VMName)
         {
-            vmfsDataStore = new v_vs_DataStores();
-            return VIR_API_STATUS.eError;
+            VirtualMachine vm = SessionVirtualMachine(VMName);
+            bool found = vm != null && index >= 0 && index < vm.Host.Datastores.Count;
+            vmfsDataStore = found ? vm.Host.Datastores[index] : new v_vs_DataStores();
+            return found ? VIR_API_STATUS.eSuccess : VIR_API_STATUS.eError;
         }
 
         public VIR_API_STATUS GetInitiatorForRDM(string strLunSerialNo, out string initiatorName)
@@ -203,22 +240,52 @@ namespace VirtualizationAPI
 
         public VIR_API_STATUS EncryptPassword(string strPassword) { return VIR_API_STATUS.eError; }
 
+        /// <summary>
+        /// The stored credentials; eError when none are stored.
+        /// </summary>
         public VIR_API_STATUS GetUserCredentials(out EsxServerUserCredentials usrCrd)
         {
             usrCrd = new EsxServerUserCredentials();
-            return VIR_API_STATUS.eError;
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(EsxSettingsKey))
+            {
+                if (key == null || key.GetValue(CESXStringConstants.REG_URL) == null) return VIR_API_STATUS.eError;
+                usrCrd.url = (string)key.GetValue(CESXStringConstants.REG_URL);
+                usrCrd.userName = (string)key.GetValue(CESXStringConstants.REG_USERNAME);
+                usrCrd.Password = (string)key.GetValue(CESXStringConstants.REG_PASSWORD);
+            }
+            return VIR_API_STATUS.eSuccess;
         }
 
+        /// <summary>
+        /// Keeps the credentials under the key the caller names, the password as it is handed.
+        /// </summary>
         public VIR_API_STATUS StoreUserCredentials(string strRegKey, string strUrl, string strUserName, string strPassword, bool b_frmInstaller)
         {
-            return VIR_API_STATUS.eError;
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(strRegKey))
+            {
+                key.SetValue(CESXStringConstants.REG_URL, strUrl);
+                key.SetValue(CESXStringConstants.REG_USERNAME, strUserName);
+                key.SetValue(CESXStringConstants.REG_PASSWORD, strPassword ?? string.Empty);
+            }
+            return VIR_API_STATUS.eSuccess;
         }
 
-        public VIR_API_STATUS ValidateVSCredentials(string strIp, string strUserName, string strPassword) { return VIR_API_STATUS.eError; }
+        /// <summary>
+        /// eSuccess when a configured vCenter of that name has that account.
+        /// </summary>
+        public VIR_API_STATUS ValidateVSCredentials(string strIp, string strUserName, string strPassword)
+        {
+            VCenter vcenter = VCenters.Find(strIp);
+            return vcenter != null && vcenter.Accepts(strUserName, strPassword) ? VIR_API_STATUS.eSuccess : VIR_API_STATUS.eError;
+        }
 
         public VIR_API_STATUS ValidateSMVIConfigDetails(string strIp, uint iPort) { return VIR_API_STATUS.eError; }
 
-        public VIR_API_STATUS DeleteVSCredentials() { return VIR_API_STATUS.eError; }
+        public VIR_API_STATUS DeleteVSCredentials()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(EsxSettingsKey, false);
+            return VIR_API_STATUS.eSuccess;
+        }
 
         public VIR_API_STATUS GetVMDKDiskInfo(string diskUUID, out v_vs_DiskInfo diskInfo)
         {
