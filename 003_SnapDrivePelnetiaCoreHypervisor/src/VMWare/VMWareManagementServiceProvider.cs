@@ -126,7 +126,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
 
                         // The host is marked as an ESX-based VMware host only after the
                         // credentials were both validated and stored.
-                        SdHostInfo.SetHostType(HostType.Esx_HostType);
+                        SdHostInfo.SetHostType(HostType.guest);
                         SdHostInfo.SetHypervisorType(HyperVisorType.esx);
                         SdHostInfo.Initialized = true;
                     }
