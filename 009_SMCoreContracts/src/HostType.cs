@@ -18,8 +18,6 @@ namespace SMCoreContracts
         [EnumMember]
         guest,
         [EnumMember]
-        Esx_HostType,
-        [EnumMember]
         unknown
     }
 }

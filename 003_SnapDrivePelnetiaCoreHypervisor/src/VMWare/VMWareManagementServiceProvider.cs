@@ -209,7 +209,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                     // on ESX when nothing has set the host state yet.
                     if (!SdHostInfo.Initialized)
                     {
-                        SdHostInfo.SetHostType(HostType.Esx_HostType);
+                        SdHostInfo.SetHostType(HostType.guest);
                         SdHostInfo.SetHypervisorType(HyperVisorType.esx);
                         SdHostInfo.Initialized = true;
                     }
