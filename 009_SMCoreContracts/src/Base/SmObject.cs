@@ -6,7 +6,9 @@ namespace SMCoreContracts
 {
     /// <summary>
     /// Common base of the SnapManager resources: identity, owning host, credentials, and the
-    /// files and storage footprint that the derived resources fill in.
+    /// files and storage footprint that the derived resources fill in. Auth is set here so that
+    /// code building an object in memory can fill in its credentials at once; a received object
+    /// can still hold null when the sender omitted it.
     /// </summary>
     [Serializable]
     [DataContract(Namespace = "")]
@@ -14,9 +16,11 @@ namespace SMCoreContracts
     {
         public SmObject()
         {
+            Auth = new SmAuth();
         }
 
         public SmObject(string name, string type)
+            : this()
         {
             Name = name;
             Type = type;
