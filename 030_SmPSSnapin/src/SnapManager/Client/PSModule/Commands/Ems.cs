@@ -44,15 +44,15 @@ namespace SnapManager.Client.PSModule.Commands
     [Cmdlet("Send", "SmDataCollectionEms")]
     public class SendSmDataCollectionEmsCommand : PSCmdLetBase
     {
-        private readonly SMSProxy.EmsProxy emsProxy = new SMSProxy.EmsProxy();
-
         protected override void ProcessRecord()
         {
             base.ProcessRecord();
 
             // Waits synchronously for the send to finish; on success nothing is written to the
-            // pipeline, only verbose text.
-            var response = emsProxy.SendDataCollectionEMSAsync().Result;
+            // pipeline, only verbose text. The proxy is built here, once the base constructor has
+            // applied the Protocol and Port variables: this command runs without a session, as
+            // the first of its process.
+            var response = new SMSProxy.EmsProxy().SendDataCollectionEMSAsync().Result;
 
             if (response.Result.Failed())
             {
