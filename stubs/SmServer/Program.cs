@@ -1,8 +1,9 @@
 // Stand-in for the central management server that the Sm* commands (030) reach through 008's
 // proxies: REST POST {base}//<Service>.svc//<Operation> (JSON in, XML out) on port 8146. This file
 // starts it: one WCF host (webHttpBinding, webHttp behaviour) with an endpoint per service contract
-// of 001. Start: mono SmServer.exe, with SMSERVER_USER and SMSERVER_PASSWORD naming the one account
-// that may open a session (none is open without them).
+// of 001, and the Web API beside it ({base}/services/..., SmServer.WebApi.cs). Start: mono SmServer.exe,
+// with SMSERVER_USER and SMSERVER_PASSWORD naming the one account that may open a session (none is open
+// without them).
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -40,6 +41,7 @@ namespace SmServer
             { typeof(ISMMigrationService), "MigrationService.svc" },
             { typeof(IJobStatus), "JobStatusService.svc" },
             { typeof(IJobManagement), "JobManagerService.svc" },
+            { typeof(IRepositoryManagement), "services/RepositoryManagement" },
         };
 
         public static void Main(string[] args)
@@ -48,6 +50,7 @@ namespace SmServer
             ServiceHost host = Start(baseAddress, Environment.GetEnvironmentVariable("SMSERVER_USER"),
                 Environment.GetEnvironmentVariable("SMSERVER_PASSWORD"));
             Console.WriteLine("Management server listening on " + baseAddress);
+            ServerLog.Write("Management server listening on " + baseAddress);
             Thread.Sleep(Timeout.Infinite);
             host.Close();
         }
@@ -60,7 +63,7 @@ namespace SmServer
             Uri root = new Uri(baseAddress.TrimEnd('/') + "/");
             var server = new SmServer(root.AbsoluteUri.TrimEnd('/'), user, password);
             var host = new ServiceHost(server);
-            var binding = new WebHttpBinding { MaxReceivedMessageSize = int.MaxValue };
+            var binding = BodylessPostEncoding.Around(new WebHttpBinding { MaxReceivedMessageSize = int.MaxValue });
             foreach (var service in Services)
             {
                 // All endpoints listen at the root: the callers' "//" paths match no narrower prefix.
@@ -68,6 +71,8 @@ namespace SmServer
                 endpoint.Behaviors.Add(new SlashTolerantWebHttpBehavior());
             }
             host.Open();
+            var webApi = new WebApi(server, root);
+            host.Closed += (sender, e) => webApi.Dispose();
             return host;
         }
 
@@ -136,6 +141,7 @@ namespace SmServer
                     Uri to = Collapse(message.Headers.To);
                     message.Headers.To = to;
                     message.Properties.Via = to;
+                    ServerLog.Write("POST {0}", to.AbsolutePath);
                     return inner.SelectOperation(ref message);
                 }
             }
