@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 namespace SMCoreContracts
 {
     /// <summary>
     /// Common LUN fields shared by listing and Lun detail. Size is in bytes, as SizeInGB shows.
     /// </summary>
+    [KnownType(typeof(Lun))]
     public class LunBaseType
     {
         /// <summary>
