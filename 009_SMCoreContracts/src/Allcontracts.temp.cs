@@ -467,6 +467,7 @@ namespace SMCoreContracts {
 
     [Serializable]
     [DataContract(Namespace = "")]
+    [XmlType(Namespace = "http://Microsoft.Protection.StorageManager/SMCoreDataModels")]
     public class SDCIFSShare : SDBaseNASFilesystem
     {
         [DataMember(Order = 0)]

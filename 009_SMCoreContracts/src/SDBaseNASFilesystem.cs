@@ -13,6 +13,7 @@ namespace SMCoreContracts
     [XmlInclude(typeof(SMCoreContracts.SDCIFSShare))]
     [KnownType(typeof(SMCoreContracts.SDNFSMountPoint))]
     [KnownType(typeof(SMCoreContracts.SDCIFSShare))]
+    [XmlType(Namespace = "http://Microsoft.Protection.StorageManager/SMCoreDataModels")]
     public class SDBaseNASFilesystem : SDStorageResource
     {
         /// <summary>

@@ -12,6 +12,7 @@ namespace SMCoreContracts
     [DataContract(Namespace = "")]
     [XmlInclude(typeof(SMCoreContracts.SDSANMountPoint))]
     [KnownType(typeof(SMCoreContracts.SDSANMountPoint))]
+    [XmlType(Namespace = "http://Microsoft.Protection.StorageManager/SMCoreDataModels")]
     public class SDBaseSANFilesystem : SDStorageResource
     {
         /// <summary>

@@ -10,6 +10,7 @@ namespace SMCoreContracts
     /// </summary>
     [Serializable]
     [DataContract(Namespace = "")]
+    [System.Xml.Serialization.XmlType(Namespace = "http://Microsoft.Protection.StorageManager/SMCoreDataModels")]
     public class SDNASDir : SDStorageResource
     {
         /// <summary>

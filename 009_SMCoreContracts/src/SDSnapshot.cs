@@ -12,6 +12,7 @@ namespace SMCoreContracts
     /// </summary>
     [Serializable()]
     [DataContract(Namespace = "")]
+    [XmlType(Namespace = "http://Microsoft.Protection.StorageManager/SMCoreDataModels")]
     public class SDSnapshot : SnapshotLocator
     {
         /// <summary>

@@ -11,6 +11,7 @@ namespace SMCoreContracts
     /// </summary>
     [Serializable()]
     [DataContract(Namespace = "")]
+    [XmlType(Namespace = "http://Microsoft.Protection.StorageManager/SMCoreDataModels")]
     public class SDStorageSystemLUN : SDStorageResource, ISDStorageSystemResource
     {
         [DataMember(Order = 0)]

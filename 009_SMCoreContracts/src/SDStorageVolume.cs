@@ -9,6 +9,7 @@ namespace SMCoreContracts
     /// </summary>
     [DataContract(Namespace = "")]
     [Serializable()]
+    [System.Xml.Serialization.XmlType(Namespace = "http://Microsoft.Protection.StorageManager/SMCoreDataModels")]
     public class SDStorageVolume : SDStorageResource
     {
         /// <summary>

@@ -622,6 +622,7 @@ namespace SMCoreContracts
 	}
 	[DataContract(Namespace="")]
 	[Serializable]
+	[XmlType(Namespace = "http://Microsoft.Protection.StorageManager/SMCoreDataModels")]
 	public class SDFilesystem : SDStorageResource, ICloneable
 	{
 		/// <summary>

@@ -11,6 +11,7 @@ namespace SMCoreContracts
     [System.CodeDom.Compiler.GeneratedCode("svcutil", "3.0.4506.2152")]
     [System.Xml.Serialization.XmlInclude(typeof(SDSnapshot))]
     [KnownType(typeof(SDSnapshot))]
+    [System.Xml.Serialization.XmlType(Namespace = "http://Microsoft.Protection.StorageManager/SMCoreDataModels")]
     public class SnapshotLocator
     {
         private string snapshotNameField;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using System.Xml.Serialization;
 
 namespace SMCoreContracts
 {
@@ -21,6 +22,18 @@ namespace SMCoreContracts
     [KnownType(typeof(SDNFSMountPoint))]
     [KnownType(typeof(SDSANMountPoint))]
     [KnownType(typeof(SMCoreContracts.Virtualization.SdVirtualDisk))]
+    [XmlType(Namespace = "http://Microsoft.Protection.StorageManager/SMCoreDataModels")]
+    [XmlInclude(typeof(SDFilesystem))]
+    [XmlInclude(typeof(SDStorageVolume))]
+    [XmlInclude(typeof(SDStorageSystemLUN))]
+    [XmlInclude(typeof(SDStorageSystemDirectory))]
+    [XmlInclude(typeof(SDNASDir))]
+    [XmlInclude(typeof(SDBaseNASFilesystem))]
+    [XmlInclude(typeof(SDBaseSANFilesystem))]
+    [XmlInclude(typeof(SDCIFSShare))]
+    [XmlInclude(typeof(SDNFSMountPoint))]
+    [XmlInclude(typeof(SDSANMountPoint))]
+    [XmlInclude(typeof(SMCoreContracts.Virtualization.SdVirtualDisk))]
     public class SDStorageResource : SmObject
     {
         [DataMember(Order = 0)]

@@ -6,6 +6,7 @@ namespace SMCoreContracts.Virtualization
 
     [Serializable]
     [DataContract(Namespace = "")]
+    [System.Xml.Serialization.XmlType(Namespace = "http://Microsoft.Protection.StorageManager/SMCoreDataModels")]
     public class SdVirtualDisk : SDStorageResource
     {
         /// <summary>
