@@ -10,6 +10,8 @@ namespace SMCoreContracts
     /// </summary>
     [Serializable]
     [DataContract(Namespace = "")]
+    [KnownType(typeof(SmAppFile))]
+    [KnownType(typeof(SmAppFileStorageGroup))]
     public class SmObject
     {
         public SmObject()
