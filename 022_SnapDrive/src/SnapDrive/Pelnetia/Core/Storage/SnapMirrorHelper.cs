@@ -421,6 +421,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 sMSMPolicyRuleInfo.WarnThreshold = System.Convert.ToString(pSnapMirrorPolicyRuleInfo.Warn);
                             }
                             sMSMPolicyRuleInfo.PreserveSnaps = pSnapMirrorPolicyRuleInfo.Preserve;
+                            sMSMPolicyRuleInfo.PreserveSnapsSpecified = pSnapMirrorPolicyRuleInfo.Preserve.HasValue;
 
                             list.Add(sMSMPolicyRuleInfo);
                         }
