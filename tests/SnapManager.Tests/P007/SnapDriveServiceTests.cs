@@ -2,7 +2,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Management.Automation;
+using System.Management.Automation.Runspaces;
+using System.Security;
 using System.Threading;
+using System.Threading.Tasks;
 using SMCoreContracts;
 using SnapDrive.Proxy;
 using Xunit;
@@ -19,6 +23,75 @@ namespace SnapManager.Tests.P007
         [Fact]
         public void WebServicesInfoComesFromTheAdminHost()
         {
+            RunService(null, service =>
+            {
+                SDAdminGetWebServicesInfoResponse response = Call(service);
+
+                Assert.NotNull(response.SnapDriveVersion);
+                var admin = response.WebServicesInfo.Single(info => info.ServiceName == "Administration Service");
+                Assert.Equal(new[] { "SDAdmin_v10", "SDAdmin" }, admin.Interfaces.Select(i => i.InterfaceName));
+                Assert.EndsWith("/SnapDrive/SDAdminInfo", admin.Interfaces[1].URLForInterface.Single());
+            });
+        }
+
+        /// <summary>
+        /// New-SdLun, Get-SdLun, New-SdSnapshot and Get-SdSnapshot on share paths run through the
+        /// service (no USE_SDPS), on a storage system of the stand-in's configuration.
+        /// </summary>
+        [Fact]
+        public void LunsAndShareSnapshotsComeBackTyped()
+        {
+            string config = Path.GetTempFileName();
+            File.WriteAllText(config, "<StorageSystems><StorageSystem Name='localhost' UserName='vsadmin' Password='P007#pw'>" +
+                "<Aggregate Name='aggr1' Size='1099511627776'/><CifsServer Name='SVM1' Domain='example.local'/>" +
+                "<Volume Name='vol1' Aggregate='aggr1' Size='10g' JunctionPath='/vol1'/><Volume Name='vol2' Aggregate='aggr1' Size='10g' JunctionPath='/vol2'/>" +
+                "<CifsShare Name='share1' Path='/vol1'/><CifsShare Name='share2' Path='/vol2'/></StorageSystem></StorageSystems>");
+            try
+            {
+                RunService(config, service =>
+                {
+                    Call(service);
+                    using (Runspace runspace = RunspaceFactory.CreateRunspace())
+                    {
+                        runspace.Open();
+                        runspace.CreatePipeline("Import-Module SnapDriveClientPSModule").Invoke();
+                        var password = new SecureString();
+                        foreach (char c in "P007#pw") password.AppendChar(c);
+                        var connect = new Command("Set-SdStorageConnectionSetting");
+                        connect.Parameters.Add("StorageSystem", "localhost");
+                        connect.Parameters.Add("Credential", new PSCredential("vsadmin", password));
+                        connect.Parameters.Add("Protocol", "HTTPS");
+                        connect.Parameters.Add("HostOnly");
+                        Pipeline pipeline = runspace.CreatePipeline();
+                        pipeline.Commands.Add(connect);
+                        pipeline.Invoke();
+
+                        // A reply the client cannot read would leave it waiting (its timeout is unlimited).
+                        var run = Task.Run(() => runspace.CreatePipeline(
+                            "New-SdLun -StorageSystem localhost -LunPath /vol/vol1/lun1 -Size 1g -Type windows; Get-SdLun -StorageSystem localhost; " +
+                            @"New-SdSnapshot -Path \\SVM1\share1,\\SVM1\share2 -Snapshot nightly; Get-SdSnapshot -Path \\SVM1\share1,\\SVM1\share2").Invoke());
+                        Assert.True(run.Wait(TimeSpan.FromSeconds(120)), "no reply from the service");
+                        var output = run.Result.Select(o => o.BaseObject).ToList();
+
+                        var luns = output.OfType<Lun>().ToList();
+                        Assert.Equal(new[] { "/vol/vol1/lun1", "/vol/vol1/lun1" }, luns.Select(l => l.LunPath));
+                        Assert.Equal("vol1", luns[1].Volume);
+                        Assert.Equal(1UL << 30, luns[1].Size);
+                        var listed = output.OfType<SDSnapshot>().Where(s => s.SnapshotName == "nightly");
+                        Assert.Equal(new[] { @"\\SVM1\share1 vol1", @"\\SVM1\share2 vol2" },
+                            listed.Select(s => s.AccessPoint.ResourceName + " " + s.StorageVolumeName).OrderBy(s => s));
+                    }
+                });
+            }
+            finally
+            {
+                File.Delete(config);
+            }
+        }
+
+        /// <summary>Starts the service (with the stand-in's configuration, when given), runs the calls, stops it.</summary>
+        private static void RunService(string standInConfig, Action<Process> use)
+        {
             string directory = Path.GetDirectoryName(typeof(SnapDriveServiceTests).Assembly.Location);
             string lockFile = Path.Combine(Path.GetTempPath(), "SnapDriveService.P007." + Guid.NewGuid().ToString("N") + ".lock");
             var start = new ProcessStartInfo("mono-service", string.Format("--no-daemon -l:{0} -d:{1} SnapDriveService.exe", lockFile, directory))
@@ -26,16 +99,15 @@ namespace SnapManager.Tests.P007
                 UseShellExecute = false,
                 WorkingDirectory = directory
             };
+            if (standInConfig != null)
+            {
+                start.EnvironmentVariables["DATAONTAP_STANDIN_CONFIG"] = standInConfig;
+            }
             using (Process service = Process.Start(start))
             {
                 try
                 {
-                    SDAdminGetWebServicesInfoResponse response = Call(service);
-
-                    Assert.NotNull(response.SnapDriveVersion);
-                    var admin = response.WebServicesInfo.Single(info => info.ServiceName == "Administration Service");
-                    Assert.Equal(new[] { "SDAdmin_v10", "SDAdmin" }, admin.Interfaces.Select(i => i.InterfaceName));
-                    Assert.EndsWith("/SnapDrive/SDAdminInfo", admin.Interfaces[1].URLForInterface.Single());
+                    use(service);
                 }
                 finally
                 {
