@@ -122,6 +122,7 @@ namespace SMCoreContracts
     }
     [DataContract(Namespace = "")]
     [Serializable]
+    [KnownType(typeof(SmSQLServerInstance))]
     public class SmGetResourceInfoRequest : SmRequest
     {
         [DataMember(Order = 0)]

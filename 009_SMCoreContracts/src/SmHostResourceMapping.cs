@@ -6,6 +6,8 @@ namespace SMCoreContracts
 {
     [DataContract(Namespace = "")]
     [Serializable]
+    [KnownType(typeof(SmSqlDb))]
+    [KnownType(typeof(SmSQLServerInstance))]
     public class SmHostResourceMapping : SmObject
     {
         public SmHostResourceMapping()
@@ -17,8 +19,8 @@ namespace SMCoreContracts
         [DataMember(Order = 0)]
         public string HostName { get; set; }
         /// <summary>
-        /// Entries of types derived from SmObject need known-type registration elsewhere; this
-        /// class declares none.
+        /// Entries of the SQL plug-in's resource types are known to this class; other types derived
+        /// from SmObject need known-type registration elsewhere.
         /// </summary>
         [DataMember(Order = 1)]
         public List<SmObject> AppObjects { get; set; }

@@ -98,6 +98,10 @@ namespace SMCoreContracts
     [Serializable]
     [KnownType(typeof(SmSqlBackupComponentInfo))]
     [XmlInclude(typeof(SmSqlBackupComponentInfo))]
+    [KnownType(typeof(SmSqlDb))]
+    [XmlInclude(typeof(SmSqlDb))]
+    [KnownType(typeof(SmSQLServerInstance))]
+    [XmlInclude(typeof(SmSQLServerInstance))]
     public class SmBackupComponentInfo
     {
         public SmBackupComponentInfo()

@@ -64,6 +64,8 @@ namespace SMCoreContracts
     /// </summary>
     [DataContract(Namespace = "")]
     [Serializable]
+    [KnownType(typeof(SmSQLServerInstance))]
+    [XmlInclude(typeof(SmSQLServerInstance))]
     public class SmSqlCloneConfiguration : SmConfiguration
     {
         [DataMember(Order = 0)]

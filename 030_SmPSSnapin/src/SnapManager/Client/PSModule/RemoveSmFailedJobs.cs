@@ -68,6 +68,7 @@ namespace SnapManager.Client.PSModule
         private SnapMgrContract.JobPurgeRequest BuildRequestObject()
         {
             var request = new SnapMgrContract.JobPurgeRequest();
+            request.UserOperationContext.User.Token = Token;
             request.Job.Id = JobId;
 
             // The range is checked only when both bounds are given. Equal times pass. For example,
