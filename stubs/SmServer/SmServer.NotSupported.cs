@@ -14,23 +14,17 @@ namespace SmServer
     public partial class SmServer
     {
         // IRbac
-        public SmModifyRunAsAccountResponse ModifyRunAsAccount(SmModifyRunAsAccountRequest request) { throw new NotSupportedException(); }
         public SmLoginResponse RecordLogin(SmLoginRequest request) { throw new NotSupportedException(); }
         public SmAddPermissionResponse AddPermission(SmAddPermissionRequest request) { throw new NotSupportedException(); }
-        public SmGetPermissionResponse GetPermission(SmGetPermissionRequest request) { throw new NotSupportedException(); }
         public SmModifyPermissionResponse ModifyPermission(SmModifyPermissionRequest request) { throw new NotSupportedException(); }
         public SmDeletePermissionResponse DeletePermission(SmDeletePermissionRequest request) { throw new NotSupportedException(); }
         public SmCreateRoleResponse CreateRole(SmCreateRoleRequest request) { throw new NotSupportedException(); }
         public SmModifyRoleResponse ModifyRole(SmModifyRoleRequest request) { throw new NotSupportedException(); }
-        public SmAssignPermissionToRoleResponse AssignPermissionToRole(SmAssignPermissionToRoleRequest request) { throw new NotSupportedException(); }
-        public SmUnAssignPermissionFromRoleResponse UnAssignPermissionFromRole(SmUnAssignPermissionFromRoleRequest request) { throw new NotSupportedException(); }
         public SmGetUserAssignedPermissionsResponse GetUserAssignedPermissions(SmGetUserAssignedPermissionsRequest request) { throw new NotSupportedException(); }
         public SmIsOperationAuthorizedResponse IsOperationAuthorized(SmIsOperationAuthorizedRequest request) { throw new NotSupportedException(); }
         public SmIsObjectAuthorizedResponse IsObjectAuthorized(SmIsObjectAuthorizedRequest request) { throw new NotSupportedException(); }
         public SmGetObjectPermissionsResponse GetObjectPermissions(SmGetObjectPermissionsRequest request) { throw new NotSupportedException(); }
-        public SmAssignResourceToUserResponse AssignResourceToUser(SmAssignResourceToUserRequest request) { throw new NotSupportedException(); }
         public SmGetObjectAssignedUsersResponse GetObjectAssignedUsers(SmGetObjectAssignedUsersRequest request) { throw new NotSupportedException(); }
-        public SmUnAssignResourceFromUserResponse UnAssignResourceFromUser(SmUnAssignResourceFromUserRequest request) { throw new NotSupportedException(); }
         public SmCreateTenantResponse CreateTenant(SmCreateTenantRequest request) { throw new NotSupportedException(); }
         public SmDeleteTenantResponse DeleteTenant(SmDeleteTenantRequest request) { throw new NotSupportedException(); }
         public SmModifyTenantResponse ModifyTenant(SmModifyTenantRequest request) { throw new NotSupportedException(); }
@@ -40,7 +34,6 @@ namespace SmServer
         public SmAuthResponse SetObjectAuthentication(SmAuthRequest request) { throw new NotSupportedException(); }
         public SmAuthResponse RemoveObjectAuthentication(SmAuthRequest request) { throw new NotSupportedException(); }
         public Boolean IsUserAuthorized(SmUserOperationContext request) { throw new NotSupportedException(); }
-        public SmValidateUserObjectResponse ValidateUserObject(SmValidateUserObjectRequest request) { throw new NotSupportedException(); }
         public SmGetGroupsByDomainResponse GetGroupsByDomain(SmGetGroupsByDomainRequest request) { throw new NotSupportedException(); }
         public SmGetUsersByDomainResponse GetUsersByDomain(SmGetUsersByDomainRequest request) { throw new NotSupportedException(); }
         public SmCopyRoleResponse CopyRole(SmCopyRoleRequest request) { throw new NotSupportedException(); }
@@ -48,11 +41,8 @@ namespace SmServer
         // ISMHostService
         public SmGetHostResponse GetHostClusterMembers(SmGetHostRequest request) { throw new NotSupportedException(); }
         public SmCheckLicenseKeyResponse GetLicenseKeyStatus(SmCheckLicenseKeyRequest request) { throw new NotSupportedException(); }
-        public SmGetLoadBalanceNodeResponse GetLoadBalanceNode(SmGetLoadBalanceNodeRequest request) { throw new NotSupportedException(); }
-        public SmSetMaintenanceModeResponse SetMaintenanceMode(SmSetMaintenanceModeRequest request) { throw new NotSupportedException(); }
         public SmGetHostNamesResponse GetHostNames(SmGetHostNamesRequest request) { throw new NotSupportedException(); }
         public SmGetVersionResponse GetVersion(SmGetVersionRequest request) { throw new NotSupportedException(); }
-        public SmDiscoverAndUpdateEsxInfoResponse DiscoverAndUpdateEsxInfo(SmDiscoverAndUpdateEsxInfoRequest request) { throw new NotSupportedException(); }
         public SmIsHostClusterResponse IsHostCluster(SmIsHostClusterRequest request) { throw new NotSupportedException(); }
         // ISMHostGroupService
         public SmRegisterHostGroupResponse RegisterHostGroup(SmRegisterHostGroupRequest request) { throw new NotSupportedException(); }
@@ -67,7 +57,6 @@ namespace SmServer
         // IProtectionGroup
         public SmAttachPolicyResponse AttachPolicy(SmAttachPolicyRequest request) { throw new NotSupportedException(); }
         public SmDetachPolicyResponse DetachPolicy(SmDetachPolicyRequest request) { throw new NotSupportedException(); }
-        public SmSetDatasetMaintenanceModeResponse SetDatasetMaintenanceMode(SmSetDatasetMaintenanceModeRequest request) { throw new NotSupportedException(); }
         public SmGetDatasetJobDetailsResponse GetDatasetJobDetails(SmGetDatasetJobDetailsRequest request) { throw new NotSupportedException(); }
         public SmGetSchedulerResponse GetSchedulers(SmGetSchedulerRequest request) { throw new NotSupportedException(); }
         public SmSetSchedulerTaskActionResponse SchedulerTaskAction(SmSetSchedulerTaskActionRequest request) { throw new NotSupportedException(); }
@@ -75,9 +64,7 @@ namespace SmServer
         public SmGetDataSetLiteResponse GetDataSetLite(SmGetDataSetLiteRequest request) { throw new NotSupportedException(); }
         public SmCopySchedulesResponse CopySchedules(SmCopySchedulesRequest request) { throw new NotSupportedException(); }
         // ISMBackupService
-        public SmUpdateBackupResponse UpdateBackup(SmUpdateBackupRequest request) { throw new NotSupportedException(); }
         public SmGetBackupDetailsResponse GetBackupDetails(SmGetBackupDetailsRequest request) { throw new NotSupportedException(); }
-        public SmDeleteBackupsResponse DeleteBackup(SmDeleteBackupsRequest request) { throw new NotSupportedException(); }
         public SmGetBackedupResourcesResponse GetBackedupResources(SmGetBackedupResourcesRequest request) { throw new NotSupportedException(); }
         public SmMountResponse MountBackup(SmMountRequest request) { throw new NotSupportedException(); }
         public SmUnmountResponse UnmountBackup(SmUnmountRequest request) { throw new NotSupportedException(); }
@@ -88,43 +75,29 @@ namespace SmServer
         // ISmBackupRepository
         public SmRegisterSchemaResponse RegisterSchema(SmRegisterSchemaRequest request) { throw new NotSupportedException(); }
         // ISMRestoreService
-        public SmRecoveryResponse RestoreBackup(SmRecoveryRequest request) { throw new NotSupportedException(); }
         public SmRestoreFileResponse RestoreFile(SmRestoreFileRequest request) { throw new NotSupportedException(); }
         // ISMCloneManagementService
-        SmCreateCloneResponse ISMCloneManagementService.CreateClone(SmCreateCloneRequest request) { throw new NotSupportedException(); }
-        SmDeleteCloneResponse ISMCloneManagementService.DeleteClone(SmDeleteCloneRequest request) { throw new NotSupportedException(); }
         public SmCloneLifeCycleResponse ExecuteCloneLifeCycle(SmCloneLifeCycleRequest request) { throw new NotSupportedException(); }
-        public SmGetCloneResponse GetClone(SmGetCloneRequest request) { throw new NotSupportedException(); }
         public SmGetCloneByObjectResponse GetCloneByObject(SmGetCloneByObjectRequest request) { throw new NotSupportedException(); }
-        public SmRegisterCloneResponse RegisterClone(SmRegisterCloneRequest request) { throw new NotSupportedException(); }
-        public SmDeleteCloneResponse UnRegisterClone(SmDeleteCloneRequest request) { throw new NotSupportedException(); }
         // ISMVericationMgtService
-        public SmVerifyBackupResponse VerifyBackup(SmVerifyBackupRequest request) { throw new NotSupportedException(); }
         public SmRegisterVerificationServerResponse RegisterVerificationServer(SmRegisterVerificationServerRequest request) { throw new NotSupportedException(); }
         public SmRegisterVerifyResultResponse RegisterVerificationResults(SmRegisterVerifyResultRequest request) { throw new NotSupportedException(); }
         public SmGetVerificationServerResponse GetVerificationServers(SmGetVerificationServerRequest request) { throw new NotSupportedException(); }
         public SmUnRegisterVerificationServerResponse UnRegisterVerificationServer(SmUnRegisterVerificationServerRequest request) { throw new NotSupportedException(); }
         // ISMDiscoveryService
-        SmDiscoverResourcesResponse ISMDiscoveryService.DiscoverResources(SmDiscoverResourcesRequest request) { throw new NotSupportedException(); }
         public SmDiscoverPluginResponse DiscoverPlugin(SmDiscoverPluginRequest request) { throw new NotSupportedException(); }
         public SmDiscoverAllPluginsResponse DiscoverAllPlugins(SmDiscoverPluginRequest request) { throw new NotSupportedException(); }
         public SmGetAppResourcesResponse GetAppResources(SmGetAppResourcesRequest request) { throw new NotSupportedException(); }
         public SmGetResourceDetailsResponse GetResourceDetails(SmGetResourceDetailsRequest request) { throw new NotSupportedException(); }
         public SmDiscoverSnapshotsResponse DiscoverSnapshots(SmDiscoverSnapshotsRequest request) { throw new NotSupportedException(); }
         public SmGetDirectoriesResponse GetDirectories(SmGetDirectoriesRequest request) { throw new NotSupportedException(); }
-        public SmGetResourceInfoResponse GetResourceInfo(SmGetResourceInfoRequest request) { throw new NotSupportedException(); }
         // IPlugin
         public InstallPluginResponse InstallPlugin(InstallPluginRequest request) { throw new NotSupportedException(); }
-        public SmGetPluginInfoResponse GetPluginInfo(SmGetPluginInfoRequest request) { throw new NotSupportedException(); }
         public SmConfigureServiceResponse UpdatePluginInfo(SmConfigureServiceRequest request) { throw new NotSupportedException(); }
         public SmGetHostPluginStatusResponse GetHostPluginStatus(SmGetHostPluginStatusRequest request) { throw new NotSupportedException(); }
         public SmSetHostPluginStatusResponse SetHostPluginStatus(SmSetHostPluginStatusRequest request) { throw new NotSupportedException(); }
-        public SmModifyPluginRepositoryResponse ModifyPluginRepository(SmModifyPluginRepositoryRequest request) { throw new NotSupportedException(); }
-        public SmGetPluginRepositoryResponse GetPluginRepository(SmGetPluginRepositoryRequest request) { throw new NotSupportedException(); }
         public SmGetPluginPackageResponse GetPluginPackage(SmGetPluginPackageRequest request) { throw new NotSupportedException(); }
         public SmInstallPluginOnHostsResponse InstallPluginOnHosts(SmInstallPluginOnHostsRequest request) { throw new NotSupportedException(); }
-        public SmUnInstallPluginOnHostsResponse UnInstallPluginOnHosts(SmUnInstallPluginOnHostsRequest request) { throw new NotSupportedException(); }
-        public SmGetCFResponse GetCFFromNOW(SmGetCFRequest request) { throw new NotSupportedException(); }
         public SmGetPluginFromNOWResponse GetPluginFromNOW(SmGetPluginFromNOWRequest request) { throw new NotSupportedException(); }
         public SmGetPluginEULAFromNOWResponse GetPluginEULAFromNOW(SmGetPluginEULAFromNOWRequest request) { throw new NotSupportedException(); }
         public SmPublishPluginPackageResponse PublishPluginPackage(SmPublishPluginPackageRequest request) { throw new NotSupportedException(); }
@@ -138,7 +111,6 @@ namespace SmServer
         public SDGetLunInfoResponse GetSANStorageInfo(SDGetLunInfoRequest request) { throw new NotSupportedException(); }
         public SDGetStorageResponse GetNASStorageInfo(SDGetStorageRequest request) { throw new NotSupportedException(); }
         // ISMReportService
-        public SmCreateBackupReportResponse CreateBackupReport(SmCreateBackupReportRequest request) { throw new NotSupportedException(); }
         public SmRecoveryReportResponse CreateRecoveryReport(SmRecoveryReportRequest request) { throw new NotSupportedException(); }
         public SmCloneReportResponse CreateCloneReport(SmCloneReportRequest request) { throw new NotSupportedException(); }
         public SmPluginBackupReportResponse CreatePluginBackupReport(SmPluginBackupReportRequest request) { throw new NotSupportedException(); }
@@ -164,6 +136,5 @@ namespace SmServer
         public JobStatusResponse GetJobStatus(JobStatusRequest request) { throw new NotSupportedException(); }
         public SmCancelJobResponse CancelJob(SmCancelJobRequest request) { throw new NotSupportedException(); }
         public SmRestartJobResponse RestartJob(SmRestartJobRequest request) { throw new NotSupportedException(); }
-        public JobPurgeResponse PurgeJobs(JobPurgeRequest request) { throw new NotSupportedException(); }
     }
 }

@@ -26,6 +26,7 @@ namespace SmServer
         private class JobRecord
         {
             public SmJob Job;
+            public string Type;
             public string Dataset;
             public string Policy;
         }
@@ -150,9 +151,13 @@ namespace SmServer
         private TRes Forward<TReq, TRes>(SmHost host, string service, string operation, TReq request)
             where TReq : SmRequestBase where TRes : new()
         {
-            string url = string.Format("{0}://{1}:{2}/{3}/{4}", ConfigurationManager.AppSettings["smcoreprotocol"] ?? "http",
-                host.HostName, string.IsNullOrEmpty(host.Port) ? "8145" : host.Port, service, operation);
-            request.HostEx = host;
+            string port = string.IsNullOrEmpty(host.Port) ? "8145" : host.Port;
+            string root = string.Format("{0}://{1}:{2}", ConfigurationManager.AppSettings["smcoreprotocol"] ?? "http", host.HostName, port);
+            string url = string.Format("{0}/{1}/{2}", root, service, operation);
+            // The host as its SMCore service takes it: its plug-ins, and the SMCore service itself among them (a restore
+            // looks that one up).
+            request.HostEx = Copy(host);
+            request.HostEx.HostPluginInfos.Add(new SmPluginInfo { PluginCode = SmPluginCode.SMCore, HostName = host.HostName, Port = ushort.Parse(port), EndpointURI = root });
             request.TargetServerUrl = baseUrl;
             return RestAdapter.Invoke<TReq, TRes>(request, "POST", url, true);
         }
@@ -208,6 +213,118 @@ namespace SmServer
             SmProtectionGroup copy = Copy(group);
             copy.Policies = group.Policies.Select(p => policies.Find(q => Same(q.Name, p.Name)) ?? p).ToList();
             return copy;
+        }
+
+        /// <summary>
+        /// The dataset as a host gets it: its resources as the plug-in's resource types, as discovery gives them
+        /// (an SQL_Database "instance\database" as SmSqlDb, the instance defaulting to the host; an SQL_Instance as
+        /// SmSQLServerInstance).
+        /// </summary>
+        private SmProtectionGroup ForHost(SmProtectionGroup group)
+        {
+            SmProtectionGroup copy = Resolved(group);
+            foreach (SmHostResourceMapping mapping in copy.HostResourceMaping)
+            {
+                mapping.AppObjects = mapping.AppObjects.Select(o =>
+                {
+                    int cut = o.Name == null ? -1 : o.Name.LastIndexOf('\\');
+                    return o.Type == SmObjectType.SQL_Database.ToString() ? new SmSqlDb
+                        {
+                            Id = o.Name, Name = o.Name.Substring(cut + 1), SQLInstance = cut < 0 ? mapping.HostName : o.Name.Substring(0, cut),
+                            Type = o.Type, Host = mapping.HostName, Auth = o.Auth
+                        }
+                        : o.Type == SmObjectType.SQL_Instance.ToString() ? new SmSQLServerInstance { Id = o.Name, Name = o.Name, Type = o.Type, Host = mapping.HostName, Auth = o.Auth }
+                        : o;
+                }).ToList();
+            }
+            return copy;
+        }
+
+        /// <summary>
+        /// The context a host's plug-ins act in: the session's, as the host's RunAs account.
+        /// </summary>
+        private SmUserOperationContext AsHost(SmHost host, SmRequestBase request)
+        {
+            SmAuth account = host.Auth == null ? null : runAs.Find(a => Same(a.RunAsName, host.Auth.RunAsName));
+            SmUserOperationContext context = Copy(request.UserOperationContext);
+            context.User.Auth = account == null ? null : Copy(account);
+            return context;
+        }
+
+        /// <summary>
+        /// A job of the session's user, running from now on.
+        /// </summary>
+        private SmJob StartJob(SmRequestBase request, string type, string name, string dataset, string policy)
+        {
+            var job = new SmJob
+            {
+                Id = long.Parse(NextId()),
+                Name = name,
+                Owner = Session(request).Name,
+                IsScheduled = request is SmRequest && ((SmRequest)request).Job != null && ((SmRequest)request).Job.IsScheduled,
+                Status = SmJobStatus.Running,
+                StartTime = DateTime.Now
+            };
+            jobs.Add(new JobRecord { Job = job, Type = type, Dataset = dataset, Policy = policy });
+            return job;
+        }
+
+        /// <summary>
+        /// Asks the SMCore service on host (outside the lock); gives the failure's message, or null.
+        /// </summary>
+        private string Ask<TReq, TRes>(SmHost host, string service, string operation, TReq request, out TRes response)
+            where TReq : SmRequestBase where TRes : SmResponse, new()
+        {
+            response = null;
+            try
+            {
+                response = Forward<TReq, TRes>(host, service, operation, request);
+            }
+            catch (Exception ex)
+            {
+                return string.Format("Unable to reach the SMCore service on {0}: {1}", host.HostName, ex.Message);
+            }
+            return response == null ? "No answer from the SMCore service on " + host.HostName
+                : response.Result.Failed() ? response.Result._message : null;
+        }
+
+        /// <summary>
+        /// Hands a job's work to the SMCore service of each target host after the reply: the hosts report the job's
+        /// progress (UpdateJobStatus) back here while they work, and Mono's WCF serves one request at a time. A host
+        /// that fails the work fails the job.
+        /// </summary>
+        private void HandOn<TReq, TRes>(SmJob job, List<SmHost> targets, string service, string operation, Func<SmHost, TReq> build)
+            where TReq : SmRequestBase where TRes : SmResponse, new()
+        {
+            ThreadPool.QueueUserWorkItem(state =>
+            {
+                string error = null;
+                TRes hostResponse;
+                foreach (SmHost host in targets)
+                {
+                    if ((error = Ask<TReq, TRes>(host, service, operation, build(host), out hostResponse)) != null)
+                    {
+                        break;
+                    }
+                }
+                if (error != null)
+                {
+                    lock (sync)
+                    {
+                        job.Status = SmJobStatus.Failed;
+                        job.Error = error;
+                        job.EndTime = DateTime.Now;
+                    }
+                }
+            });
+        }
+
+        /// <summary>
+        /// The registered hosts of a dataset's resources.
+        /// </summary>
+        private List<SmHost> HostsOf(SmProtectionGroup group)
+        {
+            return group == null ? new List<SmHost>() : hosts.Where(h => group.HostResourceMaping.Any(m => Same(m.HostName, h.HostName))).ToList();
         }
 
         #endregion
@@ -521,7 +638,7 @@ namespace SmServer
                     return string.Format("Policy {0} already exists", request.Policy.Name);
                 }
                 request.Policy.Id = NextId();
-                policies.Add(request.Policy);
+                policies.Add(OfItsType(request.Policy));
                 response.Policy = request.Policy;
                 return null;
             });
@@ -559,10 +676,19 @@ namespace SmServer
                 request.Policy.Id = policies[index].Id;
                 request.Policy.DateCreated = policies[index].DateCreated;
                 request.Policy.DateModified = DateTime.Now;
-                policies[index] = request.Policy;
+                policies[index] = OfItsType(request.Policy);
                 response.Policy = request.Policy;
                 return null;
             });
+        }
+
+        /// <summary>
+        /// A policy is kept with the type of its class, as a backup policy's constructor sets its own.
+        /// </summary>
+        private static SmPolicy OfItsType(SmPolicy policy)
+        {
+            policy.PolicyType = policy is SmClonePolicy ? SmPolicyType.Clone : policy is SmVerificationPolicy ? SmPolicyType.Verification : policy.PolicyType;
+            return policy;
         }
 
         public SmCopyPolicyResponse CopyPolicy(SmCopyPolicyRequest request)
@@ -743,17 +869,40 @@ namespace SmServer
 
         public SmDeleteProtectionGroupResponse DeleteProtectionGroup(SmDeleteProtectionGroupRequest request)
         {
-            return Call<SmDeleteProtectionGroupResponse>(request, response =>
+            var schedules = new List<Tuple<SmHost, SmDeletePolicyRequest>>();
+            var deleted = Call<SmDeleteProtectionGroupResponse>(request, response =>
             {
-                foreach (SmProtectionGroup group in request.protectionGroups)
+                foreach (SmProtectionGroup asked in request.protectionGroups)
                 {
-                    if (groups.RemoveAll(g => Same(g.Name, group.Name)) == 0)
+                    SmProtectionGroup group = groups.Find(g => Same(g.Name, asked.Name));
+                    if (group == null)
                     {
-                        return string.Format("Dataset {0} does not exist", group.Name);
+                        return string.Format("Dataset {0} does not exist", asked.Name);
+                    }
+                    groups.Remove(group);
+                    // The tasks that its hosts registered for its scheduled policies go with it.
+                    foreach (SmPolicy policy in Resolved(group).Policies.Where(p => p.Schedule != null && p.Schedule.SchedulerType != SmSchedulerType.None))
+                    {
+                        SmPolicy scheduled = Copy(policy);
+                        scheduled.Schedule.TaskName = string.Format("{0}_{1}", group.Name, policy.Name);
+                        HostsOf(group).ForEach(host => schedules.Add(Tuple.Create(host, new SmDeletePolicyRequest
+                        {
+                            Policies = new List<SmPolicy> { scheduled }, ProtectionGroupName = group.Name, UserOperationContext = request.UserOperationContext
+                        })));
                     }
                 }
                 return null;
             });
+            foreach (var schedule in schedules)
+            {
+                SmDeletePolicyResponse hostResponse;
+                string error = Ask(schedule.Item1, "SMCorePolicyService", "DeletePolicy", schedule.Item2, out hostResponse);
+                if (error != null)
+                {
+                    deleted.Result = new SMResult(error);
+                }
+            }
+            return deleted;
         }
 
         #endregion
@@ -853,73 +1002,25 @@ namespace SmServer
                 {
                     return string.Format("Host {0} is not registered", unknown);
                 }
-                targets = hosts.Where(h => names.Any(n => Same(n, h.HostName))).ToList();
+                targets = HostsOf(group);
                 // A host's plug-ins act as the host's RunAs account.
-                foreach (SmHost host in targets)
-                {
-                    SmAuth account = host.Auth == null ? null : runAs.Find(a => Same(a.RunAsName, host.Auth.RunAsName));
-                    contexts[host] = Copy(request.UserOperationContext);
-                    contexts[host].User.Auth = account == null ? null : Copy(account);
-                }
-                group = Resolved(group);
-                var job = new SmJob
-                {
-                    Id = long.Parse(NextId()),
-                    Name = string.Format("Backup of dataset {0} with policy {1}", group.Name, policy.Name),
-                    Owner = Session(request).Name,
-                    IsScheduled = request.Job != null && request.Job.IsScheduled,
-                    Status = SmJobStatus.Running,
-                    StartTime = DateTime.Now
-                };
-                jobs.Add(new JobRecord { Job = job, Dataset = group.Name, Policy = policy.Name });
-                r.Job = job;
+                targets.ForEach(host => contexts[host] = AsHost(host, request));
+                group = ForHost(group);
+                r.Job = StartJob(request, "Backup", string.Format("Backup of dataset {0} with policy {1}", group.Name, policy.Name), group.Name, policy.Name);
                 return null;
             });
             if (response.Result.Failed())
             {
                 return response;
             }
-            // The hosts' SMCore services report the job's progress (UpdateJobStatus) back here while their
-            // CreateBackup is under way, and Mono's WCF serves one request at a time: so they are asked after this reply,
-            // and a host that fails the backup fails the job.
-            ThreadPool.QueueUserWorkItem(state =>
+            HandOn<SmCreateBackupRequest, SmCreateBackupResponse>(response.Job, targets, "ProtectionService", "CreateBackup", host => new SmCreateBackupRequest
             {
-                string error = null;
-                foreach (SmHost host in targets)
-                {
-                    var hostRequest = new SmCreateBackupRequest
-                    {
-                        ProtectionGroup = group,
-                        Policy = policy,
-                        BackupName = request.BackupName,
-                        PluginCode = policy.PluginPolicyType,
-                        Job = response.Job,
-                        UserOperationContext = contexts[host]
-                    };
-                    try
-                    {
-                        var hostResponse = Forward<SmCreateBackupRequest, SmCreateBackupResponse>(host, "ProtectionService", "CreateBackup", hostRequest);
-                        error = hostResponse == null ? "No answer from the SMCore service on " + host.HostName
-                            : hostResponse.Result.Failed() ? hostResponse.Result._message : null;
-                    }
-                    catch (Exception ex)
-                    {
-                        error = string.Format("Unable to reach the SMCore service on {0}: {1}", host.HostName, ex.Message);
-                    }
-                    if (error != null)
-                    {
-                        break;
-                    }
-                }
-                if (error != null)
-                {
-                    lock (sync)
-                    {
-                        response.Job.Status = SmJobStatus.Failed;
-                        response.Job.Error = error;
-                        response.Job.EndTime = DateTime.Now;
-                    }
-                }
+                ProtectionGroup = group,
+                Policy = policy,
+                BackupName = request.BackupName,
+                PluginCode = policy.PluginPolicyType,
+                Job = response.Job,
+                UserOperationContext = contexts[host]
             });
             return response;
         }
@@ -1050,7 +1151,7 @@ namespace SmServer
                     Status = j.Job.Status.ToString(),
                     IsScheduled = j.Job.IsScheduled,
                     JobError = j.Job.Error,
-                    JobType = "Backup",
+                    JobType = j.Type,
                     PolicyName = j.Policy
                 }).ToList();
                 return null;
