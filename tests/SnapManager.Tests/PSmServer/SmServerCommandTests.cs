@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
@@ -6,8 +7,6 @@ using SMCoreContracts;
 using SmPSSnapin;
 using SnapMgrCoreService;
 using SnapManager.PSModule;
-using SnapManager.Rbac;
-using SnapManager.SMSProxy;
 using SnapMgrHelper;
 using Xunit;
 
@@ -83,7 +82,7 @@ namespace SnapManager.Tests.PSmServer
             modify.Parameters.Add("AuthMode", SmAuthMode.Windows);
             modify.Parameters.Add("Credential", ServerFixture.Credential("corp\\new", "pw2"));
             server.RunCommand(modify);
-            Assert.Equal("corp\\new", server.Objects<System.Collections.Generic.IEnumerable<SmAuth>>("Get-SmRunAs -Name permrun").Single().Single().UserName);
+            Assert.Equal("corp\\new", server.Objects<IEnumerable<SmAuth>>("Get-SmRunAs -Name permrun").Single().Single().UserName);
 
             server.Run("New-SmRole -Name Auditors");
             server.Run("Add-SmPermissionToRole -RoleName Auditors -Permissions 'Host, read','DataSet, update'");
@@ -116,10 +115,10 @@ namespace SnapManager.Tests.PSmServer
                 Assert.Equal(2, service.Requests.Count(r => r.Item1 == "/SMCoreHostManagementService/GetHostInfo"));
                 server.Run("Set-SmDownloadRepository -Path /srv/plugins");
                 Assert.Equal("/srv/plugins", server.Objects<string>("Get-SmDownloadRepository").Single());
-                Assert.Single(server.Objects<System.Collections.Generic.List<SmPluginInfo>>("Get-SmPluginConfiguration -PluginCode MSFT_SQL -HostName 127.0.0.1").Single());
+                Assert.Single(server.Objects<List<SmPluginInfo>>("Get-SmPluginConfiguration -PluginCode MSFT_SQL -HostName 127.0.0.1").Single());
 
                 server.Run("Uninstall-SmPlugin -HostNames 127.0.0.1 -PluginCode MSFT_SQL -Confirm:$false");
-                Assert.Empty(server.Objects<System.Collections.Generic.List<SmPluginInfo>>("Get-SmPluginConfiguration -PluginCode MSFT_SQL -HostName 127.0.0.1").Single());
+                Assert.Empty(server.Objects<List<SmPluginInfo>>("Get-SmPluginConfiguration -PluginCode MSFT_SQL -HostName 127.0.0.1").Single());
                 Assert.Throws<CmdletInvocationException>(() => server.Run("Set-SmMaintenanceMode -HostNames nohost -MaintenanceStatus Production"));
             }
             finally
