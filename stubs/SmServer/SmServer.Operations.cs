@@ -6,6 +6,7 @@
 // come back here.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using SMCoreContracts;
 using SnapMgrContracts;
@@ -299,9 +300,18 @@ namespace SmServer
 
         public SmGetCFResponse GetCFFromNOW(SmGetCFRequest request)
         {
-            // The real server fetches the compatibility file from its maker's support site; this one calls out nowhere
-            // and holds none.
-            return Call<SmGetCFResponse>(request, response => "No compatibility file: the management server stand-in fetches none from a support site");
+            // The real server fetches the compatibility file from its maker's support site; this one calls out nowhere:
+            // it takes the file that SMSERVER_COMPATIBILITY_FILE names, whose first line is its version.
+            string file = Environment.GetEnvironmentVariable("SMSERVER_COMPATIBILITY_FILE");
+            return Call<SmGetCFResponse>(request, response =>
+            {
+                if (string.IsNullOrEmpty(file) || !File.Exists(file))
+                {
+                    return "No compatibility file: SMSERVER_COMPATIBILITY_FILE names none";
+                }
+                response.CF_Version = File.ReadLines(file).FirstOrDefault();
+                return null;
+            });
         }
 
         #endregion
