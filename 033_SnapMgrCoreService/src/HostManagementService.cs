@@ -305,7 +305,7 @@ namespace SnapMgrCoreService
                     if (request.ResourceInfo.First().PluginCode == SmPluginCode.SqlPluginDataOntap)
                         sPlugin = "SMCorePlugin_SDU";
                     request.HostEx.Port = "9090";
-                    string url = string.Format("http://{0}:{1}/{2}/discoverResources", request.HostEx.HostName, request.HostEx.Port, sPlugin);
+                    string url = string.Format("http://{0}:{1}/{2}/DiscoverResources", request.HostEx.HostName, request.HostEx.Port, sPlugin);
                     string result = webclient.UploadString(url, "POST", writer.ToString());
                     XmlSerializer xmlSerializer = new XmlSerializer(typeof(SmDiscoverResourcesResponse));
                     MemoryStream memStream = new MemoryStream(Encoding.UTF8.GetBytes(result));

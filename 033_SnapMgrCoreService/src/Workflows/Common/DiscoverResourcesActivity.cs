@@ -41,7 +41,7 @@ namespace SnapMgrCoreService.Workflows.Common
                 discoverRequest = GetDiscoveryRequest(workflowContext, request);
                 string discoverResourceEndPointURL;
                 SmDiscoverResourcesResponse response = null;
-                discoverResourceEndPointURL = String.Format("{0}/discoverResources", endPointURL);
+                discoverResourceEndPointURL = String.Format("{0}/DiscoverResources", endPointURL);
                 response = this.InvokePlugin<SmDiscoverResourcesRequest, SmDiscoverResourcesResponse >
                         (discoverRequest, Constants.HTTP_POST, discoverResourceEndPointURL, workflowContext, false);
 

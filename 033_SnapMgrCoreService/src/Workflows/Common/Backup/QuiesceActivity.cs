@@ -49,7 +49,7 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
 
                 var pluginServiceEndPointURL = SmWorkflowHelper.GetEndPointURL(workflowContext, request, SmActivityPluginCode);
 
-                var quiesceURL = String.Format("{0}/{1}", pluginServiceEndPointURL, "quiesce");
+                var quiesceURL = String.Format("{0}/{1}", pluginServiceEndPointURL, "Quiesce");
 
                 // The cast throws InvalidCastException for any other request type, and the catch
                 // below turns that into a -1 result.

@@ -46,7 +46,7 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
 
                 // Get Endpoint for Plugin
                 string plugingAccessPoint = SmWorkflowHelper.GetEndPointURL(workflowContext, request, SmActivityPluginCode);
-                string uri = string.Format("{0}/unquiesce", plugingAccessPoint);
+                string uri = string.Format("{0}/UnQuiesce", plugingAccessPoint);
 
                 var backupRequest = (SmCreateBackupRequest)request;
                 var unQuiesceRequest = new SmUnQuiesceRequest
