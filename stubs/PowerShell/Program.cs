@@ -1,5 +1,6 @@
 // Stand-in for the PowerShell console host (powershell.exe -Command "..."): runs one command text in a
-// runspace of the PowerShell stand-in and prints what it returns (a collection item by item), one property a line, and its errors.
+// runspace of the PowerShell stand-in and prints, in the order they come, the objects it returns (a collection
+// item by item, one property a line), its errors and its warnings; the exit code is 1 when an error was written.
 // A user name given to a credential parameter is prompted for its password, read from standard input.
 using System;
 using System.Collections;
@@ -22,18 +23,16 @@ namespace PowerShellHost
             {
                 runspace.Open();
                 Pipeline pipeline = runspace.CreatePipeline(command);
+                pipeline.Written = Show;
                 try
                 {
-                    foreach (PSObject item in pipeline.Invoke())
-                        Print(item);
+                    pipeline.Invoke();
                 }
                 catch (Exception e)
                 {
                     Console.Error.WriteLine(e.Message);
                     return 1;
                 }
-                foreach (object error in pipeline.Error.ReadToEnd())
-                    Console.Error.WriteLine(error);
                 return pipeline.Error.Count > 0 ? 1 : 0;
             }
         }
@@ -45,6 +44,16 @@ namespace PowerShellHost
             foreach (char c in Console.In.ReadLine() ?? string.Empty)
                 password.AppendChar(c);
             return new PSCredential(userName, password);
+        }
+
+        private static void Show(object written)
+        {
+            if (written is ErrorRecord)
+                Console.Error.WriteLine(written);
+            else if (written is WarningRecord)
+                Console.WriteLine("WARNING: " + written);
+            else
+                Print((PSObject)written);
         }
 
         private static void Print(PSObject item)

@@ -70,10 +70,16 @@ namespace System.Management.Automation
             return RuntimeOrThrow().ShouldContinue(query, caption);
         }
 
+        /// <summary>
+        /// As in PowerShell, the error becomes the pipeline's terminating error (its first one stands
+        /// for the run) and the command itself sees only that the pipeline stopped.
+        /// </summary>
         public void ThrowTerminatingError(ErrorRecord errorRecord)
         {
             if (errorRecord == null) throw new ArgumentNullException("errorRecord");
-            throw new CmdletInvocationException(errorRecord);
+            if (Runtime == null) throw new CmdletInvocationException(errorRecord);
+            if (Runtime.Pipeline.Failure == null) Runtime.Pipeline.Failure = new CmdletInvocationException(errorRecord);
+            throw new PipelineStoppedException();
         }
 
         private CommandRuntime RuntimeOrThrow()
@@ -182,6 +188,14 @@ namespace System.Management.Automation
             PercentComplete = -1;
         }
         public int PercentComplete { get; set; }
+    }
+
+    /// <summary>A warning as a console host is shown it (Pipeline.Written).</summary>
+    public class WarningRecord
+    {
+        public WarningRecord(string message) { Message = message; }
+        public string Message { get; private set; }
+        public override string ToString() { return Message; }
     }
 
     public struct SwitchParameter

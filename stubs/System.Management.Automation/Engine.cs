@@ -127,18 +127,23 @@ namespace System.Management.Automation
             if (Downstream != null)
                 Downstream.ProcessInput(o);
             else
+            {
                 output.Add(o == null ? null : PSObject.AsPSObject(o));
+                if (Pipeline.Written != null) Pipeline.Written(output[output.Count - 1]);
+            }
         }
 
         internal void WriteError(ErrorRecord errorRecord)
         {
             Pipeline.Error.Write(new PSObject(errorRecord));
+            if (Pipeline.Written != null) Pipeline.Written(errorRecord);
         }
 
-        // Verbose, debug, warning and progress go to the host; a runspace here has none.
+        // Verbose, debug and progress go to the host; a runspace here has none. A warning goes to
+        // a console host that shows the run (Pipeline.Written).
         internal void WriteVerbose(string text) { }
         internal void WriteDebug(string text) { }
-        internal void WriteWarning(string text) { }
+        internal void WriteWarning(string text) { if (Pipeline.Written != null) Pipeline.Written(new WarningRecord(text)); }
         internal void WriteProgress(ProgressRecord progressRecord) { }
 
         internal bool ShouldProcess(string target)
@@ -157,21 +162,23 @@ namespace System.Management.Automation
             return false;
         }
 
-        /// <summary>Runs one of the command's steps; failures become terminating errors of the pipeline.</summary>
+        /// <summary>
+        /// Runs one of the command's steps; failures become terminating errors of the pipeline. As in
+        /// PowerShell, the first one ends the run, also when a command caught what it was shown of it.
+        /// </summary>
         internal void Call(Action step)
         {
             try
             {
                 step();
             }
-            catch (RuntimeException)
-            {
-                throw;
-            }
             catch (Exception e)
             {
-                throw new CmdletInvocationException(new ErrorRecord(e, e.GetType().Name, ErrorCategory.NotSpecified, null));
+                if (Pipeline.Failure == null)
+                    Pipeline.Failure = e is RuntimeException ? e : new CmdletInvocationException(new ErrorRecord(e, e.GetType().Name, ErrorCategory.NotSpecified, null));
+                if (Pipeline.Failure == e) throw;
             }
+            if (Pipeline.Failure != null) throw Pipeline.Failure;
         }
 
         private void ProcessInput(object input)

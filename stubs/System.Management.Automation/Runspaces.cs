@@ -157,6 +157,16 @@ namespace System.Management.Automation.Runspaces
         public PipelineStateInfo PipelineStateInfo { get; private set; }
 
         /// <summary>
+        /// What a console host shows of the run as it goes: each object that leaves the pipeline,
+        /// each error written (an ErrorRecord) and each warning (a WarningRecord), in the order they
+        /// come. Unset, objects are only returned, errors only queued and warnings dropped.
+        /// </summary>
+        public Action<object> Written { get; set; }
+
+        /// <summary>The first terminating error of the run; it ends the run, whatever the commands make of it.</summary>
+        internal Exception Failure { get; set; }
+
+        /// <summary>
         /// Runs the commands. Output comes back; non-terminating errors go to Error (each an
         /// ErrorRecord wrapped in a PSObject); a terminating error ends the run and is thrown.
         /// </summary>
