@@ -15,16 +15,27 @@ namespace SnapDrive.Pelnetia.Core.Storage
         private static readonly MountStrategy nfsMountStrategy = new NFSMountStrategy();
 
         /// <summary>
-        /// Storage volumes (exported over NFS) are mounted by the NFS strategy; a set holding no
-        /// storage volume has no mount strategy (null).
+        /// Storage volumes (exported over NFS) are mounted by the NFS strategy, which also dismounts
+        /// the clones that Dismount-SdClone names as snapshot resources (SDStorageSnapshot,
+        /// RemoteSnapshot); a set holding none of these has no mount strategy (null).
         /// </summary>
         public static MountStrategy GetMountStrategy(List<CloneResource> cloneResources)
         {
-            if (cloneResources != null && cloneResources.Any(r => r != null && r.Resource != null && r.Resource.ResourceType == ResourceType.SDStorageVolume))
+            if (cloneResources != null && cloneResources.Any(r => r != null && IsNfsResource(r.Resource)))
             {
                 return nfsMountStrategy;
             }
             return null;
+        }
+
+        /// <summary>
+        /// The resource types the NFS strategy takes: a storage volume, or a clone named as a
+        /// snapshot resource.
+        /// </summary>
+        internal static bool IsNfsResource(SDStorageResource resource)
+        {
+            return resource != null && (resource.ResourceType == ResourceType.SDStorageVolume
+                || resource.ResourceType == ResourceType.SDStorageSnapshot || resource.ResourceType == ResourceType.RemoteSnapshot);
         }
 
         /// <summary>

@@ -32,9 +32,11 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 {
                     MountResult mountResult = new MountResult();
                     mountResult.SDError = 0;
-                    // Only STORAGE-type resources can be cloned here. Any other type, or a missing
-                    // resource, is rejected with code 110.
-                    if (cloneResource.Resource == null || cloneResource.Resource.ResourceType != ResourceType.SDStorageVolume)
+                    sscloneinfolist.MountResults.Add(mountResult);
+                    // Only STORAGE-type resources (a volume, or a clone named as a snapshot
+                    // resource) are taken here. Any other type, or a missing resource, is rejected
+                    // with code 110.
+                    if (!MountStrategyHelper.IsNfsResource(cloneResource.Resource))
                     {
                         mountResult.SDError = 110;
                         mountResult.Message = SDResources.SNAPCONNECT_INVALID_INPUT;
