@@ -17,6 +17,17 @@ namespace SnapDrive.Pelnetia.Core
             get { return storageCloneMapping; }
         }
 
+        private readonly ConcurrentBag<SMCoreContracts.MountResult> mountResults = new ConcurrentBag<SMCoreContracts.MountResult>();
+
+        /// <summary>
+        /// The result of every resource sorted; a resource that failed a check holds its error
+        /// here, as it is in no clone info.
+        /// </summary>
+        public ConcurrentBag<SMCoreContracts.MountResult> MountResults
+        {
+            get { return mountResults; }
+        }
+
         public void AddCloneInfo(string storageSystem, string volume, ResourceCloneInfo resourceCloneInfo)
         {
             var volumeMap = storageCloneMapping.GetOrAdd(storageSystem, key => new ConcurrentDictionary<string, List<ResourceCloneInfo>>());
