@@ -405,7 +405,7 @@ namespace SnapDrive.Pelnetia.Core
                 : null;
             if (!justConnect)
             {
-                var connect = PartitionManagementStrategyManager.GetStrategy(host).ConnectDisk(new ConnectDiskRequest(host, lun.SerialNumber, mountPath));
+                var connect = PartitionManagementStrategyManager.GetStrategy(host).ConnectDisk(new ConnectDiskRequest(host, lun.SerialNumber, mountPath, false, new List<string> { host }));
                 Check(connect.Result);
             }
 
