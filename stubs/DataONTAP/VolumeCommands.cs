@@ -150,7 +150,7 @@ namespace DataONTAP.StandIn.Commands
         {
             Volume parent = s.FindVolume(clone.ParentVolume);
             Snapshot snap = parent == null ? null : parent.FindSnapshot(clone.ParentSnapshot);
-            return snap == null ? 0 : snap.Files.Values.Where(f => !f.IsDirectory).Sum(f => f.Size);
+            return snap == null ? 0 : snap.Size;
         }
 
         internal static Job FindJob(StorageSystem s, string jobId)
