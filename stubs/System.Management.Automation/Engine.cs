@@ -112,6 +112,7 @@ namespace System.Management.Automation
 
         internal void WriteObject(object sendToPipeline, bool enumerateCollection)
         {
+            ThrowIfStopping();
             if (enumerateCollection)
             {
                 foreach (object o in Engine.Elements(sendToPipeline)) Emit(o);
@@ -133,8 +134,15 @@ namespace System.Management.Automation
             }
         }
 
+        /// <summary>As in PowerShell, nothing more is written once a terminating error stopped the run.</summary>
+        private void ThrowIfStopping()
+        {
+            if (Pipeline.Failure != null) throw new PipelineStoppedException();
+        }
+
         internal void WriteError(ErrorRecord errorRecord)
         {
+            ThrowIfStopping();
             Pipeline.Error.Write(new PSObject(errorRecord));
             if (Pipeline.Written != null) Pipeline.Written(errorRecord);
         }
@@ -143,7 +151,7 @@ namespace System.Management.Automation
         // a console host that shows the run (Pipeline.Written).
         internal void WriteVerbose(string text) { }
         internal void WriteDebug(string text) { }
-        internal void WriteWarning(string text) { if (Pipeline.Written != null) Pipeline.Written(new WarningRecord(text)); }
+        internal void WriteWarning(string text) { ThrowIfStopping(); if (Pipeline.Written != null) Pipeline.Written(new WarningRecord(text)); }
         internal void WriteProgress(ProgressRecord progressRecord) { }
 
         internal bool ShouldProcess(string target)
