@@ -93,15 +93,28 @@ namespace SnapManager.Tests.P007
         private static void RunService(string standInConfig, Action<Process> use)
         {
             string directory = Path.GetDirectoryName(typeof(SnapDriveServiceTests).Assembly.Location);
-            string lockFile = Path.Combine(Path.GetTempPath(), "SnapDriveService.P007." + Guid.NewGuid().ToString("N") + ".lock");
-            var start = new ProcessStartInfo("mono-service", string.Format("--no-daemon -l:{0} -d:{1} SnapDriveService.exe", lockFile, directory))
+            RunMonoService("-d:" + directory + " SnapDriveService.exe", start =>
+            {
+                if (standInConfig != null)
+                {
+                    start.EnvironmentVariables["DATAONTAP_STANDIN_CONFIG"] = standInConfig;
+                }
+            }, use);
+        }
+
+        /// <summary>Starts a service of the build under mono-service as the README does, runs the calls, stops it.</summary>
+        internal static void RunMonoService(string arguments, Action<ProcessStartInfo> prepare, Action<Process> use)
+        {
+            string directory = Path.GetDirectoryName(typeof(SnapDriveServiceTests).Assembly.Location);
+            string lockFile = Path.Combine(Path.GetTempPath(), "service.tests." + Guid.NewGuid().ToString("N") + ".lock");
+            var start = new ProcessStartInfo("mono-service", string.Format("--no-daemon -l:{0} {1}", lockFile, arguments))
             {
                 UseShellExecute = false,
                 WorkingDirectory = directory
             };
-            if (standInConfig != null)
+            if (prepare != null)
             {
-                start.EnvironmentVariables["DATAONTAP_STANDIN_CONFIG"] = standInConfig;
+                prepare(start);
             }
             using (Process service = Process.Start(start))
             {

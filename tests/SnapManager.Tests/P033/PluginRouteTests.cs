@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -19,47 +17,25 @@ namespace SnapManager.Tests.P033
         [Fact]
         public void DiscoverResourcesReachesTheSqlPluginsDiscoverResources()
         {
-            string directory = Path.GetDirectoryName(typeof(PluginRouteTests).Assembly.Location);
-            string lockFile = Path.Combine(Path.GetTempPath(), "scsql.P033." + Guid.NewGuid().ToString("N") + ".lock");
-            var start = new ProcessStartInfo("mono-service", string.Format("--no-daemon -l:{0} -m:SCSQLPluginService GaldaLorSnapManager014.exe", lockFile))
-            {
-                UseShellExecute = false,
-                WorkingDirectory = directory
-            };
             var request = new SmDiscoverResourcesRequest { HostEx = new SmHost { HostName = Dns.GetHostName() } };
             request.ResourceInfo.Add(new SmDiscoverResourceInfo { PluginCode = SmPluginCode.SMSQL });
             request.UserOperationContext.User.Token = "token";
             request.UserOperationContext.User.Auth = new SmAuth { AuthMode = SmAuthMode.Windows, UserName = "admin", Passpharse = "secret" };
-            using (Process service = Process.Start(start))
+            SnapManager.Tests.P007.SnapDriveServiceTests.RunMonoService("-m:SCSQLPluginService GaldaLorSnapManager014.exe", null, service =>
             {
-                try
+                // Asked again until the plug-in has opened its hosts (or has exited, or 60 s have passed).
+                SmDiscoverResourcesResponse response;
+                DateTime giveUp = DateTime.Now.AddSeconds(60);
+                do
                 {
-                    // Asked again until the plug-in has opened its hosts (or has exited, or 60 s have passed).
-                    SmDiscoverResourcesResponse response;
-                    DateTime giveUp = DateTime.Now.AddSeconds(60);
-                    do
-                    {
-                        Thread.Sleep(500);
-                        response = new HostManagementService().DiscoverResources(request);
-                    }
-                    while (!response.Resources.Any() && !service.HasExited && DateTime.Now < giveUp);
+                    Thread.Sleep(500);
+                    response = new HostManagementService().DiscoverResources(request);
+                }
+                while (!response.Resources.Any() && !service.HasExited && DateTime.Now < giveUp);
 
-                    // Only the plug-in's own answer carries its resource result (no SQL Server here, so it lists none).
-                    Assert.Equal(SmPluginCode.SMSQL, Assert.Single(response.Resources).PluginCode);
-                }
-                finally
-                {
-                    using (Process kill = Process.Start("sh", "-c \"kill " + service.Id + "\""))
-                    {
-                        kill.WaitForExit();
-                    }
-                    if (!service.WaitForExit(30000))
-                    {
-                        service.Kill();
-                    }
-                    File.Delete(lockFile);
-                }
-            }
+                // Only the plug-in's own answer carries its resource result (no SQL Server here, so it lists none).
+                Assert.Equal(SmPluginCode.SMSQL, Assert.Single(response.Resources).PluginCode);
+            });
         }
     }
 }
