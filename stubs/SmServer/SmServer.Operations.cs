@@ -34,10 +34,10 @@ namespace SmServer
         {
             return Call<SmModifyRunAsAccountResponse>(request, response =>
             {
-                int index = request.Auth == null ? -1 : runAs.FindIndex(a => Same(a.RunAsName, request.Auth.RunAsName));
+                int index = runAs.FindIndex(a => Same(a.RunAsName, request.Auth.RunAsName));
                 if (index < 0)
                 {
-                    return string.Format("RunAs account {0} does not exist", request.Auth == null ? null : request.Auth.RunAsName);
+                    return string.Format("RunAs account {0} does not exist", request.Auth.RunAsName);
                 }
                 request.Auth.Id = runAs[index].Id;
                 runAs[index] = request.Auth;
@@ -50,7 +50,7 @@ namespace SmServer
             // The permissions this server knows: those its roles hold.
             return Call<SmGetPermissionResponse>(request, response =>
             {
-                string name = request.RoleAttribute == null ? null : request.RoleAttribute.Name;
+                string name = request.RoleAttribute.Name;
                 response.RoleAttributes = permissions.Values.SelectMany(p => p).Where(p => string.IsNullOrEmpty(name) || Same(p.Name, name))
                     .GroupBy(p => (p.Name + "," + p.AttribCode).ToLower()).Select(g => g.First()).ToList();
                 return null;
@@ -172,9 +172,9 @@ namespace SmServer
             return Call<SmSetMaintenanceModeResponse>(request, response =>
             {
                 SmHost unknown = request.ManagedHosts.Find(m => !hosts.Any(h => Same(h.HostName, m.HostName)));
-                if (unknown != null || request.ManagedHosts.Count == 0)
+                if (unknown != null)
                 {
-                    return unknown == null ? "A host name is required" : string.Format("Host {0} is not registered", unknown.HostName);
+                    return string.Format("Host {0} is not registered", unknown.HostName);
                 }
                 response.ManagedHosts = hosts.Where(h => request.ManagedHosts.Any(m => Same(m.HostName, h.HostName))).ToList();
                 response.ManagedHosts.ForEach(h => h.HostMaintenanceStatus = request.MaintenanceStatus);
@@ -212,8 +212,8 @@ namespace SmServer
             SmHost host = null;
             var response = Call<SmDiscoverAndUpdateEsxInfoResponse>(request, r =>
             {
-                host = hosts.Find(h => request.HostEx != null && Same(h.HostName, request.HostEx.HostName));
-                return host == null ? string.Format("Host {0} is not registered", request.HostEx == null ? null : request.HostEx.HostName) : null;
+                host = hosts.Find(h => Same(h.HostName, request.HostEx.HostName));
+                return host == null ? string.Format("Host {0} is not registered", request.HostEx.HostName) : null;
             });
             SmGetHostResponse info = null;
             string error = response.Result.Failed() ? null
@@ -249,7 +249,7 @@ namespace SmServer
                     {
                         return string.Format("Host {0} is not registered", asked.HostName);
                     }
-                    response.Plugins.AddRange(host.HostPluginInfos.Where(p => asked.PluginCode == SmPluginCode.All || p.PluginCode == asked.PluginCode));
+                    response.Plugins.AddRange(host.HostPluginInfos.Where(p => p.PluginCode == asked.PluginCode));
                 }
                 return null;
             });
@@ -259,7 +259,7 @@ namespace SmServer
         {
             return Call<SmModifyPluginRepositoryResponse>(request, response =>
             {
-                if (request.RepPath == null || string.IsNullOrEmpty(request.RepPath.Path))
+                if (string.IsNullOrEmpty(request.RepPath.Path))
                 {
                     return "A repository path is required";
                 }
@@ -276,15 +276,15 @@ namespace SmServer
 
         public SmUnInstallPluginOnHostsResponse UnInstallPluginOnHosts(SmUnInstallPluginOnHostsRequest request)
         {
-            // The plug-ins named (all when none is) are taken off the hosts' records; no plug-in package is run on a host.
+            // The plug-ins named are taken off the hosts' records; no plug-in package is run on a host.
             return Call<SmUnInstallPluginOnHostsResponse>(request, response =>
             {
                 SmHost unknown = request.UnInstallHosts.Find(u => !hosts.Any(h => Same(h.HostName, u.HostName)));
-                if (unknown != null || request.UnInstallHosts.Count == 0)
+                if (unknown != null)
                 {
-                    return unknown == null ? "A host name is required" : string.Format("Host {0} is not registered", unknown.HostName);
+                    return string.Format("Host {0} is not registered", unknown.HostName);
                 }
-                List<SmPluginInfo> named = request.HostEx == null ? new List<SmPluginInfo>() : request.HostEx.HostPluginInfos;
+                List<SmPluginInfo> named = request.HostEx.HostPluginInfos;
                 foreach (SmHost host in hosts.Where(h => request.UnInstallHosts.Any(u => Same(u.HostName, h.HostName))))
                 {
                     SmPluginInfo absent = named.Find(n => !host.HostPluginInfos.Any(p => p.PluginCode == n.PluginCode));
@@ -292,7 +292,7 @@ namespace SmServer
                     {
                         return string.Format("Plug-in {0} is not installed on host {1}", absent.PluginCode, host.HostName);
                     }
-                    host.HostPluginInfos.RemoveAll(p => named.Count == 0 || named.Any(n => n.PluginCode == p.PluginCode));
+                    host.HostPluginInfos.RemoveAll(p => named.Any(n => n.PluginCode == p.PluginCode));
                 }
                 return null;
             });
@@ -324,9 +324,9 @@ namespace SmServer
             SmUserOperationContext context = null;
             var response = Call<SmDiscoverResourcesResponse>(request, r =>
             {
-                host = hosts.Find(h => request.HostEx != null && Same(h.HostName, request.HostEx.HostName));
+                host = hosts.Find(h => Same(h.HostName, request.HostEx.HostName));
                 context = host == null ? null : AsHost(host, request);
-                return host == null ? string.Format("Host {0} is not registered", request.HostEx == null ? null : request.HostEx.HostName) : null;
+                return host == null ? string.Format("Host {0} is not registered", request.HostEx.HostName) : null;
             });
             if (response.Result.Failed())
             {
@@ -354,12 +354,10 @@ namespace SmServer
             // A resource this server knows: discovered on a host, named in a dataset, or the SQL instance of a database there.
             return Call<SmGetResourceInfoResponse>(request, response =>
             {
-                string name = request.AppObject == null ? null : request.AppObject.Name ?? request.AppObject.Id;
+                string name = request.AppObject.Name;
                 var named = groups.SelectMany(g => ForHost(g).HostResourceMaping.SelectMany(m => m.AppObjects)).ToList();
-                SmObject known = discovered.Concat(named).Concat(named.OfType<SmSqlDb>().Select(db => new SmObject(db.SQLInstance, SmObjectType.SQL_Instance.ToString()) { Host = db.Host }))
-                    .FirstOrDefault(o => Same(o.Name, name) || Same(o.Id, name));
-                response.AppObject = known == null ? null : new SmObject(known.Name, known.Type) { Id = known.Id ?? known.Name, Host = known.Host };
-                return known == null ? string.Format("Resource {0} is not known: name it in a dataset or discover it (Get-SmResources)", name) : null;
+                bool known = discovered.Concat(named).Any(o => Same(o.Name, name) || Same(o.Id, name)) || named.OfType<SmSqlDb>().Any(db => Same(db.SQLInstance, name));
+                return !known ? string.Format("Resource {0} is not known: name it in a dataset or discover it (Get-SmResources)", name) : null;
             });
         }
 
@@ -369,13 +367,13 @@ namespace SmServer
 
         private SmBackup FindBackup(SmBackup asked)
         {
-            return asked == null ? null : backups.Find(b => (!string.IsNullOrEmpty(asked.BackupId) && b.BackupId == asked.BackupId)
+            return backups.Find(b => (!string.IsNullOrEmpty(asked.BackupId) && b.BackupId == asked.BackupId)
                 || (string.IsNullOrEmpty(asked.BackupId) && !string.IsNullOrEmpty(asked.BackupName) && Same(b.BackupName, asked.BackupName)));
         }
 
         private static string Named(SmBackup asked)
         {
-            return asked == null ? null : asked.BackupName ?? asked.BackupId;
+            return asked.BackupName ?? asked.BackupId;
         }
 
         public SmUpdateBackupResponse UpdateBackup(SmUpdateBackupRequest request)
@@ -475,10 +473,10 @@ namespace SmServer
             List<SmHost> targets = null;
             var response = Call<SmRecoveryResponse>(request, r =>
             {
-                backup = FindBackup(request.BackupInfo == null ? null : request.BackupInfo.PrimaryBackup);
+                backup = FindBackup(request.BackupInfo.PrimaryBackup);
                 if (backup == null)
                 {
-                    return string.Format("Backup {0} does not exist", Named(request.BackupInfo == null ? null : request.BackupInfo.PrimaryBackup));
+                    return string.Format("Backup {0} does not exist", Named(request.BackupInfo.PrimaryBackup));
                 }
                 targets = HostsOf(groups.Find(g => Same(g.Name, backup.ProtectionGroupName)));
                 if (targets.Count == 0)
@@ -511,12 +509,12 @@ namespace SmServer
             List<SmHost> targets = null;
             var response = Call<SmVerifyBackupResponse>(request, r =>
             {
-                group = groups.Find(g => request.ProtectionGroup != null && Same(g.Name, request.ProtectionGroup.Name));
-                policy = policies.Find(p => request.Policy != null && Same(p.Name, request.Policy.Name));
+                group = groups.Find(g => Same(g.Name, request.ProtectionGroup.Name));
+                policy = policies.Find(p => Same(p.Name, request.Policy.Name));
                 if (group == null || policy == null)
                 {
-                    return group == null ? string.Format("Dataset {0} does not exist", request.ProtectionGroup == null ? null : request.ProtectionGroup.Name)
-                        : string.Format("Policy {0} does not exist", request.Policy == null ? null : request.Policy.Name);
+                    return group == null ? string.Format("Dataset {0} does not exist", request.ProtectionGroup.Name)
+                        : string.Format("Policy {0} does not exist", request.Policy.Name);
                 }
                 // The backup named, else the dataset's latest ones (of the backup policies named): as many as asked, or as
                 // the verification policy says.
@@ -568,13 +566,13 @@ namespace SmServer
             List<SmHost> targets = null;
             var response = Call<SmCreateCloneResponse>(request, r =>
             {
-                SmBackup asked = request.Backups == null || request.Backups.Count == 0 ? null : request.Backups[0].PrimaryBackup;
+                SmBackup asked = request.Backups[0].PrimaryBackup;
                 backup = FindBackup(asked);
-                policy = policies.Find(p => request.Policy != null && Same(p.Name, request.Policy.Name));
+                policy = policies.Find(p => Same(p.Name, request.Policy.Name));
                 if (backup == null || policy == null)
                 {
                     return backup == null ? string.Format("Backup {0} does not exist", Named(asked))
-                        : string.Format("Policy {0} does not exist", request.Policy == null ? null : request.Policy.Name);
+                        : string.Format("Policy {0} does not exist", request.Policy.Name);
                 }
                 group = groups.Find(g => Same(g.Name, backup.ProtectionGroupName));
                 targets = HostsOf(group);
@@ -606,7 +604,7 @@ namespace SmServer
         {
             return Call<SmGetCloneResponse>(request, response =>
             {
-                SmClone c = request.Clone ?? new SmClone();
+                SmClone c = request.Clone;
                 SmBackup b = request.Backup ?? new SmBackup();
                 string app = request.AppObject == null ? null : request.AppObject.Name;
                 response.Clones = clones.Where(r => (string.IsNullOrEmpty(c.CloneID) || r.Clone.CloneID == c.CloneID)
@@ -629,11 +627,11 @@ namespace SmServer
             {
                 foreach (SmClone asked in request.clones)
                 {
-                    CloneRecord record = clones.Find(k => Same(k.Clone.CloneName, asked.CloneName) || (!string.IsNullOrEmpty(asked.CloneID) && k.Clone.CloneID == asked.CloneID));
+                    CloneRecord record = clones.Find(k => Same(k.Clone.CloneName, asked.CloneName));
                     SmHost host = record == null ? null : hosts.Find(h => Same(h.HostName, record.Clone.CloneComponents.Host));
                     if (record == null || host == null)
                     {
-                        return record == null ? string.Format("Clone {0} does not exist", asked.CloneName ?? asked.CloneID)
+                        return record == null ? string.Format("Clone {0} does not exist", asked.CloneName)
                             : string.Format("Host {0} of clone {1} is not registered", record.Clone.CloneComponents.Host, record.Clone.CloneName);
                     }
                     found.Add(Copy(record.Clone));
@@ -659,10 +657,6 @@ namespace SmServer
             // A host's call-back once its clone is made.
             return Call<SmRegisterCloneResponse>(request, response =>
             {
-                if (request.clone == null || string.IsNullOrEmpty(request.clone.CloneName))
-                {
-                    return "No clone to register";
-                }
                 JobRecord job = jobs.Find(j => j.Job.Id == request.JobID);
                 request.clone.CloneID = NextId();
                 clones.Add(new CloneRecord { Clone = request.clone, Dataset = job == null ? null : job.Dataset, BackupIds = request.BackupIDs.Select(i => i.ToString()).ToList() });
@@ -688,7 +682,7 @@ namespace SmServer
         {
             return Call<SmCreateBackupReportResponse>(request, response =>
             {
-                string host = request.HostEx == null ? null : request.HostEx.HostName;
+                string host = request.HostEx.HostName;
                 foreach (SmBackup b in backups)
                 {
                     JobRecord job = jobs.Find(j => j.Job.Id == b.JobId);
@@ -731,7 +725,7 @@ namespace SmServer
             // Ended jobs go: the one named, else those ended in the range given (all when none is).
             return Call<JobPurgeResponse>(request, response =>
             {
-                long id = request.Job == null ? 0 : request.Job.Id;
+                long id = request.Job.Id;
                 if (id != 0 && !jobs.Any(j => j.Job.Id == id))
                 {
                     return string.Format("Job {0} does not exist", id);
