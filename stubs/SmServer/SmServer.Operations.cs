@@ -394,22 +394,20 @@ namespace SmServer
                 targets = HostsOf(groups.Find(g => Same(g.Name, backup.ProtectionGroupName)));
                 return null;
             });
-            foreach (SmHost host in response.Result.Failed() ? new List<SmHost>() : targets)
+            if (response.Result.Failed())
             {
-                SmUpdateBackupResponse hostResponse;
-                var hostRequest = new SmUpdateBackupRequest
-                {
-                    Backup = Copy(backup), NewBackupName = request.NewBackupName, RenameSnapShot = request.RenameSnapShot, AccessPath = request.AccessPath,
-                    DataStoreName = request.DataStoreName, RdmFileName = request.RdmFileName, UserOperationContext = AsHost(host, request)
-                };
-                string error = Ask(host, "ProtectionService", "UpdateBackup", hostRequest, out hostResponse);
-                if (error != null)
-                {
-                    response.Result = new SMResult(error);
-                    return response;
-                }
+                return response;
             }
-            if (!response.Result.Failed() && !string.IsNullOrEmpty(request.NewBackupName))
+            string error = AskEach<SmUpdateBackupRequest, SmUpdateBackupResponse>(targets, "ProtectionService", "UpdateBackup", host => new SmUpdateBackupRequest
+            {
+                Backup = Copy(backup), NewBackupName = request.NewBackupName, RenameSnapShot = request.RenameSnapShot, AccessPath = request.AccessPath,
+                DataStoreName = request.DataStoreName, RdmFileName = request.RdmFileName, UserOperationContext = AsHost(host, request)
+            });
+            if (error != null)
+            {
+                response.Result = new SMResult(error);
+            }
+            else if (!string.IsNullOrEmpty(request.NewBackupName))
             {
                 lock (sync)
                 {
@@ -444,20 +442,15 @@ namespace SmServer
                 {
                     targets = HostsOf(groups.Find(g => Same(g.Name, byGroup.Key)));
                 }
-                foreach (SmHost host in targets)
+                string error = AskEach<SmDeleteBackupsRequest, SmDeleteBackupsResponse>(targets, "ProtectionService", "DeleteBackups", host => new SmDeleteBackupsRequest
                 {
-                    SmDeleteBackupsResponse hostResponse;
-                    var hostRequest = new SmDeleteBackupsRequest
-                    {
-                        Backups = byGroup.Select(Copy).ToList(), Policy = request.Policy, DeleteSecondaryMetadata = request.DeleteSecondaryMetadata,
-                        CleanupSecondaryBackups = request.CleanupSecondaryBackups, UserOperationContext = AsHost(host, request)
-                    };
-                    string error = Ask(host, "ProtectionService", "DeleteBackups", hostRequest, out hostResponse);
-                    if (error != null)
-                    {
-                        response.Result = new SMResult(error);
-                        return response;
-                    }
+                    Backups = byGroup.Select(Copy).ToList(), Policy = request.Policy, DeleteSecondaryMetadata = request.DeleteSecondaryMetadata,
+                    CleanupSecondaryBackups = request.CleanupSecondaryBackups, UserOperationContext = AsHost(host, request)
+                });
+                if (error != null)
+                {
+                    response.Result = new SMResult(error);
+                    return response;
                 }
                 lock (sync)
                 {
@@ -486,11 +479,7 @@ namespace SmServer
                 r.Job = StartJob(request, "Restore", string.Format("Restore of backup {0}", backup.BackupName), backup.ProtectionGroupName, backup.PolicyName);
                 return null;
             });
-            if (response.Result.Failed())
-            {
-                return response;
-            }
-            HandOn<SmRecoveryRequest, SmRecoveryResponse>(response.Job, targets, "RecoveryService", "RecoverAppObject", host =>
+            return HandOn(response, targets, "RecoveryService", "RecoverAppObject", host =>
             {
                 SmRecoveryRequest hostRequest = Copy(request);
                 hostRequest.BackupInfo = new SmBackupInfo { PrimaryBackup = Copy(backup) };
@@ -498,7 +487,6 @@ namespace SmServer
                 hostRequest.UserOperationContext = AsHost(host, request);
                 return hostRequest;
             });
-            return response;
         }
 
         public SmVerifyBackupResponse VerifyBackup(SmVerifyBackupRequest request)
@@ -537,11 +525,7 @@ namespace SmServer
                 r.Backups = chosen.Select(b => new SmBackupInfo { PrimaryBackup = Copy(b) }).ToList();
                 return null;
             });
-            if (response.Result.Failed())
-            {
-                return response;
-            }
-            HandOn<SmVerifyBackupRequest, SmVerifyBackupResponse>(response.Job, targets, "ProtectionService", "VerifyBackup", host => new SmVerifyBackupRequest
+            return HandOn(response, targets, "ProtectionService", "VerifyBackup", host => new SmVerifyBackupRequest
             {
                 ProtectionGroup = group,
                 Policy = policy,
@@ -551,7 +535,6 @@ namespace SmServer
                 Job = response.Job,
                 UserOperationContext = AsHost(host, request)
             });
-            return response;
         }
 
         #endregion
@@ -584,11 +567,7 @@ namespace SmServer
                 r.Job = StartJob(request, "Clone", string.Format("Clone of backup {0} with policy {1}", backup.BackupName, policy.Name), group.Name, policy.Name);
                 return null;
             });
-            if (response.Result.Failed())
-            {
-                return response;
-            }
-            HandOn<SmCreateCloneRequest, SmCreateCloneResponse>(response.Job, targets, "SnapMgrCloneMgmtService", "CreateClone", host => new SmCreateCloneRequest
+            return HandOn(response, targets, "SnapMgrCloneMgmtService", "CreateClone", host => new SmCreateCloneRequest
             {
                 ProtectionGroup = group,
                 Policy = policy,
@@ -597,7 +576,6 @@ namespace SmServer
                 Job = response.Job,
                 UserOperationContext = AsHost(host, request)
             });
-            return response;
         }
 
         public SmGetCloneResponse GetClone(SmGetCloneRequest request)
@@ -640,16 +618,12 @@ namespace SmServer
                 r.Job = StartJob(request, "Delete clone", "Delete clone " + string.Join(", ", found.Select(k => k.CloneName)), null, null);
                 return null;
             });
-            if (!response.Result.Failed())
+            return HandOn(response, targets.Distinct().ToList(), "SnapMgrCloneMgmtService", "DeleteClone", host => new SmDeleteCloneRequest
             {
-                HandOn<SmDeleteCloneRequest, SmDeleteCloneResponse>(response.Job, targets.Distinct().ToList(), "SnapMgrCloneMgmtService", "DeleteClone", host => new SmDeleteCloneRequest
-                {
-                    clones = found.Where(k => Same(k.CloneComponents.Host, host.HostName)).ToList(),
-                    Job = response.Job,
-                    UserOperationContext = AsHost(host, request)
-                });
-            }
-            return response;
+                clones = found.Where(k => Same(k.CloneComponents.Host, host.HostName)).ToList(),
+                Job = response.Job,
+                UserOperationContext = AsHost(host, request)
+            });
         }
 
         public SmRegisterCloneResponse RegisterClone(SmRegisterCloneRequest request)

@@ -289,34 +289,50 @@ namespace SmServer
         }
 
         /// <summary>
-        /// Hands a job's work to the SMCore service of each target host after the reply: the hosts report the job's
-        /// progress (UpdateJobStatus) back here while they work, and Mono's WCF serves one request at a time. A host
-        /// that fails the work fails the job.
+        /// Asks the SMCore service of each target host in turn, the request built for it; gives the first failure's
+        /// message, or null.
         /// </summary>
-        private void HandOn<TReq, TRes>(SmJob job, List<SmHost> targets, string service, string operation, Func<SmHost, TReq> build)
+        private string AskEach<TReq, TRes>(List<SmHost> targets, string service, string operation, Func<SmHost, TReq> build)
             where TReq : SmRequestBase where TRes : SmResponse, new()
         {
+            foreach (SmHost host in targets)
+            {
+                TRes hostResponse;
+                string error = Ask(host, service, operation, build(host), out hostResponse);
+                if (error != null)
+                {
+                    return error;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Unless response failed, hands its job's work to the SMCore service of each target host after the reply: the
+        /// hosts report the job's progress (UpdateJobStatus) back here while they work, and Mono's WCF serves one request
+        /// at a time. A host that fails the work fails the job.
+        /// </summary>
+        private TRes HandOn<TReq, TRes>(TRes response, List<SmHost> targets, string service, string operation, Func<SmHost, TReq> build)
+            where TReq : SmRequestBase where TRes : SmResponse, new()
+        {
+            if (response.Result.Failed())
+            {
+                return response;
+            }
             ThreadPool.QueueUserWorkItem(state =>
             {
-                string error = null;
-                TRes hostResponse;
-                foreach (SmHost host in targets)
-                {
-                    if ((error = Ask<TReq, TRes>(host, service, operation, build(host), out hostResponse)) != null)
-                    {
-                        break;
-                    }
-                }
+                string error = AskEach<TReq, TRes>(targets, service, operation, build);
                 if (error != null)
                 {
                     lock (sync)
                     {
-                        job.Status = SmJobStatus.Failed;
-                        job.Error = error;
-                        job.EndTime = DateTime.Now;
+                        response.Job.Status = SmJobStatus.Failed;
+                        response.Job.Error = error;
+                        response.Job.EndTime = DateTime.Now;
                     }
                 }
             });
+            return response;
         }
 
         /// <summary>
@@ -1009,11 +1025,7 @@ namespace SmServer
                 r.Job = StartJob(request, "Backup", string.Format("Backup of dataset {0} with policy {1}", group.Name, policy.Name), group.Name, policy.Name);
                 return null;
             });
-            if (response.Result.Failed())
-            {
-                return response;
-            }
-            HandOn<SmCreateBackupRequest, SmCreateBackupResponse>(response.Job, targets, "ProtectionService", "CreateBackup", host => new SmCreateBackupRequest
+            return HandOn(response, targets, "ProtectionService", "CreateBackup", host => new SmCreateBackupRequest
             {
                 ProtectionGroup = group,
                 Policy = policy,
@@ -1022,7 +1034,6 @@ namespace SmServer
                 Job = response.Job,
                 UserOperationContext = contexts[host]
             });
-            return response;
         }
 
         public SmRegisterBackupResponse RegisterBackups(SmRegisterBackupRequest request)
