@@ -59,49 +59,45 @@ namespace SmServer
 
         public SmAssignPermissionToRoleResponse AssignPermissionToRole(SmAssignPermissionToRoleRequest request)
         {
-            return Call<SmAssignPermissionToRoleResponse>(request, response =>
-            {
-                foreach (SmRoleInfo info in request.RoleInfos)
-                {
-                    SmRole role = info.Role == null ? null : FindRole(info.Role.Name);
-                    if (role == null)
-                    {
-                        return string.Format("Role {0} does not exist", info.Role == null ? null : info.Role.Name);
-                    }
-                    List<SmRoleAttribute> held;
-                    if (!permissions.TryGetValue(role.Name, out held))
-                    {
-                        permissions[role.Name] = held = new List<SmRoleAttribute>();
-                    }
-                    held.AddRange(info.RoleAttributes.Where(a => !held.Any(h => Same(h.Name, a.Name) && Same(h.AttribCode, a.AttribCode))));
-                }
-                return null;
-            });
+            return Call<SmAssignPermissionToRoleResponse>(request, response => ChangePermissions(request.RoleInfos, true));
         }
 
         public SmUnAssignPermissionFromRoleResponse UnAssignPermissionFromRole(SmUnAssignPermissionFromRoleRequest request)
         {
-            return Call<SmUnAssignPermissionFromRoleResponse>(request, response =>
+            return Call<SmUnAssignPermissionFromRoleResponse>(request, response => ChangePermissions(request.RoleInfos, false));
+        }
+
+        /// <summary>
+        /// Gives each role named the permissions named (assign), or takes them from it (each must be held).
+        /// </summary>
+        private string ChangePermissions(List<SmRoleInfo> infos, bool assign)
+        {
+            foreach (SmRoleInfo info in infos)
             {
-                foreach (SmRoleInfo info in request.RoleInfos)
+                SmRole role = FindRole(info.Role.Name);
+                if (role == null)
                 {
-                    SmRole role = info.Role == null ? null : FindRole(info.Role.Name);
-                    if (role == null)
+                    return string.Format("Role {0} does not exist", info.Role.Name);
+                }
+                List<SmRoleAttribute> held;
+                if (!permissions.TryGetValue(role.Name, out held))
+                {
+                    permissions[role.Name] = held = new List<SmRoleAttribute>();
+                }
+                foreach (SmRoleAttribute attribute in info.RoleAttributes)
+                {
+                    Predicate<SmRoleAttribute> same = h => Same(h.Name, attribute.Name) && Same(h.AttribCode, attribute.AttribCode);
+                    if (assign && !held.Exists(same))
                     {
-                        return string.Format("Role {0} does not exist", info.Role == null ? null : info.Role.Name);
+                        held.Add(attribute);
                     }
-                    List<SmRoleAttribute> held;
-                    permissions.TryGetValue(role.Name, out held);
-                    foreach (SmRoleAttribute attribute in info.RoleAttributes)
+                    else if (!assign && held.RemoveAll(same) == 0)
                     {
-                        if (held == null || held.RemoveAll(h => Same(h.Name, attribute.Name) && Same(h.AttribCode, attribute.AttribCode)) == 0)
-                        {
-                            return string.Format("Role {0} does not hold permission {1}, {2}", role.Name, attribute.Name, attribute.AttribCode);
-                        }
+                        return string.Format("Role {0} does not hold permission {1}, {2}", role.Name, attribute.Name, attribute.AttribCode);
                     }
                 }
-                return null;
-            });
+            }
+            return null;
         }
 
         public SmValidateUserObjectResponse ValidateUserObject(SmValidateUserObjectRequest request)
