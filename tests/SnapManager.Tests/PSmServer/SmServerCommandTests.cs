@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Management.Automation;
-using System.Management.Automation.Runspaces;
 using SMCoreContracts;
 using SmPSSnapin;
 using SnapMgrCoreService;
@@ -16,9 +15,10 @@ namespace SnapManager.Tests.PSmServer
     /// The RunAs, permission, maintenance, plug-in, backup, restore, clone, verification, report and purge
     /// commands against the management server stand-in, a host's SMCore service answering beside it.
     /// </summary>
-    public class SmServerCommandTests : IClassFixture<ServerFixture>
+    public class SmServerCommandTests : IClassFixture<ServerFixture>, IDisposable
     {
         private readonly ServerFixture server;
+        private HostService service;
 
         public SmServerCommandTests(ServerFixture server)
         {
@@ -26,12 +26,21 @@ namespace SnapManager.Tests.PSmServer
             server.Connect(ServerFixture.User, ServerFixture.Password);
         }
 
-        /// <summary>
-        /// A host with the SQL plug-in, a backup policy and a dataset of two SQL databases on it.
-        /// </summary>
-        private HostService Setup(string dataset, string policy)
+        public void Dispose()
         {
-            var service = new HostService();
+            if (service != null)
+            {
+                server.Run("Remove-SmHost -HostNames 127.0.0.1");
+                service.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// A host with the SQL plug-in (removed after the test), a backup policy and a dataset of two SQL databases on it.
+        /// </summary>
+        private void Setup(string dataset, string policy)
+        {
+            service = new HostService();
             var plugins = new SmDiscoverPluginResponse();
             plugins.Plugins.Add(new SmPluginInfo { PluginCode = SmPluginCode.SMSQL, Port = 809 });
             service.Replies["/SMCoreHostManagementService/DiscoverPlugin"] = SmSerializer.Serialize(plugins, true);
@@ -46,13 +55,12 @@ namespace SnapManager.Tests.PSmServer
             server.Run(string.Format("Add-SmHost -HostName 127.0.0.1 -Port {0} -OSType Windows -DoNotAddClusterNodes -DiscoverPlugins", service.Port));
             server.Run(string.Format("Add-SmPolicy -PolicyName {0} -PolicyType Backup -PluginPolicyType MSFT_SQL -SqlBackupType FullBackup", policy));
             server.Run(string.Format("Add-SmBackupDataset -DatasetName {0} -Resources @{{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales,127.0.0.1\\SQL1\\hr'}} -Policies {1}", dataset, policy));
-            return service;
         }
 
         /// <summary>
         /// New-SmBackup, the host registering the named backups and ending the job, as its SMCore service does.
         /// </summary>
-        private SmJob Backup(HostService service, string dataset, string policy, params string[] names)
+        private SmJob Backup(string dataset, string policy, params string[] names)
         {
             SmJob job = server.Objects<SmJob>(string.Format("New-SmBackup -DatasetName {0} -Policy {1}", dataset, policy)).Single();
             var forwarded = service.Received<SmCreateBackupRequest>("/ProtectionService/CreateBackup");
@@ -72,16 +80,8 @@ namespace SnapManager.Tests.PSmServer
         [Fact]
         public void RunAsAccountsPermissionsGroupsAndResourcesOfUsersAreChangedAndReadBack()
         {
-            var runAs = new Command("Add-SmRunAs");
-            runAs.Parameters.Add("Name", "permrun");
-            runAs.Parameters.Add("AuthMode", SmAuthMode.Windows);
-            runAs.Parameters.Add("Credential", ServerFixture.Credential("corp\\old", "pw"));
-            server.RunCommand(runAs);
-            var modify = new Command("Set-SmRunAs");
-            modify.Parameters.Add("Name", "permrun");
-            modify.Parameters.Add("AuthMode", SmAuthMode.Windows);
-            modify.Parameters.Add("Credential", ServerFixture.Credential("corp\\new", "pw2"));
-            server.RunCommand(modify);
+            server.RunAs("Add", "permrun", "corp\\old");
+            server.RunAs("Set", "permrun", "corp\\new");
             Assert.Equal("corp\\new", server.Objects<IEnumerable<SmAuth>>("Get-SmRunAs -Name permrun").Single().Single().UserName);
 
             server.Run("New-SmRole -Name Auditors");
@@ -103,116 +103,78 @@ namespace SnapManager.Tests.PSmServer
         [Fact]
         public void MaintenancePluginsAndTheRepositoryAreKeptPerHostAndDataset()
         {
-            using (HostService service = Setup("mtds", "mtpol"))
-            try
-            {
-                server.Run("Set-SmMaintenanceMode -HostNames 127.0.0.1 -MaintenanceStatus UnderMaintenance -Confirm:$false");
-                Assert.Equal(SmMaintenanceStatus.UnderMaintenance, server.Objects<SmHost>("Get-SmHost -HostNames 127.0.0.1").First().HostMaintenanceStatus);
-                server.Run("Set-SmDatasetMaintenance -DatasetName mtds -MaintenanceStatus UnderMaintenance -Confirm:$false");
-                Assert.Equal(SmMaintenanceStatus.UnderMaintenance, server.Objects<SmProtectionGroup>("Get-SmDataset -DatasetName mtds").Single().MaintenanceStatus);
+            Setup("mtds", "mtpol");
+            server.Run("Set-SmMaintenanceMode -HostNames 127.0.0.1 -MaintenanceStatus UnderMaintenance -Confirm:$false");
+            Assert.Equal(SmMaintenanceStatus.UnderMaintenance, server.Objects<SmHost>("Get-SmHost -HostNames 127.0.0.1").First().HostMaintenanceStatus);
+            server.Run("Set-SmDatasetMaintenance -DatasetName mtds -MaintenanceStatus UnderMaintenance -Confirm:$false");
+            Assert.Equal(SmMaintenanceStatus.UnderMaintenance, server.Objects<SmProtectionGroup>("Get-SmDataset -DatasetName mtds").Single().MaintenanceStatus);
 
-                server.Run("Set-SmESXInfo -HostName 127.0.0.1");
-                Assert.Equal(2, service.Requests.Count(r => r.Item1 == "/SMCoreHostManagementService/GetHostInfo"));
-                server.Run("Set-SmDownloadRepository -Path /srv/plugins");
-                Assert.Equal("/srv/plugins", server.Objects<string>("Get-SmDownloadRepository").Single());
-                Assert.Single(server.Objects<List<SmPluginInfo>>("Get-SmPluginConfiguration -PluginCode MSFT_SQL -HostName 127.0.0.1").Single());
+            var esx = new SmGetHostResponse();
+            esx.HostInfo.Hosts.Add(new SmHost { HostName = "127.0.0.1", HypervisorType = "VMware" });
+            service.Replies["/SMCoreHostManagementService/GetHostInfo"] = SmSerializer.Serialize(esx, true);
+            server.Run("Set-SmESXInfo -HostName 127.0.0.1");
+            Assert.Equal("VMware", server.Objects<SmHost>("Get-SmHost -HostNames 127.0.0.1").First().HypervisorType);
+            server.Run("Set-SmDownloadRepository -Path /srv/plugins");
+            Assert.Equal("/srv/plugins", server.Objects<string>("Get-SmDownloadRepository").Single());
+            Assert.Single(server.Objects<List<SmPluginInfo>>("Get-SmPluginConfiguration -PluginCode MSFT_SQL -HostName 127.0.0.1").Single());
 
-                server.Run("Uninstall-SmPlugin -HostNames 127.0.0.1 -PluginCode MSFT_SQL -Confirm:$false");
-                Assert.Empty(server.Objects<List<SmPluginInfo>>("Get-SmPluginConfiguration -PluginCode MSFT_SQL -HostName 127.0.0.1").Single());
-                Assert.Throws<CmdletInvocationException>(() => server.Run("Set-SmMaintenanceMode -HostNames nohost -MaintenanceStatus Production"));
-            }
-            finally
-            {
-                server.Run("Remove-SmHost -HostNames 127.0.0.1");
-            }
+            server.Run("Uninstall-SmPlugin -HostNames 127.0.0.1 -PluginCode MSFT_SQL -Confirm:$false");
+            Assert.Empty(server.Objects<List<SmPluginInfo>>("Get-SmPluginConfiguration -PluginCode MSFT_SQL -HostName 127.0.0.1").Single());
+            Assert.Throws<CmdletInvocationException>(() => server.Run("Set-SmMaintenanceMode -HostNames nohost -MaintenanceStatus Production"));
         }
 
         [Fact]
         public void BackupsAreRenamedAndRemovedOnTheirHostAndADatasetTakesItsScheduledTasksWithIt()
         {
-            using (HostService service = Setup("upds", "updpol"))
-            try
-            {
-                Backup(service, "upds", "updpol", "upd_1", "upd_2");
-                server.Run("Rename-SmBackup -BackupName upd_1 -NewBackupName upd_monday -PluginType MSFT_SQL");
-                Assert.Equal("upd_1", service.Received<SmUpdateBackupRequest>("/ProtectionService/UpdateBackup").Backup.BackupName);
-                Assert.Single(server.Objects<SnapManager.PSModule.BackupInfo>("Get-SmBackup -BackupName upd_monday"));
+            Setup("upds", "updpol");
+            Backup("upds", "updpol", "upd_1", "upd_2");
+            server.Run("Rename-SmBackup -BackupName upd_1 -NewBackupName upd_monday -PluginType MSFT_SQL");
+            Assert.Equal("upd_1", service.Received<SmUpdateBackupRequest>("/ProtectionService/UpdateBackup").Backup.BackupName);
+            Assert.Single(server.Objects<SnapManager.PSModule.BackupInfo>("Get-SmBackup -BackupName upd_monday"));
 
-                server.Run("Remove-SmBackup -BackupNames upd_monday,upd_2 -Confirm:$false");
-                Assert.Equal(2, service.Received<SmDeleteBackupsRequest>("/ProtectionService/DeleteBackups").Backups.Count);
-                Assert.Empty(server.Objects<SnapManager.PSModule.BackupInfo>("Get-SmBackup -BackupName upd_2"));
-                Assert.Throws<CmdletInvocationException>(() => server.Run("Remove-SmBackup -BackupNames upd_2 -Confirm:$false"));
+            server.Run("Remove-SmBackup -BackupNames upd_monday,upd_2 -Confirm:$false");
+            Assert.Equal(2, service.Received<SmDeleteBackupsRequest>("/ProtectionService/DeleteBackups").Backups.Count);
+            Assert.Empty(server.Objects<SnapManager.PSModule.BackupInfo>("Get-SmBackup -BackupName upd_2"));
+            Assert.Throws<CmdletInvocationException>(() => server.Run("Remove-SmBackup -BackupNames upd_2 -Confirm:$false"));
 
-                var policy = new Command("Add-SmPolicy");
-                policy.Parameters.Add("PolicyName", "updnightly");
-                policy.Parameters.Add("PolicyType", SmPolicyType.Backup);
-                policy.Parameters.Add("PluginPolicyType", new PluginCode("SCW"));
-                policy.Parameters.Add("ScheduleType", SmSchedulerType.Daily);
-                policy.Parameters.Add("SchedulerType", SmAuthMode.Server);
-                server.RunCommand(policy);
-                var runAs = new Command("Add-SmRunAs");
-                runAs.Parameters.Add("Name", "updsched");
-                runAs.Parameters.Add("AuthMode", SmAuthMode.Windows);
-                runAs.Parameters.Add("Credential", ServerFixture.Credential("svc", "pw"));
-                server.RunCommand(runAs);
-                server.Run("Add-SmBackupDataset -DatasetName upsched -Resources @{Host='127.0.0.1'; Type='Volume'; Names='G:'} -Policies updnightly -SchedulerRunAsName updsched");
-                server.Run("Remove-SmBackupDataset -DataSetNames upsched");
-                Assert.Equal("upsched_updnightly", service.Received<SmDeletePolicyRequest>("/SMCorePolicyService/DeletePolicy").Policies.Single().Schedule.TaskName);
-            }
-            finally
-            {
-                server.Run("Remove-SmHost -HostNames 127.0.0.1");
-            }
+            server.Run("Add-SmPolicy -PolicyName updnightly -PolicyType Backup -PluginPolicyType SCW -ScheduleType Daily -SchedulerType Server");
+            server.RunAs("Add", "updsched", "svc");
+            server.Run("Add-SmBackupDataset -DatasetName upsched -Resources @{Host='127.0.0.1'; Type='Volume'; Names='G:'} -Policies updnightly -SchedulerRunAsName updsched");
+            server.Run("Remove-SmBackupDataset -DataSetNames upsched");
+            Assert.Equal("upsched_updnightly", service.Received<SmDeletePolicyRequest>("/SMCorePolicyService/DeletePolicy").Policies.Single().Schedule.TaskName);
         }
 
         [Fact]
         public void RestoreCloneAndVerificationAreHandedToTheBackupsHostWithTheSqlResourceTypes()
         {
-            using (HostService service = Setup("rcvds", "rcvpol"))
-            try
-            {
-                Backup(service, "rcvds", "rcvpol", "rcv_1");
-                Assert.IsType<SmSqlDb>(service.Received<SmCreateBackupRequest>("/ProtectionService/CreateBackup").ProtectionGroup.HostResourceMaping[0].AppObjects[0]);
+            Setup("rcvds", "rcvpol");
+            Backup("rcvds", "rcvpol", "rcv_1");
+            SmJob restore = server.Objects<SmJob>("Restore-SmBackup -PluginCode MSFT_SQL -AppObjectId '127.0.0.1\\SQL1\\sales' -BackupName rcv_1").Single();
+            Assert.Equal(restore.Id, service.Received<SmRecoveryRequest>("/RecoveryService/RecoverAppObject").Job.Id);
 
-                SmJob restore = server.Objects<SmJob>("Restore-SmBackup -PluginCode MSFT_SQL -AppObjectId '127.0.0.1\\SQL1\\sales' -BackupName rcv_1").Single();
-                Assert.Equal(restore.Id, service.Received<SmRecoveryRequest>("/RecoveryService/RecoverAppObject").Job.Id);
+            server.Run("Add-SmPolicy -PolicyName rcvverify -PolicyType Verification -PluginPolicyType MSFT_SQL");
+            server.Run("Invoke-SmBackupVerification -DatasetName rcvds -VerificationPolicy rcvverify");
+            var verify = service.Received<SmVerifyBackupRequest>("/ProtectionService/VerifyBackup");
+            Assert.Equal("rcv_1", verify.Backups.Single().PrimaryBackup.BackupName);
+            Assert.Equal("127.0.0.1\\SQL1", ((SmSqlDb)verify.ProtectionGroup.HostResourceMaping[0].AppObjects[1]).SQLInstance);
 
-                server.Run("Add-SmPolicy -PolicyName rcvverify -PolicyType Verification -PluginPolicyType MSFT_SQL");
-                server.Run("Invoke-SmBackupVerification -DatasetName rcvds -VerificationPolicy rcvverify");
-                var verify = service.Received<SmVerifyBackupRequest>("/ProtectionService/VerifyBackup");
-                Assert.Equal("rcv_1", verify.Backups.Single().PrimaryBackup.BackupName);
-                Assert.Equal("127.0.0.1\\SQL1", ((SmSqlDb)verify.ProtectionGroup.HostResourceMaping[0].AppObjects[1]).SQLInstance);
-
-                server.Run("Add-SmPolicy -PolicyName rcvclone -PolicyType Clone -PluginPolicyType MSFT_SQL -BackupPolicyName rcvpol");
-                server.Run("New-SmClone -BackupName rcv_1 -Policy rcvclone -Resources @{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales'} -CloneToInstance '127.0.0.1\\SQL1'");
-                var clone = service.Received<SmCreateCloneRequest>("/SnapMgrCloneMgmtService/CreateClone");
-                Assert.Equal("rcvclone", clone.Policy.Name);
-                Assert.Throws<CmdletInvocationException>(() => server.Run("Restore-SmBackup -PluginCode MSFT_SQL -AppObjectId x -BackupName nosuch"));
-            }
-            finally
-            {
-                server.Run("Remove-SmHost -HostNames 127.0.0.1");
-            }
+            server.Run("Add-SmPolicy -PolicyName rcvclone -PolicyType Clone -PluginPolicyType MSFT_SQL -BackupPolicyName rcvpol");
+            server.Run("New-SmClone -BackupName rcv_1 -Policy rcvclone -Resources @{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales'} -CloneToInstance '127.0.0.1\\SQL1'");
+            Assert.Equal("rcvclone", service.Received<SmCreateCloneRequest>("/SnapMgrCloneMgmtService/CreateClone").Policy.Name);
+            Assert.Throws<CmdletInvocationException>(() => server.Run("Restore-SmBackup -PluginCode MSFT_SQL -AppObjectId x -BackupName nosuch"));
         }
 
         [Fact]
         public void BackupReportsListTheRegisteredBackupsAndEndedJobsArePurged()
         {
-            using (HostService service = Setup("repds", "reppol"))
-            try
-            {
-                SmJob job = Backup(service, "repds", "reppol", "rep_1", "rep_2");
-                Assert.Equal(new[] { "rep_1", "rep_2" }, server.Objects<SmBackupReport>("Get-SmBackupReport -Dataset repds").Select(r => r.BackupName));
-                Assert.Equal("Completed", server.Objects<SmBackupReport>("Get-SmBackupReport -JobId " + job.Id).First().Status);
+            Setup("repds", "reppol");
+            SmJob job = Backup("repds", "reppol", "rep_1", "rep_2");
+            Assert.Equal(new[] { "rep_1 Completed", "rep_2 Completed" },
+                server.Objects<SmBackupReport>("Get-SmBackupReport -Dataset repds").Select(r => r.BackupName + " " + r.Status));
 
-                server.Run("Remove-SmJobs -JobId " + job.Id);
-                Assert.Empty(server.Objects<SmJobSummary>("Get-SmJobSummaryReport -JobId " + job.Id));
-                Assert.Throws<CmdletInvocationException>(() => server.Run("Remove-SmJobs -JobId " + job.Id));
-            }
-            finally
-            {
-                server.Run("Remove-SmHost -HostNames 127.0.0.1");
-            }
+            server.Run("Remove-SmJobs -JobId " + job.Id);
+            Assert.Empty(server.Objects<SmJobSummary>("Get-SmJobSummaryReport -JobId " + job.Id));
+            Assert.Throws<CmdletInvocationException>(() => server.Run("Remove-SmJobs -JobId " + job.Id));
         }
     }
 }

@@ -90,6 +90,18 @@ namespace SnapManager.Tests.PSmServer
             RunCommand(command);
         }
 
+        /// <summary>
+        /// Add-SmRunAs (or Set-SmRunAs) of a Windows account.
+        /// </summary>
+        public void RunAs(string verb, string name, string user)
+        {
+            var command = new Command(verb + "-SmRunAs");
+            command.Parameters.Add("Name", name);
+            command.Parameters.Add("AuthMode", SmAuthMode.Windows);
+            command.Parameters.Add("Credential", Credential(user, "pw"));
+            RunCommand(command);
+        }
+
         public static PSCredential Credential(string user, string password)
         {
             var secure = new SecureString();
@@ -241,13 +253,8 @@ namespace SnapManager.Tests.PSmServer
         [Fact]
         public void RunAsAccountsAreKeptWithoutHandingBackTheirPassphrase()
         {
-            var command = new Command("Add-SmRunAs");
-            command.Parameters.Add("Name", "sqlrun");
-            command.Parameters.Add("AuthMode", SmAuthMode.Windows);
-            command.Parameters.Add("Credential", ServerFixture.Credential("corp\\svc", "pw"));
-
-            server.RunCommand(command);
-            Assert.Throws<CmdletInvocationException>(() => server.RunCommand(command));
+            server.RunAs("Add", "sqlrun", "corp\\svc");
+            Assert.Throws<CmdletInvocationException>(() => server.RunAs("Add", "sqlrun", "corp\\svc"));
             // Get-SmRunAs writes the accounts as one collection.
             SmAuth found = server.Objects<IEnumerable<SmAuth>>("Get-SmRunAs -Name sqlrun").Single().Single();
             Assert.Equal("corp\\svc", found.UserName);
@@ -377,11 +384,7 @@ namespace SnapManager.Tests.PSmServer
                     SmSerializer.Serialize(new PolicyManagementService().CreatePolicy(HostService.Json<SmCreatePolicyRequest>(body)), true);
                 service.Replies["/ProtectionService/CreateBackup"] = SmSerializer.Serialize(new SmCreateBackupResponse(), true);
                 AddHost(service, "127.0.0.1");
-                var runAs = new Command("Add-SmRunAs");
-                runAs.Parameters.Add("Name", "scheduler");
-                runAs.Parameters.Add("AuthMode", SmAuthMode.Windows);
-                runAs.Parameters.Add("Credential", ServerFixture.Credential("svc", "pw"));
-                server.RunCommand(runAs);
+                server.RunAs("Add", "scheduler", "svc");
                 var policy = new Command("Add-SmPolicy");
                 policy.Parameters.Add("PolicyName", "nightly");
                 policy.Parameters.Add("PolicyType", SmPolicyType.Backup);
