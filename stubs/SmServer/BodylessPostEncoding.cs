@@ -1,8 +1,8 @@
 // Stand-in for the central management server: the message encoding of its WCF host. The webHttp
 // encoding, reading a POST without body (no content type, or an empty body) as an empty JSON object:
-// Mono's own encoder throws on it on the listener's pool thread, where nothing catches it, and that
-// ended the process with every session, host and job in it. Such a request now gets its operation's
-// answer to an empty request.
+// Mono's own encoder throws on it on the listener's pool thread, where nothing catches it, which would
+// end the process with every session, host and job in it. Such a request gets its operation's answer
+// to an empty request. (Mono's HTTP listener takes the encoder from the binding's elements.)
 using System;
 using System.IO;
 using System.ServiceModel.Channels;
@@ -42,36 +42,18 @@ namespace SmServer
             return new BodylessPostEncoding((MessageEncodingBindingElement)inner.Clone());
         }
 
-        public override T GetProperty<T>(BindingContext context)
-        {
-            return inner.GetProperty<T>(context);
-        }
-
-        public override IChannelListener<TChannel> BuildChannelListener<TChannel>(BindingContext context)
-        {
-            context.BindingParameters.Add(this);
-            return context.BuildInnerChannelListener<TChannel>();
-        }
-
-        public override bool CanBuildChannelListener<TChannel>(BindingContext context)
-        {
-            return context.CanBuildInnerChannelListener<TChannel>();
-        }
-
         public override MessageEncoderFactory CreateMessageEncoderFactory()
         {
-            return new Factory(inner.CreateMessageEncoderFactory());
+            return new Factory(inner.CreateMessageEncoderFactory().Encoder);
         }
 
         private class Factory : MessageEncoderFactory
         {
-            private readonly MessageEncoderFactory inner;
             private readonly MessageEncoder encoder;
 
-            public Factory(MessageEncoderFactory inner)
+            public Factory(MessageEncoder inner)
             {
-                this.inner = inner;
-                encoder = new Encoder(inner.Encoder);
+                encoder = new Encoder(inner);
             }
 
             public override MessageEncoder Encoder
@@ -81,7 +63,7 @@ namespace SmServer
 
             public override MessageVersion MessageVersion
             {
-                get { return inner.MessageVersion; }
+                get { return encoder.MessageVersion; }
             }
         }
 
