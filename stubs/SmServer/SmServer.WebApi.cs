@@ -1,6 +1,6 @@
 // Stand-in for the central management server's Web API that the Sm* commands reach through 008's
-// LogsProxy, EmsProxy and RepositoryProxy: POST {base}/services/{controller}/{action}, the request as
-// JSON or XML, the reply as XML when the caller asks for it, else JSON, a log download as a zip
+// LogsProxy, EmsProxy and RepositoryProxy: POST {base}/services/{controller}/{action}, the request and
+// the reply as JSON, a log download as a zip
 // (RepositoryManagement, which its proxy calls as the .svc services, is served by the WCF host). The
 // server's side of SMCore's Logs, Ems and RepositoryManagement controllers, kept in memory: log settings
 // (a host's and its plug-ins' handed on to them), log downloads (its own log; the hosts' plug-in and job
@@ -15,7 +15,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Reflection;
-using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Text;
@@ -57,11 +56,11 @@ namespace SmServer
 
         /// <summary>
         /// Answers a Web API action: a response, the bytes of a zip, or null for an action it does not know.
-        /// body reads the request as the type given (null when none was sent).
+        /// body is the request as JSON.
         /// </summary>
-        internal object Answer(string controller, string action, Func<Type, object> body)
+        internal object Answer(string controller, string action, string body)
         {
-            T Body<T>() where T : class => body(typeof(T)) as T;
+            T Body<T>() => JsonConvert.DeserializeObject<T>(body);
             switch ((controller + "/" + action).ToLowerInvariant())
             {
                 case "logs/getserverlogs": return Zip(new[] { ServerLogEntry() });
@@ -542,10 +541,7 @@ namespace SmServer
             byte[] reply;
             try
             {
-                string body = new StreamReader(request.InputStream).ReadToEnd();
-                bool xmlIn = (request.ContentType ?? string.Empty).Contains("xml");
-                object answer = route.Length < 2 ? null : server.Answer(route[0], route[1], t => body.Trim().Length == 0 ? null
-                    : xmlIn ? new DataContractSerializer(t).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(body))) : JsonConvert.DeserializeObject(body, t));
+                object answer = server.Answer(route[0], route[1], new StreamReader(request.InputStream).ReadToEnd());
                 if (answer == null)
                 {
                     status = 404;
@@ -556,13 +552,6 @@ namespace SmServer
                 {
                     type = "application/zip";
                     reply = (byte[])answer;
-                }
-                else if ((request.Headers["Accept"] ?? string.Empty).Contains("xml"))
-                {
-                    type = "application/xml; charset=utf-8";
-                    var xml = new MemoryStream();
-                    new DataContractSerializer(answer.GetType()).WriteObject(xml, answer);
-                    reply = xml.ToArray();
                 }
                 else
                 {
