@@ -232,7 +232,7 @@ namespace SmServer
                 }
                 SmProtectionGroup group = groups.Find(g => Same(g.Name, record.Dataset));
                 SmPolicy policy = policies.Find(p => Same(p.Name, record.Policy));
-                foreach (SmHost host in hosts.Where(h => group != null && group.HostResourceMaping.Any(m => Same(m.HostName, h.HostName))))
+                foreach (SmHost host in HostsOf(group))
                 {
                     SmPluginInfo plugin = host.HostPluginInfos.Find(p => policy == null || p.PluginCode == policy.PluginPolicyType);
                     if (plugin == null)
