@@ -75,9 +75,9 @@ namespace SmServer
                     var target = Body<SmSetDataCollectionEmsTargetRequest>();
                     return Call<SmResponse>(target, r =>
                     {
-                        if (target == null || !storage.Any(s => Same(s.Name, target.Target)))
+                        if (!storage.Any(s => Same(s.Name, target.Target)))
                         {
-                            return string.Format("Storage connection {0} does not exist", target == null ? null : target.Target);
+                            return string.Format("Storage connection {0} does not exist", target.Target);
                         }
                         emsTarget = target.Target;
                         return null;
@@ -96,9 +96,9 @@ namespace SmServer
                     var schedule = Body<SmSetDataCollectionEmsScheduleRequest>();
                     return Call<SmResponse>(schedule, r =>
                     {
-                        if (schedule == null || !runAs.Any(a => Same(a.RunAsName, schedule.RunAs)))
+                        if (!runAs.Any(a => Same(a.RunAsName, schedule.RunAs)))
                         {
-                            return string.Format("RunAs account {0} does not exist", schedule == null ? null : schedule.RunAs);
+                            return string.Format("RunAs account {0} does not exist", schedule.RunAs);
                         }
                         emsSchedule = schedule;
                         return null;
@@ -196,11 +196,7 @@ namespace SmServer
 
         private Tuple<string, byte[]> PluginLogs(SmGetPluginLogsRequest request)
         {
-            SmPluginInfo asked = request == null || request.HostEx == null ? null : request.HostEx.HostPluginInfos.FirstOrDefault();
-            if (asked == null)
-            {
-                throw new ArgumentException("request.HostEx.HostPluginInfos must contain one record");
-            }
+            SmPluginInfo asked = request.HostEx.HostPluginInfos[0];
             foreach (SmHost host in HostsNow())
             {
                 SmPluginInfo plugin = host.HostPluginInfos.Find(p => string.IsNullOrEmpty(asked.PluginInfoId)
@@ -221,7 +217,7 @@ namespace SmServer
         /// </summary>
         private byte[] JobLogs(SmGetJobLogsRequest request)
         {
-            long id = request == null || request.Job == null ? -1 : request.Job.Id;
+            long id = request.Job.Id;
             var sources = new List<Tuple<SmHost, SmPluginInfo>>();
             lock (sync)
             {
@@ -263,10 +259,6 @@ namespace SmServer
         {
             return Call<SmGetLogSettingsResponse>(request, r =>
             {
-                if (request == null || request.LogSettings == null)
-                {
-                    return "request.LogSettings must not be null";
-                }
                 r.LogSettingsList = logSettings.Where(s => SameTarget(s, request.LogSettings)).ToList();
                 return null;
             }, true);
@@ -278,15 +270,11 @@ namespace SmServer
         /// </summary>
         private SmSetLogSettingsResponse SetLogSettings(SmSetLogSettingsRequest request)
         {
-            LogSettings given = request == null ? null : request.LogSettings;
+            LogSettings given = request.LogSettings;
             string url = null;
             Func<SmSetLogSettingsResponse> hand = null;
             var response = Call<SmSetLogSettingsResponse>(request, r =>
             {
-                if (given == null)
-                {
-                    return "request.LogSettings must not be null";
-                }
                 if (given.LogSettingsType == LogSettingsType.SERVER)
                 {
                     return null;
@@ -354,10 +342,9 @@ namespace SmServer
                     request.HostEx.HostPluginInfos.Add(plugin);
                     string url = HostUrl(host, "services/ems/GetDataCollection");
                     var collected = Hand(url, () => Post<SmGetDataCollectionResponse>(url, request));
-                    if (collected == null || collected.Result.Failed() || collected.DataCollectionMessages == null)
+                    if (collected.Result.Failed() || collected.DataCollectionMessages == null)
                     {
-                        ServerLog.Write("No data collection from plug-in {0} on {1}: {2}", plugin.PluginCode, host.HostName,
-                            collected == null ? "no answer" : collected.Result._message);
+                        ServerLog.Write("No data collection from plug-in {0} on {1}: {2}", plugin.PluginCode, host.HostName, collected.Result._message);
                         continue;
                     }
                     messages.AddRange(collected.DataCollectionMessages.Select(m => new SendEmsAutoSupportRequest
@@ -406,10 +393,6 @@ namespace SmServer
         {
             return Call<SmResponse>(request, r =>
             {
-                if (request == null || string.IsNullOrEmpty(request.HostName) || string.IsNullOrEmpty(request.Path) || request.SnapCenterDb == null)
-                {
-                    return "HostName, Path and the repository's account are required";
-                }
                 repositoryBackups.Add(new RepositoryBackup
                 {
                     Name = string.Format("{0}_{1}_{2}", ApplicationTypeConstants.REPOSITORY_DATASET_NAME, request.HostName,
@@ -430,19 +413,18 @@ namespace SmServer
         {
             return Call<SmResponse>(request, r =>
             {
-                string host = request == null || request.HostEx == null ? null : request.HostEx.HostName;
-                RepositoryBackup backup = request == null ? null
-                    : repositoryBackups.Find(b => Same(b.Name, request.BackupName) && (string.IsNullOrEmpty(host) || Same(b.Protection.HostName, host)));
+                string host = request.HostEx.HostName;
+                RepositoryBackup backup = repositoryBackups.Find(b => Same(b.Name, request.BackupName) && Same(b.Protection.HostName, host));
                 if (backup == null)
                 {
-                    return string.Format("Repository backup {0} does not exist on host {1}", request == null ? null : request.BackupName, host);
+                    return string.Format("Repository backup {0} does not exist on host {1}", request.BackupName, host);
                 }
-                SmAuth given = request.SnapCenterDb == null ? null : request.SnapCenterDb.Auth;
+                SmAuth given = request.SnapCenterDb.Auth;
                 SmAuth kept = backup.Protection.SnapCenterDb.Auth;
-                if (given == null || !Same(given.UserName, kept.UserName) || given.AuthMode != kept.AuthMode
+                if (!Same(given.UserName, kept.UserName) || given.AuthMode != kept.AuthMode
                     || SmEncryption.Decrypt(given.UserName.ToLower(), given.Passpharse) != SmEncryption.Decrypt(kept.UserName.ToLower(), kept.Passpharse))
                 {
-                    return string.Format("Login failed for {0} on the repository of {1}", given == null ? null : given.UserName, backup.Protection.HostName);
+                    return string.Format("Login failed for {0} on the repository of {1}", given.UserName, backup.Protection.HostName);
                 }
                 var image = JsonConvert.DeserializeObject<Dictionary<string, object>>(backup.Image, ImageSettings);
                 foreach (FieldInfo field in RepositoryFields())
@@ -465,7 +447,7 @@ namespace SmServer
 
         public SmRepositoryBackupResponse GetSmRepositoryBackups(SmRepositoryBackupRequest request)
         {
-            string host = request == null || request.HostEx == null ? null : request.HostEx.HostName;
+            string host = request.HostEx.HostName;
             return Call<SmRepositoryBackupResponse>(request, r =>
             {
                 r.RepositoryBackupList = repositoryBackups.Where(b => string.IsNullOrEmpty(host) || Same(b.Protection.HostName, host)).Select(b => b.Name).ToList();
