@@ -97,6 +97,18 @@ namespace SnapManager.Tests.PSmServer
             return new PSCredential(user, secure);
         }
 
+        /// <summary>
+        /// Add-SmStorageConnection of an SVM over HTTPS, as vsadmin with the password netpw.
+        /// </summary>
+        public void AddStorageConnection(string svm)
+        {
+            var command = new Command("Add-SmStorageConnection");
+            command.Parameters.Add("SVM", svm);
+            command.Parameters.Add("Protocol", ConnectProtocol.Https);
+            command.Parameters.Add("Credential", Credential("vsadmin", "netpw"));
+            RunCommand(command);
+        }
+
         public void Dispose()
         {
             PSCmdLetBase.Token = null;
@@ -173,16 +185,26 @@ namespace SnapManager.Tests.PSmServer
     }
 
     /// <summary>
-    /// The Sm* commands against the management server stand-in, one test a group of commands.
+    /// Tests of the Sm* commands against the server of the fixture, a session open in each.
     /// </summary>
-    public class SmServerTests : IClassFixture<ServerFixture>
+    public abstract class ServerTests : IClassFixture<ServerFixture>
     {
-        private readonly ServerFixture server;
+        protected readonly ServerFixture server;
 
-        public SmServerTests(ServerFixture server)
+        protected ServerTests(ServerFixture server)
         {
             this.server = server;
             server.Connect(ServerFixture.User, ServerFixture.Password);
+        }
+    }
+
+    /// <summary>
+    /// The Sm* commands against the management server stand-in, one test a group of commands.
+    /// </summary>
+    public class SmServerTests : ServerTests
+    {
+        public SmServerTests(ServerFixture server) : base(server)
+        {
         }
 
         /// <summary>
@@ -275,11 +297,7 @@ namespace SnapManager.Tests.PSmServer
 
                 // A new storage connection is handed on: the host is asked to fetch the server's connections.
                 service.Replies["/SMCoreCacheService/GetStorageConnection"] = SmSerializer.Serialize(new SmGetStorageConnectionResponse(), true);
-                var command = new Command("Add-SmStorageConnection");
-                command.Parameters.Add("SVM", "svm1");
-                command.Parameters.Add("Protocol", ConnectProtocol.Https);
-                command.Parameters.Add("Credential", ServerFixture.Credential("vsadmin", "netpw"));
-                server.RunCommand(command);
+                server.AddStorageConnection("svm1");
                 SmGetStorageConnectionRequest fetch = service.Received<SmGetStorageConnectionRequest>("/SMCoreCacheService/GetStorageConnection");
                 Assert.Equal("svm1", server.Objects<SDStorageSystemId>("Get-SmStorageConnection -SVM svm1").Single().Name);
                 // What the host then fetches: the passphrase encrypted under the storage user.
