@@ -1,6 +1,6 @@
 // Stand-in for the central management server's Web API that the Sm* commands reach through 008's
-// LogsProxy, EmsProxy and RepositoryProxy: POST {base}/services/{controller}/{action}, the request as
-// JSON or XML, the reply as XML when the caller asks for it, else JSON, a log download as a zip
+// LogsProxy, EmsProxy and RepositoryProxy: POST {base}/services/{controller}/{action}, the request and
+// the reply as JSON, a log download as a zip
 // (RepositoryManagement, which its proxy calls as the .svc services, is served by the WCF host). The
 // server's side of SMCore's Logs, Ems and RepositoryManagement controllers, kept in memory: log settings
 // (a host's and its plug-ins' handed on to them), log downloads (its own log; the hosts' plug-in and job
@@ -15,7 +15,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Reflection;
-using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Text;
@@ -57,11 +56,11 @@ namespace SmServer
 
         /// <summary>
         /// Answers a Web API action: a response, the bytes of a zip, or null for an action it does not know.
-        /// body reads the request as the type given (null when none was sent).
+        /// body is the request as JSON.
         /// </summary>
-        internal object Answer(string controller, string action, Func<Type, object> body)
+        internal object Answer(string controller, string action, string body)
         {
-            T Body<T>() where T : class => body(typeof(T)) as T;
+            T Body<T>() => JsonConvert.DeserializeObject<T>(body);
             switch ((controller + "/" + action).ToLowerInvariant())
             {
                 case "logs/getserverlogs": return Zip(new[] { ServerLogEntry() });
@@ -76,9 +75,9 @@ namespace SmServer
                     var target = Body<SmSetDataCollectionEmsTargetRequest>();
                     return Call<SmResponse>(target, r =>
                     {
-                        if (target == null || !storage.Any(s => Same(s.Name, target.Target)))
+                        if (!storage.Any(s => Same(s.Name, target.Target)))
                         {
-                            return string.Format("Storage connection {0} does not exist", target == null ? null : target.Target);
+                            return string.Format("Storage connection {0} does not exist", target.Target);
                         }
                         emsTarget = target.Target;
                         return null;
@@ -97,9 +96,9 @@ namespace SmServer
                     var schedule = Body<SmSetDataCollectionEmsScheduleRequest>();
                     return Call<SmResponse>(schedule, r =>
                     {
-                        if (schedule == null || !runAs.Any(a => Same(a.RunAsName, schedule.RunAs)))
+                        if (!runAs.Any(a => Same(a.RunAsName, schedule.RunAs)))
                         {
-                            return string.Format("RunAs account {0} does not exist", schedule == null ? null : schedule.RunAs);
+                            return string.Format("RunAs account {0} does not exist", schedule.RunAs);
                         }
                         emsSchedule = schedule;
                         return null;
@@ -197,11 +196,7 @@ namespace SmServer
 
         private Tuple<string, byte[]> PluginLogs(SmGetPluginLogsRequest request)
         {
-            SmPluginInfo asked = request == null || request.HostEx == null ? null : request.HostEx.HostPluginInfos.FirstOrDefault();
-            if (asked == null)
-            {
-                throw new ArgumentException("request.HostEx.HostPluginInfos must contain one record");
-            }
+            SmPluginInfo asked = request.HostEx.HostPluginInfos[0];
             foreach (SmHost host in HostsNow())
             {
                 SmPluginInfo plugin = host.HostPluginInfos.Find(p => string.IsNullOrEmpty(asked.PluginInfoId)
@@ -222,7 +217,7 @@ namespace SmServer
         /// </summary>
         private byte[] JobLogs(SmGetJobLogsRequest request)
         {
-            long id = request == null || request.Job == null ? -1 : request.Job.Id;
+            long id = request.Job.Id;
             var sources = new List<Tuple<SmHost, SmPluginInfo>>();
             lock (sync)
             {
@@ -233,7 +228,7 @@ namespace SmServer
                 }
                 SmProtectionGroup group = groups.Find(g => Same(g.Name, record.Dataset));
                 SmPolicy policy = policies.Find(p => Same(p.Name, record.Policy));
-                foreach (SmHost host in hosts.Where(h => group != null && group.HostResourceMaping.Any(m => Same(m.HostName, h.HostName))))
+                foreach (SmHost host in HostsOf(group))
                 {
                     SmPluginInfo plugin = host.HostPluginInfos.Find(p => policy == null || p.PluginCode == policy.PluginPolicyType);
                     if (plugin == null)
@@ -264,10 +259,6 @@ namespace SmServer
         {
             return Call<SmGetLogSettingsResponse>(request, r =>
             {
-                if (request == null || request.LogSettings == null)
-                {
-                    return "request.LogSettings must not be null";
-                }
                 r.LogSettingsList = logSettings.Where(s => SameTarget(s, request.LogSettings)).ToList();
                 return null;
             }, true);
@@ -279,15 +270,11 @@ namespace SmServer
         /// </summary>
         private SmSetLogSettingsResponse SetLogSettings(SmSetLogSettingsRequest request)
         {
-            LogSettings given = request == null ? null : request.LogSettings;
+            LogSettings given = request.LogSettings;
             string url = null;
             Func<SmSetLogSettingsResponse> hand = null;
             var response = Call<SmSetLogSettingsResponse>(request, r =>
             {
-                if (given == null)
-                {
-                    return "request.LogSettings must not be null";
-                }
                 if (given.LogSettingsType == LogSettingsType.SERVER)
                 {
                     return null;
@@ -355,10 +342,9 @@ namespace SmServer
                     request.HostEx.HostPluginInfos.Add(plugin);
                     string url = HostUrl(host, "services/ems/GetDataCollection");
                     var collected = Hand(url, () => Post<SmGetDataCollectionResponse>(url, request));
-                    if (collected == null || collected.Result.Failed() || collected.DataCollectionMessages == null)
+                    if (collected.Result.Failed() || collected.DataCollectionMessages == null)
                     {
-                        ServerLog.Write("No data collection from plug-in {0} on {1}: {2}", plugin.PluginCode, host.HostName,
-                            collected == null ? "no answer" : collected.Result._message);
+                        ServerLog.Write("No data collection from plug-in {0} on {1}: {2}", plugin.PluginCode, host.HostName, collected.Result._message);
                         continue;
                     }
                     messages.AddRange(collected.DataCollectionMessages.Select(m => new SendEmsAutoSupportRequest
@@ -407,10 +393,6 @@ namespace SmServer
         {
             return Call<SmResponse>(request, r =>
             {
-                if (request == null || string.IsNullOrEmpty(request.HostName) || string.IsNullOrEmpty(request.Path) || request.SnapCenterDb == null)
-                {
-                    return "HostName, Path and the repository's account are required";
-                }
                 repositoryBackups.Add(new RepositoryBackup
                 {
                     Name = string.Format("{0}_{1}_{2}", ApplicationTypeConstants.REPOSITORY_DATASET_NAME, request.HostName,
@@ -431,19 +413,18 @@ namespace SmServer
         {
             return Call<SmResponse>(request, r =>
             {
-                string host = request == null || request.HostEx == null ? null : request.HostEx.HostName;
-                RepositoryBackup backup = request == null ? null
-                    : repositoryBackups.Find(b => Same(b.Name, request.BackupName) && (string.IsNullOrEmpty(host) || Same(b.Protection.HostName, host)));
+                string host = request.HostEx.HostName;
+                RepositoryBackup backup = repositoryBackups.Find(b => Same(b.Name, request.BackupName) && Same(b.Protection.HostName, host));
                 if (backup == null)
                 {
-                    return string.Format("Repository backup {0} does not exist on host {1}", request == null ? null : request.BackupName, host);
+                    return string.Format("Repository backup {0} does not exist on host {1}", request.BackupName, host);
                 }
-                SmAuth given = request.SnapCenterDb == null ? null : request.SnapCenterDb.Auth;
+                SmAuth given = request.SnapCenterDb.Auth;
                 SmAuth kept = backup.Protection.SnapCenterDb.Auth;
-                if (given == null || !Same(given.UserName, kept.UserName) || given.AuthMode != kept.AuthMode
+                if (!Same(given.UserName, kept.UserName) || given.AuthMode != kept.AuthMode
                     || SmEncryption.Decrypt(given.UserName.ToLower(), given.Passpharse) != SmEncryption.Decrypt(kept.UserName.ToLower(), kept.Passpharse))
                 {
-                    return string.Format("Login failed for {0} on the repository of {1}", given == null ? null : given.UserName, backup.Protection.HostName);
+                    return string.Format("Login failed for {0} on the repository of {1}", given.UserName, backup.Protection.HostName);
                 }
                 var image = JsonConvert.DeserializeObject<Dictionary<string, object>>(backup.Image, ImageSettings);
                 foreach (FieldInfo field in RepositoryFields())
@@ -466,7 +447,7 @@ namespace SmServer
 
         public SmRepositoryBackupResponse GetSmRepositoryBackups(SmRepositoryBackupRequest request)
         {
-            string host = request == null || request.HostEx == null ? null : request.HostEx.HostName;
+            string host = request.HostEx.HostName;
             return Call<SmRepositoryBackupResponse>(request, r =>
             {
                 r.RepositoryBackupList = repositoryBackups.Where(b => string.IsNullOrEmpty(host) || Same(b.Protection.HostName, host)).Select(b => b.Name).ToList();
@@ -542,10 +523,7 @@ namespace SmServer
             byte[] reply;
             try
             {
-                string body = new StreamReader(request.InputStream).ReadToEnd();
-                bool xmlIn = (request.ContentType ?? string.Empty).Contains("xml");
-                object answer = route.Length < 2 ? null : server.Answer(route[0], route[1], t => body.Trim().Length == 0 ? null
-                    : xmlIn ? new DataContractSerializer(t).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(body))) : JsonConvert.DeserializeObject(body, t));
+                object answer = server.Answer(route[0], route[1], new StreamReader(request.InputStream).ReadToEnd());
                 if (answer == null)
                 {
                     status = 404;
@@ -556,13 +534,6 @@ namespace SmServer
                 {
                     type = "application/zip";
                     reply = (byte[])answer;
-                }
-                else if ((request.Headers["Accept"] ?? string.Empty).Contains("xml"))
-                {
-                    type = "application/xml; charset=utf-8";
-                    var xml = new MemoryStream();
-                    new DataContractSerializer(answer.GetType()).WriteObject(xml, answer);
-                    reply = xml.ToArray();
                 }
                 else
                 {
