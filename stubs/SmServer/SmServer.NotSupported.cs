@@ -20,7 +20,6 @@ namespace SmServer
         public SmDeletePermissionResponse DeletePermission(SmDeletePermissionRequest request) { throw new NotSupportedException(); }
         public SmCreateRoleResponse CreateRole(SmCreateRoleRequest request) { throw new NotSupportedException(); }
         public SmModifyRoleResponse ModifyRole(SmModifyRoleRequest request) { throw new NotSupportedException(); }
-        public SmGetUserAssignedPermissionsResponse GetUserAssignedPermissions(SmGetUserAssignedPermissionsRequest request) { throw new NotSupportedException(); }
         public SmIsOperationAuthorizedResponse IsOperationAuthorized(SmIsOperationAuthorizedRequest request) { throw new NotSupportedException(); }
         public SmIsObjectAuthorizedResponse IsObjectAuthorized(SmIsObjectAuthorizedRequest request) { throw new NotSupportedException(); }
         public SmGetObjectPermissionsResponse GetObjectPermissions(SmGetObjectPermissionsRequest request) { throw new NotSupportedException(); }
@@ -30,9 +29,6 @@ namespace SmServer
         public SmModifyTenantResponse ModifyTenant(SmModifyTenantRequest request) { throw new NotSupportedException(); }
         public SmAddUserToTenantResponse AddUserToTenant(SmAddUserToTenantRequest request) { throw new NotSupportedException(); }
         public SmGetTenantResponse GetTenant(SmGetTenantRequest request) { throw new NotSupportedException(); }
-        public SmAuthResponse GetObjectAuthentication(SmAuthRequest request) { throw new NotSupportedException(); }
-        public SmAuthResponse SetObjectAuthentication(SmAuthRequest request) { throw new NotSupportedException(); }
-        public SmAuthResponse RemoveObjectAuthentication(SmAuthRequest request) { throw new NotSupportedException(); }
         public Boolean IsUserAuthorized(SmUserOperationContext request) { throw new NotSupportedException(); }
         public SmGetGroupsByDomainResponse GetGroupsByDomain(SmGetGroupsByDomainRequest request) { throw new NotSupportedException(); }
         public SmGetUsersByDomainResponse GetUsersByDomain(SmGetUsersByDomainRequest request) { throw new NotSupportedException(); }
@@ -43,7 +39,6 @@ namespace SmServer
         public SmCheckLicenseKeyResponse GetLicenseKeyStatus(SmCheckLicenseKeyRequest request) { throw new NotSupportedException(); }
         public SmGetHostNamesResponse GetHostNames(SmGetHostNamesRequest request) { throw new NotSupportedException(); }
         public SmGetVersionResponse GetVersion(SmGetVersionRequest request) { throw new NotSupportedException(); }
-        public SmIsHostClusterResponse IsHostCluster(SmIsHostClusterRequest request) { throw new NotSupportedException(); }
         // ISMHostGroupService
         public SmRegisterHostGroupResponse RegisterHostGroup(SmRegisterHostGroupRequest request) { throw new NotSupportedException(); }
         public SmModifyHostGroupResponse ModifyHostGroup(SmModifyHostGroupRequest request) { throw new NotSupportedException(); }
@@ -80,10 +75,7 @@ namespace SmServer
         public SmCloneLifeCycleResponse ExecuteCloneLifeCycle(SmCloneLifeCycleRequest request) { throw new NotSupportedException(); }
         public SmGetCloneByObjectResponse GetCloneByObject(SmGetCloneByObjectRequest request) { throw new NotSupportedException(); }
         // ISMVericationMgtService
-        public SmRegisterVerificationServerResponse RegisterVerificationServer(SmRegisterVerificationServerRequest request) { throw new NotSupportedException(); }
         public SmRegisterVerifyResultResponse RegisterVerificationResults(SmRegisterVerifyResultRequest request) { throw new NotSupportedException(); }
-        public SmGetVerificationServerResponse GetVerificationServers(SmGetVerificationServerRequest request) { throw new NotSupportedException(); }
-        public SmUnRegisterVerificationServerResponse UnRegisterVerificationServer(SmUnRegisterVerificationServerRequest request) { throw new NotSupportedException(); }
         // ISMDiscoveryService
         public SmDiscoverPluginResponse DiscoverPlugin(SmDiscoverPluginRequest request) { throw new NotSupportedException(); }
         public SmDiscoverAllPluginsResponse DiscoverAllPlugins(SmDiscoverPluginRequest request) { throw new NotSupportedException(); }
@@ -93,20 +85,15 @@ namespace SmServer
         public SmGetDirectoriesResponse GetDirectories(SmGetDirectoriesRequest request) { throw new NotSupportedException(); }
         // IPlugin
         public InstallPluginResponse InstallPlugin(InstallPluginRequest request) { throw new NotSupportedException(); }
-        public SmConfigureServiceResponse UpdatePluginInfo(SmConfigureServiceRequest request) { throw new NotSupportedException(); }
         public SmGetHostPluginStatusResponse GetHostPluginStatus(SmGetHostPluginStatusRequest request) { throw new NotSupportedException(); }
         public SmSetHostPluginStatusResponse SetHostPluginStatus(SmSetHostPluginStatusRequest request) { throw new NotSupportedException(); }
-        public SmGetPluginPackageResponse GetPluginPackage(SmGetPluginPackageRequest request) { throw new NotSupportedException(); }
-        public SmInstallPluginOnHostsResponse InstallPluginOnHosts(SmInstallPluginOnHostsRequest request) { throw new NotSupportedException(); }
         public SmGetPluginFromNOWResponse GetPluginFromNOW(SmGetPluginFromNOWRequest request) { throw new NotSupportedException(); }
         public SmGetPluginEULAFromNOWResponse GetPluginEULAFromNOW(SmGetPluginEULAFromNOWRequest request) { throw new NotSupportedException(); }
         public SmPublishPluginPackageResponse PublishPluginPackage(SmPublishPluginPackageRequest request) { throw new NotSupportedException(); }
-        public SmExecuteQueryResponse ExecuteQuery(SmExecuteQueryRequest request) { throw new NotSupportedException(); }
         public SmSetSyncCFScheduleResponse SetSyncCFSchedule(SmSetSyncCFScheduleRequest request) { throw new NotSupportedException(); }
         public SmGetSyncCFScheduleResponse GetSyncCFSchedule(SmGetSyncCFScheduleRequest request) { throw new NotSupportedException(); }
         public SmGetPluginInfoResponse GetBasicPluginInfo(SmGetPluginInfoRequest request) { throw new NotSupportedException(); }
         // ISMStorageService
-        public SmRemoveStorageConnectionResponse RemoveStorageConnection(SmRemoveStorageConnectionRequest request) { throw new NotSupportedException(); }
         public List<SmKeyValue> GetStorageNames(SmRequest request) { throw new NotSupportedException(); }
         public SDGetLunInfoResponse GetSANStorageInfo(SDGetLunInfoRequest request) { throw new NotSupportedException(); }
         public SDGetStorageResponse GetNASStorageInfo(SDGetStorageRequest request) { throw new NotSupportedException(); }
