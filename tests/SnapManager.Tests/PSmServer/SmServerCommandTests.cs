@@ -124,6 +124,25 @@ namespace SnapManager.Tests.PSmServer
         }
 
         [Fact]
+        public void ResourcesTakeRunAsAccountsAndTheHostsPluginServesAsVerificationServer()
+        {
+            Setup("rads", "radpol");
+            server.RunAs("Add", "radrun", "corp\\sql");
+            server.Run("Set-SmResourceRunAs -ResourceAuths @{RunAsId='radrun'; Names='127.0.0.1\\SQL1\\sales,127.0.0.1\\SQL1'}");
+            server.Run("Remove-SmResourceRunAs -ResourceName '127.0.0.1\\SQL1'");
+            Assert.Equal("sales", server.Objects<SmObject>("Get-SmResourceRunAs -HostName 127.0.0.1").Single().Name);
+            Assert.Equal("radrun", server.Objects<SmAuth>("Get-SmResourceRunAs -HostName 127.0.0.1").Single().RunAsName);
+            Assert.Throws<CmdletInvocationException>(() => server.Run("Set-SmResourceRunAs -ResourceAuths @{RunAsId='radrun'; Names='127.0.0.1\\SQL1\\nosuch'}"));
+
+            server.Run("Add-SmVerificationServer -Name '127.0.0.1\\SQL1' -MountPointPath 'C:\\mnt'");
+            server.Run("Add-SmVerificationServer -Name radverify -HostName 127.0.0.1 -MountPointPath 'C:\\mnt2' -MaxJobCount 2");
+            server.Run("Remove-SmVerificationServer -Names radverify -Confirm:$false");
+            PSVerificationServerInfo kept = server.Objects<PSVerificationServerInfo>("Get-SmVerificationServer").Single();
+            Assert.Equal("127.0.0.1\\SQL1 127.0.0.1 C:\\mnt", string.Join(" ", kept.Name, kept.HostName, kept.DefaultMountPointFolder));
+            Assert.Throws<CmdletInvocationException>(() => server.Run("Add-SmVerificationServer -Name radvsc -HostName 127.0.0.1 -PluginCode VSC -MountPointPath 'C:\\mnt'"));
+        }
+
+        [Fact]
         public void BackupsAreRenamedAndRemovedOnTheirHostAndADatasetTakesItsScheduledTasksWithIt()
         {
             Setup("upds", "updpol");
