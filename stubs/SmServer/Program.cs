@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Reflection;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
@@ -78,7 +79,7 @@ namespace SmServer
 
         /// <summary>
         /// The webHttp behaviour, reading a request path with doubled slashes ("//RbacService.svc//Login")
-        /// as the single-slash one.
+        /// as the single-slash one, and taking the next request while one is served.
         /// </summary>
         private class SlashTolerantWebHttpBehavior : WebHttpBehavior
         {
@@ -96,7 +97,7 @@ namespace SmServer
             {
                 base.ApplyDispatchBehavior(endpoint, endpointDispatcher);
                 endpointDispatcher.AddressFilter = new PrefixFilter(endpoint.Address.Uri);
-                endpointDispatcher.DispatchRuntime.OperationSelector = new Selector(endpointDispatcher.DispatchRuntime.OperationSelector);
+                endpointDispatcher.DispatchRuntime.OperationSelector = new Selector(endpointDispatcher.DispatchRuntime.OperationSelector, endpointDispatcher.ChannelDispatcher);
             }
 
             private class PrefixFilter : MessageFilter
@@ -130,10 +131,12 @@ namespace SmServer
             private class Selector : IDispatchOperationSelector
             {
                 private readonly IDispatchOperationSelector inner;
+                private readonly ChannelDispatcher dispatcher;
 
-                public Selector(IDispatchOperationSelector inner)
+                public Selector(IDispatchOperationSelector inner, ChannelDispatcher dispatcher)
                 {
                     this.inner = inner;
+                    this.dispatcher = dispatcher;
                 }
 
                 public string SelectOperation(ref Message message)
@@ -142,6 +145,15 @@ namespace SmServer
                     message.Headers.To = to;
                     message.Properties.Via = to;
                     ServerLog.Write("POST {0}", to.AbsolutePath);
+                    // Mono's HTTP channel listener hands its dispatcher the channel that takes the next request only once
+                    // the last one is closed, after its reply: a host's call-back (job status) would wait for the call
+                    // that waits for the host. Let it hand that channel out now, so that requests are served side by
+                    // side, up to the service throttle, as ConcurrencyMode.Multiple has them on Windows.
+                    FieldInfo accept = dispatcher.Listener.GetType().GetField("accept_channel_handle", BindingFlags.NonPublic | BindingFlags.Instance);
+                    if (accept != null)
+                    {
+                        ((EventWaitHandle)accept.GetValue(dispatcher.Listener)).Set();
+                    }
                     return inner.SelectOperation(ref message);
                 }
             }

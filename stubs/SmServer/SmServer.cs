@@ -155,8 +155,11 @@ namespace SmServer
             string root = string.Format("{0}://{1}:{2}", ConfigurationManager.AppSettings["smcoreprotocol"] ?? "http", host.HostName, port);
             string url = string.Format("{0}/{1}/{2}", root, service, operation);
             // The host as its SMCore service takes it: its plug-ins, and the SMCore service itself among them (a restore
-            // looks that one up).
-            request.HostEx = Copy(host);
+            // looks that one up). It is read under the lock: requests that change it may be served meanwhile.
+            lock (sync)
+            {
+                request.HostEx = Copy(host);
+            }
             request.HostEx.HostPluginInfos.Add(new SmPluginInfo { PluginCode = SmPluginCode.SMCore, HostName = host.HostName, Port = ushort.Parse(port), EndpointURI = root });
             request.TargetServerUrl = baseUrl;
             return RestAdapter.Invoke<TReq, TRes>(request, "POST", url, true);
@@ -308,9 +311,9 @@ namespace SmServer
         }
 
         /// <summary>
-        /// Unless response failed, hands its job's work to the SMCore service of each target host after the reply: the
-        /// hosts report the job's progress (UpdateJobStatus) back here while they work, and Mono's WCF serves one request
-        /// at a time. A host that fails the work fails the job.
+        /// Unless response failed, hands its job's work to the SMCore service of each target host after the reply, which
+        /// gives the running job: the hosts report its progress (UpdateJobStatus) back here while they work. A host that
+        /// fails the work fails the job.
         /// </summary>
         private TRes HandOn<TReq, TRes>(TRes response, List<SmHost> targets, string service, string operation, Func<SmHost, TReq> build)
             where TReq : SmRequestBase where TRes : SmResponse, new()
@@ -944,8 +947,8 @@ namespace SmServer
                 known = hosts.ToList();
                 return null;
             });
-            // Each host's SMCore service fetches the server's connections (GetStorageConnection) into its caches.
-            // That call comes back here, and Mono's WCF serves one request at a time: so it is asked after this reply.
+            // Each host's SMCore service fetches the server's connections (GetStorageConnection) into its caches, after
+            // this reply.
             foreach (SmHost host in known ?? new List<SmHost>())
             {
                 ThreadPool.QueueUserWorkItem(state =>

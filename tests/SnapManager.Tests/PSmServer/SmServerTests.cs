@@ -319,6 +319,41 @@ namespace SnapManager.Tests.PSmServer
         }
 
         [Fact]
+        public void GetSmResourcesGivesTheHostsAnswerWhileTheHostReportsBackDuringTheCall()
+        {
+            string name = Dns.GetHostEntry(Dns.GetHostName()).HostName;
+            using (var service = new HostService())
+            try
+            {
+                AddHost(service, name);
+                // The host's SMCore service posts the job status of its discovery before it answers; the answer
+                // holds the database only if that post was served meanwhile.
+                service.Handlers["/SMCoreHostManagementService/DiscoverResources"] = body =>
+                {
+                    var status = new SmUpdateJobStatusRequest { TargetServerUrl = HostService.Json<SmDiscoverResourcesRequest>(body).TargetServerUrl };
+                    var answer = new SmDiscoverResourcesResponse();
+                    var post = System.Threading.Tasks.Task.Run(() =>
+                        SmsRestHelper.Post<SmUpdateJobStatusRequest, SmUpdateJobStatusResponse>(status, "JobStatusService.svc", "UpdateJobStatus"));
+                    if (post.Wait(10000))
+                    {
+                        var result = new SmResourceResult { PluginCode = SmPluginCode.SMSQL };
+                        result.OperationResults.Add(new SmObjectOperationResult { Target = new SmObject("sales", SmObjectType.SQL_Database.ToString()) });
+                        answer.Resources.Add(result);
+                    }
+                    return SmSerializer.Serialize(answer, true);
+                };
+
+                SmResourceResult found = server.Objects<SmResourceResult>("Get-SmResources -HostName " + name + " -PluginCode MSFT_SQL").Single();
+
+                Assert.Equal("sales", found.OperationResults.Single().Target.Name);
+            }
+            finally
+            {
+                server.Run("Remove-SmHost -HostNames " + name);
+            }
+        }
+
+        [Fact]
         public void PoliciesAreAddedChangedCopiedAndRemoved()
         {
             Policy("Add", "daily", 3);
