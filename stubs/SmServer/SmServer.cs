@@ -695,6 +695,8 @@ namespace SmServer
                 request.Policy.Id = policies[index].Id;
                 request.Policy.DateCreated = policies[index].DateCreated;
                 request.Policy.DateModified = DateTime.Now;
+                // Set-SmPolicy sends the policy's plug-in type as the request's plug-in code.
+                request.Policy.PluginPolicyType = request.PluginCode;
                 policies[index] = OfItsType(request.Policy);
                 response.Policy = request.Policy;
                 return null;
