@@ -113,7 +113,7 @@ namespace SnapDrive.Client.PSModule
 
                 component.SmSnapshots = snapshots;
                 components.Add(component);
-                request.RestoreComponentInfos = components;
+                request.BackupInfo = new SmBackupInfo { PrimaryBackup = new SmBackup { BackupComponents = components } };
 
                 // A restore context is built only when at least one mapping is supplied. Otherwise
                 // RestoreContext is left unset on the request.

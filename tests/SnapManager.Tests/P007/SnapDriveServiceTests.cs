@@ -89,6 +89,60 @@ namespace SnapManager.Tests.P007
             }
         }
 
+        /// <summary>
+        /// Restore-SdPlugInResource through the service: the SnapDrive plug-in takes the two share
+        /// paths' snapshots to SnapDrive's restore, which clones both volumes from them to copy the
+        /// files back and stops at the host's access to the clones' shares (no SMB client here).
+        /// </summary>
+        [Fact]
+        public void RestoreSdPlugInResourceClonesTheSnapshotsOfBothShares()
+        {
+            string config = Path.GetTempFileName();
+            File.WriteAllText(config, "<StorageSystems><StorageSystem Name='localhost' UserName='vsadmin' Password='P007#pw'>" +
+                "<Aggregate Name='aggr1' Size='1099511627776'/><Feature Name='flexclone' Status='on'/><Feature Name='snaprestore' Status='on'/>" +
+                "<CifsServer Name='SVM1' Domain='example.local'/><Volume Name='vol1' Aggregate='aggr1' Size='10g' JunctionPath='/vol1'/>" +
+                "<Volume Name='vol2' Aggregate='aggr1' Size='10g' JunctionPath='/vol2'/><CifsShare Name='share1' Path='/vol1'/><CifsShare Name='share2' Path='/vol2'/></StorageSystem></StorageSystems>");
+            string jobLog = Path.Combine(Path.GetDirectoryName(typeof(SnapDriveServiceTests).Assembly.Location), "job_logs", "SCW_0.log");
+            try
+            {
+                RunService(config, service =>
+                {
+                    Call(service);
+                    using (Runspace runspace = RunspaceFactory.CreateRunspace())
+                    {
+                        runspace.Open();
+                        runspace.CreatePipeline("Import-Module SnapDriveClientPSModule").Invoke();
+                        var password = new SecureString();
+                        foreach (char c in "P007#pw") password.AppendChar(c);
+                        var connect = new Command("Set-SdStorageConnectionSetting");
+                        connect.Parameters.Add("StorageSystem", "localhost");
+                        connect.Parameters.Add("Credential", new PSCredential("vsadmin", password));
+                        connect.Parameters.Add("Protocol", "HTTPS");
+                        connect.Parameters.Add("HostOnly");
+                        Pipeline pipeline = runspace.CreatePipeline();
+                        pipeline.Commands.Add(connect);
+                        pipeline.Invoke();
+                        runspace.CreatePipeline(@"New-SdSnapshot -Path \\SVM1\share1,\\SVM1\share2 -Snapshot nightly").Invoke();
+                        long logged = File.Exists(jobLog) ? new FileInfo(jobLog).Length : 0;
+
+                        Pipeline restore = runspace.CreatePipeline(@"Restore-SdPlugInResource -MappingInfo @() -SnapInfo " +
+                            @"@{Snapshot='nightly';FileSystem='\\SVM1\share1\db.mdf';Files=@()},@{Snapshot='nightly';FileSystem='\\SVM1\share2\log.ldf';Files=@()}");
+                        Assert.True(Task.Run(() => restore.Invoke()).Wait(TimeSpan.FromSeconds(120)), "no reply from the service");
+
+                        var error = (ErrorRecord)((PSObject)restore.Error.ReadToEnd().Single()).BaseObject;
+                        Assert.Equal("Restore failed. Details: SNAPSHOTCONNECT_SECONDARY_FAILED", error.Exception.Message);
+                        string log = File.ReadAllText(jobLog).Substring((int)logged);
+                        Assert.Contains("Flexclone - successful [Volume: vol1]", log);
+                        Assert.Contains("Flexclone - successful [Volume: vol2]", log);
+                    }
+                });
+            }
+            finally
+            {
+                File.Delete(config);
+            }
+        }
+
         /// <summary>Starts the service (with the stand-in's configuration, when given), runs the calls, stops it.</summary>
         private static void RunService(string standInConfig, Action<Process> use)
         {
