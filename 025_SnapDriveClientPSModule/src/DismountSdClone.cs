@@ -125,11 +125,10 @@ namespace SnapDrive.Client.PSModule
                     {
                         foreach (MountResult mountResult in response.MountResults)
                         {
-                            // A result counts as success when it carries a message or has a
-                            // success code. A failed result that includes a message is still
-                            // written out.
-                            if (mountResult.Message != null
-                            || mountResult.SDError == (int)SDError.Success)
+                            // A result counts as success when it names the dismounted resource
+                            // and has a success code.
+                            if (mountResult.MountedResource != null
+                            && mountResult.SDError == (int)SDError.Success)
                             {
                                 // Only the source of the mounted resource is written, not the full
                                 // MountResult.
@@ -138,9 +137,8 @@ namespace SnapDrive.Client.PSModule
                             else
                             {
                                 bOperationSuccess = false;
-                                // This error has a fixed text and carries no identity for the
-                                // failed clone.
-                                WriteError(new ErrorRecord(new Exception("Failed to dismount resource."), "Failed to dismount resource.", ErrorCategory.InvalidOperation, this));
+                                // The error carries the service's message for the failed clone.
+                                WriteError(new ErrorRecord(new Exception(mountResult.Message), "Failed to dismount resource.", ErrorCategory.InvalidOperation, this));
                             }
                         }
 

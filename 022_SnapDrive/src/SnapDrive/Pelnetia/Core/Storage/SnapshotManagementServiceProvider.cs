@@ -1754,6 +1754,8 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 };
 
                 var storageCloneMapping = mountStrategy.SortVolumeToResources(request.CloneResource);
+                // A resource that failed a check while sorting is in no mapping; its result is reported.
+                response.MountResults.AddRange(storageCloneMapping.MountResults.Where(r => r.SDError != (int)SDAPIErrors.SDAPI_SUCCESS));
 
                 //Having a lock to address concurrent updates from multiple threads to the response
                 var lockResponse = new object();
