@@ -71,7 +71,6 @@ namespace SmServer
         public SmRegisterMountResponse RegisterMount(SmRegisterMountRequest request) { throw new NotSupportedException(); }
         public SmGetMountResponse GetMount(SmGetMountRequest request) { throw new NotSupportedException(); }
         public SmDeleteMountResponse DeleteMount(SmDeleteMountRequest request) { throw new NotSupportedException(); }
-        public SmGetArchivedDetailsResponse GetArchivedDetails(SmGetArchivedDetailsRequest request) { throw new NotSupportedException(); }
         // ISmBackupRepository
         public SmRegisterSchemaResponse RegisterSchema(SmRegisterSchemaRequest request) { throw new NotSupportedException(); }
         // ISMRestoreService
