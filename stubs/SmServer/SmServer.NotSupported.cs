@@ -55,10 +55,8 @@ namespace SmServer
         public SmGetPolicyNamesByTypeResponse GetPolicyNamesByType(SmGetPolicyNamesByTypeRequest request) { throw new NotSupportedException(); }
         public List<SmKeyValue> GetPolicyDetails(Int64 Id, String name, String type) { throw new NotSupportedException(); }
         // IProtectionGroup
-        public SmAttachPolicyResponse AttachPolicy(SmAttachPolicyRequest request) { throw new NotSupportedException(); }
         public SmDetachPolicyResponse DetachPolicy(SmDetachPolicyRequest request) { throw new NotSupportedException(); }
         public SmGetDatasetJobDetailsResponse GetDatasetJobDetails(SmGetDatasetJobDetailsRequest request) { throw new NotSupportedException(); }
-        public SmGetSchedulerResponse GetSchedulers(SmGetSchedulerRequest request) { throw new NotSupportedException(); }
         public SmSetSchedulerTaskActionResponse SchedulerTaskAction(SmSetSchedulerTaskActionRequest request) { throw new NotSupportedException(); }
         public List<SmKeyValue> GetDataSetNames(SmRequest request) { throw new NotSupportedException(); }
         public SmGetDataSetLiteResponse GetDataSetLite(SmGetDataSetLiteRequest request) { throw new NotSupportedException(); }
@@ -76,7 +74,6 @@ namespace SmServer
         // ISMRestoreService
         public SmRestoreFileResponse RestoreFile(SmRestoreFileRequest request) { throw new NotSupportedException(); }
         // ISMCloneManagementService
-        public SmCloneLifeCycleResponse ExecuteCloneLifeCycle(SmCloneLifeCycleRequest request) { throw new NotSupportedException(); }
         public SmGetCloneByObjectResponse GetCloneByObject(SmGetCloneByObjectRequest request) { throw new NotSupportedException(); }
         // ISMVericationMgtService
         public SmRegisterVerificationServerResponse RegisterVerificationServer(SmRegisterVerificationServerRequest request) { throw new NotSupportedException(); }
@@ -110,9 +107,6 @@ namespace SmServer
         public SDGetLunInfoResponse GetSANStorageInfo(SDGetLunInfoRequest request) { throw new NotSupportedException(); }
         public SDGetStorageResponse GetNASStorageInfo(SDGetStorageRequest request) { throw new NotSupportedException(); }
         // ISMReportService
-        public SmRecoveryReportResponse CreateRecoveryReport(SmRecoveryReportRequest request) { throw new NotSupportedException(); }
-        public SmCloneReportResponse CreateCloneReport(SmCloneReportRequest request) { throw new NotSupportedException(); }
-        public SmPluginBackupReportResponse CreatePluginBackupReport(SmPluginBackupReportRequest request) { throw new NotSupportedException(); }
         // IHypervisor
         SmDiscoverResourcesResponse IHypervisor.DiscoverResources(SmDiscoverResourcesRequest request) { throw new NotSupportedException(); }
         public SmGetMetadataResponse GetBackupMetadata(SmGetMetadataRequest request) { throw new NotSupportedException(); }

@@ -21,6 +21,7 @@ namespace SmServer
             public SmClone Clone;
             public string Dataset;
             public List<string> BackupIds;
+            public long JobId;
         }
 
         private readonly List<Tuple<string, SmOperationAssignmentType, string>> resourceAssignments = new List<Tuple<string, SmOperationAssignmentType, string>>();
@@ -473,6 +474,7 @@ namespace SmServer
                     return string.Format("No registered host holds the resources of backup {0}", backup.BackupName);
                 }
                 r.Job = StartJob(request, "Restore", string.Format("Restore of backup {0}", backup.BackupName), backup.ProtectionGroupName, backup.PolicyName);
+                jobs.Find(j => j.Job == r.Job).Resources = new List<SmObject> { request.AppObject };
                 return null;
             });
             return HandOn(response, targets, "RecoveryService", "RecoverAppObject", host =>
@@ -561,6 +563,7 @@ namespace SmServer
                 }
                 group = ForHost(group);
                 r.Job = StartJob(request, "Clone", string.Format("Clone of backup {0} with policy {1}", backup.BackupName, policy.Name), group.Name, policy.Name);
+                jobs.Find(j => j.Job == r.Job).Resources = ((SmCloneConfiguration)request.CloneConfiguration).CloneConfigurationApplication.Resources.SelectMany(m => m.AppObjects).ToList();
                 return null;
             });
             return HandOn(response, targets, "SnapMgrCloneMgmtService", "CreateClone", host => new SmCreateCloneRequest
@@ -629,7 +632,7 @@ namespace SmServer
             {
                 JobRecord job = jobs.Find(j => j.Job.Id == request.JobID);
                 request.clone.CloneID = NextId();
-                clones.Add(new CloneRecord { Clone = request.clone, Dataset = job == null ? null : job.Dataset, BackupIds = request.BackupIDs.Select(i => i.ToString()).ToList() });
+                clones.Add(new CloneRecord { Clone = request.clone, Dataset = job == null ? null : job.Dataset, BackupIds = request.BackupIDs.Select(i => i.ToString()).ToList(), JobId = request.JobID });
                 return null;
             }, true);
         }

@@ -29,6 +29,7 @@ namespace SmServer
             public string Type;
             public string Dataset;
             public string Policy;
+            public List<SmObject> Resources;
         }
 
         private readonly object sync = new object();

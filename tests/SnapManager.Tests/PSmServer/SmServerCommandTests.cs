@@ -165,6 +165,35 @@ namespace SnapManager.Tests.PSmServer
         }
 
         [Fact]
+        public void RestoreCloneAndPluginReportsAreMadeFromTheJobsClonesAndBackups()
+        {
+            Setup("rptds", "rptpol");
+            Backup("rptds", "rptpol", "rpt_1");
+            SmJob restore = server.Objects<SmJob>("Restore-SmBackup -PluginCode MSFT_SQL -AppObjectId '127.0.0.1\\SQL1\\sales' -BackupName rpt_1").Single();
+            Assert.Contains(server.Objects<SmRecoveryReport>("Get-SmRestoreReport -ResourceName '127.0.0.1\\SQL1\\sales'"), r => r.SmJobId == restore.Id);
+            Assert.DoesNotContain(server.Objects<SmRecoveryReport>("Get-SmRestoreReport -ResourceName '127.0.0.1\\SQL1\\hr'"), r => r.SmJobId == restore.Id);
+
+            server.Run("Add-SmPolicy -PolicyName rptclone -PolicyType Clone -PluginPolicyType MSFT_SQL -BackupPolicyName rptpol");
+            server.Run("Add-SmCloneDataSet -DataSetName rptclones -CloneToInstance '127.0.0.1\\SQL1' -Resources @{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales'}");
+            SmJob lifecycle = server.Objects<SmJob>("New-SmClone -DatasetName rptclones -Policy rptclone").Single();
+            var forwarded = service.Received<SmCreateCloneRequest>("/SnapMgrCloneMgmtService/CreateClone");
+            Assert.Equal("rpt_1", forwarded.Backups.Single().PrimaryBackup.BackupName);
+            var register = new SmRegisterCloneRequest
+            {
+                clone = new SmClone { CloneName = "sales_rpt", CloneComponents = { Host = "127.0.0.1" } }, JobID = lifecycle.Id,
+                UserOperationContext = forwarded.UserOperationContext, TargetServerUrl = server.Url
+            };
+            SmsRestHelper.Post<SmRegisterCloneRequest, SmRegisterCloneResponse>(register, "CloneManagementService.svc", "RegisterClone");
+            SmCloneReport clone = server.Objects<SmCloneReport>("Get-SmCloneReport -Dataset rptclones").Single();
+            Assert.Equal("sales_rpt on 127.0.0.1 from rptpol", clone.CloneName + " on " + clone.CloneHostName + " from " + clone.BackupPolicyName);
+            Assert.Throws<CmdletInvocationException>(() => server.Run("New-SmClone -DatasetName nosuch -Policy rptclone"));
+
+            var plugin = server.Objects<SmPluginBackupReportResponse>("Get-SmPluginReport -Plugin MSFT_SQL -Dataset rptds").Single();
+            Assert.Equal(1, plugin.BackupCount);
+            Assert.Equal(new[] { "127.0.0.1\\SQL1\\hr" }, plugin.NotBackedUpObjects.Select(o => o.Name));
+        }
+
+        [Fact]
         public void BackupReportsListTheRegisteredBackupsAndEndedJobsArePurged()
         {
             Setup("repds", "reppol");
