@@ -1,16 +1,21 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
+using Microsoft.Win32;
 using SMCoreContracts;
+using SnapMgrContracts.Workflow;
 using SnapMgrCoreService;
+using SnapMgrCoreService.Workflows.Activities;
 using Xunit;
 
 namespace SnapManager.Tests.P033
 {
     /// <summary>
-    /// SMCore's resource discovery asks the SQL plug-in service, started as its README says
-    /// (mono-service on GaldaLorSnapManager014.exe, on localhost:809), at its contract's route.
+    /// SMCore asks the plug-in services, started as their README says, at their contracts' routes:
+    /// the SQL plug-in (mono-service on GaldaLorSnapManager014.exe, on localhost:809) and the SnapDrive
+    /// service's plug-in (on localhost:810).
     /// </summary>
     public class PluginRouteTests
     {
@@ -36,6 +41,39 @@ namespace SnapManager.Tests.P033
                 // Only the plug-in's own answer carries its resource result (no SQL Server here, so it lists none).
                 Assert.Equal(SmPluginCode.SMSQL, Assert.Single(response.Resources).PluginCode);
             });
+        }
+
+        /// <summary>
+        /// SMCore's "Query Host Information" asks the SnapDrive service's plug-in (started as its README says)
+        /// over HTTP, on the port written where PluginHelper reads it, and reads its XML reply.
+        /// </summary>
+        [Fact]
+        public void QueryHostInformationReachesTheSnapDrivePlugin()
+        {
+            const string parameters = @"System\CurrentControlSet\Services\SDW\Parameters";
+            Registry.LocalMachine.CreateSubKey(parameters).SetValue("Port", 810);
+            string directory = Path.GetDirectoryName(typeof(PluginRouteTests).Assembly.Location);
+            try
+            {
+                SnapManager.Tests.P007.SnapDriveServiceTests.RunMonoService("-d:" + directory + " SnapDriveService.exe", null, service =>
+                {
+                    SMResult result;
+                    DateTime giveUp = DateTime.Now.AddSeconds(60);
+                    do
+                    {
+                        Thread.Sleep(500);
+                        result = new GetCloneHostInfoActivity().Execute(new SmWorkflowContext(), new SmGetHostInfoRequest { Host = Environment.MachineName });
+                    }
+                    while (result.Message == "Null response from GetHostInfo" && !service.HasExited && DateTime.Now < giveUp);
+
+                    // The plug-in's host came back; it names no initiator here (iSCSI and FC are looked up over WMI).
+                    Assert.Equal("Could not get initiator information from host", result.Message);
+                });
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(@"System\CurrentControlSet\Services\SDW", false);
+            }
         }
     }
 }
