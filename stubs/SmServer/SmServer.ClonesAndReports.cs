@@ -110,6 +110,7 @@ namespace SmServer
                 CloneConfiguration = group.Configuration,
                 Clones = earlier,
                 IsLifeCycle = true,
+                PluginCode = policy.PluginPolicyType,
                 Job = response.Job,
                 UserOperationContext = AsHost(host, request)
             });

@@ -530,6 +530,7 @@ namespace SmServer
                 Backups = response.Backups,
                 NumBackups = response.Backups.Count,
                 BackupPolicyNames = request.BackupPolicyNames,
+                PluginCode = policy.PluginPolicyType,
                 Job = response.Job,
                 UserOperationContext = AsHost(host, request)
             });
@@ -572,6 +573,7 @@ namespace SmServer
                 Policy = policy,
                 Backups = new List<SmBackupInfo> { new SmBackupInfo { PrimaryBackup = Copy(backup) } },
                 CloneConfiguration = request.CloneConfiguration,
+                PluginCode = policy.PluginPolicyType,
                 Job = response.Job,
                 UserOperationContext = AsHost(host, request)
             });

@@ -162,6 +162,12 @@ namespace SmServer
                 request.HostEx = Copy(host);
             }
             request.HostEx.HostPluginInfos.Add(new SmPluginInfo { PluginCode = SmPluginCode.SMCore, HostName = host.HostName, Port = ushort.Parse(port), EndpointURI = root });
+            // SMCore works with the first plug-in it is handed: the one of the request's job, where it names one.
+            SmRequest job = request as SmRequest;
+            if (job != null && job.PluginCode != SmPluginCode.NONE)
+            {
+                request.HostEx.HostPluginInfos = request.HostEx.HostPluginInfos.OrderBy(p => p.PluginCode != job.PluginCode).ToList();
+            }
             request.TargetServerUrl = baseUrl;
             return RestAdapter.Invoke<TReq, TRes>(request, "POST", url, true);
         }
