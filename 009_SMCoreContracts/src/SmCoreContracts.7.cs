@@ -384,14 +384,6 @@ namespace SMCoreContracts
         [EnumMemberAttribute()]
         Verification,
         [EnumMemberAttribute()]
-        ONDEMAND,
-        [EnumMemberAttribute()]
-        Scheduler,
-        [EnumMemberAttribute()]
-        Scheduled,
-        [EnumMemberAttribute()]
-        Dataset,
-        [EnumMemberAttribute()]
         SingleDataset,
         [EnumMemberAttribute()]
         Sql

@@ -274,8 +274,6 @@ namespace SMCoreContracts
         [EnumMemberAttribute()]
         SCC,
         [EnumMemberAttribute()]
-        SC,
-        [EnumMemberAttribute()]
         SMS,
         [EnumMemberAttribute()]
         Common,
@@ -284,13 +282,9 @@ namespace SMCoreContracts
         [EnumMemberAttribute()]
         All,
         [EnumMemberAttribute()]
-        SnapCreator,
-        [EnumMemberAttribute()]
         SnapVault,
         [EnumMemberAttribute()]
         SmPostScriptPlugin,
-        [EnumMemberAttribute()]
-        LAUNCH_DEVICE_PLUGIN_ID,
         [EnumMemberAttribute()]
         VssPluginCode,
         [EnumMemberAttribute()]
@@ -299,8 +293,6 @@ namespace SMCoreContracts
         Smhd,
         [EnumMemberAttribute()]
         eManageddPlugIn_FilerPreserve,
-        [EnumMemberAttribute()]
-        Xen,
     }
 
     /// <summary>

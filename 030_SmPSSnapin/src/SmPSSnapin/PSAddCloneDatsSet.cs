@@ -173,7 +173,7 @@ namespace SmPSSnapin
 
                     // Checks the scheduler policies against the scheduler instance and run-as name
                     // before any request is built.
-                    DataSet.IsSQLSchedulerPolicy(Policies, SmPolicyType.Scheduler.ToString(), SchedulerInstance, SchedulerRunAsName);
+                    DataSet.IsSQLSchedulerPolicy(Policies, SmPolicyType.Verification.ToString(), SchedulerInstance, SchedulerRunAsName);
 
                     
 
@@ -185,11 +185,11 @@ namespace SmPSSnapin
                         throw new Exception(SnapMgrResourceAccessor.GetString(MessageConstants.IDS_INVALID_RESOURCES_INPUT));
                     }
 
-                    // The first policy that does not exist as a scheduler full-backup policy is
-                    // reported by name, and the operation stops.
+                    // Policies that do not exist are reported by name, and a policy of another type
+                    // than Verification stops the operation, as in Set-SmCloneDataSet.
                     if (Policies != null && (Policies.Count() > 0))
                     {
-                        string invalidPolicy = PSHelper.ValidatePolicy(Policies, SmPolicyType.Scheduler, SmSqlBackupType.FullBackup);
+                        string invalidPolicy = PSHelper.ValidatePolicy(Policies, SmPolicyType.Verification, SmSqlBackupType.FullBackup);
                         if (!String.IsNullOrEmpty(invalidPolicy))
                         {
                             throw new Exception(string.Format(SnapMgrResourceAccessor.GetString("POLICY_DOES_NOT_EXISTS"), invalidPolicy));

@@ -182,7 +182,7 @@ namespace SmPSSnapin
 
                 // The scheduler policy check runs before the resource and policy checks, even when
                 // no policies are given.
-                DataSet.IsSQLSchedulerPolicy(Policies, SmPolicyType.Scheduled.ToString(),
+                DataSet.IsSQLSchedulerPolicy(Policies, SmPolicyType.Backup.ToString(),
                             SchedulerInstance, SchedulerRunAsName);
 
                 // An empty Resources array is rejected here, before any request is sent.

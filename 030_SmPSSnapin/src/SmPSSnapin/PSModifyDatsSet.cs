@@ -131,7 +131,7 @@ namespace SmPSSnapin
                 // Runs on every call, even when Policies, SchedulerInstance and SchedulerRunAsName
                 // are all null.
                 DataSet.IsSQLSchedulerPolicy(Policies,
-                    SmPolicyType.Dataset.ToString(),
+                    SmPolicyType.Backup.ToString(),
                     SchedulerInstance,
                     SchedulerRunAsName);
 

@@ -30,7 +30,7 @@ namespace SnapMgrCoreService.Workflows
           Activities.Add(new DiscoverResourcesActivity());
 
           //Only SQL related
-          if (discoverResourcesRequest.ResourceInfo.First().PluginCode == SmPluginCode.SnapCreator)
+          if (discoverResourcesRequest.ResourceInfo.First().PluginCode == SmPluginCode.SMSQL)
           {
               // This branch adds SQL-specific storage resolution followed by validation of the
               // discovered resources.

@@ -38,7 +38,7 @@ namespace SnapMgrCoreService.Workflows
         }
 
         /// <summary>
-        /// SDW and SC plugins live on the local host; SMS uses the configured server URL; any other
+        /// SDW and SMSQL plugins live on the local host; SMS uses the configured server URL; any other
         /// code throws.
         /// </summary>
         public string GetPluginHost()
@@ -49,7 +49,7 @@ namespace SnapMgrCoreService.Workflows
                     return "localhost";
                 case SmPluginCode.SMS:
                     return ConfigurationManager.AppSettings["SMSServerURL"];
-                case SmPluginCode.SC:
+                case SmPluginCode.SMSQL:
                     return "localhost";
                 default:
                     throw new NotImplementedException();

@@ -173,7 +173,7 @@ namespace SnapManager.PSModule
 
             // When the scheduled context is not valid the cmdlet returns quietly, with no output
             // and no error.
-            if (!PSHelper.IsValidScheduledContext(this, smVerifyBackupRequest, smVerifyBackupRequest.Policy.Name, SmPolicyType.ONDEMAND))
+            if (!PSHelper.IsValidScheduledContext(this, smVerifyBackupRequest, smVerifyBackupRequest.Policy.Name, SmPolicyType.Verification))
             {
                 return;
             }

@@ -43,7 +43,7 @@ namespace SnapManager.PSModule
         public static readonly Dictionary<string, SmPluginCode> SmPluginAssociation = new Dictionary<string, SmPluginCode>
         {
             {VSC, SmPluginCode.VSC},
-            {SCW, SmPluginCode.Xen}, 
+            {SCW, SmPluginCode.SDW},
             {MSFT_SQL,SmPluginCode.SMSQL}
         };
     }

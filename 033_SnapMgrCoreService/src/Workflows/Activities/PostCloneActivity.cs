@@ -28,7 +28,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                 smPostCloneRequest.Job.Id = request.Job.Id;
                 // Call POST method on Sql Plugin to cleanup after clonning
                 RestAdapter.InvokeUrl<SmPostCloneRequest, SmPostCloneResponse>(smPostCloneRequest, 
-                    SmPluginCode.SC, "SqlManagementService", "PostClone", "http", "localhost", false, true);
+                    SmPluginCode.SMSQL, "SqlManagementService", "PostClone", "http", "localhost", false, true);
                 
                 // Stores a flag under this type's full name so later steps can tell that cleanup
                 // completed.

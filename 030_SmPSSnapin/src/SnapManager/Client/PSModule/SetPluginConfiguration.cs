@@ -111,9 +111,9 @@ namespace SnapManager.Client.PSModule
             // exception type and stack are not passed on.
             try
             {
-                // Only the plugin code whose SmCode is LAUNCH_DEVICE_PLUGIN_ID is configured; for
-                // any other accepted plugin code the cmdlet does nothing and writes no output.
-                if (PluginCode.SmCode == SmPluginCode.LAUNCH_DEVICE_PLUGIN_ID)
+                // Only the SQL plug-in (MSFT_SQL) is configured; for the other accepted plugin codes
+                // the cmdlet does nothing and writes no output.
+                if (PluginCode.SmCode == SmPluginCode.SMSQL)
                 {
                     SmConfigureServiceRequest request = new SmConfigureServiceRequest();
                     request.HostEx = new SmHost { HostName = HostName };
