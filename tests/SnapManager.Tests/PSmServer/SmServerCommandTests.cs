@@ -165,6 +165,18 @@ namespace SnapManager.Tests.PSmServer
         }
 
         [Fact]
+        public void CloneDatasetTakesTheVerificationPoliciesThatSetSmCloneDataSetTakes()
+        {
+            Setup("clsrcds", "clbkpol");
+            server.Run("Add-SmPolicy -PolicyName clverify1 -PolicyType Verification -PluginPolicyType MSFT_SQL");
+            server.Run("Add-SmPolicy -PolicyName clverify2 -PolicyType Verification -PluginPolicyType MSFT_SQL");
+            string clone = "Add-SmCloneDataSet -DataSetName {0} -Policies {1} -CloneToInstance '127.0.0.1\\SQL1' -Resources @{{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales'}}";
+            server.Run(string.Format(clone, "clds", "clverify1,clverify2"));
+            Assert.Equal(new[] { "clverify1", "clverify2" }, server.Objects<SmProtectionGroup>("Get-SmDataset -DatasetName clds").Single().Policies.Select(p => p.Name));
+            Assert.Throws<CmdletInvocationException>(() => server.Run(string.Format(clone, "clbkds", "clbkpol")));
+        }
+
+        [Fact]
         public void BackupReportsListTheRegisteredBackupsAndEndedJobsArePurged()
         {
             Setup("repds", "reppol");
