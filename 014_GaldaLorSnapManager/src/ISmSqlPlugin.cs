@@ -1,4 +1,5 @@
 using System.ServiceModel;
+using System.ServiceModel.Web;
 using SMCoreContracts;
 using SMCoreContracts.Logs;
 using SnapMgrContracts;
@@ -26,6 +27,12 @@ namespace GaldaLor.SnapManager
         [OperationContract]
         SMResult MigrateRepositoryDataBase(SmProtectRepositoryRequest request);
         #endregion repository migration
+
+        #region Verification
+        [OperationContract]
+        [WebInvoke(UriTemplate = "VerifyLiveDatabase", Method = "POST")]
+        SmVerifyResourcesResponse VerifyLiveDatabase(SmVerifyResourcesRequest request);
+        #endregion
 
         #region Scheduler
         [OperationContract]
