@@ -599,7 +599,7 @@ namespace SnapMgrHelper.Event
                     SnapMgrContracts.LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Error,"SnapMgrHelper.Event.EventHelper: No event type was provided.");
                     // Thrown only to jump to the catch below, so this failure is logged a second
                     // time as "Error recording event".
-                    throw new EventLogInvalidDataException("No event type was provided.");
+                    throw new System.IO.InvalidDataException("No event type was provided.");
                 }
                 EventHelper.WriteEventLogEntry(e, parameters);
             }
