@@ -59,7 +59,7 @@ namespace GaldaLor.SnapManager.Verify
           throw new System.Exception("Source database is not specified...");
         }
 
-        SmAuth auth = SmSqlHelper.GetSqlAccess(this.Request, sqldb);
+        SmAuth auth = SmSqlHelper.GetSqlAccess(this.RequestLiveDB, sqldb);
         SmoDb sourceDb = new SmoDb(sqldb.SQLInstance, SmSqlHelper.SQL_QUERY_TIMEOUT, auth);
         SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Creating smo object for database {0}", sqldb.Name);
 
