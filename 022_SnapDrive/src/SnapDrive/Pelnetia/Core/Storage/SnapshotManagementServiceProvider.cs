@@ -431,7 +431,12 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         }
                         finally
                         {
-                            PelnetiaLogger.LogTrace("Response: " + response.ToString());
+                            // The other volumes' bodies add their results under this lock while
+                            // this one lists them.
+                            lock (response)
+                            {
+                                PelnetiaLogger.LogTrace("Response: " + response.ToString());
+                            }
                         }
                     }
                 });
