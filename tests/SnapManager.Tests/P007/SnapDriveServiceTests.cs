@@ -51,20 +51,8 @@ namespace SnapManager.Tests.P007
                 RunService(config, service =>
                 {
                     Call(service);
-                    using (Runspace runspace = RunspaceFactory.CreateRunspace())
+                    using (Runspace runspace = Connected())
                     {
-                        runspace.Open();
-                        runspace.CreatePipeline("Import-Module SnapDriveClientPSModule").Invoke();
-                        var password = new SecureString();
-                        foreach (char c in "P007#pw") password.AppendChar(c);
-                        var connect = new Command("Set-SdStorageConnectionSetting");
-                        connect.Parameters.Add("StorageSystem", "localhost");
-                        connect.Parameters.Add("Credential", new PSCredential("vsadmin", password));
-                        connect.Parameters.Add("Protocol", "HTTPS");
-                        connect.Parameters.Add("HostOnly");
-                        Pipeline pipeline = runspace.CreatePipeline();
-                        pipeline.Commands.Add(connect);
-                        pipeline.Invoke();
 
                         // A reply the client cannot read would leave it waiting (its timeout is unlimited).
                         var run = Task.Run(() => runspace.CreatePipeline(
@@ -108,20 +96,8 @@ namespace SnapManager.Tests.P007
                 RunService(config, service =>
                 {
                     Call(service);
-                    using (Runspace runspace = RunspaceFactory.CreateRunspace())
+                    using (Runspace runspace = Connected())
                     {
-                        runspace.Open();
-                        runspace.CreatePipeline("Import-Module SnapDriveClientPSModule").Invoke();
-                        var password = new SecureString();
-                        foreach (char c in "P007#pw") password.AppendChar(c);
-                        var connect = new Command("Set-SdStorageConnectionSetting");
-                        connect.Parameters.Add("StorageSystem", "localhost");
-                        connect.Parameters.Add("Credential", new PSCredential("vsadmin", password));
-                        connect.Parameters.Add("Protocol", "HTTPS");
-                        connect.Parameters.Add("HostOnly");
-                        Pipeline pipeline = runspace.CreatePipeline();
-                        pipeline.Commands.Add(connect);
-                        pipeline.Invoke();
                         runspace.CreatePipeline(@"New-SdSnapshot -Path \\SVM1\share1,\\SVM1\share2 -Snapshot nightly").Invoke();
                         long logged = File.Exists(jobLog) ? new FileInfo(jobLog).Length : 0;
 
@@ -141,6 +117,27 @@ namespace SnapManager.Tests.P007
             {
                 File.Delete(config);
             }
+        }
+
+        /// <summary>
+        /// A runspace with the Sd* module whose storage connection to the stand-in's localhost is set through the service.
+        /// </summary>
+        private static Runspace Connected()
+        {
+            Runspace runspace = RunspaceFactory.CreateRunspace();
+            runspace.Open();
+            runspace.CreatePipeline("Import-Module SnapDriveClientPSModule").Invoke();
+            var password = new SecureString();
+            foreach (char c in "P007#pw") password.AppendChar(c);
+            var connect = new Command("Set-SdStorageConnectionSetting");
+            connect.Parameters.Add("StorageSystem", "localhost");
+            connect.Parameters.Add("Credential", new PSCredential("vsadmin", password));
+            connect.Parameters.Add("Protocol", "HTTPS");
+            connect.Parameters.Add("HostOnly");
+            Pipeline pipeline = runspace.CreatePipeline();
+            pipeline.Commands.Add(connect);
+            pipeline.Invoke();
+            return runspace;
         }
 
         /// <summary>Starts the service (with the stand-in's configuration, when given), runs the calls, stops it.</summary>
