@@ -71,6 +71,10 @@ namespace SmServer
                 var endpoint = host.AddServiceEndpoint(service.Key, binding, new Uri(root, service.Value + "/"), root);
                 endpoint.Behaviors.Add(new SlashTolerantWebHttpBehavior());
             }
+            // Requests are served side by side (Selector below), and Mono's configuration adds a section group to its
+            // cache on first read without a lock: two first requests reading the serializer's section at once threw
+            // ("Item has already been added"), and Mono's fault writer then ended the process. It is read here first.
+            ConfigurationManager.GetSection("system.runtime.serialization/dataContractSerializer");
             host.Open();
             var webApi = new WebApi(server, root);
             host.Closed += (sender, e) => webApi.Dispose();
