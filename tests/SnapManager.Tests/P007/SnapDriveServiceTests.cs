@@ -41,40 +41,23 @@ namespace SnapManager.Tests.P007
         [Fact]
         public void LunsAndShareSnapshotsComeBackTyped()
         {
-            string config = Path.GetTempFileName();
-            File.WriteAllText(config, "<StorageSystems><StorageSystem Name='localhost' UserName='vsadmin' Password='P007#pw'>" +
-                "<Aggregate Name='aggr1' Size='1099511627776'/><CifsServer Name='SVM1' Domain='example.local'/>" +
-                "<Volume Name='vol1' Aggregate='aggr1' Size='10g' JunctionPath='/vol1'/><Volume Name='vol2' Aggregate='aggr1' Size='10g' JunctionPath='/vol2'/>" +
-                "<CifsShare Name='share1' Path='/vol1'/><CifsShare Name='share2' Path='/vol2'/></StorageSystem></StorageSystems>");
-            try
+            OnTwoShares(runspace =>
             {
-                RunService(config, service =>
-                {
-                    Call(service);
-                    using (Runspace runspace = Connected())
-                    {
+                // A reply the client cannot read would leave it waiting (its timeout is unlimited).
+                var run = Task.Run(() => runspace.CreatePipeline(
+                    "New-SdLun -StorageSystem localhost -LunPath /vol/vol1/lun1 -Size 1g -Type windows; Get-SdLun -StorageSystem localhost; " +
+                    @"New-SdSnapshot -Path \\SVM1\share1,\\SVM1\share2 -Snapshot nightly; Get-SdSnapshot -Path \\SVM1\share1,\\SVM1\share2").Invoke());
+                Assert.True(run.Wait(TimeSpan.FromSeconds(120)), "no reply from the service");
+                var output = run.Result.Select(o => o.BaseObject).ToList();
 
-                        // A reply the client cannot read would leave it waiting (its timeout is unlimited).
-                        var run = Task.Run(() => runspace.CreatePipeline(
-                            "New-SdLun -StorageSystem localhost -LunPath /vol/vol1/lun1 -Size 1g -Type windows; Get-SdLun -StorageSystem localhost; " +
-                            @"New-SdSnapshot -Path \\SVM1\share1,\\SVM1\share2 -Snapshot nightly; Get-SdSnapshot -Path \\SVM1\share1,\\SVM1\share2").Invoke());
-                        Assert.True(run.Wait(TimeSpan.FromSeconds(120)), "no reply from the service");
-                        var output = run.Result.Select(o => o.BaseObject).ToList();
-
-                        var luns = output.OfType<Lun>().ToList();
-                        Assert.Equal(new[] { "/vol/vol1/lun1", "/vol/vol1/lun1" }, luns.Select(l => l.LunPath));
-                        Assert.Equal("vol1", luns[1].Volume);
-                        Assert.Equal(1UL << 30, luns[1].Size);
-                        var listed = output.OfType<SDSnapshot>().Where(s => s.SnapshotName == "nightly");
-                        Assert.Equal(new[] { @"\\SVM1\share1 vol1", @"\\SVM1\share2 vol2" },
-                            listed.Select(s => s.AccessPoint.ResourceName + " " + s.StorageVolumeName).OrderBy(s => s));
-                    }
-                });
-            }
-            finally
-            {
-                File.Delete(config);
-            }
+                var luns = output.OfType<Lun>().ToList();
+                Assert.Equal(new[] { "/vol/vol1/lun1", "/vol/vol1/lun1" }, luns.Select(l => l.LunPath));
+                Assert.Equal("vol1", luns[1].Volume);
+                Assert.Equal(1UL << 30, luns[1].Size);
+                var listed = output.OfType<SDSnapshot>().Where(s => s.SnapshotName == "nightly");
+                Assert.Equal(new[] { @"\\SVM1\share1 vol1", @"\\SVM1\share2 vol2" },
+                    listed.Select(s => s.AccessPoint.ResourceName + " " + s.StorageVolumeName).OrderBy(s => s));
+            });
         }
 
         /// <summary>
@@ -85,31 +68,56 @@ namespace SnapManager.Tests.P007
         [Fact]
         public void RestoreSdPlugInResourceClonesTheSnapshotsOfBothShares()
         {
+            string jobLog = Path.Combine(Path.GetDirectoryName(typeof(SnapDriveServiceTests).Assembly.Location), "job_logs", "SCW_0.log");
+            OnTwoShares(runspace =>
+            {
+                runspace.CreatePipeline(@"New-SdSnapshot -Path \\SVM1\share1,\\SVM1\share2 -Snapshot nightly").Invoke();
+                long logged = File.Exists(jobLog) ? new FileInfo(jobLog).Length : 0;
+
+                Pipeline restore = runspace.CreatePipeline(@"Restore-SdPlugInResource -MappingInfo @() -SnapInfo " +
+                    @"@{Snapshot='nightly';FileSystem='\\SVM1\share1\db.mdf';Files=@()},@{Snapshot='nightly';FileSystem='\\SVM1\share2\log.ldf';Files=@()}");
+                Assert.True(Task.Run(() => restore.Invoke()).Wait(TimeSpan.FromSeconds(120)), "no reply from the service");
+
+                var error = (ErrorRecord)((PSObject)restore.Error.ReadToEnd().Single()).BaseObject;
+                Assert.Equal("Restore failed. Details: SNAPSHOTCONNECT_SECONDARY_FAILED", error.Exception.Message);
+                string log = File.ReadAllText(jobLog).Substring((int)logged);
+                Assert.Contains("Flexclone - successful [Volume: vol1]", log);
+                Assert.Contains("Flexclone - successful [Volume: vol2]", log);
+            });
+        }
+
+        /// <summary>
+        /// Runs the service on the stand-in's storage system localhost (flexclone and snaprestore on; vol1 and vol2
+        /// shared as share1 and share2 by the CIFS server SVM1), with a runspace of the Sd* module whose storage
+        /// connection to it is set through the service.
+        /// </summary>
+        private static void OnTwoShares(Action<Runspace> use)
+        {
             string config = Path.GetTempFileName();
             File.WriteAllText(config, "<StorageSystems><StorageSystem Name='localhost' UserName='vsadmin' Password='P007#pw'>" +
                 "<Aggregate Name='aggr1' Size='1099511627776'/><Feature Name='flexclone' Status='on'/><Feature Name='snaprestore' Status='on'/>" +
                 "<CifsServer Name='SVM1' Domain='example.local'/><Volume Name='vol1' Aggregate='aggr1' Size='10g' JunctionPath='/vol1'/>" +
                 "<Volume Name='vol2' Aggregate='aggr1' Size='10g' JunctionPath='/vol2'/><CifsShare Name='share1' Path='/vol1'/><CifsShare Name='share2' Path='/vol2'/></StorageSystem></StorageSystems>");
-            string jobLog = Path.Combine(Path.GetDirectoryName(typeof(SnapDriveServiceTests).Assembly.Location), "job_logs", "SCW_0.log");
             try
             {
                 RunService(config, service =>
                 {
                     Call(service);
-                    using (Runspace runspace = Connected())
+                    using (Runspace runspace = RunspaceFactory.CreateRunspace())
                     {
-                        runspace.CreatePipeline(@"New-SdSnapshot -Path \\SVM1\share1,\\SVM1\share2 -Snapshot nightly").Invoke();
-                        long logged = File.Exists(jobLog) ? new FileInfo(jobLog).Length : 0;
-
-                        Pipeline restore = runspace.CreatePipeline(@"Restore-SdPlugInResource -MappingInfo @() -SnapInfo " +
-                            @"@{Snapshot='nightly';FileSystem='\\SVM1\share1\db.mdf';Files=@()},@{Snapshot='nightly';FileSystem='\\SVM1\share2\log.ldf';Files=@()}");
-                        Assert.True(Task.Run(() => restore.Invoke()).Wait(TimeSpan.FromSeconds(120)), "no reply from the service");
-
-                        var error = (ErrorRecord)((PSObject)restore.Error.ReadToEnd().Single()).BaseObject;
-                        Assert.Equal("Restore failed. Details: SNAPSHOTCONNECT_SECONDARY_FAILED", error.Exception.Message);
-                        string log = File.ReadAllText(jobLog).Substring((int)logged);
-                        Assert.Contains("Flexclone - successful [Volume: vol1]", log);
-                        Assert.Contains("Flexclone - successful [Volume: vol2]", log);
+                        runspace.Open();
+                        runspace.CreatePipeline("Import-Module SnapDriveClientPSModule").Invoke();
+                        var password = new SecureString();
+                        foreach (char c in "P007#pw") password.AppendChar(c);
+                        var connect = new Command("Set-SdStorageConnectionSetting");
+                        connect.Parameters.Add("StorageSystem", "localhost");
+                        connect.Parameters.Add("Credential", new PSCredential("vsadmin", password));
+                        connect.Parameters.Add("Protocol", "HTTPS");
+                        connect.Parameters.Add("HostOnly");
+                        Pipeline pipeline = runspace.CreatePipeline();
+                        pipeline.Commands.Add(connect);
+                        pipeline.Invoke();
+                        use(runspace);
                     }
                 });
             }
@@ -117,27 +125,6 @@ namespace SnapManager.Tests.P007
             {
                 File.Delete(config);
             }
-        }
-
-        /// <summary>
-        /// A runspace with the Sd* module whose storage connection to the stand-in's localhost is set through the service.
-        /// </summary>
-        private static Runspace Connected()
-        {
-            Runspace runspace = RunspaceFactory.CreateRunspace();
-            runspace.Open();
-            runspace.CreatePipeline("Import-Module SnapDriveClientPSModule").Invoke();
-            var password = new SecureString();
-            foreach (char c in "P007#pw") password.AppendChar(c);
-            var connect = new Command("Set-SdStorageConnectionSetting");
-            connect.Parameters.Add("StorageSystem", "localhost");
-            connect.Parameters.Add("Credential", new PSCredential("vsadmin", password));
-            connect.Parameters.Add("Protocol", "HTTPS");
-            connect.Parameters.Add("HostOnly");
-            Pipeline pipeline = runspace.CreatePipeline();
-            pipeline.Commands.Add(connect);
-            pipeline.Invoke();
-            return runspace;
         }
 
         /// <summary>Starts the service (with the stand-in's configuration, when given), runs the calls, stops it.</summary>
