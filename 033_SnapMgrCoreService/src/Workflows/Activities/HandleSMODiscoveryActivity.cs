@@ -29,9 +29,7 @@ namespace SnapMgrCoreService.Workflows.Activities
 
                 SmCreateBackupRequest smCreateProtectedObjectRequest = request as SmCreateBackupRequest;
 
-                // Reads the discovery result stored under the DB2 plugin key, while the request it
-                // builds is stored under the SMO key below.
-                SmDiscoverResourcesResponse discoverResourcesResponse = workflowContext.Get<SmDiscoverResourcesResponse>(SmPluginCode.DB2 + "_DISCOVER_RESOURCES");
+                SmDiscoverResourcesResponse discoverResourcesResponse = workflowContext.Get<SmDiscoverResourcesResponse>(SmPluginCode.SMO + "_DISCOVER_RESOURCES");
 
                 List<SmObject> smOracleDbAppFileList = new List<SmObject>();
 
