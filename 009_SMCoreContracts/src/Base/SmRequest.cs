@@ -19,6 +19,7 @@ namespace SMCoreContracts
     {
         public SmRequest()
         {
+            UserOperationContext = new SmUserOperationContext();
             Context = new SmContext();
         }
 

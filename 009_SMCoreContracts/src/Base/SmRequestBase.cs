@@ -15,7 +15,6 @@ namespace SMCoreContracts
         {
             HostEx = new SmHost();
             Job = new SmJob();
-            UserOperationContext = new SmUserOperationContext();
         }
 
         /// <summary>

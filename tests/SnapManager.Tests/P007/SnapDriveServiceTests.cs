@@ -87,9 +87,30 @@ namespace SnapManager.Tests.P007
         }
 
         /// <summary>
+        /// The storage connection settings that Set-SdStorageConnectionSetting makes through the service are the
+        /// service's stored ones: Get-SdStorageConnectionSetting reads them back (all, or by name) with their users,
+        /// and Remove-SdStorageConnectionSetting takes one away.
+        /// </summary>
+        [Fact]
+        public void StorageConnectionSettingsAreReadBackAndRemoved()
+        {
+            OnTwoShares(runspace =>
+            {
+                Connect(runspace, "svm2", "admin2", "P007#pw2");
+                Func<string, string[]> settings = text => runspace.CreatePipeline(text).Invoke().Select(o => (SDStorageConnectionSetting)o.BaseObject)
+                    .Select(s => s.Name + " " + s.Credential.UserName).OrderBy(s => s).ToArray();
+
+                Assert.Equal(new[] { "localhost vsadmin", "svm2 admin2" }, settings("Get-SdStorageConnectionSetting"));
+                Assert.Equal(new[] { "svm2 admin2" }, settings("Get-SdStorageConnectionSetting -Name svm2"));
+                runspace.CreatePipeline("Remove-SdStorageConnectionSetting -Name svm2 -HostOnly").Invoke();
+                Assert.Equal(new[] { "localhost vsadmin" }, settings("Get-SdStorageConnectionSetting"));
+            });
+        }
+
+        /// <summary>
         /// Runs the service on the stand-in's storage system localhost (flexclone and snaprestore on; vol1 and vol2
-        /// shared as share1 and share2 by the CIFS server SVM1), with a runspace of the Sd* module whose storage
-        /// connection to it is set through the service.
+        /// shared as share1 and share2 by the CIFS server SVM1) and svm2 (user admin2), with a runspace of the Sd* module
+        /// whose storage connection to localhost is set through the service.
         /// </summary>
         private static void OnTwoShares(Action<Runspace> use)
         {
@@ -97,7 +118,8 @@ namespace SnapManager.Tests.P007
             File.WriteAllText(config, "<StorageSystems><StorageSystem Name='localhost' UserName='vsadmin' Password='P007#pw'>" +
                 "<Aggregate Name='aggr1' Size='1099511627776'/><Feature Name='flexclone' Status='on'/><Feature Name='snaprestore' Status='on'/>" +
                 "<CifsServer Name='SVM1' Domain='example.local'/><Volume Name='vol1' Aggregate='aggr1' Size='10g' JunctionPath='/vol1'/>" +
-                "<Volume Name='vol2' Aggregate='aggr1' Size='10g' JunctionPath='/vol2'/><CifsShare Name='share1' Path='/vol1'/><CifsShare Name='share2' Path='/vol2'/></StorageSystem></StorageSystems>");
+                "<Volume Name='vol2' Aggregate='aggr1' Size='10g' JunctionPath='/vol2'/><CifsShare Name='share1' Path='/vol1'/><CifsShare Name='share2' Path='/vol2'/></StorageSystem>" +
+                "<StorageSystem Name='svm2' UserName='admin2' Password='P007#pw2'/></StorageSystems>");
             try
             {
                 RunService(config, service =>
@@ -107,16 +129,7 @@ namespace SnapManager.Tests.P007
                     {
                         runspace.Open();
                         runspace.CreatePipeline("Import-Module SnapDriveClientPSModule").Invoke();
-                        var password = new SecureString();
-                        foreach (char c in "P007#pw") password.AppendChar(c);
-                        var connect = new Command("Set-SdStorageConnectionSetting");
-                        connect.Parameters.Add("StorageSystem", "localhost");
-                        connect.Parameters.Add("Credential", new PSCredential("vsadmin", password));
-                        connect.Parameters.Add("Protocol", "HTTPS");
-                        connect.Parameters.Add("HostOnly");
-                        Pipeline pipeline = runspace.CreatePipeline();
-                        pipeline.Commands.Add(connect);
-                        pipeline.Invoke();
+                        Connect(runspace, "localhost", "vsadmin", "P007#pw");
                         use(runspace);
                     }
                 });
@@ -125,6 +138,21 @@ namespace SnapManager.Tests.P007
             {
                 File.Delete(config);
             }
+        }
+
+        /// <summary>Set-SdStorageConnectionSetting of the storage system, for the user with the password, on this host only.</summary>
+        private static void Connect(Runspace runspace, string storageSystem, string user, string password)
+        {
+            var secure = new SecureString();
+            foreach (char c in password) secure.AppendChar(c);
+            var connect = new Command("Set-SdStorageConnectionSetting");
+            connect.Parameters.Add("StorageSystem", storageSystem);
+            connect.Parameters.Add("Credential", new PSCredential(user, secure));
+            connect.Parameters.Add("Protocol", "HTTPS");
+            connect.Parameters.Add("HostOnly");
+            Pipeline pipeline = runspace.CreatePipeline();
+            pipeline.Commands.Add(connect);
+            pipeline.Invoke();
         }
 
         /// <summary>Starts the service (with the stand-in's configuration, when given), runs the calls, stops it.</summary>
