@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Management.Automation;
+using Microsoft.Win32.TaskScheduler;
 using SMCoreContracts;
 using SmPSSnapin;
 using SnapMgrCoreService;
@@ -222,6 +224,39 @@ namespace SnapManager.Tests.PSmServer
             server.Run(string.Format(clone, "clds", "clverify1,clverify2"));
             Assert.Equal(new[] { "clverify1", "clverify2" }, server.Objects<SmProtectionGroup>("Get-SmDataset -DatasetName clds").Single().Policies.Select(p => p.Name));
             Assert.Throws<CmdletInvocationException>(() => server.Run(string.Format(clone, "clbkds", "clbkpol")));
+        }
+
+        [Fact]
+        public void AScheduledCloneLifecycleOfAHostAddedWithItsClusterNodesRunsByTheJobLauncher()
+        {
+            string tasks = Path.Combine(Path.GetTempPath(), "PSmServer-tasks-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable(TaskService.FolderVariable, tasks);
+            try
+            {
+                Setup("lcsrcds", "lcbkpol");
+                Backup("lcsrcds", "lcbkpol", "lc_1");
+                // The host added again as the README adds it (cluster nodes not left out), its SMCore services answering in this process.
+                server.Run("Remove-SmHost -HostNames 127.0.0.1");
+                service.Replies.Remove("/SMCoreHostManagementService/GetHostInfo");
+                service.Replies.Remove("/SMCorePolicyService/CreatePolicy");
+                service.Handlers["/SMCoreHostManagementService/GetHostInfo"] = body => SmSerializer.Serialize(new HostManagementService().GetHostInfo(HostService.Json<SmGetHostRequest>(body)), true);
+                service.Handlers["/SMCorePolicyService/CreatePolicy"] = body => SmSerializer.Serialize(new PolicyManagementService().CreatePolicy(HostService.Json<SmCreatePolicyRequest>(body)), true);
+                service.Handlers["/SMProtectionGroupService/GetSchedulers"] = body => SmSerializer.Serialize(new ProtectionGroupService().GetSchedulers(HostService.Json<SnapMgrContracts.SmGetSchedulerRequest>(body)), true);
+                server.Run(string.Format("Add-SmHost -HostName 127.0.0.1 -Port {0} -OSType Windows", service.Port));
+                server.RunAs("Add", "lcrunas", "svc");
+                server.Run("Add-SmPolicy -PolicyName lcclone -PolicyType Clone -PluginPolicyType MSFT_SQL -BackupPolicyName lcbkpol -ScheduleType Daily -SchedulerType Server -DeleteCloneOnScheduleExpiry");
+                server.Run("Add-SmCloneDataSet -DataSetName lcclones -CloneToInstance '127.0.0.1\\SQL1' -Resources @{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales'}");
+                server.Run("Invoke-SmBackupVerification -DatasetName lcclones -VerificationPolicy lcclone -ScheduleOnly -SchedulerRunAsName lcrunas");
+
+                Assert.Equal(0, SnapManager.Tests.P005.SmJobLauncherTests.Launch(new Uri(server.Url).Port, tasks, "New-SmClone", "-ScheduleName", "lcclones_lcclone"));
+                var forwarded = service.Received<SmCreateCloneRequest>("/SnapMgrCloneMgmtService/CreateClone");
+                Assert.Equal("lcclones lc_1", forwarded.ProtectionGroup.Name + " " + forwarded.Backups.Single().PrimaryBackup.BackupName);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(TaskService.FolderVariable, null);
+                if (Directory.Exists(tasks)) Directory.Delete(tasks, true);
+            }
         }
 
         [Fact]
