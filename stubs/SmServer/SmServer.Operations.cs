@@ -205,7 +205,7 @@ namespace SmServer
 
         public SmDiscoverAndUpdateEsxInfoResponse DiscoverAndUpdateEsxInfo(SmDiscoverAndUpdateEsxInfoRequest request)
         {
-            // The host's SMCore service tells again what it runs on (GetHostInfo, as at registration).
+            // The host's SMCore service tells again what it runs on and its cluster (GetHostInfo, as at registration).
             SmHost host = null;
             var response = Call<SmDiscoverAndUpdateEsxInfoResponse>(request, r =>
             {
@@ -226,6 +226,9 @@ namespace SmServer
                 {
                     host.HostBIOSID = facts == null ? host.HostBIOSID : facts.HostBIOSID;
                     host.HypervisorType = facts == null ? host.HypervisorType : facts.HypervisorType;
+                    host.ClusterHost = facts == null ? host.ClusterHost : facts.ClusterHost;
+                    host.ClusterName = facts == null ? host.ClusterName : facts.ClusterName;
+                    host.Members = facts == null ? host.Members : facts.Members;
                 }
             }
             return response;

@@ -573,8 +573,8 @@ namespace SmServer
             {
                 return response;
             }
-            // The host's SMCore service tells what it is (cluster, hypervisor) and, when asked, its plug-ins;
-            // a host it can't reach, or whose answer fails, isn't added.
+            // The host's SMCore service, handed the host (Forward), tells what it is (cluster, hypervisor) and, when asked,
+            // its plug-ins; a host it can't reach, or whose answer fails, isn't added.
             SmGetHostResponse info;
             SmDiscoverPluginResponse found = new SmDiscoverPluginResponse();
             try
@@ -607,6 +607,7 @@ namespace SmServer
             {
                 if (facts != null)
                 {
+                    host.ClusterHost = facts.ClusterHost;
                     host.ClusterName = facts.ClusterName;
                     host.Members = facts.Members;
                     host.HostBIOSID = facts.HostBIOSID;

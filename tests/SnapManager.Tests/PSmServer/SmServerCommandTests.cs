@@ -241,10 +241,12 @@ namespace SnapManager.Tests.PSmServer
                 service.Replies.Remove("/SMCorePolicyService/CreatePolicy");
                 service.Handlers["/SMCoreHostManagementService/GetHostInfo"] = body => SmSerializer.Serialize(new HostManagementService().GetHostInfo(HostService.Json<SmGetHostRequest>(body)), true);
                 service.Handlers["/SMCorePolicyService/CreatePolicy"] = body => SmSerializer.Serialize(new PolicyManagementService().CreatePolicy(HostService.Json<SmCreatePolicyRequest>(body)), true);
-                service.Handlers["/SMProtectionGroupService/GetSchedulers"] = body => SmSerializer.Serialize(new ProtectionGroupService().GetSchedulers(HostService.Json<SnapMgrContracts.SmGetSchedulerRequest>(body)), true);
+                // Its schedules in data contract order, as its WCF service answers (XmlSerializer's order would drop the next run time).
+                service.Handlers["/SMProtectionGroupService/GetSchedulers"] = body =>
+                    SmSerializer.WriteObject(new ProtectionGroupService().GetSchedulers(HostService.Json<SnapMgrContracts.SmGetSchedulerRequest>(body))).Replace("utf-16", "utf-8");
                 server.Run(string.Format("Add-SmHost -HostName 127.0.0.1 -Port {0} -OSType Windows", service.Port));
                 server.RunAs("Add", "lcrunas", "svc");
-                server.Run("Add-SmPolicy -PolicyName lcclone -PolicyType Clone -PluginPolicyType MSFT_SQL -BackupPolicyName lcbkpol -ScheduleType Daily -SchedulerType Server -DeleteCloneOnScheduleExpiry");
+                server.Run("Add-SmPolicy -PolicyName lcclone -PolicyType Clone -PluginPolicyType MSFT_SQL -BackupPolicyName lcbkpol -ScheduleType Daily -DaysInterval 1 -SchedulerType Server -DeleteCloneOnScheduleExpiry");
                 server.Run("Add-SmCloneDataSet -DataSetName lcclones -CloneToInstance '127.0.0.1\\SQL1' -Resources @{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales'}");
                 server.Run("Invoke-SmBackupVerification -DatasetName lcclones -VerificationPolicy lcclone -ScheduleOnly -SchedulerRunAsName lcrunas");
 
