@@ -1,5 +1,6 @@
 using System;
 using System.ServiceModel;
+using System.ServiceModel.Description;
 using System.Configuration;
 using SnapDrive.Pelnetia.Common.Logging;
 using SnapDrive.Pelnetia.ServiceProviders;
@@ -281,6 +282,15 @@ namespace SnapDrive.Service
 
                 // Log manager
                 sdLogServiceHost = new ServiceHost(typeof(LogManager));
+                // SMCore asks a plug-in for its logs and log settings at <its endpoint>/GetLogs and /SetLogSettings,
+                // where the plug-in's host listens: each Web HTTP endpoint here listens at its own route below it.
+                foreach (ServiceEndpoint endpoint in sdLogServiceHost.Description.Endpoints)
+                {
+                    if (endpoint.Binding is WebHttpBinding)
+                    {
+                        endpoint.ListenUri = new Uri(endpoint.Address.Uri + "/" + endpoint.Contract.Operations[0].Name);
+                    }
+                }
                 PelnetiaLogger.LogTrace("Initializing Log collection service provider");
                 sdLogServiceHost.Open();
                 PelnetiaLogger.LogTrace("Initializing Log collection service provider-Done");
