@@ -767,7 +767,7 @@ namespace SnapDrive.Pelnetia.Common.Logging
                 memStream = new MemoryStream();
 
                 string exeDir =
-                    Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory);
+                    AppDomain.CurrentDomain.BaseDirectory;
 
                 string jobLogDir = Path.Combine(exeDir, LOG_DIR);
 
@@ -853,7 +853,7 @@ namespace SnapDrive.Pelnetia.Common.Logging
 
                 memStream = new MemoryStream();
 
-                string exeDir = Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory);
+                string exeDir = AppDomain.CurrentDomain.BaseDirectory;
 
                 string jobLogDir = Path.Combine(exeDir, LOG_DIR);
                 // This name pattern must match the names used when job log files are created, and
