@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.IO;
 using Microsoft.Practices.EnterpriseLibrary.Logging;
 using Microsoft.Practices.EnterpriseLibrary.Logging.Configuration;
 
@@ -65,13 +66,15 @@ namespace Microsoft.Practices.EnterpriseLibrary.Common.Configuration
 
     /// <summary>
     /// Hands out the LogWriter described by the "loggingConfiguration" section of the application's
-    /// config file; it is built on first request and shared afterwards.
+    /// config file; it is built on first request and shared afterwards, and takes the section anew
+    /// whenever the file changes (as Enterprise Library's configuration source watches it).
     /// </summary>
     public sealed class EnterpriseLibraryContainer
     {
         private static readonly EnterpriseLibraryContainer current = new EnterpriseLibraryContainer();
         private readonly object sync = new object();
         private LogWriter logWriter;
+        private FileSystemWatcher watcher;
 
         public static EnterpriseLibraryContainer Current
         {
@@ -88,11 +91,40 @@ namespace Microsoft.Practices.EnterpriseLibrary.Common.Configuration
             {
                 if (logWriter == null)
                 {
-                    var source = new DictionaryConfigurationSource();
-                    source.Add(LoggingSettings.SectionName, ConfigurationManager.GetSection(LoggingSettings.SectionName) as ConfigurationSection);
-                    logWriter = new LogWriterFactory(source).Create();
+                    logWriter = Create(ConfigurationManager.GetSection(LoggingSettings.SectionName) as ConfigurationSection);
+                    string file = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+                    if (File.Exists(file))
+                    {
+                        watcher = new FileSystemWatcher(Path.GetDirectoryName(file), Path.GetFileName(file));
+                        watcher.Changed += (sender, e) => Reload(file);
+                        watcher.EnableRaisingEvents = true;
+                    }
                 }
                 return (T)(object)logWriter;
+            }
+        }
+
+        private static LogWriter Create(ConfigurationSection section)
+        {
+            var source = new DictionaryConfigurationSource();
+            source.Add(LoggingSettings.SectionName, section);
+            return new LogWriterFactory(source).Create();
+        }
+
+        private void Reload(string file)
+        {
+            lock (sync)
+            {
+                try
+                {
+                    // Read from the file itself: Mono's ConfigurationManager.RefreshSection does nothing.
+                    var map = new ExeConfigurationFileMap { ExeConfigFilename = file };
+                    logWriter.Replace(Create(ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None).GetSection(LoggingSettings.SectionName)));
+                }
+                catch (ConfigurationErrorsException)
+                {
+                    // A file read while it is still being written is taken at its next change.
+                }
             }
         }
     }

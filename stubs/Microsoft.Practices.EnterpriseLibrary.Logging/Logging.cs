@@ -50,9 +50,10 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging
     /// </summary>
     public class LogWriter : IDisposable
     {
-        private readonly Dictionary<string, TraceSource> sources;
-        private readonly string defaultCategory;
-        private readonly List<TraceListener> listeners;
+        private Dictionary<string, TraceSource> sources;
+        private string defaultCategory;
+        private List<TraceListener> listeners;
+        private readonly object sync = new object();
 
         internal LogWriter(Dictionary<string, TraceSource> sources, string defaultCategory, List<TraceListener> listeners)
         {
@@ -73,9 +74,12 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging
 
         public void Write(LogEntry log)
         {
-            foreach (TraceSource source in MatchingSources(log))
+            lock (sync)
             {
-                source.TraceData(log.Severity, log.EventId, log);
+                foreach (TraceSource source in MatchingSources(log))
+                {
+                    source.TraceData(log.Severity, log.EventId, log);
+                }
             }
         }
 
@@ -89,6 +93,18 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging
                 {
                     yield return source;
                 }
+            }
+        }
+
+        /// <summary>Takes over the sources and listeners of built (the configuration read again) and closes its own.</summary>
+        internal void Replace(LogWriter built)
+        {
+            lock (sync)
+            {
+                listeners.ForEach(listener => listener.Dispose());
+                sources = built.sources;
+                defaultCategory = built.defaultCategory;
+                listeners = built.listeners;
             }
         }
 
