@@ -7,6 +7,7 @@ using Microsoft.Win32;
 using SMCoreContracts;
 using SnapMgrContracts.Workflow;
 using SnapMgrCoreService;
+using SnapMgrCoreService.Logs;
 using SnapMgrCoreService.Workflows.Activities;
 using Xunit;
 
@@ -74,6 +75,34 @@ namespace SnapManager.Tests.P033
             {
                 Registry.LocalMachine.DeleteSubKeyTree(@"System\CurrentControlSet\Services\SDW", false);
             }
+        }
+
+        /// <summary>
+        /// SMCore's LogCore fetches a plug-in's logs at the plug-in's endpoint (GetLogs below the address that
+        /// DiscoverPlugin reports): the SnapDrive service's log manager answers there with the zip of its logs.
+        /// </summary>
+        [Fact]
+        public void PluginLogsOfTheSnapDrivePluginAreZippedByTheSnapDriveService()
+        {
+            string directory = Path.GetDirectoryName(typeof(PluginRouteTests).Assembly.Location);
+            SnapManager.Tests.P007.SnapDriveServiceTests.RunMonoService("-d:" + directory + " SnapDriveService.exe", null, service =>
+            {
+                string zip = null;
+                DateTime giveUp = DateTime.Now.AddSeconds(60);
+                while (zip == null)
+                {
+                    Thread.Sleep(500);
+                    try
+                    {
+                        zip = new StreamReader(new LogCore().GetPluginLogsZipAsync("SDW", "http://localhost:810/SnapDrivePlugIn").Result).ReadToEnd();
+                    }
+                    catch (AggregateException) when (!service.HasExited && DateTime.Now < giveUp)
+                    {
+                    }
+                }
+
+                Assert.Contains("SnapDrive.log", zip);
+            });
         }
     }
 }
