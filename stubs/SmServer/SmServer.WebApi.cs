@@ -64,7 +64,9 @@ namespace SmServer
             switch ((controller + "/" + action).ToLowerInvariant())
             {
                 case "logs/getserverlogs": return Zip(new[] { ServerLogEntry() });
-                case "logs/getalllogs": return Zip(new[] { ServerLogEntry() }.Concat(HostsNow().SelectMany(h => h.HostPluginInfos.Select(p => PluginLogs(h, p)))));
+                // With each host's plug-ins, its agent: the SMCore service's host management service zips its own logs.
+                case "logs/getalllogs": return Zip(new[] { ServerLogEntry() }.Concat(HostsNow().SelectMany(h => h.HostPluginInfos.Concat(new[] { new SmPluginInfo
+                    { PluginCode = SmPluginCode.SMCore, HostName = h.HostName, EndpointURI = HostUrl(h, "SMCoreHostManagementService") } }).Select(p => PluginLogs(h, p)))));
                 case "logs/getpluginlogs": return PluginLogs(Body<SmGetPluginLogsRequest>()).Item2;
                 case "logs/getjoblogs": return JobLogs(Body<SmGetJobLogsRequest>());
                 case "logs/getlogsettings": return GetLogSettings(Body<SmGetLogSettingsRequest>());
