@@ -210,7 +210,7 @@ namespace SmServer
                         }
                         host.HostPluginInfos.Add(new SmPluginInfo
                         {
-                            PluginCode = code, HostName = host.HostName, GUID = package.Plugin_GUID, InstallPath = package.InstallPath,
+                            PluginInfoId = NextId(), PluginCode = code, HostName = host.HostName, GUID = package.Plugin_GUID, InstallPath = package.InstallPath,
                             Port = package.Port, TCPPort = package.TCPPort, Auth = package.Auth ?? new SmAuth(),
                             PluginInstallStatus = SmPluginInstallStatus.ePluginStatusInstalled, DateCreated = DateTime.Now
                         });

@@ -612,6 +612,8 @@ namespace SmServer
                     host.HostBIOSID = facts.HostBIOSID;
                     host.HypervisorType = facts.HypervisorType;
                 }
+                // Each plug-in recorded gets the server's id for it (Get-SmLogs -PluginId names it).
+                found.Plugins.ForEach(p => p.PluginInfoId = NextId());
                 host.HostPluginInfos.AddRange(found.Plugins);
                 host.HostId = long.Parse(NextId());
                 host.Id = host.HostId.ToString();
