@@ -481,6 +481,7 @@ namespace SmServer
             {
                 SmRecoveryRequest hostRequest = Copy(request);
                 hostRequest.BackupInfo = new SmBackupInfo { PrimaryBackup = Copy(backup) };
+                hostRequest.BackupInfo.PrimaryBackup.BackupComponents.ForEach(c => WithRunAs(host.HostName, c.ComponentObject));
                 hostRequest.Job = response.Job;
                 hostRequest.UserOperationContext = AsHost(host, request);
                 return hostRequest;

@@ -238,16 +238,35 @@ namespace SmServer
                 mapping.AppObjects = mapping.AppObjects.Select(o =>
                 {
                     int cut = o.Name == null ? -1 : o.Name.LastIndexOf('\\');
-                    return o.Type == SmObjectType.SQL_Database.ToString() ? new SmSqlDb
+                    return WithRunAs(mapping.HostName, o.Type == SmObjectType.SQL_Database.ToString() ? new SmSqlDb
                         {
                             Id = o.Name, Name = o.Name.Substring(cut + 1), SQLInstance = cut < 0 ? mapping.HostName : o.Name.Substring(0, cut),
                             Type = o.Type, Host = mapping.HostName, Auth = o.Auth
                         }
                         : o.Type == SmObjectType.SQL_Instance.ToString() ? new SmSQLServerInstance { Id = o.Name, Name = o.Name, Type = o.Type, Host = mapping.HostName, Auth = o.Auth }
-                        : o;
+                        : o);
                 }).ToList();
             }
             return copy;
+        }
+
+        /// <summary>
+        /// The resource of host as handed to it, with the RunAs account set for it (Set-SmResourceRunAs), else for its SQL
+        /// instance: the account's user name, auth mode and passphrase (encrypted under the user name), as the plug-in
+        /// reads them. A resource without one keeps its own.
+        /// </summary>
+        private SmObject WithRunAs(string host, SmObject resource)
+        {
+            SmSqlDb db = resource as SmSqlDb;
+            SmAuthInfo set = new[] { resource.Id ?? resource.Name, db == null ? null : db.SQLInstance }
+                .Select(id => resourceRunAs.Find(a => id != null && Same(a.AppObject.Host, host) && Same(a.AppObject.Id, id)))
+                .FirstOrDefault(a => a != null);
+            SmAuth account = set == null ? null : runAs.Find(a => a.Id == set.Auth.Id);
+            if (account != null)
+            {
+                resource.Auth = Copy(account);
+            }
+            return resource;
         }
 
         /// <summary>
