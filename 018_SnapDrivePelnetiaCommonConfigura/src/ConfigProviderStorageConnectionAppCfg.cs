@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
+using SnapDrive.Pelnetia.Common.Infrastructure;
 using SnapDrive.Pelnetia.Common.Logging;
 
 namespace SnapDrive.Pelnetia.Common.Configuration
@@ -248,7 +249,8 @@ namespace SnapDrive.Pelnetia.Common.Configuration
 
         /// <summary>
         /// The store is already written when the subscribers hear of a change, so a subscriber that
-        /// fails is logged and does not fail the operation.
+        /// fails is logged and does not fail the operation. The store holds the standalone settings,
+        /// so each change is announced for that mode, as StorageSystemManager marks the ones it loads.
         /// </summary>
         private void Notify(List<KeyValuePair<SettingStorageConnection, ConfigSettingChange>> changes)
         {
@@ -256,6 +258,7 @@ namespace SnapDrive.Pelnetia.Common.Configuration
             {
                 try
                 {
+                    change.Key.SdwMode = SnapDriveMode.CommandLine;
                     NotifySettingChanged(change.Key, change.Value);
                 }
                 catch (Exception ex)

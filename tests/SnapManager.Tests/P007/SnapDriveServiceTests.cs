@@ -89,7 +89,8 @@ namespace SnapManager.Tests.P007
         /// <summary>
         /// The storage connection settings that Set-SdStorageConnectionSetting makes through the service are the
         /// service's stored ones: Get-SdStorageConnectionSetting reads them back (all, or by name) with their users,
-        /// and Remove-SdStorageConnectionSetting takes one away.
+        /// and Remove-SdStorageConnectionSetting takes one away. A storage system removed and set again is connected
+        /// anew, so its LUN commands run.
         /// </summary>
         [Fact]
         public void StorageConnectionSettingsAreReadBackAndRemoved()
@@ -104,6 +105,11 @@ namespace SnapManager.Tests.P007
                 Assert.Equal(new[] { "svm2 admin2" }, settings("Get-SdStorageConnectionSetting -Name svm2"));
                 runspace.CreatePipeline("Remove-SdStorageConnectionSetting -Name svm2 -HostOnly").Invoke();
                 Assert.Equal(new[] { "localhost vsadmin" }, settings("Get-SdStorageConnectionSetting"));
+
+                runspace.CreatePipeline("Remove-SdStorageConnectionSetting -Name localhost -HostOnly").Invoke();
+                Connect(runspace, "localhost", "vsadmin", "P007#pw");
+                var lun = (Lun)runspace.CreatePipeline("New-SdLun -StorageSystem localhost -LunPath /vol/vol1/lun2 -Size 1g -Type windows").Invoke().Single().BaseObject;
+                Assert.Equal("/vol/vol1/lun2", lun.LunPath);
             });
         }
 
