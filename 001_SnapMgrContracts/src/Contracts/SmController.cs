@@ -133,13 +133,13 @@ namespace SnapMgrContracts
 
 
     /// <summary>
-    /// Results has no DataMember; because the class is marked DataContract, it is not sent by the
-    /// DataContractSerializer.
+    /// Results is marked DataMember, so it is sent by the DataContractSerializer.
     /// </summary>
     [Serializable]
     [DataContract]
     public class EventQueryResponse : SmResponse
     {
+        [DataMember]
         public List<SmEvent> Results { get; set; }
     }
 
@@ -148,7 +148,7 @@ namespace SnapMgrContracts
     public class EventQueryRequest : SmRequest
     {
         /// <summary>
-        /// Query also lacks DataMember, so it is not serialized under DataContract; the constructor
+        /// Query is marked DataMember, so it is serialized under DataContract; the constructor
         /// ensures local callers always get a non-null query.
         /// </summary>
         public EventQueryRequest()
@@ -156,6 +156,7 @@ namespace SnapMgrContracts
             Query = new EventQuery();
         }
         
+        [DataMember]
         public EventQuery Query { get; set; }
     }
 
@@ -183,22 +184,31 @@ namespace SnapMgrContracts
             EventMessageText = null;
         }
 
+        [DataMember]
         public List<long> IdList { get; set; }
 
+        [DataMember]
         public List<SmEventLevel> Levels { get; set; }
 
+        [DataMember]
         public SmEventTypeEnum? Type { get; set; }
 
+        [DataMember]
         public DateTime? StartTime { get; set; }
 
+        [DataMember]
         public DateTime? EndTime { get; set; }
 
+        [DataMember]
         public bool OnlyErrors { get; set; }
 
+        [DataMember]
         public Int64? AssociatedJobId { get; set; }
 
+        [DataMember]
         public Int64? AssociatedOwnerId { get; set; }
 
+        [DataMember]
         public string EventMessageText { get; set; }
     }
 
@@ -230,12 +240,13 @@ namespace SnapMgrContracts
 
 
     /// <summary>
-    /// Domain has no DataMember, unlike SmGetGroupsByDomainRequest, so it is not carried under
+    /// Domain is marked DataMember, like SmGetGroupsByDomainRequest, so it is carried under
     /// DataContract serialization.
     /// </summary>
     [DataContract]
     public class SmGetUsersByDomainRequest : SmRequest
     {
+        [DataMember]
         public string Domain { get; set; }
     }
 
