@@ -21,6 +21,7 @@ namespace SnapMgrContracts
         /// Keys are always upper-cased before use, so lookups ignore case.
         /// </summary>
         private Dictionary<string, string> m_hpList = new Dictionary<string, string>();
+        private Dictionary<string, string> m_addedPorts = new Dictionary<string, string>();
         private Object locker = new Object();
 
         private PortHelper()
@@ -71,6 +72,7 @@ namespace SnapMgrContracts
                 if (!m_hpList.ContainsKey(host.ToUpper()))
                 {
                     m_hpList.Add(host.ToUpper(), port);
+                    m_addedPorts[host.ToUpper()] = port;
                 }
             }
         }
@@ -278,9 +280,13 @@ namespace SnapMgrContracts
                 }
                 else
                 {
-                    // A miss clears the whole cache so it is rebuilt from the registry and the
-                    // registration file instead of keeping stale entries.
+                    // A miss clears the whole cache, keeping only entries from AddPort, so it is
+                    // rebuilt from the registry and the registration file instead of keeping stale entries.
                     m_hpList.Clear();
+                    foreach (var kv in m_addedPorts)
+                    {
+                        m_hpList[kv.Key] = kv.Value;
+                    }
                 }
             }
 
@@ -291,7 +297,14 @@ namespace SnapMgrContracts
             //Update localhost port
             UpdateLocalPort();
             //Update host ports
-            UpdateHostPorts();
+            try
+            {
+                UpdateHostPorts();
+            }
+            catch (Exception ex)
+            {
+                LogUtility.WriteLog("Failed to update host ports. " + ex.Message);
+            }
 
             // Check again
             LogUtility.WriteLog(eLogLevel.Verbose, "Port list updated ");
