@@ -284,8 +284,8 @@ namespace SnapMgrContracts
                 {
                     //Looks like the report given by customer.                  
                     strId = Reportname;
-                    strTime = string.Format("{0}_{1}", strFolders[1], strFolders[2]);
-                    strStatus = strFolders[3];
+                    strTime = string.Format("{0}_{1}", strFolders[0], strFolders[1]);
+                    strStatus = strFolders[2];
                 }
                 else
                 {
