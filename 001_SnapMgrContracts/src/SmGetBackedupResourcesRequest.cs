@@ -15,7 +15,9 @@ namespace SnapMgrContracts
             Resource = new SmObject();
         }
 
+        [DataMember]
         public int BackupId { get; set; }
+        [DataMember]
         public SmObject Resource { get; set; }
     }
 }
