@@ -12,8 +12,9 @@ namespace SnapMgrContracts
         }
 
         /// <summary>
-        /// No DataMember, so DiskInfo is not serialized and arrives null on the receiving side.
+        /// Disk information produced by the size-disk operation.
         /// </summary>
+        [DataMember]
         public SmDiskInfo DiskInfo
         {
             get;
