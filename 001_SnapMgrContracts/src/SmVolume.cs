@@ -233,7 +233,7 @@ namespace SnapMgrContracts
             // Returns 0 when snap name, volume and storage system match ignoring case, and -1
             // otherwise, including when vol is null. It reports sameness, not an order.
             var other = obj as SmSnap;
-            if (vol == null)
+            if (ReferenceEquals(other, null) || vol == null)
             {
                 return -1;
             }
@@ -252,9 +252,9 @@ namespace SnapMgrContracts
         {
 
             // XOR of the three identity strings; a null one contributes 0.
-            Int32 hash1 = (Snap == null) ? 0 : Snap.GetHashCode();
-            Int32 hash21 = (Volume == null) ? 0 : Volume.GetHashCode();
-            Int32 hash22 = (StorageSystem == null) ? 0 : StorageSystem.GetHashCode();
+            Int32 hash1 = (Snap == null) ? 0 : Snap.ToLower().GetHashCode();
+            Int32 hash21 = (Volume == null) ? 0 : Volume.ToLower().GetHashCode();
+            Int32 hash22 = (StorageSystem == null) ? 0 : StorageSystem.ToLower().GetHashCode();
             return hash1 ^ hash21 ^ hash22;
         }
 
