@@ -387,9 +387,9 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                     foreach (var clusterNodeMember in retrievedClusterMembers)
                     {
                         List<v_vs_DataStores> retrievedDatastoresFromClusterMember = new List<v_vs_DataStores>();
-                        // The local node is skipped by a case-sensitive name match, so a member
-                        // listed in other case is queried as if it were another node.
-                        if (!currentNodeName.Equals(clusterNodeMember))
+                        // The local node is skipped by a case-insensitive name match, so a member
+                        // listed in other case is still treated as this node.
+                        if (!currentNodeName.Equals(clusterNodeMember, StringComparison.OrdinalIgnoreCase))
                         {
                             // vmfsDataStoreCount is reused and overwritten per member, so each
                             // loop below uses the count for that member only.
