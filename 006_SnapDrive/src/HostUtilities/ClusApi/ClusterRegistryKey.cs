@@ -65,10 +65,10 @@ namespace SnapDrive.HostUtilities.ClusApi
         {
             // Multi-string data is null-separated and ends with an extra null, so ["a","b"]
             // becomes "a\0b\0" and the marshalled terminator supplies the final null; its size is
-            // 8 bytes.
+            // 10 bytes counting that terminator.
             string strData = string.Join("\0", value.ToArray()) + '\0';
 
-            int retval = ClusterInvoke.ClusterRegSetValue(_hKey, name, (uint)ClusterRegistryDataType.MultiString, strData, (uint)(strData.Length * 2));
+            int retval = ClusterInvoke.ClusterRegSetValue(_hKey, name, (uint)ClusterRegistryDataType.MultiString, strData, (uint)((strData.Length + 1) * 2));
 
             if (retval != 0)
             {
