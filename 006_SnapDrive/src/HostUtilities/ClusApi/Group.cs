@@ -64,12 +64,22 @@ namespace SnapDrive.HostUtilities.ClusApi
 
         public void Online()
         {
-            ClusterInvoke.OnlineClusterGroup(hGroup, IntPtr.Zero);
+            uint result = ClusterInvoke.OnlineClusterGroup(hGroup, IntPtr.Zero);
+            // Treat ERROR_IO_PENDING(997) as success as the method will be asynchronous
+            if (result != ERROR_IO_PENDING && result != 0)
+            {
+                throw new Win32Exception((int)result);
+            }
         }
 
         public void Offline()
         {
-            ClusterInvoke.OfflineClusterGroup(hGroup);
+            uint result = ClusterInvoke.OfflineClusterGroup(hGroup);
+            // Treat ERROR_IO_PENDING(997) as success as the method will be asynchronous
+            if (result != ERROR_IO_PENDING && result != 0)
+            {
+                throw new Win32Exception((int)result);
+            }
         }
 
         public void Move(ClusterNode destination)
