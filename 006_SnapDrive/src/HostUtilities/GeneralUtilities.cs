@@ -12,6 +12,7 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Globalization;
 using System.Reflection;
 using SnapDrive.HostUtilities.ClusApi;
 using System.Net.NetworkInformation;
@@ -317,6 +318,11 @@ namespace SnapDrive.HostUtilities
                 }
                 else
                 {
+                    foreach (FileInfo rootFile in folderInfo.GetFiles())
+                    {
+                        if (!rootFile.Name.Equals("ClusterHBFile") && IsFileLocked(rootFile.FullName))
+                            return true;
+                    }
                     DirectoryInfo dirInfo;
                     foreach (FileSystemInfo di in fsi)
                     {
@@ -409,7 +415,7 @@ namespace SnapDrive.HostUtilities
             else
             {
                 FolderPath = FolderPath.Replace(':', '$');
-                fullPath = string.Format(@"\\{0}\{1}$", Host, FolderPath);
+                fullPath = string.Format(@"\\{0}\{1}", Host, FolderPath);
             }
             try
             {
@@ -1475,6 +1481,10 @@ namespace SnapDrive.HostUtilities
             {
                 return true;
             }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
         }
 
         /// <summary>
@@ -2282,7 +2292,7 @@ namespace SnapDrive.HostUtilities
             {
                 throw new ArgumentException("Invalid size: " + sizeString);
             }
-            double number = Convert.ToDouble(match.Groups["number"].ToString());
+            double number = Convert.ToDouble(match.Groups["number"].ToString(), CultureInfo.InvariantCulture);
             string unit = match.Groups["unit"].ToString().ToUpperInvariant();
             // A bare number takes the caller's default unit. The two-argument overload passes an
             // empty default, so "4096" means 4096 bytes there. A null default with no unit in the
