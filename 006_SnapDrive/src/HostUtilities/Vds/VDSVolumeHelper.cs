@@ -17,7 +17,7 @@ namespace SnapDrive.HostUtilities.Vds
             /// </summary>
             internal void Release()
             {
-                if (Marshal.IsComObject(this.Info.VolumeUnknown))
+                if (this.Info.VolumeUnknown != null && Marshal.IsComObject(this.Info.VolumeUnknown))
                 {
                     Marshal.ReleaseComObject(this.Info.VolumeUnknown);
                 }
