@@ -90,8 +90,8 @@ namespace SnapDrive.HostUtilities.Vds
             var disk = GetDisks().FirstOrDefault();
             var extents = disk.GetExtents();
             var lastVolumeId = Guid.Empty;
-            // The loop stops before index 0, so a data extent in first place is never picked up.
-            for(int i = (extents.Count - 1); i > 0; i--)
+            // The loop walks back to index 0, so a data extent in first place is picked up too.
+            for(int i = (extents.Count - 1); i >= 0; i--)
             {
                 if (extents[i].Type == SnapDrive.HostUtilities.Vds.DiskExtentType.Data)
                 {
