@@ -202,9 +202,8 @@ namespace SnapDrive.HostUtilities.Vds
                         Marshal.DestroyStructure(ptr, typeof(ReparsePointProperties));
                         
                         list.Add(rppProps);
-                        // The pointer advances by one pointer width per entry, not by the size of
-                        // the structure.
-                        ptr = (IntPtr)((long)ptr + sizeof(IntPtr));
+                        // The pointer advances by the size of the structure per entry.
+                        ptr = (IntPtr)((long)ptr + Marshal.SizeOf(typeof(ReparsePointProperties)));
                     }
                     return list;
                 }
@@ -314,7 +313,7 @@ namespace SnapDrive.HostUtilities.Vds
             Mount();
 
             IVdsAsync async;
-            InstanceMF.Format(FileSystemType.Ntfs, label, clusterSize, false, true, false, out async);
+            InstanceMF.Format(FileSystemType.Ntfs, label, clusterSize, force, true, false, out async);
             
             VDS_ASYNC_OUTPUT output = new VDS_ASYNC_OUTPUT();
             try
@@ -552,7 +551,7 @@ namespace SnapDrive.HostUtilities.Vds
             //
             // Find space directly after volume with enough space for new volume
             //
-            for (var i = extents.Count - 1; i > 1; --i)
+            for (var i = extents.Count - 1; i > 0; --i)
             {
                 if (extents[i].Type == DiskExtentType.Free &&
                     extents[i - 1].VolumeId == this.Id)
