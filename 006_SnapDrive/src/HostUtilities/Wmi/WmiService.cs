@@ -44,9 +44,9 @@ namespace SnapDrive.HostUtilities.Wmi
         /// </summary>
         public string GetVolNameByDeviceId(string deviceId)
         {
-            // A null id becomes an empty string, and single quotes are backslash-escaped so the
+            // A null id becomes an empty string, and backslashes and single quotes are backslash-escaped so the
             // value stays inside the WQL string literal.
-            string query = string.Format("Select Name from Win32_Volume where DeviceId='{0}'", (deviceId ?? string.Empty).Replace("'", "\\'"));
+            string query = string.Format("Select Name from Win32_Volume where DeviceId='{0}'", (deviceId ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'"));
             var wmiResult = QueryObject(query, win32Scope);
             if (wmiResult != null)
             {
