@@ -698,11 +698,11 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.ClusterManagement
             {
                 foreach (ClusterResource res in lstClusterResource)
                 {
-                    // The input is matched with the "Disk " prefix against both the resource name
-                    // and the volume GUID, with case-sensitive equality. A mount point therefore
-                    // matches only resources named "Disk <mount point>".
+                    // The input is matched with the "Disk " prefix against the resource name, and
+                    // as given against the volume GUID, with case-sensitive equality. A mount point
+                    // therefore matches only resources named "Disk <mount point>".
                     if (res.strName.Equals("Disk " + mountPointOrVolGuid) ||
-                        res.strVolumeGUID.Equals("Disk " + mountPointOrVolGuid))
+                        res.strVolumeGUID.Equals(mountPointOrVolGuid))
                     {
                         return true;
                     }
@@ -1219,7 +1219,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.ClusterManagement
                                     foreach (PSObject psObj in results)
                                     {
                                         string state = psObj.Properties["State"].Value.ToString();
-                                        if (String.IsNullOrEmpty(state) || state.Equals("Online"))
+                                        if (String.IsNullOrEmpty(state))
                                         {
                                             retStatus = true;
                                             break;
