@@ -490,8 +490,13 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                     {
                         PelnetiaLogger.LogError(string.Format("Failed to remove the hidden attribute on {0}. Details: {1}", toPath, error.Message));
 
-                        // If the flag cannot be cleared, the copy is skipped and nothing is added
-                        // to sdMessage; only the log records it.
+                        // If the flag cannot be cleared, the copy is skipped and the failure is
+                        // added to sdMessage.
+                        if (sdMessage != null)
+                        {
+                            sdMessage.SDError = 102;
+                            sdMessage.Message += string.Format(SDResources.FAILED_TO_COPY, toPath, fromPath, error.Message) + Environment.NewLine;
+                        }
                         return;
                     }
                 }
@@ -846,12 +851,12 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                 // to every call that fills these builders.
                 StringBuilder volumeMountPoint = new StringBuilder(260);
                 IntPtr findHandle = FindFirstVolumeMountPoint(volPathName, volumeMountPoint, 260);
-                // The error code is read in place of checking the handle for INVALID_HANDLE_VALUE.
-                // A volume with no mount points reports ERROR_NO_MORE_FILES and falls to the else
-                // branch with an empty list.
+                // The handle is checked for INVALID_HANDLE_VALUE; the error code tells why it
+                // failed. A volume with no mount points reports ERROR_NO_MORE_FILES and falls to
+                // the else branch with an empty list.
                 int lastError = Marshal.GetLastWin32Error();
 
-                if (Win32ErrorCode.ERROR_SUCCESS == (Win32ErrorCode)lastError)
+                if (findHandle != new IntPtr(-1))
                 {
                     PelnetiaLogger.LogTrace("FindFirstVolumeMountPoint() success");
                     bool findNextFile = false;
