@@ -20,6 +20,29 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
 	/// </summary>
 	public class Serializer
 	{
+		private static readonly Dictionary<string, XmlSerializer> extraTypeSerializers = new Dictionary<string, XmlSerializer>();
+		private static readonly object extraTypeSerializersLock = new object();
+
+		/// <summary>
+		/// Returns a shared serializer for the type and extra types, creating it once per distinct set.
+		/// </summary>
+		private static XmlSerializer GetExtraTypeSerializer( Type type, List<Type> types )
+		{
+			string key = type.AssemblyQualifiedName;
+			foreach ( Type t in types )
+				key += "|" + t.AssemblyQualifiedName;
+			lock ( extraTypeSerializersLock )
+			{
+				XmlSerializer serializer;
+				if ( !extraTypeSerializers.TryGetValue( key, out serializer ) )
+				{
+					serializer = new XmlSerializer( type, types.ToArray() );
+					extraTypeSerializers[key] = serializer;
+				}
+				return serializer;
+			}
+		}
+
 		/// <summary>
 		/// Unlike the other overloads, this one logs a failure and returns an empty string instead
 		/// of throwing.
@@ -357,7 +380,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
 				else
 				{
 					PelnetiaLogger.LogTrace( "serializer with additional types..", null );
-					serializer = new XmlSerializer( typeof( T ), types.ToArray() );     //run the serializer with extra types set.
+					serializer = GetExtraTypeSerializer( typeof( T ), types );     //run the serializer with extra types set.
 				}
 
 				using ( StringWriter sw = new StringWriter() )
@@ -401,7 +424,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
 				else
 				{
 					PelnetiaLogger.LogTrace( "serializer with additional types..", null );
-					serializer = new XmlSerializer( typeof( T ), types.ToArray() );     //run the serializer with extra types set.
+					serializer = GetExtraTypeSerializer( typeof( T ), types );     //run the serializer with extra types set.
 				}
 
 				T res;
