@@ -126,7 +126,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                 LargestFreeExtent = Convert.ToUInt64(resource["LargestFreeExtent"]),
                 NumberOfPartitions = Convert.ToUInt32(resource["NumberOfPartitions"]),
                 ProvisioningType = Convert.ToUInt16(resource["ProvisioningType"]),
-                OperationalStatus = Convert.ToUInt16(resource["OperationalStatus"]),
+                OperationalStatus = Convert.ToUInt16(resource["OperationalStatus"] is Array ? ((Array)resource["OperationalStatus"]).Cast<object>().FirstOrDefault() : resource["OperationalStatus"]),
                 HealthStatus = Convert.ToUInt16(resource["HealthStatus"]),
                 BusType = Convert.ToUInt16(resource["BusType"]),
                 PartitionStyle = Convert.ToUInt16(resource["PartitionStyle"]),
