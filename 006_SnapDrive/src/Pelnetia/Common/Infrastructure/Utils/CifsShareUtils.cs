@@ -374,7 +374,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.Utils
                         return directoryPath;
                     }
 
-                    string sharePath = String.Format(@"\\{0}\{1}", uri.Host, uri.Segments[1].TrimEnd(new[] { '/' }));
+                    string sharePath = String.Format(@"\\{0}\{1}", uri.Host, Uri.UnescapeDataString(uri.Segments[1].TrimEnd(new[] { '/' })));
                     PelnetiaLogger.LogTrace(String.Format("Share path: {0}", sharePath));
                     // The length of sharePath is measured on the unescaped host and share. If
                     // path's casing or escaping differs from those, the cut falls in a different
