@@ -356,7 +356,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
 
                         // Edition flags are written as a group: the matching flag is set to true
                         // and the other three to false, so all four are non-null together. An SKU
-                        // outside these four values leaves all four flags unchanged.
+                        // outside these values leaves all four flags unchanged.
                         if (oSku == "8")
                         {
                             data.isDataCenterEdition = true;
@@ -367,7 +367,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                             data.isStandardEdition = true;
                             data.isDataCenterEdition = data.isWebEdition = data.isEnterpriseEdition = false;
                         }
-                        else if (oSku == "4")
+                        else if (oSku == "4" || oSku == "10")
                         {
                             data.isEnterpriseEdition = true;
                             data.isDataCenterEdition = data.isStandardEdition = data.isWebEdition = false;
@@ -476,7 +476,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
             }
             // Reads the field again after the fetch, because the fetch wrote it through the shared
             // HostData instance.
-            return valueToFetch.Value;
+            return valueToFetch.GetValueOrDefault();
         }
 
         public static bool IsStandardEdition(string host)
@@ -642,7 +642,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                 PelnetiaLogger.LogEndFunction();
             }
 
-            return data.isWS2012R2.Value;
+            return data.isWS2012R2.GetValueOrDefault();
         }
 
         /// <summary>
@@ -714,7 +714,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                 PelnetiaLogger.LogEndFunction();
             }
 
-            return data.isWS2012.Value;
+            return data.isWS2012.GetValueOrDefault();
         }
 
         /// <summary>
@@ -908,10 +908,10 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
             {
                 // Logging reads the cached flag in finally, so this line runs on every exit path,
                 // including the early cached return.
-                PelnetiaLogger.LogTrace(String.Format("is WS2008R2? {0} on host {1}",data.isWS2008R2.Value ? "true" : "false", host));
+                PelnetiaLogger.LogTrace(String.Format("is WS2008R2? {0} on host {1}",data.isWS2008R2.GetValueOrDefault() ? "true" : "false", host));
                 PelnetiaLogger.LogEndFunction();
             }
-            return data.isWS2008R2.Value;
+            return data.isWS2008R2.GetValueOrDefault();
         }
 
         /// <summary>
