@@ -66,7 +66,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                                                 // A null JSON value throws here; the inner catch
                                                 // logs it and leaves the property at its default.
                                                 var jsonType = jsonKVPair.Value.GetType();
-                                                if (!jsonType.IsArray)
+                                                if (!jsonType.IsArray && !(baseTpe == typeof(List<>) && jsonKVPair.Value is System.Collections.ArrayList))
                                                 {
                                                     // JavaScriptSerializer gives small numbers as int,
                                                     // so an int is also accepted for a long property.
@@ -91,7 +91,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                                                     if (baseTpe == typeof(List<>))
                                                     {
 
-                                                        object[] arrayObject = jsonKVPair.Value as object[];
+                                                        object[] arrayObject = jsonKVPair.Value as object[] ?? (jsonKVPair.Value as System.Collections.ArrayList).ToArray();
                                                         instancePropertyType = instancePropertyType.GetGenericArguments()[0];
                                                         if (instancePropertyType == typeof(Object))
                                                         {
