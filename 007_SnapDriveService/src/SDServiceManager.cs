@@ -449,6 +449,12 @@ namespace SnapDrive.Service
                 sdVMWareManagement = null;
                 PelnetiaLogger.LogTrace("Closing vmwaremanagement service provider-Done");
 
+                //SDCloneSplit Service Provider Server End
+                PelnetiaLogger.LogTrace("Closing SDCloneSplit service provider");
+                sdCloneSplitManagement.Close();
+                sdCloneSplitManagement = null;
+                PelnetiaLogger.LogTrace("Closing SDCloneSplit service provider-Done");
+
                 //SdAluaManagement Service Provider Server End
                 PelnetiaLogger.LogTrace("Closing SDAluaManagement service provider");
                 sdAluaManagement.Close();
