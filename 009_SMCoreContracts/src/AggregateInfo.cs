@@ -67,7 +67,7 @@ namespace SMCoreContracts
         /// <summary>
         /// Available size of the Aggregate.
         /// </summary>
-        [XmlElement(Order = 2)]
+        [XmlElement(ElementName = "availablesize", Order = 2)]
         public ulong Availablesize
         {
             get
