@@ -239,7 +239,7 @@ namespace SMCoreContracts
             {
                 // The null checks matter because DataContractSerializer does not run constructors.
                 // Lists that are missing from the incoming data stay null instead of empty.
-                if (SqlDbFileGroups != null) SqlDbFileGroups.ForEach(sqlDbFileGroup => sqlDbFileGroup.AppFiles.ForEach(appFiles.Add));
+                if (SqlDbFileGroups != null) SqlDbFileGroups.ForEach(sqlDbFileGroup => { if (sqlDbFileGroup.AppFiles != null) sqlDbFileGroup.AppFiles.ForEach(appFiles.Add); });
                 if (SqlDbLogFiles != null) SqlDbLogFiles.ForEach (appFiles.Add);
             }
             
