@@ -27,9 +27,8 @@ namespace SMCoreContracts
 
             set
             {
-                // The cast yields null for any sequence that is not a List, so assigning an array
-                // or LINQ query clears the list and later Add calls throw.
-                results = value as List<ShadowCopyEmsInfo>;
+                // A List is kept as is; any other sequence is copied into a new List.
+                results = value == null ? null : (value as List<ShadowCopyEmsInfo> ?? value.ToList());
             }
         }
 
