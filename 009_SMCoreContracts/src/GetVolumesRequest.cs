@@ -20,9 +20,10 @@ namespace SMCoreContracts
         [DataMember]
         public bool GetNestJunctionPath { get; set; }
         /// <summary>
-        /// Without DataMember this flag is not carried by the DataContract serializer, so it
-        /// arrives at the service as null.
+        /// This flag is carried by the DataContract serializer; it arrives at the service as
+        /// null only when the caller leaves it unset.
         /// </summary>
+        [DataMember]
         public bool? GetFlexCloneLevel { get; set; }
         [DataMember]
         public bool? GetAggregateSpace { get; set; }
