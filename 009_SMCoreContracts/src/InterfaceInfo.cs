@@ -50,7 +50,7 @@ namespace SMCoreContracts
 
                 wsdlStr = wsdlStr.TrimEnd(trimComma);
             }
-            return System.String.Format("InterfaceName: {0}\nVersion: {1}\nURLForInterface: {2}\nURLForWSDL: {3}\n", this.InterfaceName, this.Version.ToString(), interfaceURLStr, wsdlStr);
+            return System.String.Format("InterfaceName: {0}\nVersion: {1}\nURLForInterface: {2}\nURLForWSDL: {3}\n", this.InterfaceName, (this.Version != null ? this.Version.ToString() : String.Empty), interfaceURLStr, wsdlStr);
         }
 
         [XmlElement(Order = 0)]
