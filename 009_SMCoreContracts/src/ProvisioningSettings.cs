@@ -16,6 +16,8 @@ namespace SMCoreContracts
 	[KnownType(typeof(CIFSShareProvisioningSettings))]
 	[XmlInclude(typeof(VolumeProvisioningSettings))]
 	[XmlInclude(typeof(CIFSShareProvisioningSettings))]
+	[KnownType(typeof(LunProvisioningSettings))]
+	[XmlInclude(typeof(LunProvisioningSettings))]
 	public class ProvisioningSettings
 	{
 		/// <summary>
@@ -103,8 +105,11 @@ namespace SMCoreContracts
 		public Int64? PrefixSize { get; set; }
 	}
 
+	[DataContract]
+	[Serializable]
 	public class LunProvisioningSettings : ProvisioningSettings
 	{
+		[DataMember]
 		public LunSettings LunSettings {get; set;}
 
 		public LunProvisioningSettings() { }
