@@ -41,19 +41,19 @@ namespace SMCoreContracts
 
             if (!System.String.IsNullOrEmpty(StorageVolume))
             {
-                sb.AppendFormat(" Volume: " + StorageVolume);
+                sb.Append(" Volume: " + StorageVolume);
             }
             if (!System.String.IsNullOrEmpty(Snapshot))
             {
-                sb.AppendFormat(", Snapshot: " + Snapshot);
+                sb.Append(", Snapshot: " + Snapshot);
             }
             if (!System.String.IsNullOrEmpty(StorageSystem))
             {
-                sb.AppendFormat(", StorageSystem: " + StorageSystem);
+                sb.Append(", StorageSystem: " + StorageSystem);
             }
             if (!System.String.IsNullOrEmpty(this.Message))
             {
-               sb.AppendFormat(", Result: " + this.Message);
+               sb.Append(", Result: " + this.Message);
             }
             return sb.ToString();
         }
@@ -110,14 +110,14 @@ namespace SMCoreContracts
             {
                 foreach (var result in SnapshotResults)
                 {
-                    sb.AppendFormat(System.String.Format("Remove Snapshot Result on {0}\r\n", result.ToString()));
+                    sb.Append(System.String.Format("Remove Snapshot Result on {0}\r\n", result.ToString()));
                 }
             }
             
             
             if (this.Result != null)
             {
-                sb.AppendFormat(System.String.Format("Details: ID={0}, LogLevel={1}, SDError={2}, Message={3}\r\n", this.Result.ID.ToString(), this.Result.LogLevel.ToString(), this.Result.SDError.ToString(), this.Result.Message));
+                sb.Append(System.String.Format("Details: ID={0}, LogLevel={1}, SDError={2}, Message={3}\r\n", this.Result.ID.ToString(), this.Result.LogLevel.ToString(), this.Result.SDError.ToString(), this.Result.Message));
             }
             return sb.ToString();
         }
@@ -166,7 +166,7 @@ namespace SMCoreContracts
                 sb.AppendFormat(" -Volume");
                 foreach (string volumePath in this.StorageVolumes)
                 {
-                    sb.AppendFormat(" " + volumePath + ",");
+                    sb.Append(" " + volumePath + ",");
                 }
             }
             if (!System.String.IsNullOrEmpty(this.Snapshot))
