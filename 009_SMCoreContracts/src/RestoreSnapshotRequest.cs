@@ -46,7 +46,7 @@ namespace SMCoreContracts
             {
                 if (!System.String.IsNullOrEmpty(Path))
                 {
-                    sb.AppendFormat(" -Path " + Path);
+                    sb.Append(" -Path " + Path);
                 }
                 if (NoRecursiveRestore)
                 {
@@ -57,7 +57,7 @@ namespace SMCoreContracts
             {
                 if (!System.String.IsNullOrEmpty(StorageVolume))
                 {
-                    sb.AppendFormat(" -Volume " + StorageVolume);
+                    sb.Append(" -Volume " + StorageVolume);
                 }
             }
             // The snapshot switch is appended in both modes. For example, a file-level restore
