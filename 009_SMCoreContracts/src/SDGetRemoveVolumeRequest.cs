@@ -27,6 +27,7 @@ namespace SMCoreContracts
         /// The Virtual Server name in Storage System to be used as context.
         /// If null, then the Physical Storage System is to be used.
         /// </summary>
+        [DataMember]
         public string VServerContext { get; set; }
 
         public SDGetRemoveVolumeRequest() { }
