@@ -93,6 +93,7 @@ namespace SMCoreContracts {
         [System.ServiceModel.FaultContractAttribute(typeof(SDProvision_v10SchemaTypes.SDMessage), Action="urn:#SDProvisionGetOperationResults", Name="SDAccessDeniedFault")]
         [System.ServiceModel.FaultContractAttribute(typeof(SDProvision_v10SchemaTypes.SDMessage), Action="urn:#SDProvisionGetOperationResults", Name="SDInvalidConfigFault")]
         [System.ServiceModel.FaultContractAttribute(typeof(SDProvision_v10SchemaTypes.SDMessage), Action="urn:#SDProvisionGetOperationResults", Name="SDNotSupportedFault")]
+        [return: System.ServiceModel.MessageParameterAttribute(Name="Message")]
         SDProvisionSchemaTypes.SDProvisionGetOperationResultsResponse SDProvisionGetOperationResults(SDProvisionSchemaTypes.SDProvisionGetOperationResultsRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="urn:#SDProvisionGetOperationStatus", ReplyAction="urn:#SDProvisionGetOperationStatusResponse")]
