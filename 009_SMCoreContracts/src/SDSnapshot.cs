@@ -157,8 +157,8 @@ namespace SMCoreContracts
             {
                 this.TotalKb = sdSnapshot.TotalKb;
             }
-            // SnapmirrorLabel is not among the copied properties and stays null on the new
-            // instance.
+            // SnapmirrorLabel is assigned directly like the other strings.
+            this.SnapmirrorLabel = sdSnapshot.SnapmirrorLabel;
             if (sdSnapshot.Consistent != null && sdSnapshot.Consistent.HasValue)
             {
                 this.Consistent = sdSnapshot.Consistent;
