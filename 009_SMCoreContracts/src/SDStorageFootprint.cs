@@ -138,8 +138,11 @@ namespace SMCoreContracts
             {
                 return false;
             }
-            // Dereferences StorageSystemResource on both sides, so a footprint with an empty list
-            // throws here instead of returning false.
+            // A footprint with an empty list has no storage system resource and is never equal.
+            if (this.StorageSystemResource == null || storageFootprint.StorageSystemResource == null)
+            {
+                return false;
+            }
             if (this.StorageSystemResource.ResourceType == storageFootprint.StorageSystemResource.ResourceType &&
                 this.StorageSystemResource.ResourceName.Equals(storageFootprint.StorageSystemResource.ResourceName))
             {
