@@ -78,7 +78,7 @@ namespace SMCoreContracts
 					select new SmIPAddress(ipAddress.ToString())).ToList<SmIPAddress>();
 			}
 			// Entries whose text does not parse as an address are skipped without error. Parsed
-			// addresses are appended to the existing list.
+			// addresses not already in the list are appended to it.
 			set
 			{
 				if (value == null)
@@ -97,7 +97,10 @@ namespace SMCoreContracts
 					{
 						continue;
 					}
-					this.ipAddresses.Add(parsedAddress);
+					if (!this.ipAddresses.Contains(parsedAddress))
+					{
+						this.ipAddresses.Add(parsedAddress);
+					}
 				}
 			}
 		}
