@@ -28,15 +28,15 @@ namespace SMCoreContracts
             destination.ControllerAddresses = this.ControllerAddresses;
             destination.ControllerLunPath = this.ControllerLunPath;
             destination.ControllerVolumeName = this.ControllerVolumeName;
-            // ControllerIgroup is assigned twice; ControllerIgroupType, FcpTarget and
-            // ControllerMode are not among the copied members.
-            destination.ControllerIgroup = this.ControllerIgroup;
+            // ControllerMode is derived from ControllerOntapRevision and is not copied.
+            destination.ControllerIgroupType = this.ControllerIgroupType;
             destination.ControllerLunOsType = this.ControllerLunOsType;
             destination.ControllerSnapshot = this.ControllerSnapshot;
             destination.ControllerQtree = this.ControllerQtree;
             destination.ControllerOntapRevision = this.ControllerOntapRevision;
             destination.ControllerModel = this.ControllerModel;
             destination.IScsiTarget = this.IScsiTarget;
+            destination.FcpTarget = this.FcpTarget;
         }
 
         // Get the host file system path, usually drive letter (this coincides
