@@ -62,5 +62,20 @@ namespace SnapManager.Tests.P013
 
             Assert.Equal(new[] { "new-backup", "-svr 'HOST1'", "-d 'HOST1\\INST1', 1, 'Sales'", "-lb" }, tokens);
         }
+
+        [Fact]
+        public void ABackupJobsCopyOfLogBackupsToAShareIsKeptInItsPolicy()
+        {
+            var manager = new SqlMigrationManager();
+            var tokens = manager.GetCommandTokenValueForBackupCommands(
+                "SmsqlJobLauncher.exe new-backup -svr 'HOST1' -d 'HOST1\\INST1', 1, 'Sales' -cpylgbkshare COPYLOG_TOSHARE");
+            var getPolicies = typeof(SqlMigrationManager).GetMethod("GetPoliciesFromJob", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            var policy = (SmPolicy)getPolicies.Invoke(manager, new object[] { tokens, "SQLBACKUP" });
+
+            var sqlPolicy = (SmSqlPolicy)policy.AppPolicies[0];
+            Assert.True(sqlPolicy.CopyLogToShare);
+            Assert.Equal(SmSqlCopyToShareType.AllDbs, sqlPolicy.CopyLogToShareType);
+        }
     }
 }

@@ -91,7 +91,7 @@ szValue = szValue.Replace("'", "");
 cgBackupRequesFromJob.m_strManagementGroup = szValue;
 }
 }
-else if (szT == "cpylgbkshare".ToLower() || szT == "CopyLogBackupToShare".ToLower())//Copy Log Backup To Share
+else if ((szT == "cpylgbkshare".ToLower() || szT == "CopyLogBackupToShare".ToLower()) && szValue == null)//Copy Log Backup To Share
 {
 }
 else if (szT == "m".ToLower() || szT == "Mark".ToLower())//Mark
@@ -157,6 +157,7 @@ else if (szT == "bp".ToLower() || szT == "BackupPriority".ToLower())//Backup Pri
 {
 // A value is only taken when it holds a comma, so "1,2" gives {1, 2} and a single number is
 // ignored. int.Parse throws on any piece that is not an integer.
+if (sToken.Length > 1) szValue = string.Join("", sToken, 1, sToken.Length - 1);
 if (szValue != null && szValue.Contains(","))
 {
 string[] szT1 = szValue.Split(new char[] { ',' });
@@ -281,6 +282,7 @@ cgBackupRequesFromJob.m_RunCmdPost.m_strPath = szValue;
 }
 else if (szT == "cmdargs".ToLower() || szT == "PostCommandArguments".ToLower())//PostCommandArguments
 {
+if (sToken.Length > 1) szValue = string.Join(" ", sToken.Skip(1).Where(s => s != null && s.Trim() != "").Select(s => s.Trim(new char[] { '\'', ',' })));
 if (szValue != null)
 {
 szValue = szValue.Replace("'", "");
@@ -333,8 +335,8 @@ cgBackupRequesFromJob.m_RunCmdPre.m_strArgs = szValue;
 }
 else if (szT == "precmdhost".ToLower() || szT == "PreCommandHost".ToLower())//PreCommand Host
 {
-// The host is only set when the value has more than three space-separated pieces. A single host
-// name leaves szValueArray null.
+// A single host name is taken as the only piece when szValueArray is null.
+if (szValueArray == null && szValue != null) szValueArray = new string[] { szValue };
 if (szValueArray != null)
 {
 szValue = string.Join(" ", szValueArray);
@@ -404,7 +406,7 @@ dataset.HostResourceMaping.Add(hostResMapping);
 if (commandTokenValueDictionary.ToList().Exists(p => p != null && p.Contains("-ag ")))
 {
 // Only the first token that contains "-ag " is used.
-var agString = commandTokenValueDictionary.ToList().Find(p => p.Contains("-ag "));
+var agString = commandTokenValueDictionary.ToList().Find(p => p != null && p.Contains("-ag "));
 if (agString != null)
 {
 agString = agString.Replace("'", "");
@@ -419,6 +421,11 @@ listAGnames[0] = listAGnames[0].Remove(0, "-ag ".Length);
 foreach (var agName in listAGnames)
 {
 SmSqlAvailabilityGroup ag = getAGFromDiscovery(discoverResoucesResponse, agName);
+if (ag == null)
+{
+LogManager.Log(eLogLevel.Verbose, string.Format("AG = {0} not found in discovered resources", agName));
+continue;
+}
 hostResMapping.AppObjects.Add(ag);
 LogManager.Log(eLogLevel.Verbose, string.Format("Added AG = {0} in the Dataset", agName));
 
@@ -430,7 +437,7 @@ hostResMapping.HostName = SmSqlHelper.GetFQDN(hostResMapping.HostName);
 ag.Host = hostResMapping.HostName;
 }
 
-if (dataset.Description.EndsWith(","))
+if (dataset.Description != null && dataset.Description.EndsWith(","))
 {
 dataset.Description = dataset.Description.Remove(dataset.Description.Length - 1);
 // The description is capped at 250 characters after the trailing comma is removed.
@@ -471,7 +478,7 @@ if (commandTokenValueDictionary.ToList().Exists(p => p != null && p.Contains("-d
 // The "-d" token is read as comma-separated groups of the form: instance, count n, then n database
 // names. For example "-d 'I1', 2, 'a', 'b'" adds databases a and b of I1, and the description
 // becomes "I1@a,b;".
-var dbstrings = commandTokenValueDictionary.ToList().Find(p => p.Contains("-d "));
+var dbstrings = commandTokenValueDictionary.ToList().Find(p => p != null && p.Contains("-d "));
 if (dbstrings != null)
 {
 string[] dbnames = dbstrings.Split(new char[] { ',' });
