@@ -50,10 +50,10 @@ namespace SmSqlMigrator
 				string[] next = null;
 				try
 				{
-					// AllDirectories already returns every descendant, and each is pushed again
-					// and searched again, so nested matches can be yielded more than once.
-					next = Directory.GetDirectories(path,searchPattern, SearchOption.AllDirectories);
-					foreach (var subdir in next) pending.Push(subdir);
+					// Matches are taken from this level only; every child is pushed so deeper
+					// levels are searched once each.
+					next = Directory.GetDirectories(path,searchPattern, SearchOption.TopDirectoryOnly);
+					foreach (var subdir in Directory.GetDirectories(path)) pending.Push(subdir);
 				}
 				catch { }
 				if (next != null && next.Length != 0)
