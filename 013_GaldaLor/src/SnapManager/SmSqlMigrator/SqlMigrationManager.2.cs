@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using SMCoreContracts;
 using SnapMgrHelper;
 using System.Security.Cryptography;
@@ -310,6 +311,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     }
                     else if (argname == "cmdargs".ToLower() || argname == "PostCommandArguments".ToLower())
                     {
+                        if (val.Length > 1) argval = String.Join(" ", val.Skip(1).Where(s => s != null && s.Trim() != "").Select(s => s.Trim('\'', ',')));
                         if (
                           argval != null)
                         {
@@ -384,13 +386,12 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     }
                     else if (argname == "precmdhost".ToLower() || argname == "PreCommandHost".ToLower())
                     {
-                        // This reads array, which is filled only when there are three or more
-                        // value words. A single-word host is therefore dropped, and a multi-word
-                        // host is joined with spaces.
+                        // This reads array when there are three or more value words, joining
+                        // them with spaces. Otherwise the single value in argval is used.
                         if (
-                         array != null)
+                         array != null || argval != null)
                         {
-                            argval = String.Join(" ", array);
+                            argval = array != null ? String.Join(" ", array) : argval;
                             argval = argval.Replace("'", "");
                             if (cgVerifyRequesFromJob.m_RunCmdPre == null)
                             {
