@@ -324,9 +324,9 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                             sqlagentJob.JobSteps[0].Command.ToLower().Contains("new-backup") &&
                             //COndition to check if its an SMSQL job 
                             sqlagentJob.JobSteps[0].Command.ToLower().Contains("smsqljoblauncher") &&
-                            (sqlagentJob.JobSteps[0].Command.ToLower().Contains("-ver") || sqlagentJob.JobSteps[0].Command.ToLower().Contains("-verify")
+                            (sqlagentJob.JobSteps[0].Command.ToLower().Contains("-ver") || sqlagentJob.JobSteps[0].Command.ToLower().Contains("-verify"))
                             && !(sqlagentJob.JobSteps[0].Command.ToLower().Contains("-g "))
-                            && !(sqlagentJob.JobSteps[0].Command.ToLower().Contains("-federatedgroups"))))
+                            && !(sqlagentJob.JobSteps[0].Command.ToLower().Contains("-federatedgroups")))
                             {
                                 lstSqlBackupVerifyCurrentGenSqlJobs.Add(sqlagentJob);
                                 LogUtility.WriteLog(eLogLevel.Verbose, "SQL Backup With Verification JOB : " + sqlagentJob.JobSteps[0].Command);
