@@ -675,7 +675,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     // trailing comma removed afterwards.
                     strVolumeDetails = strVolumeDetails + vssDBMData.snapshotName + "|";
                     Volume snapVaultedVolume = null;
-                    string Snapshot_UuidKey = "Snapshot_Uuid-" + dbindex + "=";
+                    string Snapshot_UuidKey = "Snapshot_Uuid-" + index + "=";
                     var snapshot_uuid = Lines.Where(x => x.StartsWith(Snapshot_UuidKey)).ToList();
                     if (snapshot_uuid.Count > 0)
                     {
@@ -687,7 +687,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                         snapshot_uuid.Clear();
                     }
 
-                    string SnapvaultEnableVolumeNameKey = "SnapvaultEnable Volume Name-" + dbindex + "=";
+                    string SnapvaultEnableVolumeNameKey = "SnapvaultEnable Volume Name-" + index + "=";
                     var snapVaultEnableVolumeName = Lines.Where(x => x.StartsWith(SnapvaultEnableVolumeNameKey)).ToList();
                     string snapVaultedVolumeName = string.Empty;
                     if (snapVaultEnableVolumeName.Count > 0)
