@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using GaldaLor.SnapManager.SmSqlMigrator;
 using SMCoreContracts;
+using SMCoreContracts.Migration;
 using Xunit;
 
 namespace SnapManager.Tests.P013
@@ -76,6 +77,26 @@ namespace SnapManager.Tests.P013
             var sqlPolicy = (SmSqlPolicy)policy.AppPolicies[0];
             Assert.True(sqlPolicy.CopyLogToShare);
             Assert.Equal(SmSqlCopyToShareType.AllDbs, sqlPolicy.CopyLogToShareType);
+        }
+
+        [Fact]
+        public void TheLogBackupsOfEveryComponentBecomeBackupsOfTheirOwn()
+        {
+            Func<string, SmSqlBackupComponentInfo> component = name => new SmSqlBackupComponentInfo
+            {
+                ComponentObject = new SmSqlDb { Name = name },
+                LogBackups = new List<SmSqlBackupInfo> { new SmSqlBackupInfo { Name = name + ".TRB" } }
+            };
+            var group = new SmMigratableBackupGroup();
+            group.SmBackup = new List<SmBackup> { new SmBackup { BackupName = "bk1" } };
+            group.SmBackup[0].BackupComponents.Add(component("Sales"));
+            group.SmBackup[0].BackupComponents.Add(component("Stock"));
+            var breakLogBackups = typeof(SqlMigrationManager).GetMethod("BreakTransactionLogBackups", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            breakLogBackups.Invoke(new SqlMigrationManager(), new object[] { new List<SmMigratableBackupGroup> { group } });
+
+            Assert.Equal(new[] { "Sales.TRB", "Stock.TRB" },
+                group.SmBackup.Select(b => ((SmSqlBackupComponentInfo)b.BackupComponents[0]).LogBackups.Single().Name));
         }
     }
 }

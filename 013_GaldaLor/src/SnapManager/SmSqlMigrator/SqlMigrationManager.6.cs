@@ -400,7 +400,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 SmProtectionGroup protectionGroupWithOnDemandPolicy = null;
 
                 var orphanedDatasetString = getStringDatasetFromProtectionGroup(orphanedDataset, galdalorManagedDBList);
-                foreach (var proposedDataset in lstProposedProtectionGroups)
+                foreach (var proposedDataset in lstProposedProtectionGroups ?? new List<SmProtectionGroup>())
                 {
                     var proposedDatasetString = getStringDatasetFromProtectionGroup(proposedDataset, galdalorManagedDBList);
                     // Wrapping in '$' lets DatasetIsSuperSetof match whole entries, so "db1"
@@ -609,8 +609,8 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 backupComponentInfoToUSe.IsSecondary = backupComponent.IsSecondary;
                 backupComponentInfoToUSe.MetaObject = backupComponent.MetaObject;
                 backupComponentInfoToUSe.SmSnapshots = backupComponent.SmSnapshots;
-                ((SmSqlBackupComponentInfo)backupComponent).LogBackups = null;
-                ((SmSqlBackupComponentInfo)backupComponent).FullBackup = null;
+                backupComponentInfoToUSe.LogBackups = null;
+                backupComponentInfoToUSe.FullBackup = null;
             }
 
             return cloneBackup;
