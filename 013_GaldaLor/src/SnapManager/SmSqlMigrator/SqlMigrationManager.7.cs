@@ -183,7 +183,8 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
         /// <summary>
         /// Returns, per database key, the TRB file names in that database's source directories that
         /// do not occur in any path under the configured log destination directories. The
-        /// comparison is a substring match on the full path.
+        /// comparison is a substring match on the full path, or a match of the renamed
+        /// date and time prefix in the database's own destination folder.
         /// </summary>
         private Dictionary<string, List<string>> getListOfTRBFileNotCopied(SmMigrationRequest request, bool isFci = false)
         {
@@ -251,9 +252,14 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     List<string> lstTrbFileNames = new List<string>();
                     src_TRBFiles.ToList().ForEach(p => lstTrbFileNames.Add(Path.GetFileName(p)));
                     List<string> notFoundTRBFiles = new List<string>();
+                    // Copies are renamed into <log directory>\<instance>\<database>, as in GetAllLogBackups.
+                    string[] dbKey = db.Split('|');
+                    string dbFolder = "\\" + dbKey[0].Split('\\').Last() + "\\" + dbKey[dbKey.Length - 1] + "\\";
                     foreach (string trbFiles in lstTrbFileNames)
                     {
-                        if (!lstAllCopiedFilesList.Exists(p => p.Contains(trbFiles)))
+                        string renamedPrefix = GetRenamedTrbPrefix(trbFiles);
+                        if (!lstAllCopiedFilesList.Exists(p => p.Contains(trbFiles)) &&
+                            (renamedPrefix == null || !lstAllCopiedFilesList.Exists(p => p.Contains(dbFolder + renamedPrefix))))
                         {
                             notFoundTRBFiles.Add(trbFiles);
                         }
@@ -270,6 +276,21 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 return notCopiedlogtrbFilelist;
             }
             return notCopiedlogtrbFilelist;
+        }
+
+        /// <summary>
+        /// Returns the "YYYY_MM_DD_hh_mm_ss_" prefix that GetAllLogBackups gives a copied TRB file,
+        /// or null when the name is too short to hold a date and time.
+        /// </summary>
+        private static string GetRenamedTrbPrefix(string trbFileName)
+        {
+            if (trbFileName == null || trbFileName.Length < 19)
+                return null;
+            var date = trbFileName.Substring(0, 10);
+            var dateSplit = date.Split('-');
+            if (dateSplit.Length == 3)
+                date = dateSplit[2] + "_" + dateSplit[0] + "_" + dateSplit[1];
+            return date + "_" + trbFileName.Substring(11, 8).Replace(".", "_") + "_";
         }
 
         /// <summary>
