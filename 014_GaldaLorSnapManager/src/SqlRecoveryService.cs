@@ -51,7 +51,7 @@ namespace GaldaLor.SnapManager
                 // Reuses the RestoreManager stored for this job so PostRestore works with the same
                 // state as the earlier steps; a new manager is used only when there is no job
                 // entry or no stored manager.
-                SmSqlRequest sqlRequest = SmSqlJobManager.Instance.GetSmSqlJob(request.Job.Id);
+                SmSqlRequest sqlRequest = request.Job != null ? SmSqlJobManager.Instance.GetSmSqlJob(request.Job.Id) : null;
                 RestoreManager restoreObj = (sqlRequest != null && sqlRequest.SmSqlContext.ContainsKey(SmSqlHelper.RESTOREMANAGER)) ?
                     (RestoreManager)sqlRequest.SmSqlContext[SmSqlHelper.RESTOREMANAGER] : new RestoreManager();
 
