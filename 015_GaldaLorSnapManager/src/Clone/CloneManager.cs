@@ -192,7 +192,7 @@ namespace GaldaLor.SnapManager.Clone
         public static bool ValidateDBLogFileList(SmSqlDb smSqlDb, bool retry = true)
         {
             var dbFiles = new List<string>();
-            smSqlDb.SqlDbFileGroups.ForEach(fg => dbFiles.AddRange(fg.AppFiles.Select(file => file.Path)));
+            smSqlDb.SqlDbFileGroups.ForEach(fg => { if (fg.AppFiles != null) dbFiles.AddRange(fg.AppFiles.Select(file => file.Path)); });
             dbFiles.AddRange(smSqlDb.SqlDbLogFiles.Select(file => file.Path));
             return ValidateDBLogFileList(dbFiles, retry);
         }
@@ -403,9 +403,9 @@ namespace GaldaLor.SnapManager.Clone
                 return Path.Combine(bestCloneMapping.clonestorageFootPrint.HostResource.ResourceName, fullFileName.Substring(bestCloneMapping.sourcestorageFootPrint.HostResource.ResourceName.Length + 1));
             }
                 
-            // Path.Combine returns the second argument alone if it is rooted, so a remainder
-            // starting with "\" here drops the clone root.
-            return Path.Combine(bestCloneMapping.clonestorageFootPrint.HostResource.ResourceName, fullFileName.Substring(bestCloneMapping.sourcestorageFootPrint.HostResource.ResourceName.Length));
+            // Path.Combine returns the second argument alone if it is rooted, so a leading "\"
+            // is trimmed from the remainder to keep the clone root.
+            return Path.Combine(bestCloneMapping.clonestorageFootPrint.HostResource.ResourceName, fullFileName.Substring(bestCloneMapping.sourcestorageFootPrint.HostResource.ResourceName.Length).TrimStart('\\'));
         }
 
         /// <summary>
