@@ -60,9 +60,8 @@ namespace GaldaLor.SnapManager
                 }
 
                 var instances = workflowContext[SmSqlHelper.SQLINSTANCES] as List<SmSQLServerInstance>;
-                // fciInstances is dereferenced here without a null check, so the second
-                // constructor must be given a list.
-                if (fciInstances.Count > 0)
+                // fciInstances is null when the parameterless constructor was used.
+                if (null != fciInstances && fciInstances.Count > 0)
                 {
                     fciInstances.ForEach(inst =>
                     {
@@ -106,7 +105,8 @@ namespace GaldaLor.SnapManager
         {
             LogUtility.WriteLog(eLogLevel.Verbose, "Start : " + MethodBase.GetCurrentMethod().Name);
             List<SmSqlAvailabilityGroup> AGs = workflowContext[SmSqlHelper.AVAILABILITYGROUP] as List<SmSqlAvailabilityGroup>;
-            String fqdn = workflowContext[SmSqlHelper.HOSTFQDN] as String;
+            String hostFqdn = workflowContext[SmSqlHelper.HOSTFQDN] as String;
+            String fqdn = Dns.GetHostEntry(OwnerNode).HostName;
 
             AGNames.ForEach(agName =>
             {
@@ -121,9 +121,8 @@ namespace GaldaLor.SnapManager
                 AGs.Add(smSqlAvailabilityGroup);
             });
 
-            // Points discovery at the owner node; the context keeps this FQDN after the method
-            // returns, so later calls read the previous owner's name.
-            workflowContext[SmSqlHelper.HOSTFQDN] = Dns.GetHostEntry(OwnerNode).HostName;
+            // Points discovery at the owner node; the original FQDN is put back at the end.
+            workflowContext[SmSqlHelper.HOSTFQDN] = fqdn;
             Dictionary<string, SmAuth> dict_RecentCredentialsForInstancesInUse = workflowContext[SmSqlHelper.SMOBJECTvsSMAUTH] as Dictionary<string, SmAuth>;
             // Discover Instances on this host. To get the local instance names
             new DiscoverSqlInstaces(lstAgResources, fciInstances).Execute(workflowContext, null);
@@ -161,6 +160,7 @@ namespace GaldaLor.SnapManager
             // Resets the list so the next owner node starts discovery from an empty list and
             // enumerates again.
             workflowContext[SmSqlHelper.SQLINSTANCES] = new List<SmSQLServerInstance>();
+            workflowContext[SmSqlHelper.HOSTFQDN] = hostFqdn;
             LogUtility.WriteLog(eLogLevel.Verbose, "End : " + MethodBase.GetCurrentMethod().Name);
         }
 
