@@ -138,13 +138,17 @@ namespace GaldaLor.SnapManager
                 });
 
                 var waitTimespan = TimeSpan.FromMinutes(SmSqlHelper.DATABASES_DISCOVERY_TIMEOUT);
-                // A timeout only throws into the catch below, where it is logged; tasks still
-                // running keep running.
+                // A timeout is passed on to the caller, which then reports an error result;
+                // tasks still running keep running.
                 if (!Task.WaitAll(tasks.ToArray(), waitTimespan))
                 {
-                    throw new Exception("Databases discovery wait timed out");
+                    throw new TimeoutException("Databases discovery wait timed out");
                 }
               
+            }
+            catch (TimeoutException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
