@@ -23,6 +23,7 @@ namespace GaldaLor.SnapManager.Restore {
         public SmAuth SmAuth;
         private Boolean SystemDbRestoreRequest { get; set; }
         private string _standbyFile;
+        private Exception _systemDbRestoreError;
         private SmSqlDb m_dbToBeAttached;
         private Boolean FciMasterDbRestoreRequest { get; set; }
         private string FciResoruceName { get; set; }
@@ -190,7 +191,7 @@ namespace GaldaLor.SnapManager.Restore {
         }
 
         private void UpdateCommandArguments(SmPostRestoreRequest request, SmSqlDb smsqlDb) {
-            SmSqlRequest requestJob = SmSqlJobManager.Instance.GetSmSqlJob(request.Job.Id);
+            SmSqlRequest requestJob = request.Job != null ? SmSqlJobManager.Instance.GetSmSqlJob(request.Job.Id) : null;
             if (requestJob != null) {
                 // The target database and instance are written only when absent, so the first
                 // component wins. Standby file, log directory and backup name are overwritten by
@@ -277,6 +278,9 @@ namespace GaldaLor.SnapManager.Restore {
             // ended.
             StartPostRestoreEvent.Set();
             RestoreCompletedEvent.WaitOne();
+            if (_systemDbRestoreError != null) {
+                throw new Exception(_systemDbRestoreError.Message, _systemDbRestoreError);
+            }
             RestoreLogs(smsqlDb, smSqlBkupCompInfo, configuration);
         }
 
@@ -367,6 +371,7 @@ namespace GaldaLor.SnapManager.Restore {
                 RestoreFullBackup(systemDb, compInfo, configuration, null);
             } catch (Exception e) {
                 SmSqlHelper.LogExceptionMessage(e);
+                _systemDbRestoreError = e;
             } finally {
                 // Both events are set even on failure, so neither PreRestore nor
                 // PostSystemDbRestore waits forever on a failed worker.
@@ -553,7 +558,7 @@ namespace GaldaLor.SnapManager.Restore {
             }
             List<DbFileMap> dbFileList = new List<DbFileMap>();
             sourceDb.SqlDbFileGroups.ForEach(delegate(SmSqlFileGroup fg) {
-                fg.AppFiles.ForEach(file => dbFileList.Add(new DbFileMap {
+                if (fg.AppFiles != null) fg.AppFiles.ForEach(file => dbFileList.Add(new DbFileMap {
                     LogicalName = file.Name,
                     FilePath = GetRestoreTargetPath(file.Path, restoreScopes)
                 }));
