@@ -249,9 +249,12 @@ namespace GaldaLor.SnapManager
                         if (sqlDb == null && mSqlDb == null)
                         {
                             // Only the case where both targets are not databases throws. If
-                            // exactly one of them is not a database, the comparison below
-                            // dereferences a null.
+                            // exactly one of them is not a database, the pair is skipped.
                             throw new AggregateException();
+                        }
+                        if (sqlDb == null || mSqlDb == null)
+                        {
+                            continue;
                         }
                         
                         // Two databases conflict only when both the name and the instance match

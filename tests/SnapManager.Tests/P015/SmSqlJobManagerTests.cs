@@ -131,5 +131,22 @@ namespace SnapManager.Tests.P015
                 Manager.RemoveJobFromList(1541);
             }
         }
+
+        [Fact]
+        public void ABackupIsCheckedAgainstARunningCloneOfNonDatabaseObjects()
+        {
+            var isConflictingDbJobRunning = typeof(SmSqlJobManager).GetMethod("IsConflictingDbJobRunning", BindingFlags.Instance | BindingFlags.NonPublic);
+            var backup = new List<SmObjectOperationResult> { new SmObjectOperationResult { Target = new SmSqlDb { Name = "Sales", SQLInstance = "HOST1" } } };
+            try
+            {
+                Assert.True(Manager.IsConflictingJobRunning(Clone(new SmCreateCloneRequest(), 1551)).CanExecute);
+
+                Assert.False((bool)isConflictingDbJobRunning.Invoke(Manager, new object[] { backup }));
+            }
+            finally
+            {
+                Manager.RemoveJobFromList(1551);
+            }
+        }
     }
 }
