@@ -333,14 +333,18 @@ namespace GaldaLor.SnapManager
 						LogUtility.WriteLog(eLogLevel.Info, MethodBase.GetCurrentMethod().Name + "::SQL Instance " + replica.Name);
 						instancetoConnect = new SmoDb(replica.Name, request.UserOperationContext.User.Auth);
 						// Stops at the first replica that connects and reports membership in this
-						// group. If none qualifies, instancetoConnect is the last replica tried,
-						// and it is still used below; with no replicas it stays null.
+						// group. If none qualifies, instancetoConnect is null and the group's
+						// databases are not queried.
 						if (instancetoConnect.IsConnected() && instancetoConnect.IsPartOfAg(agGroup.Name))
 						{
 							break;
 						}
+						instancetoConnect = null;
 					}
-					AgSqlDbs.AddRange((instancetoConnect.GetAvailabilityGroupDbs(agGroup, policy, request.UserOperationContext.User.Auth)));
+					if (instancetoConnect != null)
+					{
+						AgSqlDbs.AddRange((instancetoConnect.GetAvailabilityGroupDbs(agGroup, policy, request.UserOperationContext.User.Auth)));
+					}
 				}
 			});
 			return AgSqlDbs;
