@@ -252,8 +252,8 @@ namespace SmSqlSMO
 
                 BackupDeviceItem dev = new BackupDeviceItem { Name = Path.Combine(_bkPath, _deviceName), DeviceType = DeviceType.File };
 
-                // Devices is never cleared, so running BackupDatabase twice on one instance adds a
-                // second device to the same backup set.
+                // Devices is cleared first, so each call writes only to its own file.
+                _backup.Devices.Clear();
                 _backup.Devices.Add(dev);
                 _backup.ContinueAfterError = bContinueAfterError;
                 
