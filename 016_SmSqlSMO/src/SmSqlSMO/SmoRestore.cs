@@ -50,9 +50,9 @@ namespace SmSqlSMO
             restore.KeepReplication = recovery ? bRetainReplication : false;
             if (pointInTime.HasValue)
             {
-                // The point in time is formatted with the current culture's ToString, so the text
-                // SQL Server receives depends on that culture.
-                restore.ToPointInTime = pointInTime.Value.ToString();
+                // The point in time is formatted as a sortable ISO 8601 text, so the text
+                // SQL Server receives does not depend on the current culture.
+                restore.ToPointInTime = pointInTime.Value.ToString("s");
             }
 
             // A standby file leaves the database read-only between log restores. When null, no
