@@ -167,7 +167,10 @@ namespace SnapDrive.Pelnetia.Common.Configuration
                         // carry the exception that caused it.
                         sm = setting.LastError.ToSDMessage();
                     }
-                    overallResultStatus = sm;
+                    overallResultStatus = new SMCoreContracts.SDMessage();
+                    overallResultStatus.SDError = sm.SDError;
+                    overallResultStatus.Message = sm.Message;
+                    overallResultStatus.Source = sm.Source;
                 }
                 else
                 {
