@@ -131,6 +131,9 @@ namespace SnapDrive.Pelnetia.Common.Logging
             // another job's file.
             LoggingSettings settings = new LoggingSettings();
 
+            // Add the formatter the listener refers to.
+            settings.Formatters.Add(new TextFormatterData { Name = jobLogFormatter, Template = "Timestamp: {timestamp}{newline}Message: {message}{newline}Category: {category}{newline}Severity: {severity}{newline}Process Id: {localProcessId}{newline}Thread Id: {win32ThreadId}{newline}" });
+
             // Create the listener and add it to the settings. 
             FlatFileTraceListenerData jobListener = new FlatFileTraceListenerData(jobListenerName, jobLogName, "", "", jobLogFormatter, traceOptions);
             settings.TraceListeners.Add(jobListener);
