@@ -1183,11 +1183,11 @@ namespace SnapDrive.Pelnetia.Common.Logging
                 }
                 
                 // indexFrom stays -1 when the whole directory is under the limit, and nothing is
-                // deleted. An index of 0 also deletes nothing, so the newest file is kept even
-                // when it alone passes the limit.
-                if (indexFrom > 0 && indexFrom < logFiles.Length)
+                // deleted. An index of 0 makes only the older files candidates, so the newest file
+                // is kept even when it alone passes the limit.
+                if (indexFrom >= 0 && indexFrom < logFiles.Length)
                 {   
-                    var filesToDelete = logFiles.Skip(indexFrom);
+                    var filesToDelete = logFiles.Skip(Math.Max(indexFrom, 1));
                     foreach (var fileToDelete in filesToDelete)
                     {
                         if (File.Exists(fileToDelete.FullName))
