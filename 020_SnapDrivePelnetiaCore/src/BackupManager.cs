@@ -79,26 +79,30 @@ namespace SnapDrive.Pelnetia.Core
             finally
             {
                 // Adding entry to EventLog for the outcome of the snapshot operation
+                SnapshotCreateParams logParams = (request != null) ? request.SnapshotCreateParams : null;
+                string logSnapshotName = (logParams != null) ? logParams.SnapshotName : String.Empty;
+                string logResourceName = (logParams != null && logParams.StorageResources != null && logParams.StorageResources.Length > 0 && logParams.StorageResources[0] != null)
+                    ? logParams.StorageResources[0].ResourceName : String.Empty;
                 if (sdSnapshotCreateResponse.Message.SDError == 0)
                 {
                     PelnetiaLogger.LogEvent(EventLogEntryType.Information, GeneralEventSource,
-                        BackupOperationSuccessEventId, request.SnapshotCreateParams.SnapshotName,
-                        request.SnapshotCreateParams.StorageResources[0].ResourceName);
+                        BackupOperationSuccessEventId, logSnapshotName,
+                        logResourceName);
                 }
                 else if (sdSnapshotCreateResponse.Message.Message.Contains("No more snapshots available"))
                 {
                     PelnetiaLogger.LogEvent(EventLogEntryType.Error, GeneralEventSource,
                         BackupOperationSnapMaxDirReachedEventId,
-                        request.SnapshotCreateParams.StorageResources[0].ResourceName,
-                        request.SnapshotCreateParams.SnapshotName,
+                        logResourceName,
+                        logSnapshotName,
                         sdSnapshotCreateResponse.Message.SDError.ToString(),
                         sdSnapshotCreateResponse.Message.Message);
                 }
                 else
                 {
                     PelnetiaLogger.LogEvent(EventLogEntryType.Error, GeneralEventSource, BackupOperationFailedEventId,
-                        request.SnapshotCreateParams.StorageResources[0].ResourceName,
-                        request.SnapshotCreateParams.SnapshotName,
+                        logResourceName,
+                        logSnapshotName,
                         sdSnapshotCreateResponse.Message.SDError.ToString(),
                         sdSnapshotCreateResponse.Message.Message);
                 }
@@ -266,17 +270,20 @@ namespace SnapDrive.Pelnetia.Core
                         PelnetiaLogger.LogTrace("Invoking SnapshotMgmtServiceProvider.CreateClone..");
                         List<CreateSnapshotResult> createCloneResult = new List<CreateSnapshotResult>();
 
-                        // Iterates every resource in the request, not only those of this task's
-                        // storage system, so each parallel task may clone the same LUNs.
+                        // Iterates the resources in the request and skips those that are not in
+                        // this task's storage system graph.
                         SDStorageResource[] storageResources = taskData.Request.SnapshotCreateParams.StorageResources;
                         foreach (SDStorageResource storageResource in storageResources)
                         {
                             SDStorageFootprint resourceStorageFootprint = new SDStorageFootprint(storageResource, null);
                             SDStorageObjectGraph storageObjectGraph = taskData.ResourceGraph.GetStorageObjectGraph(storageResource, false);
+                            if (storageObjectGraph == null)
+                            {
+                                continue;
+                            }
                             if (storageObjectGraph != null)
                             {
-                                // Only the first footprint of the graph is used; with no graph,
-                                // the footprint built from the resource alone is used.
+                                // Only the first footprint of the graph is used.
                                 foreach (SDStorageFootprint sdFootPrint in storageObjectGraph.Graph)
                                 {
                                     resourceStorageFootprint = sdFootPrint;
