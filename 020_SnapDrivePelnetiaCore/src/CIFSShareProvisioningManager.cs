@@ -27,9 +27,9 @@ namespace SnapDrive.Pelnetia.Core
             {
                 PelnetiaLogger.LogBeginFunction();
 
-                // A request needs a template name or share info; TemplateXML alone does not
-                // satisfy this check, so an XML-only request with neither is rejected here.
-                if (request == null || (request.Template == null && request.CIFSShareInfo == null))
+                // A request needs a template name, template XML or share info; a request with none
+                // of these is rejected here.
+                if (request == null || (request.Template == null && string.IsNullOrEmpty(request.TemplateXML) && request.CIFSShareInfo == null))
                 {
                     PelnetiaException pelnetiaEx = new PelnetiaException(SDResources.CIFSSHAR_ERRORINVAL_383, SDResources.BACKUPHE_PLEASECHEC_339);
                     PelnetiaLogger.LogError(pelnetiaEx);
@@ -447,9 +447,9 @@ namespace SnapDrive.Pelnetia.Core
                             messageConstructer.Append(task.Result.Share.ShareName);
                         }
                         messageConstructer.Append(string.Format(" {0} ", task.Result.Result.Message + Environment.NewLine));
-                        // The message is rebuilt per failing task and assigned, not appended, so
-                        // only the last failing share's text survives in the response.
-                        response.Result.Message = messageConstructer.ToString();
+                        // The message is built per failing task and appended, so every failing
+                        // share's text appears in the response.
+                        response.Result.Message += messageConstructer.ToString();
                     }
 
                 }
