@@ -535,6 +535,14 @@ namespace SnapDrive.Pelnetia.Core.CifsShareFootprintHelper
                     catch (Exception exp)
                     {
                         PelnetiaLogger.LogWarning(string.Format("BuildCifsSharesToStorageSystemPathsMap: caught exception for vserver '{0}'", mappings.Key.Identity), exp);
+                        foreach (var shareGraph in mappings.Value)
+                        {
+                            if (shareGraph.Value != null && shareGraph.Value.ErrorCode == 0 && shareGraph.Value.StorageGraph.Count == 0)
+                            {
+                                shareGraph.Value.ErrorCode = 104;
+                                shareGraph.Value.ErrorMessage = string.Format(Resources.SDResources.CIFSSHAR_FAILEDTOGE_363, shareGraph.Key.ToString());
+                            }
+                        }
                     }
 
                     mappings.Value.Release();
