@@ -205,16 +205,17 @@ namespace SnapDrive.Pelnetia.Core
                                 // The last failing relationship's code wins. Messages from all
                                 // failing relationships accumulate.
                                 statusMsg.SDError = msg.SDError;
-                                statusMsg.Message += msg;
+                                statusMsg.Message += msg.Message;
                             }
                         }
                     }
                 }
                 else
                 {
-                    // Only the error code is taken from a failed status call. The message text
-                    // stays empty.
+                    // The error code and message text are taken from a failed status call.
                     statusMsg.SDError = response.Message.SDError;
+                    if (0 != statusMsg.SDError)
+                        statusMsg.Message = string.IsNullOrEmpty(response.Message.Message) ? SDResources.ENUMERATION_SNAPMIRROR_RELATIONSHIP_FAILED : response.Message.Message;
                 }
 
                 req.StorageVolumes = null;
