@@ -57,7 +57,7 @@ namespace SnapDrive.Pelnetia.Core.Discovery
                 // group all the system luns by volume
                 var sdStorageSystemLUNListByVol = from volumeName in
                                                     from lun in sdStorageSystemLUNList where lun != null select lun
-                                                  group volumeName by volumeName.Volume.Name into g
+                                                  group volumeName by new { volumeName.Volume.Vserver, volumeName.Volume.Name } into g
                                                   select g.FirstOrDefault();
                 if ((sdStorageSystemLUNListByVol == null) || (sdStorageSystemLUNListByVol.Count() < 0))
                 {
@@ -108,9 +108,9 @@ namespace SnapDrive.Pelnetia.Core.Discovery
                 // the fetched details.
                 foreach (SDStorageSystemLUN sdStorageSystemLUN in sdStorageSystemLUNList)
                 {
-                    // Matching is by volume name alone, so same-named volumes on different
-                    // vservers may receive each other's details.
-                    var value = from vol in volumeInfo where vol.Name == sdStorageSystemLUN.Volume.Name select vol;
+                    // Matching is by vserver and volume name, so same-named volumes on different
+                    // vservers keep their own details.
+                    var value = from vol in volumeInfo where vol.Name == sdStorageSystemLUN.Volume.Name && Equals(vol.Vserver, sdStorageSystemLUN.Volume.Vserver) select vol;
 
                     if (value != null && value.Count() >= 1)
                     {
