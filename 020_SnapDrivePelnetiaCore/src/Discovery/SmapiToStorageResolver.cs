@@ -155,7 +155,7 @@ namespace SnapDrive.Pelnetia.Core.Discovery
                         // filter, or its storage system is in the filter; the key check keeps
                         // duplicates from throwing.
                         if ((resourceObjectGraph.GetStorageSystemResource() == null ||
-                                 storageSystems == null || storageSystems.Contains(StorageSystemManager.GetStorageSystemId(resourceObjectGraph.GetStorageSystem()))) 
+                                 storageSystems == null || storageSystems.Count() <= 0 || storageSystems.Contains(StorageSystemManager.GetStorageSystemId(resourceObjectGraph.GetStorageSystem()))) 
                                 && !actgraph.ContainsKey(resourceObjectGraph.HostResource))
                         {
                             actgraph.Add(resourceObjectGraph.HostResource, resourceObjectGraph);
@@ -165,10 +165,12 @@ namespace SnapDrive.Pelnetia.Core.Discovery
                     {
                         storageSystemOSType = StorageSystemOSType.Flashray;
 
-                        // Unlike the ONTAP branch this Add has no key check, so a repeated host
-                        // resource throws; the catch below ends the whole loop and returns what
-                        // has been collected so far.
-                        flashrayResourceObjectGraphs.Add(resourceObjectGraph.HostResource, resourceObjectGraph);
+                        // As in the ONTAP branch, the key check keeps a repeated host resource
+                        // from throwing; the first graph wins.
+                        if (!flashrayResourceObjectGraphs.ContainsKey(resourceObjectGraph.HostResource))
+                        {
+                            flashrayResourceObjectGraphs.Add(resourceObjectGraph.HostResource, resourceObjectGraph);
+                        }
                     }
                     else
                     {
