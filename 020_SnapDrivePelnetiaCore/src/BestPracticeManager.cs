@@ -144,8 +144,15 @@ namespace SnapDrive.Pelnetia.Core
                 // Execute every task in parallel.
                 Parallel.ForEach(bestPracticeTaskList, task1 => task1.Start());
 
-                // Waiting till all tasks complete.
-                Task.WaitAll(bestPracticeTaskList.ToArray());
+                // Waiting till all tasks complete. A faulted or canceled task is reported with the
+                // others by GenerateResponse, so the exception of WaitAll is not passed on.
+                try
+                {
+                    Task.WaitAll(bestPracticeTaskList.ToArray());
+                }
+                catch (AggregateException)
+                {
+                }
                 // The response is built only after WaitAll has returned, so every task in the list
                 // has completed when its result is read.
                 response = BestPracticeHelper.GenerateResponse(bestPracticeTaskList);

@@ -442,12 +442,12 @@ namespace GaldaLor.Pelnetia.Core
                 foreach (var task in enumerationTaskList)
                 {
                     //Check if the task is completed or Faulted.
-                    if (task.IsCompleted)
+                    if (task.Status == TaskStatus.RanToCompletion)
                         response.BestPracticeResultList.Add(task.Result);
                     else
                     {
-                        // One unfinished task marks the whole response with code 102, while the
-                        // results of finished tasks are still returned.
+                        // One unfinished, faulted or canceled task marks the whole response with code 102, while the
+                        // results of successful tasks are still returned.
                         response.Result.SDError = 102;
                         response.Result.Message = Resources.SDResources.BESTPRAC_DEBUG_FAILED;
                         PelnetiaLogger.LogEvent(EventLogEntryType.Warning, 30L, 164L);
