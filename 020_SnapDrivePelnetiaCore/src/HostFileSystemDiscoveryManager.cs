@@ -132,8 +132,8 @@ namespace SnapDrive.Pelnetia.Core
             }
             catch (Exception ex)
             {
-                // response.Result is never set in this method, so this assignment itself would
-                // throw from the catch.
+                // response.Result is only created here, when discovery fails.
+                response.Result = new SMResult();
                 response.Result._message = String.Format("Failed to discover Plugin. Details: {0}", ex.Message);
                 response.Result._errorCode = 102;
 
