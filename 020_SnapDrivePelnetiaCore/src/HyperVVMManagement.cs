@@ -342,7 +342,7 @@ namespace SnapDrive.Pelnetia.Core
                     // The name is trimmed before it is put in the query. Backslashes are doubled
                     // first and quotes escaped second, so the escape characters added for quotes
                     // are not doubled again. The query matches either display name or GUID, and
-                    // the C# check below repeats the match using the untrimmed value.
+                    // the C# check below repeats the match using the trimmed value.
                     query = string.Format("SELECT ElementName, Name, EnabledState, Caption FROM Msvm_ComputerSystem WHERE ElementName = '{0}' OR Name = '{0}'", vm.Trim().Replace("\\", "\\\\").Replace("'", "\\'"));
                 }
 
@@ -387,10 +387,10 @@ namespace SnapDrive.Pelnetia.Core
                             continue; // filter out invalid Msvm_ComputerSystem objects that are Windows managed.
                         }
 
-                        // With a name given, only exact, case-sensitive matches on display name or
+                        // With a name given, only exact, case-insensitive matches on display name or
                         // GUID are kept. If several VMs share a display name, all of them are
                         // returned.
-                        if (string.IsNullOrEmpty(vm) || (String.IsNullOrEmpty(vm) == false && (vm.Equals(elementName) || vm.Equals(vmName))))
+                        if (string.IsNullOrEmpty(vm) || (String.IsNullOrEmpty(vm) == false && (string.Equals(vm.Trim(), elementName, StringComparison.OrdinalIgnoreCase) || string.Equals(vm.Trim(), vmName, StringComparison.OrdinalIgnoreCase))))
                         {
                             VirtualMachine virtualMachine = new VirtualMachine();
                             virtualMachine.Name = elementName;
@@ -430,6 +430,7 @@ namespace SnapDrive.Pelnetia.Core
                 string errorMessage = string.Format("GetVirtualMachines: exception caught for host '{0}'", host);
                 PelnetiaLogger.LogError(errorMessage, ex);
                 PelnetiaLogger.LogEvent(EventLogEntryType.Error, 2L, 3221488131L, new string[] { ex.Message });
+                throw new PelnetiaException(ex);
             }
             finally
             {
