@@ -274,8 +274,8 @@ namespace SnapDrive.Pelnetia.Core
 
                 IEnumerable<RemoveSnapshotResult> result = RemoveBackupHelper.GetSnapRemoveResultforVolumes(taskData.Volumes, removeSnapResponse);
                 // GetSnapRemoveResultforVolumes returns null when the response or its
-                // SnapshotResults is null, and enumerating that null throws here.
-                foreach (RemoveSnapshotResult sr in result)
+                // SnapshotResults is null; that case is reported as a single error result.
+                foreach (RemoveSnapshotResult sr in result ?? new RemoveSnapshotResult[] { null })
                 {
                     SnapshotDeleteResult snapDelResult = new SnapshotDeleteResult();
                     snapDelResult.Message = new SDMessage();
