@@ -124,17 +124,19 @@ namespace SnapDrive.Pelnetia.Core
                 char[] charsToTrim = { ',' };
                 failedErrorList = failedErrorList.TrimEnd(charsToTrim);
                 failedSnapshotList = failedSnapshotList.TrimEnd(charsToTrim);
+                var firstParam = (request != null && request.inParams != null) ? request.inParams.FirstOrDefault() : null;
+                string firstSnapshotName = (firstParam != null && firstParam.SnapshotLocator != null) ? firstParam.SnapshotLocator.SnapshotName : String.Empty;
                 if (removeSucceeded)
                 {
                     PelnetiaLogger.LogEvent(EventLogEntryType.Information, (uint)VSS_BACKUP_APP_ID.REMOVE_BACKUP,
                                        (uint)VSS_BACKUP_APP_MSGID.REMOVEBA_SUCCESS_INFO,
-                                       request.inParams[0].SnapshotLocator.SnapshotName);
+                                       firstSnapshotName);
                 }
                 else
                 {
                     PelnetiaLogger.LogEvent(EventLogEntryType.Error, (uint)VSS_BACKUP_APP_ID.REMOVE_BACKUP,
                                         (uint)VSS_BACKUP_APP_MSGID.REMOVEBA_FAILED_WITH_EXCEPTION,
-                                        request.inParams[0].SnapshotLocator.SnapshotName,
+                                        firstSnapshotName,
                                         failedSnapshotList, failedErrorList, failedMessageList);
                 }
                 PelnetiaLogger.LogEndFunction();
@@ -372,25 +374,27 @@ namespace SnapDrive.Pelnetia.Core
                     throw ex;
                 }
 
-                SDNetworkResourceId storageSystem = null;
-                
-                // If the footprint spans several storage systems, only the last name that resolves
-                // is kept, and all volumes are filed under that one system.
+                // Each storage system of the footprint that resolves keeps the volumes of its own
+                // graph.
+                List<KeyValuePair<SDNetworkResourceId, IEnumerable<string>>> storageSystemVolumes = new List<KeyValuePair<SDNetworkResourceId, IEnumerable<string>>>();
                 foreach (var dict in response.StorageSystemResourceGraph)
                 {
                     if (!String.IsNullOrEmpty(dict.Key))
                     {
-                        storageSystem = NetworkResourceIdCache.Resolve(dict.Key);
+                        var storageSystem = NetworkResourceIdCache.Resolve(dict.Key);
                         if (storageSystem != null)
                         {
                             // Name is written on the object returned by the cache. It is later
                             // passed on as the storage system id of the task.
                             storageSystem.Name = dict.Key;
+                            // Volume names are de-duplicated because several footprint entries can
+                            // point to the same volume.
+                            storageSystemVolumes.Add(new KeyValuePair<SDNetworkResourceId, IEnumerable<string>>(storageSystem, dict.Value.GetStorageVolumeList()));
                         }
                     }
                 }
                 
-                if (storageSystem == null)
+                if (storageSystemVolumes.Count <= 0)
                 {
                     string message = string.Format(SDResources.INVALID_RESOURCES_NAME, inParam.SnapshotLocator.AccessPoint.ResourceName);
                     PelnetiaException ex = new PelnetiaException(message, SDResources.BACKUPHE_PLEASECHEC_339);
@@ -399,13 +403,7 @@ namespace SnapDrive.Pelnetia.Core
                     throw ex;
                 }
 
-                List<SDStorageVolume> volumes = response.GetStorageVolumes();
-
-                // Volume names are de-duplicated because several footprint entries can point to
-                // the same volume.
-                IEnumerable<string> distinctVolumNames = volumes.Select(volume => volume.Name).Distinct<string>();
-
-                if (distinctVolumNames.Count() <= 0)
+                if (storageSystemVolumes.All(pair => pair.Value.Count() <= 0))
                 {
                     string message = string.Format(SDResources.FAILED_TO_GET_VOLUME_FROM_RESOURCE, inParam.SnapshotLocator.AccessPoint.ResourceName);
                     PelnetiaException ex = new PelnetiaException(message, SDResources.BACKUPHE_PLEASECHEC_339);
@@ -414,42 +412,47 @@ namespace SnapDrive.Pelnetia.Core
                     throw ex;
                 }
 
-                Dictionary<string, List<string>> snapshotDeleteParams = null;
-                if (storageSnapshotDict.ContainsKey(storageSystem))
+                foreach (var systemVolumes in storageSystemVolumes.Where(pair => pair.Value.Count() > 0))
                 {
-                    snapshotDeleteParams = storageSnapshotDict[storageSystem];
-                    PelnetiaLogger.LogTrace(String.Format("{0} is already in the dictionary of storage system.", storageSystem.ToString()));
-                }
-                else
-                {
-                    snapshotDeleteParams = new Dictionary<string, List<string>>();
-                    storageSnapshotDict[storageSystem] = snapshotDeleteParams;
-                    PelnetiaLogger.LogTrace(String.Format("{0} is added to the dictionary of storage system.", storageSystem.ToString()));
-                }
-
-                //now add snapshot name
-                if (!snapshotDeleteParams.ContainsKey(inParam.SnapshotLocator.SnapshotName))
-                {
-                    snapshotDeleteParams[inParam.SnapshotLocator.SnapshotName] = new List<string>();
-                    snapshotDeleteParams[inParam.SnapshotLocator.SnapshotName].AddRange(distinctVolumNames);
-                    PelnetiaLogger.LogTrace(String.Format("{0} is added to the dictionary of snapshot.", storageSystem.ToString()));
-                }
-                else
-                {
-                    PelnetiaLogger.LogTrace(String.Format("{0} is already in the dictionary of snapshot.", storageSystem.ToString()));
-                    foreach (string volumeItem in distinctVolumNames)
+                    SDNetworkResourceId storageSystem = systemVolumes.Key;
+                    IEnumerable<string> distinctVolumNames = systemVolumes.Value;
+                    Dictionary<string, List<string>> snapshotDeleteParams = null;
+                    if (storageSnapshotDict.ContainsKey(storageSystem))
                     {
-                        if (!snapshotDeleteParams[inParam.SnapshotLocator.SnapshotName].Contains(volumeItem))
+                        snapshotDeleteParams = storageSnapshotDict[storageSystem];
+                        PelnetiaLogger.LogTrace(String.Format("{0} is already in the dictionary of storage system.", storageSystem.ToString()));
+                    }
+                    else
+                    {
+                        snapshotDeleteParams = new Dictionary<string, List<string>>();
+                        storageSnapshotDict[storageSystem] = snapshotDeleteParams;
+                        PelnetiaLogger.LogTrace(String.Format("{0} is added to the dictionary of storage system.", storageSystem.ToString()));
+                    }
+
+                    //now add snapshot name
+                    if (!snapshotDeleteParams.ContainsKey(inParam.SnapshotLocator.SnapshotName))
+                    {
+                        snapshotDeleteParams[inParam.SnapshotLocator.SnapshotName] = new List<string>();
+                        snapshotDeleteParams[inParam.SnapshotLocator.SnapshotName].AddRange(distinctVolumNames);
+                        PelnetiaLogger.LogTrace(String.Format("{0} is added to the dictionary of snapshot.", storageSystem.ToString()));
+                    }
+                    else
+                    {
+                        PelnetiaLogger.LogTrace(String.Format("{0} is already in the dictionary of snapshot.", storageSystem.ToString()));
+                        foreach (string volumeItem in distinctVolumNames)
                         {
-                            snapshotDeleteParams[inParam.SnapshotLocator.SnapshotName].Add(volumeItem);
+                            if (!snapshotDeleteParams[inParam.SnapshotLocator.SnapshotName].Contains(volumeItem))
+                            {
+                                snapshotDeleteParams[inParam.SnapshotLocator.SnapshotName].Add(volumeItem);
+                            }
                         }
                     }
-                }
 
-                //now add the resource type
-                if (!storageResourceTypeDict.ContainsKey(storageSystem))
-                {
-                    storageResourceTypeDict[storageSystem] = inParam.SnapshotLocator.AccessPoint.ResourceType;
+                    //now add the resource type
+                    if (!storageResourceTypeDict.ContainsKey(storageSystem))
+                    {
+                        storageResourceTypeDict[storageSystem] = inParam.SnapshotLocator.AccessPoint.ResourceType;
+                    }
                 }
                 return true;
             }
