@@ -427,14 +427,13 @@ namespace SnapDrive.Pelnetia.Core
                         }
                         else
                         {
-                            // The message is formatted once with the resource name. The second
-                            // Format call has no arguments, so any braces that remain in the text
-                            // would throw.
+                            // The message is formatted once with the resource name and then used
+                            // as it is, so braces in the resource name are kept as text.
                             var errorMessage = string.Format(SDResources.RENAMESN_FAILEDTOGE_409, resourceGraph.Key.ToString());
 
                             SMEventLog.LogError(errorMessage);
                             renameResult.Message.SDError = 104;
-                            renameResult.Message.Message = string.Format(errorMessage);
+                            renameResult.Message.Message = errorMessage;
                         }
                         defaultIdentifierInfoList.Add(renameResult);
                     }
@@ -466,16 +465,19 @@ namespace SnapDrive.Pelnetia.Core
                 SMEventLog.LogBeginFunction();
                 Dictionary<string, List<string>> storageSystemVolumeMap = BuildStorageSystemVolumeMap(request.inParams);
 
-                // Only the storage system that comes first in the map is checked for an unknown or
-                // Classic mode. Other systems in the same request go on to the rename.
-                var storageResId = Storage.StorageSystemManager.GetStorageSystemId(storageSystemVolumeMap.First().Key);
-
-                // Block rename-snap for unknown or classic mode storage systems
-                if (storageResId == null || storageResId.Mode == "Classic")
+                // Every storage system in the map is checked for an unknown or Classic mode
+                // before any rename starts.
+                foreach (var storageSystemName in storageSystemVolumeMap.Keys)
                 {
-                    PelnetiaException ex = new PelnetiaException((SDResources.COMMONUT_NOTIMPLEME_314), SDResources.BACKUPHE_PLEASECHEC_339);
-                    SMEventLog.LogError(ex.ToString());
-                    throw ex;
+                    var storageResId = Storage.StorageSystemManager.GetStorageSystemId(storageSystemName);
+
+                    // Block rename-snap for unknown or classic mode storage systems
+                    if (storageResId == null || storageResId.Mode == "Classic")
+                    {
+                        PelnetiaException ex = new PelnetiaException((SDResources.COMMONUT_NOTIMPLEME_314), SDResources.BACKUPHE_PLEASECHEC_339);
+                        SMEventLog.LogError(ex.ToString());
+                        throw ex;
+                    }
                 }
 
                 // As in the access point path, the first entry's snapshot names apply to all
