@@ -95,14 +95,18 @@ namespace SnapDrive.Pelnetia.Core
 
                 // Each volume runs as its own task, and the per-volume delegate turns every
                 // exception into an error response. Because of that, WaitAll here only sees
-                // failures from starting the tasks, and the per-volume responses are not
-                // collected.
+                // failures from starting the tasks, so the per-volume responses are checked
+                // afterwards and the first failing one is thrown.
                 Parallel.ForEach(taskList, task=> { task.Start(); });
                 Task.WaitAll(taskList.ToArray());
+                var failed = taskList.Select(t => t.Result).FirstOrDefault(r => r != null && r.Message != null && r.Message.SDError != 0);
+                if (failed != null)
+                    throw new PelnetiaException(failed.Message.Message);
             }
             catch (Exception ex)
             {
                 PelnetiaLogger.LogError("An error occured while updating storage volumes", ex);
+                throw;
             }
             finally
             {
