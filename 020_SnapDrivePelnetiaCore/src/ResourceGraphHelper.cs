@@ -206,19 +206,18 @@ namespace SnapDrive.Pelnetia.Core
             }
             catch (Exception ex)
             {
-                // Errors are logged and then swallowed; the wrapping exception is never thrown, so
-                // after a failure the caller gets scope as it stood, which may be null or a map
-                // with no entries.
+                // Errors are logged and then rethrown wrapped in a PelnetiaException that keeps the
+                // original cause.
                 PelnetiaLogger.LogError(ex);
                 var e = new PelnetiaException("Failed to get storage object graph map from mount", ex);
+                throw e;
             }
             finally
             {
                 PelnetiaLogger.LogEndFunction();
             }
 
-            // Callers must check for null, because a failure anywhere above still reaches this
-            // return.
+            // Only a successful lookup reaches this return; failures are thrown above.
             return scope;
         }
     }
