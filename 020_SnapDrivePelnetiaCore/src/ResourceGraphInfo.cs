@@ -127,11 +127,11 @@ namespace SnapDrive.Pelnetia.Core
                               where itrGraph.Key.ResourceName.ToLower() == path.ToLower()
                               select itrGraph.Value;
 
-                // First throws if no resource with a non-null graph matches the path; when several
+                // Returns null if no resource with a non-null graph matches the path; when several
                 // match, only the first one's directories are returned.
                 var directories = (from graph in volumes
                                   where graph != null
-                                  select graph.GetStorageSystemDirectories()).First();
+                                  select graph.GetStorageSystemDirectories()).FirstOrDefault();
                 return directories; 
             }
             finally
