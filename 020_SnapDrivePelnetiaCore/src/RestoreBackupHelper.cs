@@ -211,14 +211,12 @@ namespace SnapDrive.Pelnetia.Core
                             {
                                 string volumePathName = PathUtils.GetVolumePathName(resourceName);
                                 // When the resource is a volume root, or its volume cannot be
-                                // resolved, the method returns at once. This skips every remaining
-                                // resource and param, the SMB/SAN mix check and the
-                                // IsValidForRestore pass.
+                                // resolved, the file-exists check is skipped for this resource only.
                                 if (string.IsNullOrEmpty(volumePathName) || volumePathName.Equals(resourceName, StringComparison.OrdinalIgnoreCase))
                                 {
                                     // Don't do the process of checking the volume is empty because volumePathName is empty 
                                     // or the resource is a volume itself and the further process of checking can't be completed successfully in C#.
-                                    return;
+                                    continue;
                                 }
 
                                 string findResourceName = string.Empty;
@@ -1362,6 +1360,7 @@ namespace SnapDrive.Pelnetia.Core
                     PelnetiaLogger.LogError(MOUNT_SECONDARY_FAILED_MSG);
                     response.Message.SDError = (int)FaultBoundaries.SDK_REST_FAILED;
                     response.Message.Message = SDResources.SNAPSHOTCONNECT_SECONDARY_FAILED;
+                    return null;
                 }
 
                 if (connectResponse.Message.SDError != (int)FaultBoundaries.SUCCESS ||
@@ -1408,6 +1407,7 @@ namespace SnapDrive.Pelnetia.Core
                     PelnetiaLogger.LogError(DISMOUNT_SECONDARY_FAILED_MSG);
                     response.Message.SDError = (int)FaultBoundaries.SDK_REST_FAILED;
                     response.Message.Message = SDResources.SNAPSHOTDISCONNECT_SECONDARY_FAILED;
+                    return;
                 }
 
                 if (disconnectResponse.Message.SDError != (int)FaultBoundaries.SUCCESS)
@@ -1426,13 +1426,16 @@ namespace SnapDrive.Pelnetia.Core
         /// <summary>
         /// Forwards a restore of a single SAN resource to the cluster node that owns the disk,
         /// using a new request built from the first param's force and consistency settings. The
-        /// remote result is copied into the returned response. A transport exception is caught, and
-        /// only its message is appended.
+        /// remote result is copied into the returned response. A transport exception is caught, the
+        /// response is marked as failed and its message is appended.
         /// </summary>
         public static SDSnapshotRestoreResponse1 RouteCallToOwnerNode(SDSnapshotRestoreRequest1 request, SANRestoreResource sanRestoreResource)
         {
             PelnetiaLogger.LogBeginFunction();
             SDSnapshotRestoreResponse1 response = new SDSnapshotRestoreResponse1();
+            response.Message = new SDMessage();
+            response.Message.SDError = (int)FaultBoundaries.SUCCESS;
+            response.Message.Message = string.Empty;
             try
             {
                 SDSnapshotRestoreRequest1 sDSnapshotRestoreRequest = new SDSnapshotRestoreRequest1(request);
@@ -1482,8 +1485,12 @@ namespace SnapDrive.Pelnetia.Core
                         sDSnapshotRestoreResponse.Message.SDError != (int)FaultBoundaries.SUCCESS)
                     {
                         PelnetiaLogger.LogError(string.Format(ROUTING_MSG_FAIL_FORMAT_MSG, sanRestoreResource.Resource.ResourceName ));
-                        response.Message.SDError = sDSnapshotRestoreResponse.Message.SDError;
-                        response.Message.Message += sDSnapshotRestoreResponse.Message.Message;
+                        response.Message.SDError = (int)FaultBoundaries.SDK_REST_FAILED;
+                        if (sDSnapshotRestoreResponse != null && sDSnapshotRestoreResponse.Message != null)
+                        {
+                            response.Message.SDError = sDSnapshotRestoreResponse.Message.SDError;
+                            response.Message.Message += sDSnapshotRestoreResponse.Message.Message;
+                        }
                     }
                     else
                     {
@@ -1495,6 +1502,7 @@ namespace SnapDrive.Pelnetia.Core
             catch (Exception ex)
             {
                 PelnetiaLogger.LogError(string.Format(ERROR_RESTORE_ON_OWNER_NODE_FAIL_FORMAT_MSG, sanRestoreResource.Resource.ResourceName, sanRestoreResource.ClusterResourceOwnerNode));
+                response.Message.SDError = (int)FaultBoundaries.SDK_REST_FAILED;
                 response.Message.Message += ex.Message;
             }
             finally
