@@ -73,15 +73,18 @@ namespace SnapDrive.Pelnetia.Core
             }
             finally
             {
-                // The error branch dereferences response.Message without a null check. It relies
-                // on every path either building a response with a Message or going through
-                // GenerateErrorResponse.
+                // When no response with a Message was returned, the error branch builds one from
+                // the request through GenerateErrorResponse before logging it.
                 if (response != null && response.Message != null && response.Message.SDError == (int)SDErrors.Success)
                 {
                     PelnetiaLogger.LogEvent(EventLogEntryType.Information, 5, 111, request.SnapshotRestoreParams[0].Snapshots[0].SnapshotName);
                 }
                 else
                 {
+                    if (response == null || response.Message == null)
+                    {
+                        response = RestoreBackupHelper.GenerateErrorResponse(request, new PelnetiaException("No resource was restored."));
+                    }
                     PelnetiaLogger.LogEvent(EventLogEntryType.Error, 5, 3221488150L,
                             request.SnapshotRestoreParams[0].Snapshots[0].SnapshotName, response.Message.SDError.ToString(), response.Message.Message);
                 }
@@ -263,10 +266,9 @@ namespace SnapDrive.Pelnetia.Core
                                             request,
                                             remoteRestoreResources);
 
-                        // Only responses whose error differs from SnapRestoreError are merged.
-                        // Success or any other code overwrites the shared SDError, so with several
-                        // remote nodes the last one to finish decides the value.
-                        if (resp.Message.SDError != (int)SDErrors.SnapRestoreError)
+                        // Only failed responses are merged, so a failure from any remote node is
+                        // kept and a success from another node does not overwrite it.
+                        if (resp.Message.SDError != (int)SDErrors.Success)
                         {
                             // The lambdas run in parallel, so the shared response object is locked
                             // while its fields are updated.
@@ -357,8 +359,9 @@ namespace SnapDrive.Pelnetia.Core
                     // restore PriFLR
                     List<SANRestoreResource> listPriFLRResources = metadata.GetPriFLRRestoreResources();
 
-                    // Each restore kind returns as soon as it runs, so a request that mixes kinds
-                    // restores only the first one found.
+                    // Each restore kind returns as soon as it runs, except a successful PriLUN
+                    // restore, which goes on to the LUN signature step. A request that mixes
+                    // kinds restores only the first one found.
                     if (listPriFLRResources.Count > 0)
                     {
                         response = FileRestore.SingleFileRestore(listPriFLRResources);
@@ -370,13 +373,16 @@ namespace SnapDrive.Pelnetia.Core
                     if (listPriLUNResources.Count > 0)
                     {
                         response = DoSFSR(listPriLUNResources);
-                        return response;
+                        if (response.Message.SDError != (int)SDErrors.Success)
+                        {
+                            return response;
+                        }
                     }
 
                     // restore SecFLR
 
                     var listSecFLRResources = metadata.GetSecFLRRestoreResources();
-                    if (listSecFLRResources.Count > 0)
+                    if (listPriLUNResources.Count == 0 && listSecFLRResources.Count > 0)
                     {
                         response = FileRestore.RestoreSingleFileFromSnapVaultSecondary(listSecFLRResources);
                         return response;
@@ -386,7 +392,7 @@ namespace SnapDrive.Pelnetia.Core
 
                     var listSecLUNResources = metadata.GetSecLUNRestoreResources();
 
-                    if (listSecLUNResources.Count > 0)
+                    if (listPriLUNResources.Count == 0 && listSecLUNResources.Count > 0)
                     {
                         response = RestoreFromSnapVaultSecondary(listSecLUNResources);
                         return response;
@@ -687,7 +693,7 @@ namespace SnapDrive.Pelnetia.Core
                                     cloneResponse = StorageServiceProviderFactory.SnapshotMgmtServiceProvider.CreateClone(cloneRequest);
                                 }
                             }
-                            else if (errMessage.IndexOf("clone file exists") != -1)
+                            else if (taskData.Request.SnapshotRestoreParams[0].ForceRestore && errMessage.IndexOf("clone file exists") != -1)
                             {
                                 // This is the reverse of the scenario explained at beginning of clone file does not exist condition.
                                 PelnetiaLogger.LogError(
