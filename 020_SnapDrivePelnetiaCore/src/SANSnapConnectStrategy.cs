@@ -27,8 +27,8 @@ namespace SnapDrive.Pelnetia.Core
         /// <param name="request"></param>
         public void UpdateCloneResource(ResourceCloneInfo cloneInfo, CloneVolumeInfo cloneVolumeInfo, SDSnapshotConnectRequest1 request)
         {
-            // Any exception here is logged and swallowed, so callers must not assume NewResource
-            // or NewStorageSystemLUN were set when this returns.
+            // Any exception here is logged and rethrown, so callers can rely on NewResource
+            // and NewStorageSystemLUN being set when this returns normally.
             try
             {
                 PelnetiaLogger.LogBeginFunction();
@@ -107,6 +107,7 @@ namespace SnapDrive.Pelnetia.Core
             {
                 PelnetiaLogger.LogError(@"An error occured while updating resource clone information");
                 PelnetiaLogger.LogError(ex);                
+                throw;
             }
             finally
             {
