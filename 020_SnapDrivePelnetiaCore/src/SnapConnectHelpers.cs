@@ -67,8 +67,14 @@ namespace SnapDrive.Pelnetia.Core
                         {
                             info.AccessPoint.ResourceName = PathUtils.AddSlashForMountPointPath(info.AccessPoint.ResourceName);
 
-                            // Only NFS directory access points cause the mount point mappings to
+                            // NFS directory access points cause the mount point mappings to
                             // be checked below.
+                            itemFound = true;
+                        }
+                        else
+                        {
+                            // Mount point and disk access points also cause the mount point
+                            // mappings to be checked below.
                             itemFound = true;
                         }
                     }
