@@ -464,9 +464,9 @@ namespace SnapDrive.Pelnetia.Core
                 // Flattens the rules of every relationship into one sequence. The query is
                 // deferred, so it runs only when the caller enumerates it, after the finally block
                 // has already logged the end of this function. A relationship whose
-                // RetentionPolicyRules is null makes that enumeration throw rather than be
-                // skipped.
+                // RetentionPolicyRules is null is skipped.
                 var retention_policy_rule_list = (from ruleInfo in getRuleResponse.RelationshipRetentionPolicyRuleInfo
+                                                  where ruleInfo.RetentionPolicyRules != null
                                                   from policyRule in ruleInfo.RetentionPolicyRules
                                                   select policyRule).Select(policyRule => policyRule);
                 return retention_policy_rule_list;
