@@ -149,6 +149,8 @@ namespace SnapDrive.Pelnetia.Core
                     // rules apply to each server the relationships point at.
                     setRPRequest.PolicyRuleOps = ruleOps;
                     SetRetentionPolicyRuleResponse setRPRes = Storage.StorageServiceProviderFactory.SnapMirrorManagementServiceProvider.SetSnapMirrorPolicyRule(setRPRequest);
+                    SDMessage serverMessage = new SDMessage();
+                    serverMessage.SDError = 0;
                     if (setRPRes == null || setRPRes.Result == null)
                     {
                         // Branches for different servers write to the shared message under this
@@ -159,6 +161,8 @@ namespace SnapDrive.Pelnetia.Core
                             response.Message.SDError = SDError.APIFAILED;
                             PelnetiaLogger.LogError("Failed to add/set SnapMirror Policy Rule.");
                             response.Message.Message = SDResources.FAILED_SET_SNAPMIRRORPOLICYRULE;
+                            serverMessage.SDError = SDError.APIFAILED;
+                            serverMessage.Message = SDResources.FAILED_SET_SNAPMIRRORPOLICYRULE;
                         }
                     }
                     else if (setRPRes.Result.SDError != SDError.SUCCESS)
@@ -167,6 +171,8 @@ namespace SnapDrive.Pelnetia.Core
                         {
                             response.Message.SDError = setRPRes.Result.SDError;
                             response.Message.Message = setRPRes.Result.Message;
+                            serverMessage.SDError = setRPRes.Result.SDError;
+                            serverMessage.Message = setRPRes.Result.Message;
                         }
                     }
 
@@ -177,10 +183,9 @@ namespace SnapDrive.Pelnetia.Core
                     foreach (var relationship in requestedRelationshipsForVserver)
                     {
                         SetRetentionPolicyRuleResult setRPResult = new SetRetentionPolicyRuleResult();
-                        // Every result gets the same SDMessage object as the response, not a copy.
-                        // An error written by another destination server's branch, even after this
-                        // entry is added, therefore shows up in all results.
-                        setRPResult.Result = response.Message;
+                        // Every result gets a message holding only this destination server's
+                        // outcome.
+                        setRPResult.Result = serverMessage;
                         setRPResult.SnapMirrorRelationship = relationship;
                         lock (results)
                         {
@@ -277,6 +282,8 @@ namespace SnapDrive.Pelnetia.Core
                     // requested relationships, not only its own.
                     RemoveRetentionPolicyRuleRequest removeRPRequest = new RemoveRetentionPolicyRuleRequest(destVserver, policyRulesToRemove);
                     RemoveRetentionPolicyRuleResponse removeRPRes = Storage.StorageServiceProviderFactory.SnapMirrorManagementServiceProvider.RemoveSnapMirrorPolicyRule(removeRPRequest);
+                    SDMessage serverMessage = new SDMessage();
+                    serverMessage.SDError = 0;
                     if (removeRPRes == null || removeRPRes.Result == null)
                     {
                         // This works as at the set path: the last failing server's code and
@@ -286,6 +293,8 @@ namespace SnapDrive.Pelnetia.Core
                             response.Message.SDError = SDError.APIFAILED;
                             PelnetiaLogger.LogError("Failed to remove SnapMirror Policy Rule.");
                             response.Message.Message = SDResources.FAILED_REMOVE_SNAPMIRRORPOLICYRULE;
+                            serverMessage.SDError = SDError.APIFAILED;
+                            serverMessage.Message = SDResources.FAILED_REMOVE_SNAPMIRRORPOLICYRULE;
                         }
                     }
                     else if (removeRPRes.Result.SDError != SDError.SUCCESS)
@@ -294,6 +303,8 @@ namespace SnapDrive.Pelnetia.Core
                         {
                             response.Message.SDError = removeRPRes.Result.SDError;
                             response.Message.Message = removeRPRes.Result.Message;
+                            serverMessage.SDError = removeRPRes.Result.SDError;
+                            serverMessage.Message = removeRPRes.Result.Message;
                         }
                     }
 
@@ -302,9 +313,9 @@ namespace SnapDrive.Pelnetia.Core
                     foreach (var relationship in requestedRelationshipsForVserver)
                     {
                         RemoveRetentionPolicyRuleResult rpRuleResult = new RemoveRetentionPolicyRuleResult();
-                        // All results share the response message object, so each one shows the
-                        // final combined state.
-                        rpRuleResult.Result = response.Message;
+                        // Each result gets its own message with this destination server's
+                        // outcome.
+                        rpRuleResult.Result = serverMessage;
                         rpRuleResult.SnapMirrorRelationship = relationship;
                         lock (results)
                         {
