@@ -181,9 +181,9 @@ namespace SnapDrive.Pelnetia.Core
                                 // messages intact.
                                 lock (response)
                                 {
-                                    // When message is null, this dereference throws. The exception
-                                    // surfaces from Parallel.ForEach as an AggregateException.
-                                    response.Message.SDError = message.SDError;
+                                    // When message is null there is no error code to copy, so
+                                    // the general failure code -1 is set.
+                                    response.Message.SDError = message != null ? message.SDError : -1;
                                     response.Message.Message += string.Format(errormsg, resource.ResourceName);
                                 }
                             }
