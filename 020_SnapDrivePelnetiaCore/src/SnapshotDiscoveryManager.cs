@@ -331,7 +331,7 @@ namespace SnapDrive.Pelnetia.Core
 
                 if (getSnapshotResponse.SnapshotResults == null || getSnapshotResponse.SnapshotResults.Count <= 0)
                 {
-                    PelnetiaLogger.LogError(string.Format("No snapshots found for {0}", request.StorageResource.ToString()));
+                    PelnetiaLogger.LogError(string.Format("No snapshots found for {0}", request.Snapshot.StorageSystemName + ":" + request.Snapshot.StorageVolumeName));
                     return response;
                 }
 
