@@ -223,7 +223,7 @@ namespace SnapDrive.Pelnetia.Core
                     }
 
                     // Let's tell the overall result that there is at least one failure available.
-                    overallResultStatus = messageResult;
+                    overallResultStatus = new SDMessage { SDError = messageResult.SDError, Message = messageResult.Message };
                 }
                 else
                 {
