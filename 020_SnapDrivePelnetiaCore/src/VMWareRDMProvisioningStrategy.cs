@@ -31,9 +31,8 @@ namespace SnapDrive.Pelnetia.Core
         {
             PelnetiaLogger.LogBeginFunction();
 
-            // Nodes run at the same time, and each node's failure is only logged and never thrown.
-            // The caller therefore cannot tell from this method which nodes mapped the disk. Local
-            // results are read from the shared response.
+            // Nodes run at the same time, and each node's failure is logged and never thrown.
+            // Failures are recorded in the shared response, which also carries local results.
             Parallel.ForEach(nodes, (node, state) =>
             {
                 PelnetiaLogger.LogTrace(string.Format("node = '{0}'", node));
@@ -70,17 +69,26 @@ namespace SnapDrive.Pelnetia.Core
                             PelnetiaLogger.LogTrace("BEFORE MapVirtualDisk(mapVirtualDiskRequest)");
                             mapVirtualDiskResponse = factory.Proxy.MapVirtualDisk(mapVirtualDiskRequest);
                             PelnetiaLogger.LogTrace("AFTER MapVirtualDisk(mapVirtualDiskRequest)");
-                            // The remote result is only logged. It is never copied into the
-                            // caller's response, so remote failures leave the response as it was.
+                            // A remote failure is logged and recorded in the caller's response.
                             if (mapVirtualDiskResponse.Result.SDError != (uint)SdkUnmanagedCreateErrors.ERR_SUCCESS)
                             {
                                 PelnetiaLogger.LogError("Map virtual disk failed");
+                                lock (response)
+                                {
+                                    response.Message.Message = string.Format("Error: Failed to map virtual disk on node {0}", node);
+                                    response.Message.SDError = mapVirtualDiskResponse.Result.SDError;
+                                }
                             }
                         }
                     }
                     catch (Exception e)
                     {
                         PelnetiaLogger.LogError(e.Message);
+                        lock (response)
+                        {
+                            response.Message.Message = string.Format("Failed to map virtual disk on node {0}. Details: {1}", node, e.Message);
+                            response.Message.SDError = 102;
+                        }
                     }
                 }
             });
