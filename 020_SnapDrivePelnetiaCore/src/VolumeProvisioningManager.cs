@@ -16,7 +16,7 @@ namespace SnapDrive.Pelnetia.Core
                 PelnetiaLogger.LogBeginFunction();
 
                 if (request == null ||
-                    (request.Template == null && request.VolumeInfo == null))
+                    (request.Template == null && request.TemplateXML == null && request.VolumeInfo == null))
                 {
                     var ex = new PelnetiaException
                         (SDResources.CIFSSHAR_ERRORINVAL_383,
