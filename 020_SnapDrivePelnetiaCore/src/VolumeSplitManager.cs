@@ -195,6 +195,11 @@ namespace SnapDrive.Pelnetia.Core
                     {
                         pair.volumename = (pathGraphDictionary.Value.Graph.First().StorageSystemResource as SDStorageSystemLUN).Volume.Name;
                     }
+                    else
+                    {
+                        PelnetiaLogger.LogWarning(string.Format("volume could not be resolved, skipping {0}", pathGraphDictionary.Value.HostResource.ResourceName));
+                        continue;
+                    }
                     inputList.Push(pair);
                 }//for each resource in resource graph pushing into inputList structure
             }//for each storagesystem starts
