@@ -14,8 +14,8 @@ namespace SnapDrive.Pelnetia.Core.Host
     public class CmdletDiskManagementStrategy : IDiskManagementStrategy
     {
         /// <summary>
-        /// Failures are logged and swallowed, so callers never see an exception and cannot tell
-        /// whether initialization succeeded.
+        /// Failures are logged and rethrown as a PelnetiaException, so callers can tell whether
+        /// initialization succeeded.
         /// </summary>
         public void InitializeDisk(InitializeStorageDiskRequest initializeStorageDiskRequest)
         {
@@ -98,6 +98,7 @@ namespace SnapDrive.Pelnetia.Core.Host
             {
                 string message = String.Format(SDResources.FAILED_TO_INITIALIZE_DISK, e.Message);
                 PelnetiaLogger.LogError(message);
+                throw new PelnetiaException(message, e);
             }
             finally
             {
@@ -106,7 +107,7 @@ namespace SnapDrive.Pelnetia.Core.Host
         }
 
         /// <summary>
-        /// Like InitializeDisk, this logs failures and never throws, and it logs them with the
+        /// Like InitializeDisk, this logs failures and rethrows them, and it logs them with the
         /// initialize-disk message format.
         /// </summary>
         public void MountDisk(MountStorageDiskRequest mountStorageDiskRequest)
@@ -183,6 +184,7 @@ namespace SnapDrive.Pelnetia.Core.Host
             {
                 string message = String.Format(SDResources.FAILED_TO_INITIALIZE_DISK, e.Message);
                 PelnetiaLogger.LogError(message);
+                throw new PelnetiaException(message, e);
             }
             finally
             {
@@ -192,7 +194,7 @@ namespace SnapDrive.Pelnetia.Core.Host
 
         /// <summary>
         /// Unlike the other methods, this one reports failure through Result.SDError
-        /// (FailedSetPartitionAttributes) instead of only logging. It always runs on the local
+        /// (FailedSetPartitionAttributes) instead of throwing. It always runs on the local
         /// machine.
         /// </summary>
         public SetPartitionAttributeResponse SetPartitionAttribute(SetPartitionAttributeRequest setPartitionAttributeRequest)
