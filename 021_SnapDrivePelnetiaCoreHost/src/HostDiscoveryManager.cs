@@ -712,7 +712,8 @@ namespace SnapDrive.Pelnetia.Core.Host
                 PelnetiaLogger.LogTrace(String.Format("GetHostFileSystem: HostFileSystem AccessPaths:"));
                 foreach (var hfs in hostFileSystemList)
                 {
-                    PelnetiaLogger.LogTrace(hfs.Partition.AccessPaths.Aggregate<string>((path, pathapp) => { return path + ", " + pathapp; }));
+                    if (hfs.Partition != null && hfs.Partition.AccessPaths != null)
+                        PelnetiaLogger.LogTrace(String.Join(", ", hfs.Partition.AccessPaths));
                 }
                 foreach (var accessPath in accessPaths)
                 {
