@@ -310,6 +310,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                             // to three adds and three sleeps. A short counter is compared against
                             // the long limit.
                             short retryCount = 1;
+                            bool accessPathAdded = false;
                             do
                             {
                                 ManagementBaseObject pAccessPath = partitionInstance.GetMethodParameters("AddAccessPath");
@@ -317,13 +318,21 @@ namespace SnapDrive.Pelnetia.Core.Host
                                 PelnetiaLogger.LogTrace("Adding access path");
                                 ManagementBaseObject result = partitionInstance.InvokeMethod("AddAccessPath", pAccessPath, methodOptions);
                                 if (result != null && (uint)result["ReturnValue"] == 0)
+                                {
+                                    accessPathAdded = true;
                                     break;
+                                }
 
                                 PelnetiaException ex = new PelnetiaException(string.Format("Failed to add access path while adding a partition access path [Error Code: {0}]", (uint)result["ReturnValue"]));
                                 PelnetiaLogger.LogTrace(ex);
                                 Thread.Sleep(this.retrySleepInterval);
                             }
                             while (++retryCount <= this.maxRetry);
+                            if (!accessPathAdded)
+                            {
+                                response.Result.SDError = 102;
+                                response.Result.Message = "Failed to add access path to the partition.";
+                            }
                         }
                     }
                 }
