@@ -4,6 +4,7 @@ namespace SnapDrive.Pelnetia.Core.Host
     using System.Management.Automation;
     using System.Runtime.InteropServices;
     using System.Threading;
+    using SMCoreContracts;
     using SnapDrive.HostUtilities;
     using SnapDrive.Pelnetia.Common.Infrastructure;
     using SnapDrive.Pelnetia.Common.Logging;
@@ -36,7 +37,7 @@ namespace SnapDrive.Pelnetia.Core.Host
         #region IDiskManagementStrategy members
 
         /// <summary>
-        /// Mounts through the Win32 SetVolumeMountPoint API. Failures are logged and never reach
+        /// Mounts through the Win32 SetVolumeMountPoint API. Failures are logged and rethrown to
         /// the caller.
         /// </summary>
         public void MountDisk(MountStorageDiskRequest mountStorageDiskRequest)
@@ -52,6 +53,8 @@ namespace SnapDrive.Pelnetia.Core.Host
                 // given. For example, host H1 and mountPoint \C$\m\ give \\H1\C$\m\.
                 var windowsOsMountPoint = string.Format("\\\\{0}{1}", mountStorageDiskRequest.host, mountStorageDiskRequest.mountPoint);
                 short retry = 1;
+                var isMounted = false;
+                var lastError = 0;
                 do
                 {
                     // Each attempt that fails with an error other than 145 sleeps and retries, up
@@ -59,11 +62,13 @@ namespace SnapDrive.Pelnetia.Core.Host
                     var isSucceeded = DllImports.SetVolumeMountPoint(windowsOsMountPoint, mountStorageDiskRequest.volumeGuid);
                     if (isSucceeded)
                     {
+                        isMounted = true;
                         break;
                     }
                     // The error has to be read straight after the P/Invoke call, before any other
                     // call can overwrite it.
                     var error = Marshal.GetLastWin32Error();
+                    lastError = error;
 
                     // the winAPI failed with error "The directory is not empty" occasionally.
                     // WinAPI could mount successfully if we ignored this error, 
@@ -71,18 +76,25 @@ namespace SnapDrive.Pelnetia.Core.Host
                     if (error == (int)WinApiErrorCode.DirectoryIsNotEmpty)
                     {
                         PelnetiaLogger.LogTrace(string.Format("SetVolumeMountPoint failed with error '{0}', continue...", error));
+                        isMounted = true;
                         break;
                     }
                     PelnetiaLogger.LogTrace(string.Format("SetVolumeMountPoint failed with error '{0}', retrying...", error));
                     Thread.Sleep(retrySleepInterval);
                     continue;
                 } while (++retry <= maxRetry);
+
+                if (!isMounted)
+                {
+                    throw new PelnetiaException(string.Format("SetVolumeMountPoint failed with error '{0}'", lastError));
+                }
             }
             catch (Exception ex)
             {
                 // display error message
                 string message = string.Format(SDResources.FAILED_TO_MOUNT_DISK, ex.Message);
                 PelnetiaLogger.LogError(message);
+                throw;
             }
             finally
             {
