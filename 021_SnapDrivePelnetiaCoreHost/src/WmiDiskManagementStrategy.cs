@@ -172,7 +172,7 @@ namespace SnapDrive.Pelnetia.Core.Host
 
         #region IDiskManagementStrategy members
         /// <summary>
-        /// Failures are logged and never reach the caller.
+        /// Failures are logged and rethrown to the caller.
         /// </summary>
         public void InitializeDisk(InitializeStorageDiskRequest initializeStorageDiskRequest)
         {
@@ -195,11 +195,15 @@ namespace SnapDrive.Pelnetia.Core.Host
                     //disk already initialized
                     //continue
                     uint retCode = (uint)initializeOutParams["ReturnValue"];
-                    // Only DiskAlreadyInitialized leads to another attempt. Any other code ends
-                    // the loop without an error being raised.
-                    if (retCode != (uint)WmiErrorCode.DiskAlreadyInitialized)
+                    // DiskAlreadyInitialized ends the loop. Any other code leads to another
+                    // attempt, and an error is raised once the retries are used up.
+                    if (retCode == (uint)WmiErrorCode.DiskAlreadyInitialized)
                     {
                         break;
+                    }
+                    if (retry >= maxRetry)
+                    {
+                        throw new PelnetiaException(retCode.ToString());
                     }
 
                     PelnetiaLogger.LogTrace(string.Format("Initialize failed with error '{0}', retry...", retCode));
@@ -214,6 +218,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                 //DISPLAY FAIL MESSAGE
                 string message = string.Format(SDResources.FAILED_TO_INITIALIZE_DISK, ex.Message);
                 PelnetiaLogger.LogError(message);
+                throw;
             }
             finally
             {
@@ -222,8 +227,8 @@ namespace SnapDrive.Pelnetia.Core.Host
         }
 
         /// <summary>
-        /// Adds the access path on the WMI partition. A non-zero return value is thrown and then
-        /// caught and logged here, so the caller never sees it.
+        /// Adds the access path on the WMI partition. A non-zero return value is thrown, logged
+        /// here and rethrown to the caller.
         /// </summary>
         public void MountDisk(MountStorageDiskRequest mountStorageDiskRequest)
         {
@@ -245,6 +250,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                 //DISPLAY FAIL MESSAGE
                 string message = string.Format(SDResources.FAILED_TO_MOUNT_DISK, ex.Message);
                 PelnetiaLogger.LogError(message);
+                throw;
             }
             finally
             {
