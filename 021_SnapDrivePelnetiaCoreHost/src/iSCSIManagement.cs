@@ -443,7 +443,7 @@ namespace SnapDrive.Pelnetia.Core.Host
                                 var localIpAddress = queryObj.Properties["LocalIpAddress"].Value as string;
                                 if (target.iSCSITargetPortals != null)
                                 {
-                                    if (target.iSCSITargetPortals.Any(tp => tp.IpAddress.Contains(localIpAddress)))
+                                    if (target.iSCSITargetPortals.Any(tp => string.Equals(tp.IpAddress, localIpAddress)))
                                     {
                                         continue;
                                     }
