@@ -366,8 +366,8 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                     {
                                         errorMessage += string.Format(" {0}.", result.error.causeMessage.text);
                                     }
-                                    throw new PelnetiaException(errorMessage);
                                 }
+                                throw new PelnetiaException(errorMessage);
                             }
                         }
                     }
