@@ -17,9 +17,9 @@ namespace SnapDrive.Pelnetia.Core.Storage
     public class FlashRayIgroupManagementServiceProvider : SMCoreContracts.IgroupManagement
     {
         /// <summary>
-        /// Lists initiator groups on the array in StorageSystem. With no names and no Lun, every
-        /// group is returned. Otherwise a single named group is fetched. When Lun is given, the
-        /// groups mapped to that LUN are looked up first.
+        /// Lists initiator groups on the array in StorageSystem. With no names, given or mapped
+        /// to Lun, every group is returned. Otherwise a single named group is fetched. When Lun is
+        /// given, the groups mapped to that LUN are looked up first.
         /// </summary>
         public SMCoreContracts.GetIgroupResponse GetIgroup(SMCoreContracts.GetIgroupRequest request)
         {
@@ -105,7 +105,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 var igroupInfoList = new List<SMCoreContracts.iGroupInfoType>();
                 // The shape of the reply depends on the URL built above. The collection URL
                 // returns a container of instances. A named URL returns a single group object.
-                if (String.IsNullOrEmpty(request.Lun) && request.IgroupNames.Count() <= 0)
+                if (request.IgroupNames.Count() <= 0)
                 {
                     // Multiple igroups are returned when igroup name is not specified in request.
                     var containerType = Infrastructure.JavaScriptSerializerHelper.ConvertToType<SMCoreContracts.containerType>(mapiResponse.result);
@@ -543,6 +543,12 @@ namespace SnapDrive.Pelnetia.Core.Storage
             catch (SMCoreContracts.PelnetiaException ex)
             {
                 response.Result = ex;
+                response.Result.SDError = (int)SMCoreContracts.SdErrors.SDU_ERROR_PELNETIA_ERROR;
+            }
+            catch (Exception ex)
+            {
+                var exp = new SMCoreContracts.PelnetiaException("Failed to remove IGroup", ex);
+                response.Result = exp;
                 response.Result.SDError = (int)SMCoreContracts.SdErrors.SDU_ERROR_PELNETIA_ERROR;
             }
             finally
