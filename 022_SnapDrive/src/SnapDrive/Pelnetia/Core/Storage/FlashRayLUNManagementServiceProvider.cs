@@ -358,25 +358,14 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 {
                     throw new PelnetiaException(SDResources.FAILED_GET_LUNMAPPING_INFO);
                 }
-                // An empty list is not an error when no name was given, and the caller gets an
-                // empty mapping list.
+                // An empty list is not an error, and the caller gets an empty mapping list.
                 if (httpResponseObjFormat.instances.Count() == 0)
                 {
                     PelnetiaLogger.LogTrace("There is no LUN mapped.");
                 }
 
-                List<lunMapInfoType> lunMapInfoList = new List<lunMapInfoType>();
-                if (string.IsNullOrEmpty(lunName))
-                {
-                    lunMapInfoList = httpResponseObjFormat.instances.Select(inst => JavaScriptSerializerHelper.ConvertToType<lunMapInfoType>(inst)).ToList();
-                }
-                else
-                {
-                    // With a volume name only the first map instance is kept; if the list is empty
-                    // this index throws and the general catch reports a mapping-info failure.
-                    lunMapInfoType httpResponseObjFormat2 = JavaScriptSerializerHelper.ConvertToType<lunMapInfoType>((httpResponseObjFormat.instances)[0]);
-                    lunMapInfoList.Add(httpResponseObjFormat2);
-                }
+                // Every map instance is kept, with or without a volume name.
+                List<lunMapInfoType> lunMapInfoList = httpResponseObjFormat.instances.Select(inst => JavaScriptSerializerHelper.ConvertToType<lunMapInfoType>(inst)).ToList();
                 response.LunMappingInfo = FlashRayLunManagementHelper.GetLunMappingInfoList(lunMapInfoList);
             }
             catch (PelnetiaException pelnetiaException)
@@ -523,9 +512,9 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                 lunUnmapInputType request2 = new lunUnmapInputType();
 
-                // Unmap sends the path exactly as given, while map, create, delete and resize send
-                // only the name taken from the path.
-                request2.name = request.Path;
+                // Unmap, like map, create, delete and resize, sends only the name taken from the
+                // path.
+                request2.name = PathUtils.GetLunNameFromLunPath(request.Path);
                 request2.igroup = request.Igroup;
 
                 string mapiRequest = JavaScriptSerializerHelper.GetMapiRequest(request2);
