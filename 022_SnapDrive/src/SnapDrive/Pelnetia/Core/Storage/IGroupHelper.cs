@@ -114,9 +114,9 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         {
                             // A group is accepted only when every initiator in it is in the host's
                             // list. For example, a group holding {A, B} matches a host list {A, B,
-                            // C}, but a group holding {A, X} does not. This comparison is case
-                            // sensitive.
-                            if (igroupEntry.Initiators.Except(identifyIgroupRequest.SanMountInfo.InitiatorList).Count() <= 0)
+                            // C}, but a group holding {A, X} does not. This comparison ignores
+                            // case.
+                            if (igroupEntry.Initiators.Except(identifyIgroupRequest.SanMountInfo.InitiatorList, StringComparer.InvariantCultureIgnoreCase).Count() <= 0)
                             {
                                 igroup = igroupEntry.InitiatorGroupName;
                                 break;
