@@ -19,8 +19,8 @@ namespace SnapDrive.Pelnetia.Core.Storage
        {
            GetIgroupResponse getResponse = null;
 
-           // Any exception from the provider is swallowed, so a null response is the only sign of
-           // failure for get, create, add, rename and remove.
+           // Any exception from the provider is passed on to the caller for get, create, add,
+           // rename and remove.
            try
            {
                getResponse =
@@ -28,7 +28,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
            }
            catch
            {
-
+               throw;
            }
            finally
               {   
@@ -51,7 +51,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
            }
            catch
            {
-
+               throw;
            }
            finally
            {
@@ -70,7 +70,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
            }
            catch
            {
-
+               throw;
            }
            finally
            {
@@ -100,6 +100,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
            }
            catch
            {
+               throw;
            }
            finally
            {
@@ -118,7 +119,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
            }
            catch
            {
-
+               throw;
            }
            finally
            {    
