@@ -47,6 +47,31 @@ namespace SnapManager.Tests.P022
             Assert.Equal(0, snapshots.RemoveSnapshot(new RemoveSnapshotRequest(new List<string> { "vol_nfs" }, "backup1", name)).Result.SDError);
         }
 
+        [Fact]
+        public void CloneIsNamedByTheAddressOfAnNfsInterface()
+        {
+            string name;
+            var system = Storage.Connect("p022-clone", out name);
+            system.SetFeature("flexclone", "on");
+            system.AddNetInterface("lif_nfs", "10.0.22.5", "nfs");
+            system.AddVolume("vol1", Storage.Aggregate, 10 * Storage.GB, "/vol1");
+            var snapshots = StorageServiceProviderFactory.SnapshotMgmtServiceProvider;
+            snapshots.CreateSnapshot(new CreateSnapshotRequest(new List<string> { "vol1" }, "backup1", name));
+            var sys = new List<SmSecurityFlavor> { new SmSecurityFlavor("sys") };
+            var rule = new ExportRule { ClientMatch = "127.0.0.1", Protocol = new[] { "nfs" }, ReadOnlySecurityFlavor = sys, ReadWriteSecurityFlavor = sys };
+
+            var mounted = snapshots.MountSnapshot(new MountCloneRequest
+            {
+                Snapshot = new SnapshotLocator { SnapshotName = "backup1" },
+                Resources = new List<CloneResource> { new CloneResource { Resource = new SDStorageVolume("vol1", name) } },
+                MountCloneInfo = new NFSMountInfo { ExportRule = rule, GetLifDetails = true },
+            });
+
+            Assert.Equal(0, mounted.Result.SDError);
+            var clone = (SDStorageVolume)Assert.Single(mounted.MountResults).MountedResource.Clone;
+            Assert.Equal("10.0.22.5:/vol/" + clone.Name, clone.FullPath);
+        }
+
         private static IEnumerable<string> Rules(string name)
         {
             var rules = StorageServiceProviderFactory.VserverManagementServiceProvider.GetVserverExportRule(new GetVserverExportRuleRequest(new List<string> { name }));

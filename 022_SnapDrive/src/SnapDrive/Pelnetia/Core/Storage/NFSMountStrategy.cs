@@ -166,6 +166,8 @@ namespace SnapDrive.Pelnetia.Core.Storage
             }
             catch (Exception exception)
             {
+                response.Result.SDError = 102;
+                response.Result.Message = exception.Message;
                 PelnetiaLogger.LogError(exception.Message);
             }
             finally
@@ -314,9 +316,9 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
         private string ReplaceNameWithIP(string original, string replaceWithIP)
         {
-            // Callers check that IndexOf("/vol") > 0, so a non-empty prefix exists and element 1
-            // is present.
-            return replaceWithIP + ":/vol" + original.Split(new string[] { "/vol" }, StringSplitOptions.RemoveEmptyEntries)[1];
+            // Callers check that IndexOf("/vol") > 0, so everything from the first "/vol" on is
+            // kept after the address.
+            return replaceWithIP + ":" + original.Substring(original.IndexOf("/vol"));
         }
 
         /// <summary>
@@ -346,10 +348,9 @@ namespace SnapDrive.Pelnetia.Core.Storage
                             PelnetiaLogger.LogError(SDResources.ERR_INVALID_RES_TYPE);
                             resourceCloneInfo.MountResult.SDError = 102;
                             resourceCloneInfo.MountResult.Message = SDResources.ERR_INVALID_RES_TYPE;
-                            // This "return" leaves the whole method, not just this item, so later
-                            // clone infos are not processed. The same holds for the other returns
-                            // inside this loop.
-                            return;
+                            // This "continue" skips only this item, so later clone infos are still
+                            // processed. The same holds for the other skips inside this loop.
+                            continue;
                         }
 
                         // The timestamp gives a generated policy name such as
@@ -379,7 +380,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 resourceCloneInfo.MountResult.SDError = exportPolicyResponse.Result.SDError;
                                 resourceCloneInfo.MountResult.Message = exportPolicyResponse.Result.Message;
                                 PelnetiaLogger.LogError(resourceCloneInfo.MountResult.Message);
-                                return;
+                                continue;
                             }
 
                             // The name returned by the storage system is used from here on, in
@@ -390,7 +391,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 resourceCloneInfo.MountResult.SDError = exportPolicyResponse.Result.SDError;
                                 resourceCloneInfo.MountResult.Message = exportPolicyResponse.Result.Message;
                                 PelnetiaLogger.LogError(resourceCloneInfo.MountResult.Message);
-                                return;
+                                continue;
                             }
                             #endregion
 
@@ -407,7 +408,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 resourceCloneInfo.MountResult.SDError = exportRuleResponse.Result.SDError;
                                 resourceCloneInfo.MountResult.Message = exportRuleResponse.Result.Message;
                                 PelnetiaLogger.LogError(resourceCloneInfo.MountResult.Message);
-                                return;
+                                continue;
                             }
                             #endregion
 
@@ -423,7 +424,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 resourceCloneInfo.MountResult.SDError = updateExportPolicyResponse.Result.SDError;
                                 resourceCloneInfo.MountResult.Message = updateExportPolicyResponse.Result.Message;
                                 PelnetiaLogger.LogError(resourceCloneInfo.MountResult.Message);
-                                return;
+                                continue;
                             }
                             #endregion
                         }
@@ -441,7 +442,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 resourceCloneInfo.MountResult.SDError = getVolumesResponse.Result.SDError;
                                 resourceCloneInfo.MountResult.Message = getVolumesResponse.Result.Message;
                                 PelnetiaLogger.LogError(resourceCloneInfo.MountResult.Message);
-                                return;
+                                continue;
                             }
                             var exportPolicy = getVolumesResponse.GetVolumesResult.FirstOrDefault().Volume.ExportPolicy;
                             // An empty policy on the source stops the mount, because there is
@@ -451,7 +452,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 resourceCloneInfo.MountResult.SDError = getVolumesResponse.Result.SDError;
                                 resourceCloneInfo.MountResult.Message = getVolumesResponse.Result.Message;
                                 PelnetiaLogger.LogError(resourceCloneInfo.MountResult.Message);
-                                return;
+                                continue;
                             } 
                             #endregion
 
@@ -466,7 +467,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 resourceCloneInfo.MountResult.SDError = updateExportPolicyResponse.Result.SDError;
                                 resourceCloneInfo.MountResult.Message = updateExportPolicyResponse.Result.Message;
                                 PelnetiaLogger.LogError(resourceCloneInfo.MountResult.Message);
-                                return;
+                                continue;
                             }
                             #endregion
                         }
