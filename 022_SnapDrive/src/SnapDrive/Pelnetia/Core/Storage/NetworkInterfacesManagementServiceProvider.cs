@@ -63,14 +63,14 @@ namespace SnapDrive.Pelnetia.Core.Storage
                     cmd.Parameters.Add("Controller", connection.StorageSystem);
                     sb.Append(" -Controller " + connection.StorageSystem);
 
-                    // Several names are joined into one comma-separated value, e.g.
-                    // ["lif1","lif2"] becomes "lif1,lif2"; with no names every interface is
+                    // Several names are passed as an array of names, e.g.
+                    // ["lif1","lif2"], and logged as "lif1,lif2"; with no names every interface is
                     // listed.
                     if (request.InterfaceNames != null && request.InterfaceNames.Count() != 0)
                     {
                         Func<string, string, string> f = (name, nameappend) => name + "," + nameappend;
                         string FilterNames = request.InterfaceNames.Aggregate(f);
-                        cmd.Parameters.Add("Name", FilterNames);
+                        cmd.Parameters.Add("Name", request.InterfaceNames.ToArray());
                         sb.Append(" -Name " + FilterNames);
                     }
 
