@@ -829,26 +829,26 @@ namespace SnapDrive.Pelnetia.Core.Storage
                             restoreCmd.Parameters.Add("Tries", request.Tries.Value);
                         }
 
-                        if (request.UnlimitedTries.HasValue && request.UnlimitedTries.HasValue)
+                        if (request.UnlimitedTries.HasValue && request.UnlimitedTries.Value)
                         {
                             PelnetiaLogger.LogTrace(string.Format("UnlimitedTries: {0}", request.UnlimitedTries.Value));
-                            // UnlimitedTries is a switch. Any supplied value turns it on.
+                            // UnlimitedTries is a switch. A true value turns it on.
                             restoreCmd.Parameters.Add("UnlimitedTries");
                         }
 
-                        if (request.DisableStorageEfficiency.HasValue && request.DisableStorageEfficiency.HasValue)
+                        if (request.DisableStorageEfficiency.HasValue && request.DisableStorageEfficiency.Value)
                         {
                             PelnetiaLogger.LogTrace(string.Format("DisableStorageEfficiency: {0}", request.DisableStorageEfficiency.Value));
                             restoreCmd.Parameters.Add("DisableStorageEfficiency");
                         }
 
-                        if (request.CleanUpFailure.HasValue && request.CleanUpFailure.HasValue)
+                        if (request.CleanUpFailure.HasValue && request.CleanUpFailure.Value)
                         {
                             PelnetiaLogger.LogTrace(string.Format("CleanUpFailure: {0}", request.CleanUpFailure.Value));
                             restoreCmd.Parameters.Add("CleanUpFailure");
                         }
 
-                        if (request.Passthru.HasValue && request.Passthru.HasValue)
+                        if (request.Passthru.HasValue && request.Passthru.Value)
                         {
                             PelnetiaLogger.LogTrace(string.Format("Passthru: {0}", request.Passthru.Value));
                             restoreCmd.Parameters.Add("Passthru");
@@ -862,7 +862,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                             restoreCmd.Parameters.Add("RestoreFileList", request.RestoreFileList.ToArray());
                         }
 
-                        if (request.CreateCheckSnapshot.HasValue && request.CreateCheckSnapshot.HasValue)
+                        if (request.CreateCheckSnapshot.HasValue && request.CreateCheckSnapshot.Value)
                         {
                             PelnetiaLogger.LogTrace(string.Format("CreateCheckSnapshot: {0}", request.CreateCheckSnapshot.Value));
                             restoreCmd.Parameters.Add("CreateCheckSnapshot");
@@ -924,7 +924,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         else if (!string.IsNullOrEmpty(response.JobResult.Status))
                         {
                             PelnetiaLogger.LogTrace(string.Format("Snapmirror restore status: {0}", response.JobResult.Status));
-                            response.Result.SDError = (int)response.JobResult.ErrorCode.Value;
+                            response.Result.SDError = response.JobResult.ErrorCode.HasValue ? (int)response.JobResult.ErrorCode.Value : response.Result.SDError;
                             response.Result.Message = response.JobResult.Status;
                         }
                     }
