@@ -35,6 +35,20 @@ namespace SnapManager.Tests.P022
         }
 
         [Fact]
+        public void VolumeWithSnapdiffIsProvisioned()
+        {
+            string name;
+            var system = Storage.Connect("p022-vol", out name);
+            var settings = Settings(name, "vol_s", "10g");
+            settings.EnableSnapdiff = true;
+
+            var provisioned = new ProvisioningManager().ProvisionVolume(new ProvisionVolumeRequest(settings));
+
+            Assert.Equal(0, provisioned.Result.SDError);
+            Assert.True(system.HasVolume("vol_s"));
+        }
+
+        [Fact]
         public void MirroredVolumeIsNotRemoved()
         {
             string source, destination;

@@ -519,8 +519,8 @@ namespace SnapDrive.Pelnetia.Core.Storage
             getErrorMessage getErrorMsg = () => { return SDResources.SETVOLOPT_BADRESULT; };
             getSuccessMessage getSuccessMsg = () => { return "Set read-realloc, schedsnapname for volume finished"; };
             // Success and failure both log event 133, as Information or Error. On a null output
-            // the callback is given a null exception; only the failure branch reads e.Message, and
-            // that path is reached only with a real exception.
+            // the error callback is given an exception built from the error message, so e.Message
+            // is always set when the failure branch reads it.
             eventLogCallback logError = (Exception e) =>
             {
                 PelnetiaLogger.LogError(string.Format("Setting volume options failed {0} : for {1}", e.Message, request.VolumeInfo.Name));
@@ -681,7 +681,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
         /// <summary>
         /// Builds the cmdlet from the delegates and runs it on the given connection. A null output
-        /// is only logged, with the error callback given null, and execution carries on. A thrown
+        /// is only logged, with the error callback given an exception holding the error message, and execution carries on. A thrown
         /// error is logged, passed to logError, wrapped and rethrown, so it fails the caller.
         /// </summary>
         private void InvokePSCommandNonFatal(StorageConnection connection, getBeginMessage logBeginMessage, getCommand cmdletName, getParams cmdletParams, getErrorMessage loggingErrorMessage, getSuccessMessage loggingSuccessMessage, eventLogCallback logError, eventLogCallback logSuccess)
@@ -704,7 +704,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 if (output == null)
                 {
                     PelnetiaLogger.LogError(loggingErrorMessage());
-                    if (logError != null) logError(null);
+                    if (logError != null) logError(new PelnetiaException(loggingErrorMessage()));
                 }
                 else
                 {
@@ -742,6 +742,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
             if (settings.EnableSnapdiff != null)
             {
+                volumeAttributes.VolumeInfinitevolAttributes = new VolumeInfinitevolAttributes();
                 volumeAttributes.VolumeInfinitevolAttributes.EnableSnapdiff = settings.EnableSnapdiff;
                 // Value-type fields in this template need their matching Specified flag set to
                 // true; otherwise the value is not sent.
