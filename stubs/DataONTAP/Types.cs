@@ -211,6 +211,7 @@ namespace DataONTAP.C.Types.Volume
         public long? BlocksScanned { get; set; }
         public long? BlocksUpdated { get; set; }
         public long? BytesScanned { get; set; }
+        public long? BytesUpdated { get; set; }
         public int? InodePercentageComplete { get; set; }
         public long? InodesProcessed { get; set; }
         public long? InodesTotal { get; set; }

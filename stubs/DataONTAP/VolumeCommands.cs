@@ -546,6 +546,7 @@ namespace DataONTAP.StandIn.Commands
                 BlocksScanned = split.BlocksDone,
                 BlocksUpdated = split.BlocksDone,
                 BytesScanned = split.BlocksDone * VolumeCommands.BlockSize,
+                BytesUpdated = split.BlocksDone * VolumeCommands.BlockSize,
                 InodesProcessed = inodes,
                 InodesTotal = split.InodesTotal,
                 InodePercentageComplete = split.InodesTotal == 0 ? 100 : (int)(inodes * 100 / split.InodesTotal),

@@ -197,7 +197,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         // value reported.
                         response.BlocksScanned = info.BlocksScanned != null ? long.Parse(info.BlocksScanned.ToString()) : 0;
                         response.BlocksUpdated = info.BlocksUpdated != null ? long.Parse(info.BlocksUpdated.ToString()) : 0;
-                        response.BytesUpdated = info.BytesScanned != null ? long.Parse(info.BytesScanned.ToString()) : 0;
+                        response.BytesUpdated = info.BytesUpdated != null ? long.Parse(info.BytesUpdated.ToString()) : 0;
                         response.BytesScanned = info.BytesScanned != null ? long.Parse(info.BytesScanned.ToString()) : 0;
                         response.InodePercentageComplete = info.InodePercentageComplete != null ? long.Parse(info.InodePercentageComplete.ToString()) : 0;
                         response.InodesProcessed = info.InodesProcessed != null ? long.Parse(info.InodesProcessed.ToString()) : 0;
