@@ -486,7 +486,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
 
                     // Cluster-sync requests leave out the local task, so only the other nodes are
                     // updated.
-                    if (!(request.IsClusterSyncRequest.HasValue))
+                    if (!(request.IsClusterSyncRequest.HasValue && request.IsClusterSyncRequest.Value))
                     {
                         var setLocalRequest = new SDSetStorageConnectionRequest(request.SettingsToSave);
                         setLocalRequest.HostOnly = true;
