@@ -74,9 +74,9 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 response.Result.Message = string.Empty;
                 foreach (Task<IEnumerable<SDStorageObjectGraph>> task in enumerationTaskList)
                 {
-                    // An unfinished task is recorded as error 102 but does not stop the loop, so
-                    // results from the other tasks are still collected.
-                    if (!task.IsCompleted)
+                    // An unfinished, faulted or canceled task is recorded as error 102 but does not
+                    // stop the loop, so results from the other tasks are still collected.
+                    if (task.Status != TaskStatus.RanToCompletion)
                     {
                         response.Result.SDError = 102;
                         response.Result.Message =
@@ -84,9 +84,7 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                         PelnetiaLogger.LogError("Getting active storages task did not complete");
                         continue;
                     }
-                    // Result is read only after IsCompleted is confirmed; a faulted task still
-                    // counts as completed, so reading Result here throws AggregateException out of
-                    // this method.
+                    // Result is read only after the task is confirmed to have run to completion.
                     var storageObjGraphs = task.Result;
                     if (storageObjGraphs == null || storageObjGraphs.Count() <= 0)
                     {
