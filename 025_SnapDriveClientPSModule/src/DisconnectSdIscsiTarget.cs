@@ -46,6 +46,11 @@ namespace SnapDrive.Client.PSModule
 
             ShowRequest(request);
 
+            if (!ShouldProcess(TargetNodeAddress))
+            {
+                return;
+            }
+
             try
             {
                 SDDisconnectiSCSITargetResponse response = null;
