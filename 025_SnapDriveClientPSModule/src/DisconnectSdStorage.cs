@@ -39,6 +39,11 @@ namespace SnapDrive.Client.PSModule
 
         protected override void ProcessRecord()
         {
+            if (!ShouldProcess(Path))
+            {
+                return;
+            }
+
             try
             {
                 SDProvisionDisconnectStorageResponse provisionResponse = null;
