@@ -120,10 +120,9 @@ namespace SnapDrive.Client.PSModule
                 {
                     foreach (SDGetStorageResult result in response.GetStorageResults)
                     {
-                        // The check uses OR, so a success code alone is enough to enter this
-                        // branch. If StorageObjectGraph is null there, enumerating Graph throws
-                        // and ends in the catch.
-                        if (result.SDError == (int)SDError.Success || result.StorageObjectGraph != null)
+                        // The check uses AND, so both a success code and an object graph are
+                        // needed to enter this branch; anything else is reported as an error.
+                        if (result.SDError == (int)SDError.Success && result.StorageObjectGraph != null)
                         {
                             foreach (SDStorageFootprint footPrint in result.StorageObjectGraph.Graph)
                             {
