@@ -135,9 +135,13 @@ namespace SnapDrive.Client.PSModule
                 }
                 base.ProcessRecord();
             }
+            catch (PipelineStoppedException)
+            {
+                throw;
+            }
             catch (Exception exception)
             {
-                // Every exception, including a null response, becomes a terminating error that
+                // Every other exception, including a null response, becomes a terminating error that
                 // keeps only the message text.
                 ThrowTerminatingError(new ErrorRecord(new Exception(exception.Message),
                                                       SDResources.ENUMERATION_SNAPMIRROR_RELATIONSHIP_FAILED,
