@@ -63,6 +63,10 @@ namespace SnapDrive.Client.PSModule
                 // rather than empty output.
                 WriteResponse(response);
             }
+            catch (PipelineStoppedException)
+            {
+                throw;
+            }
             catch (System.Exception e)
             {
                 // The exception text goes into the error id; the exception itself carries only the
