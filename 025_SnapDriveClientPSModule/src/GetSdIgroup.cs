@@ -111,9 +111,8 @@ namespace SnapDrive.Client.PSModule
                 {
                     if (null != response.Igroups)
                     {
-                        // Writes the whole collection as one pipeline object, without enumerating
-                        // it.
-                        WriteObject(response.Igroups);
+                        // Writes each igroup in the collection as its own pipeline object.
+                        WriteObject(response.Igroups, true);
                     }
                 }
                 else
