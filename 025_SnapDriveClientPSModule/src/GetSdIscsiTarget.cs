@@ -117,8 +117,8 @@ namespace SnapDrive.Client.PSModule
 				else 
 				{
 					SDAPIErrors result = (SDAPIErrors)response.Message.SDError;
-					// Only S_OK and FILER_UP write targets; any other error code falls through and
-					// writes nothing, with no error raised.
+					// Only S_OK and FILER_UP write targets; any other error code terminates the
+					// cmdlet with the service's message.
 					switch (result) {
 					case SDAPIErrors.SDAPI_SUCCESS:
 					case SDAPIErrors.FILER_UP:
@@ -129,6 +129,10 @@ namespace SnapDrive.Client.PSModule
 							{
 								WriteObject (ihandle);
 							}
+						break;
+					default:
+						errorMessage = response.Message.Message;
+						ThrowTerminatingError (new ErrorRecord (new ArgumentException (errorMessage), errorMessage, ErrorCategory.InvalidOperation, this));
 						break;
 				}
 			}
