@@ -132,8 +132,8 @@ namespace SnapDrive.Client.PSModule
                     // using SDDiscoverSnapshots to enumerate multipath request, to include Secondary & ALL snapshots,
                     // and PovSnapshotVersion based snapshots enumeration.
                     SDDiscoverSnapshotsResponse enumSnapResponse = GetSnapshotsForResources(inputList, VersionUuid, (bool)GetAllSnapshots, (bool)GetSecondarySnapshots, Host);
-                    // An empty result is reported only as verbose text, so callers see no output
-                    // and no error.
+                    // An empty result is reported as verbose text; a non-success code from the
+                    // service is written as an error.
                     if (enumSnapResponse == null || enumSnapResponse.Snapshots == null || enumSnapResponse.Snapshots.Count() <= 0)
                     {
                         // The service message is shown only when it carries a non-success code;
@@ -143,7 +143,7 @@ namespace SnapDrive.Client.PSModule
                             // error (message) string was sent from the api response
                             if (!string.IsNullOrEmpty(enumSnapResponse.Message.Message))
                             {
-                                WriteVerbose(enumSnapResponse.Message.Message);
+                                WriteError(new ErrorRecord(new Exception(enumSnapResponse.Message.Message), SDResources.GETSDSNA_SNAPSHOTEN_4, ErrorCategory.InvalidResult, this));
                             }
                         }
                         else
@@ -156,9 +156,16 @@ namespace SnapDrive.Client.PSModule
                         //write to PowerShell output the snapshots of the requested resources. (actual results)
                         foreach (SDStorageSnapshot storageSnapshot in enumSnapResponse.Snapshots)
                         {
-                            // Unlike the single-resource branch, a non-SDSnapshot item is not
-                            // converted, so snap may be null here.
+                            // As in the single-resource branch, a plain snapshot object is wrapped;
+                            // an item with no snapshot is skipped.
                             SMCoreContracts.SDSnapshot snap = storageSnapshot.Snapshot as SMCoreContracts.SDSnapshot;
+                            if (snap == null && null != storageSnapshot.Snapshot)
+                            {
+                                snap = new SMCoreContracts.SDSnapshot(storageSnapshot.Snapshot);
+                                snap.SnapshotInstanceUuid = storageSnapshot.SnapshotUniqueId;
+                            }
+                            if (snap == null)
+                                continue;
 
                             string accessPoint = string.Empty;
                             if (snap.AccessPoint != null)
@@ -188,7 +195,7 @@ namespace SnapDrive.Client.PSModule
                             // error (message) string was sent from the api response
                             if (!string.IsNullOrEmpty(enumSnapResponse.Message.Message))
                             {
-                                WriteVerbose(enumSnapResponse.Message.Message);
+                                WriteError(new ErrorRecord(new Exception(enumSnapResponse.Message.Message), SDResources.GETSDSNA_SNAPSHOTEN_4, ErrorCategory.InvalidResult, this));
                             }
                         }
                         else
