@@ -33,7 +33,7 @@ namespace SnapDrive.Client.PSModule
         /// </summary>
         [Parameter(ParameterSetName = "StorageSystem", Position = 1, Mandatory = true, ValueFromPipelineByPropertyName = true, HelpMessage = "ID of event. A user defined event-id, range [0..2^32-2].")]
         [Parameter(ParameterSetName = "Path", Position = 1, Mandatory = true, ValueFromPipelineByPropertyName = true, HelpMessage = "ID of event. A user defined event-id, range [0..2^32-2].")]
-        [ValidateRange(0, 4294967294u)]
+        [ValidateRange(0, Int32.MaxValue)]
         public Int32 EventId { get; set; }
 
         [Parameter(ParameterSetName = "StorageSystem", Position = 2, Mandatory = true, ValueFromPipelineByPropertyName = true, HelpMessage = "Name of the application invoking the cmdlet.")]
