@@ -142,12 +142,12 @@ namespace SnapDrive.Client.PSModule
                 // check if given input is LUN path or export path
                 string path = this.SourcePath.FirstOrDefault();
 
-                // Splitting on '/' yields empty strings for leading or doubled slashes, and those
-                // count toward the length tested next.
-                string[] parts = path.Split("/".ToCharArray());
+                // Empty entries from leading, trailing or doubled slashes are dropped before the
+                // length is tested next.
+                string[] parts = path.Split("/".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 
                 // Sourcepath is LUN path
-                if (parts.Length == 4)
+                if (path.StartsWith("/") ? (parts.Length == 3 || parts.Length == 4) : (parts.Length == 4 || parts.Length == 5))
                 {
                     foreach (string item in this.SourcePath)
                     {
