@@ -81,6 +81,8 @@ namespace SnapDrive.Client.PSModule
             HelpMessage = "The portset to be used for binding the igroup")]
         public string PortSet { get; set; }
 
+        [Parameter(Mandatory = false, ValueFromPipelineByPropertyName = true,
+            HelpMessage = "Indicates if SnapDrive will have to automatically pick the portset to be used for binding the igroup")]
         public SwitchParameter AutoPickPortSet { get; set; }
 
 
