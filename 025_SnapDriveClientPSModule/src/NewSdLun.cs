@@ -64,7 +64,7 @@ namespace SnapDrive.Client.PSModule
             "netware",
             "openvms",
             "xen")]
-        [Parameter(Position = 2, Mandatory = false, ValueFromPipelineByPropertyName = true, HelpMessage = "OS Type of the LUN on DataOntap.")]
+        [Parameter(Position = 3, Mandatory = false, ValueFromPipelineByPropertyName = true, HelpMessage = "OS Type of the LUN on DataOntap.")]
         public string Type { get; set; }
 
         #region "Overridden Methods"
