@@ -542,6 +542,10 @@ namespace SnapDrive.Client.PSModule
                 request.VolumeInfo.VmAlignSector = VmAlignSector;
                 request.VolumeInfo.VmAlignSuffix = VmAlignSuffix;
 
+                if (!ShouldProcess(Name))
+                {
+                    return;
+                }
                 WriteVerbose(SDResources.NEWSDVOL_CREATINGVO_39);
 
                 ProvisionVolumeResponse provisionResponse = null;
