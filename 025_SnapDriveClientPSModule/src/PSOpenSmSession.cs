@@ -73,9 +73,9 @@ namespace SnapDrive.Client.PSModule
             catch (Exception ex)
             {
                 // Every failure, including the terminating errors raised inside CreateSession,
-                // ends here and is only traced, so the caller receives no output and no error
-                // record.
+                // ends here, is traced and is then raised again to the caller.
                 PelnetiaLogger.LogTrace("Login failed reason = " + ex.Message);
+                throw;
             }
         }
 
