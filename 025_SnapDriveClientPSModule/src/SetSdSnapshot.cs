@@ -63,7 +63,7 @@ namespace SnapDrive.Client.PSModule
         /// Path may mix strings and resource objects; GetResources turns each into an
         /// SDStorageResource used as the locator's access point.
         /// </summary>
-        [Parameter(Position = 1,
+        [Parameter(Position = 0,
             ParameterSetName = ParameterSet.Path,
             Mandatory = true,
             ValueFromPipelineByPropertyName = true,
