@@ -295,6 +295,7 @@ namespace SnapDrive.Client.PSModule
             }
 
             // validate the port and combination.. 
+            bool portDefaulted = !this.port.HasValue;
             switch (setting.Protocol)
             {
                 case ConnectProtocol.Https: // https on 443
@@ -336,6 +337,10 @@ namespace SnapDrive.Client.PSModule
             setting.Port = this.Port;
 
             this.WriteDebug(String.Format("Set Name:{0} Protocol:{1} Port:{2}", this.StorageSystem, this.Protocol, this.Port));
+            if (portDefaulted)
+            {
+                this.port = null;
+            }
 
             // validate storage system type if it is specified.
             StorageSystemOSType systemOSType;
