@@ -53,6 +53,9 @@ namespace SnapDrive.Client.PSModule
 
                 req.StorageExpandParams = paraStorageExpand;
 
+                if (!ShouldProcess(this.Path))
+                    return;
+
                 WriteVerbose("The following tasks will be performed:");
                 WriteVerbose("1. Expand or Shrink raw disk ");
                 WriteVerbose("2. Expand or Shrink partition ");
