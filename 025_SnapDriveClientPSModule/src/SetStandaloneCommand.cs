@@ -54,8 +54,8 @@ namespace SnapDrive.Client.PSModule
 
                 if (retValue == false)
                 {
-                    // ThrowTerminatingError raises an exception, which the catch below only logs,
-                    // so the caller does not see this failure.
+                    // ThrowTerminatingError raises an exception, which the catch below logs and
+                    // rethrows, so the caller sees this failure.
                     ThrowTerminatingError(new ErrorRecord(new Exception(resources.CMDLET_SMS_ENABLE_STANDALONE_REGISTRY_VALUE_FAIL), "Failed to enable standalone commands", ErrorCategory.PermissionDenied, this));
                 }
 
@@ -64,9 +64,10 @@ namespace SnapDrive.Client.PSModule
             }
             catch (Exception ex)
             {
-                // Every failure, including the terminating error above, ends here and is only
-                // written to the log.
+                // Every failure, including the terminating error above, ends here, is written to
+                // the log and is rethrown.
                 PelnetiaLogger.LogTrace(resources.CMDLET_SMS_ENABLE_STANDALONE_REGISTRY_VALUE_FAIL, ex);
+                throw;
             }
         }
         /// <summary>
