@@ -326,6 +326,7 @@ namespace SnapDrivePlugIn
                 {
                     smResult._errorCode = mountResult._errorCode;
                     smResult._message = string.Format("Restore failed.{0}", string.IsNullOrEmpty(mountResult._message)? "Unknown Error": mountResult._message);
+                    DeleteClonedDisksVMP();
                     return smResult;
                 }
 
