@@ -139,11 +139,13 @@ namespace SnapDrivePlugIn
                     // The LockedAndDismounted flag from pre-restore is passed along with the
                     // handle and volume for each entry.
                     mountSuccess = FileSystemManager.UnlockAndMountVolume(hostVolumeHandleInfo.Handle, hostVolumeHandleInfo.FileSystem.Volume, hostVolumeHandleInfo.LockedAndDismounted);
-                    // A failed unlock or mount is only logged. The result stays successful and the
+                    // A failed unlock or mount is logged and recorded in the result. The
                     // remaining volumes are still processed.
                     if(!mountSuccess)
                     {
+                        result._errorCode = -1;
                         string strout = string.Format("Failed to unlock and mount volume {0}", hostVolumeHandleInfo.FileSystem.Volume);
+                        result._message = result._message + strout + Environment.NewLine;
                         PelnetiaLogger.LogError(strout);
                     }
                 }
