@@ -133,7 +133,11 @@ namespace SnapDrivePlugIn
                     // On a secondary backup this takes the name from the secondary copy, so
                     // info.Snap must be set; GetResources leaves it null when no restore scope
                     // matches or the destination is not an SDStorageVolume, and returns null on
-                    // missing host resource data, so either case throws here.
+                    // missing host resource data, so such snapshots are skipped here.
+                    if (info == null || info.Snap == null)
+                    {
+                        continue;
+                    }
                     snapname = info.Snap.SnapshotName;
                     graph.AddSecondarySnapResource(snapname, info);
                 }
