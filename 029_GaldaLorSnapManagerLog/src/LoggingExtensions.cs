@@ -67,7 +67,7 @@ namespace GaldaLor.SnapManager.Log
                     // The appender is named after the logger, but its file is fileName, so two
                     // names given the same fileName share a file path.
                     RollingFileAppender appender = CreateFileAppender(name, fileName);
-                    BasicConfigurator.Configure(appender);
+                    LogManager.GetRepository().Configured = true;
                     Logger hl = (Logger)result.Log.Logger;
                     // Additivity off keeps entries out of ancestor appenders, so each entry lands
                     // only in this logger's file.
