@@ -206,7 +206,7 @@ namespace SmPSSnapin
 
             // Log-folder snapshots are created unless the switch is given explicitly. For example,
             // -CreateLogFolderSnapshot:$false turns them off.
-            sqlPolicy.CreateLogFolderSnapshot = this.backupSMSQLContext.CreateLogFolderSnapshot.IsPresent ? this.backupSMSQLContext.CreateLogFolderSnapshot.ToBool() : true;
+            sqlPolicy.CreateLogFolderSnapshot = this.MyInvocation.BoundParameters.ContainsKey("CreateLogFolderSnapshot") ? this.backupSMSQLContext.CreateLogFolderSnapshot.ToBool() : true;
 
 
             // Whichever of Days or Counts is chosen needs a non-zero value. A null or zero value
