@@ -42,7 +42,10 @@ namespace SmPSSnapin
                 string cmdletname = MyInvocation.MyCommand.Name;
                 WriteDebug(string.Format("Starting process", cmdletname));
                 LogUtility.WriteLog(string.Format("Starting process", cmdletname));
-                AssignResourcesToUser();
+                if (ShouldProcess(UserName))
+                {
+                    AssignResourcesToUser();
+                }
                 WriteDebug(string.Format("Process ended successfully", cmdletname));
                 LogUtility.WriteLog(string.Format("Process ended successfully", cmdletname));
             }
