@@ -219,6 +219,11 @@ namespace SmPSSnapin
                 plugin.Family_Short_Name = smPluginCode.ToString();
                 request.PluginPackages.Add(plugin);
 
+                if (!this.ShouldProcess(string.Join(", ", HostNames.ToArray())))
+                {
+                    return;
+                }
+
                 request.UserOperationContext.User.Token = SnapManager.PSModule.PSCmdLetBase.Token;
                 SMCoreContracts.SmInstallPluginOnHostsResponse response = SnapManager.SMSProxy.ProxyFactory.PluginProxy.InstallPluginOnHosts(request);
 
