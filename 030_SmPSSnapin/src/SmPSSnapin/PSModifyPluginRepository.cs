@@ -34,7 +34,10 @@ namespace SmPSSnapin
 
                 LogUtility.WriteLog(string.Format("Starting process", cmdletName));
 
-                ModifyPluginRepository();
+                if (ShouldProcess(Path))
+                {
+                    ModifyPluginRepository();
+                }
 
                 WriteDebug(String.Format("Process ended successfully", cmdletName));
 
