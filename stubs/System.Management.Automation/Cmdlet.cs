@@ -104,6 +104,12 @@ namespace System.Management.Automation
         {
             return SessionState.PSVariable.GetValue(name);
         }
+
+        // A runspace here keeps no location of its own: a relative path is taken from the process's directory.
+        public string GetUnresolvedProviderPathFromPSPath(string path)
+        {
+            return System.IO.Path.GetFullPath(path);
+        }
     }
 
     public class CommandInfo

@@ -61,7 +61,7 @@ namespace SmPSSnapin
             SMCoreContracts.SmPublishPluginPackageRequest request =
                 new SMCoreContracts.SmPublishPluginPackageRequest();
             request.UserOperationContext.User.Token = SnapManager.PSModule.PSCmdLetBase.Token;
-            request.PackageBLOB = File.ReadAllBytes(Path);
+            request.PackageBLOB = File.ReadAllBytes(this.GetUnresolvedProviderPathFromPSPath(Path));
 
             SmPublishPluginPackageResponse response = ProxyFactory.PluginProxy.PublishPluginPackage(request);
 
