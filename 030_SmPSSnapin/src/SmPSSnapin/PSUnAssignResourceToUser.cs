@@ -93,6 +93,11 @@ namespace SmPSSnapin
 
             request.UserOperationContext.User.Token = SnapManager.PSModule.PSCmdLetBase.Token;
 
+            if (!ShouldProcess(UserName))
+            {
+                return;
+            }
+
             SmUnAssignResourceFromUserResponse response = ProxyFactory.RbacProxy.UnAssignResourceFromUser(request);
             if (response != null && !string.IsNullOrEmpty(response.Result._message))
             {
