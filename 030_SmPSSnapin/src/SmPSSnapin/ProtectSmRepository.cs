@@ -65,6 +65,10 @@ namespace SmPSSnapin
                 // Parameters are validated before progress is shown and before the server is
                 // called.
                 FillRequestParameters(request);
+                if (!ShouldProcess(HostName))
+                {
+                    return;
+                }
                 var progress = new ProgressRecord(1, "Protect Repository", "Configuring SnapCenter repository for protection ..Please wait!");
                 WriteProgress(progress);
                 var smResult = _proxy.ProtectSmRepository(request);
