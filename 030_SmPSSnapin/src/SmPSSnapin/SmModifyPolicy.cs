@@ -408,8 +408,8 @@ namespace SmPSSnapin
                         smVerificationPolicy.DBCC_TabLock = verificationContext.DBCC_TABLOCK.Value;
                     }
 
-                    // The context here is not a backup-or-clone parameter set, so inside
-                    // AddGenericPolicy the cast yields null and its first member access throws.
+                    // The SQL verification parameter set derives from the backup-or-clone set, so
+                    // AddGenericPolicy applies its scripts and schedule as well.
                     AddGenericPolicy(smVerificationPolicy);
                     smModifyPolicyRequest.Policy = smVerificationPolicy;
                     break;
