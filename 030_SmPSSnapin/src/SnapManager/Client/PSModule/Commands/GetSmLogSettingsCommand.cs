@@ -18,7 +18,7 @@ namespace SnapManager.Client.PSModule.Commands
         /// </summary>
         private readonly LogsProxy _proxy = new LogsProxy();
 
-        [Parameter(Position = 0, Mandatory = true, ParameterSetName = "Server", HelpMessage = "Get the server log settings")]
+        [Parameter(Position = 0, Mandatory = false, ParameterSetName = "Server", HelpMessage = "Get the server log settings")]
         public SwitchParameter Server { get; set; }
 
         [Parameter(Position = 0, Mandatory = true, ParameterSetName = "Agent", HelpMessage = "Get the agent log settings")]
