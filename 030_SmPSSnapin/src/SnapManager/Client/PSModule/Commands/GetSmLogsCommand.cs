@@ -39,7 +39,7 @@ namespace SnapManager.Client.PSModule.Commands
         public SwitchParameter ServerLogs { get; set; }
 
         [Parameter(
-            Mandatory = true,
+            Mandatory = false,
             Position = 1,
             ParameterSetName = AllLogsSet,
             HelpMessage = "Collect all logs from server, and all hosts and plugins."
