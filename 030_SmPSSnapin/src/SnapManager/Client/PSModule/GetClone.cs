@@ -53,14 +53,17 @@ namespace SnapManager.Client.PSModule
                 
                 SmGetCloneResponse response = ProxyFactory.CloneManagementProxy.GetClone(request);
 
-                // A non-zero error code yields no output and no error, so a failed lookup looks
-                // like an empty result.
+                // A non-zero error code is reported as a failure rather than an empty result.
                 if (response != null && response.Result._errorCode == 0)
                 {
                     foreach (SmClone clone in response.Clones)
                     {
                         WriteObject(SnapManager.PSModule.CloneInfo.GetCloneInfo(clone));
                     }
+                }
+                else if (response != null)
+                {
+                    throw new Exception(response.Result._message);
                 }
             }
             catch (Exception ex)
