@@ -105,12 +105,10 @@ namespace SnapManager.Client.PSModule
             string message = action;
 
             // With ConfirmImpact High this prompts by default. The result is kept in
-            // bShouldContinue because EndProcessing only writes the response when it is true, so a
-            // run that goes ahead on Force after this returns false still sends the request but
-            // outputs nothing.
+            // bShouldContinue because EndProcessing only writes the response when it is true.
             bShouldContinue = ShouldProcess(message, action ?? "", CmdletName, out reason);
 
-            if (Force || bShouldContinue)
+            if (bShouldContinue)
             {
                 try
                 {
