@@ -60,7 +60,10 @@ namespace SnapManager.PSModule
             // new error holding only the message.
             try
             {
-                CopyPolicy();
+                if (ShouldProcess(PolicyName))
+                {
+                    CopyPolicy();
+                }
             }
             catch (Exception ex)
             {
