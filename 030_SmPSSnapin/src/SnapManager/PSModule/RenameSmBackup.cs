@@ -40,7 +40,7 @@ namespace SnapManager.PSModule
         }
 
         [Alias(new string[] { "pt" })]
-        [Parameter(Position = 1, Mandatory = true , ValueFromPipelineByPropertyName = false, HelpMessage = "The name of the policy to be used for backup.")]
+        [Parameter(Position = 2, Mandatory = true , ValueFromPipelineByPropertyName = false, HelpMessage = "The name of the policy to be used for backup.")]
         [ValidateSet(new string[] { "MSFT_SQL", "VSC","SCW" })]
         public PluginCode PluginType
         {
