@@ -81,7 +81,7 @@ namespace SnapManager.PSModule.Report
                 SMResult result = null;
                 // The lookup checks the host and fills result; a non-zero error code ends the
                 // command before anything is sent.
-                request.Host = RemoteHostMgmtHelper.GetHostName(HostName, ref result, true, "8145");
+                var resolvedHost = RemoteHostMgmtHelper.GetHostName(HostName, ref result, true, "8145");
                 // If the lookup leaves result null, this line throws outside the try below and the
                 // error is not turned into a written error record.
                 if (result._errorCode != 0)
@@ -89,9 +89,9 @@ namespace SnapManager.PSModule.Report
                     this.ThrowTerminatingError(new ErrorRecord(new Exception(result._message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));
                 }
 
-                // Whatever the lookup returned is replaced by the name exactly as the user typed
+                // The name returned by the lookup is sent in place of the name as the user typed
                 // it.
-                request.Host = HostName;
+                request.Host = resolvedHost;
             }
 
             request.PluginType = Plugin.SmCode;
