@@ -313,7 +313,7 @@ namespace SnapDrive.Pelnetia.Core
                     // later successes do not reset it.
                     if (result.SDError != (int)SDErrorCode.SDCONFIG_SUCCESSFUL)
                     {
-                        overallConfigResult = result;
+                        overallConfigResult = new SDMessage { SDError = result.SDError, Message = result.Message };
                     }
                     configResults.Add(configResult);
                 }
@@ -485,7 +485,7 @@ namespace SnapDrive.Pelnetia.Core
                         // validation method.
                         if (result.SDError != (int)SDErrorCode.SDCONFIG_SUCCESSFUL)
                         {
-                            overallConfigResult = result;
+                            overallConfigResult = new SDMessage { SDError = result.SDError, Message = result.Message };
                         }
                     }
                     #endregion
