@@ -325,7 +325,7 @@ namespace GaldaLor.SmSqlSMO
 
                     sqlDb.SqlDbFileGroups.ForEach(fg =>
                     {
-                        fg.AppFiles.ForEach(file =>
+                        if (fg.AppFiles != null) fg.AppFiles.ForEach(file =>
                         {
                             dbFileList.Add(file.Path);
                         });
