@@ -153,6 +153,18 @@ namespace JobManager
                 catch (Exception ex)
                 {
                     SmExceptionHandler.HandleException(ex, "_monitorQ");
+                    if (queuedRequest != null && queuedRequest.Job.Status == SmJobStatus.New)
+                    {
+                        try
+                        {
+                            queuedRequest.Job.Status = SmJobStatus.Queued;
+                            _jobQ.Update(queuedRequest);
+                        }
+                        catch (Exception updateEx)
+                        {
+                            SmExceptionHandler.HandleException(updateEx, "_monitorQ");
+                        }
+                    }
                 }
             });
         }
