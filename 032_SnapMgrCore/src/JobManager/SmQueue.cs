@@ -103,9 +103,10 @@ namespace JobManager
                     catch (Exception e)
                     {
                         transaction.Abort();
-                        // A failed chunked send is aborted and handled here rather than rethrown,
-                        // so the caller cannot tell that the job was not stored.
+                        // A failed chunked send is aborted, handled here and then rethrown,
+                        // so the caller can tell that the job was not stored.
                         SmExceptionHandler.HandleException(e, "Add");
+                        throw;
                     }
                     finally
                     {
@@ -183,7 +184,8 @@ namespace JobManager
         /// <param name="request"></param>
         public void Update(SmRequest request)
         {
-            Remove(request);
+            if (!Remove(request))
+                throw new InvalidOperationException("Failed to remove the existing job request from the queue");
             Add(request);
         }
 
