@@ -58,7 +58,7 @@ namespace SnapManager
                 else
                 {
                     string script = System.Environment.ExpandEnvironmentVariables(request.Script);
-                    string arglist = String.Format("\"\"{0}\" \"{1}\"", script, request.Arguments);
+                    string arglist = String.Format("\"\"{0}\" {1}\"", script, request.Arguments);
                     Process psScript = new Process();
                     psScript.StartInfo.FileName = "cmd.exe";
                     LogManager.Log(string.Format("Script: {0}", arglist));
@@ -90,7 +90,14 @@ namespace SnapManager
                         if (request.TimeOut != null)
                         {
                             LogManager.Log(string.Format("Script Timeout: {0}", request.TimeOut.Value));
-                            psScript.WaitForExit(request.TimeOut.Value);
+                            if (!psScript.WaitForExit(request.TimeOut.Value))
+                            {
+                                LogManager.Log("Script execution timed out.");
+                                psScript.Kill();
+                                response.Result._errorCode = -1;
+                                response.Result._message = "Script execution timed out";
+                                return response;
+                            }
                         }
                         else
                         {
