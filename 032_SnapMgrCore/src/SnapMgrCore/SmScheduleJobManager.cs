@@ -89,7 +89,7 @@ namespace SnapMgrCore
                 requestToCreateJob.Policy = request.Policy;
                 requestToCreateJob.HostEx = request.HostEx;
                 requestToCreateJob.UserOperationContext = request.UserOperationContext;
-                CreateTransactionalJob(requestToCreateJob);          
+                response.Result = CreateTransactionalJob(requestToCreateJob);          
             }
             catch (Exception ex)
             {
@@ -452,9 +452,9 @@ namespace SnapMgrCore
                                 int currentMonth = request.Policy.Schedule.StartTime.Value.Month;
                                 int counter = currentMonth;
                                 string commaSeparatedString = string.Empty;
-                                for (counter = currentMonth; counter <= 12; counter += (int)(request.Policy.Schedule.MonthlyFrequency))
+                                for (counter = 0; counter < 12; counter += (int)(request.Policy.Schedule.MonthlyFrequency))
                                 {
-                                    commaSeparatedString = commaSeparatedString + DateTimeFormatInfo.CurrentInfo.GetMonthName(counter) + ",";
+                                    commaSeparatedString = commaSeparatedString + CultureInfo.InvariantCulture.DateTimeFormat.GetMonthName((currentMonth - 1 + counter) % 12 + 1) + ",";
                                 }
                                 commaSeparatedString = commaSeparatedString.TrimEnd(new char[] { ',' });
                                 listOfMonths = commaSeparatedString.Split(new char[] { ',' });

@@ -145,6 +145,31 @@ namespace SnapManager.Tests.P032
         }
 
         [Fact]
+        public void MonthlyFrequencyWrapsIntoTheNextYearUnderAnyCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                new SmScheduleJobManager().CreateJob(Request(new SmSchedule
+                {
+                    SchedulerType = SmSchedulerType.Monthly,
+                    StartTime = new DateTime(2030, 11, 10, 3, 0, 0),
+                    DaysoftheMonth = "1",
+                    MonthsofTheYear = "January",
+                    MonthlyFrequency = 3,
+                }));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            var trigger = Assert.IsType<MonthlyTrigger>(Assert.Single(Registered().Definition.Triggers));
+            Assert.Equal(MonthsOfTheYear.November | MonthsOfTheYear.February | MonthsOfTheYear.May | MonthsOfTheYear.August, trigger.MonthsOfYear);
+        }
+
+        [Fact]
         public void ModifyingAScheduleReplacesTheTask()
         {
             var manager = new SmScheduleJobManager();
@@ -161,6 +186,19 @@ namespace SnapManager.Tests.P032
             Assert.False(response.Result.Failed(), response.Result._message);
             var trigger = Assert.IsType<WeeklyTrigger>(Assert.Single(Registered().Definition.Triggers));
             Assert.Equal(DaysOfTheWeek.Sunday, trigger.DaysOfWeek);
+        }
+
+        [Fact]
+        public void ModifyingToAScheduleThatCannotBeCreatedReportsTheFailure()
+        {
+            var manager = new SmScheduleJobManager();
+            manager.CreateJob(Request(new SmSchedule { SchedulerType = SmSchedulerType.Daily }));
+            var weekly = Request(new SmSchedule { SchedulerType = SmSchedulerType.Weekly });
+            var modify = new SmModifyScheduleJobRequest { HostEx = weekly.HostEx, UserOperationContext = weekly.UserOperationContext, Group = weekly.Group, Policy = weekly.Policy };
+
+            var response = manager.ModifyScheduleJobs(modify);
+
+            Assert.StartsWith("Please specify DaysOfTheWeek", response.Result._message);
         }
 
         [Fact]
