@@ -34,9 +34,11 @@ namespace SnapMgrCoreService
                     EventHelper.RegisterBackupFailureEvent(smRequest);
                 else
                     EventHelper.RegisterBackupSuccessEvent(smRequest);
-                // Once the event has recorded the outcome, the job is marked Completed in every
-                // case, failed runs included.
-                request.Job.Status = SmJobStatus.Completed;
+                // Once the event has recorded the outcome, the job is marked Completed, failed runs
+                // included, so that the job manager takes it off its queue; a run left to Retry keeps
+                // that status, which the job manager queues again.
+                if (request.Job.Status != SmJobStatus.Retry)
+                    request.Job.Status = SmJobStatus.Completed;
             }
 
             var response = new SmCreateBackupResponse();
