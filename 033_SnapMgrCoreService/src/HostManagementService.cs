@@ -756,7 +756,7 @@ namespace SnapMgrCoreService
             XmlElement root = doc.DocumentElement;
 
             // Check all child nodes 
-            foreach (XmlElement xe in root)
+            foreach (XmlNode xe in root)
             {
                 // If the node name is  "appSettings"
                 if (xe.Name.Equals("appSettings"))
