@@ -224,6 +224,11 @@ namespace SnapMgrCoreService.Migration
                     {
                         // Assume all items are SqlDb
                         var sqlDb = backupComponent.ComponentObject as SmSqlDb;
+                        if (sqlDb == null)
+                        {
+                            LogUtility.WriteLog(eLogLevel.Warning, "Skipping unexpected backup object: {0}", backupComponent.ComponentObject);
+                            continue;
+                        }
 
                         // Build metadata data structure that will contain each file stored on a unique volume
                         var filesPerSnapshot = new Dictionary<String, SmSnapshotInfo>();
@@ -251,8 +256,8 @@ namespace SnapMgrCoreService.Migration
                             backupComponent.SmSnapshots = new List<SmSnapshotInfo>();
                         }
 
-                        // sqlDb is used without a null check, so a component that is not an
-                        // SmSqlDb throws here, unlike in CreateLocators.
+                        // Components that are not an SmSqlDb were skipped above, as in
+                        // CreateLocators.
                         var files = sqlDb.GetFileList();
 
                         foreach (var file in files)
