@@ -65,8 +65,9 @@ namespace SnapMgrCoreService
                 ? response.Result._message
                 : string.Format("Plugin cannot accept any more jobs at this time. Job will be queued, and retried after {0} minutes", SmJobManager.DelayInMinutes);
             // Sets up the job so CreateTask returns a task; if Job is null, task is null and
-            // CreateSubTask throws ArgumentNullException.
-            UpdateJobStatusHelper.CreateSubTask(task, reason, 100, SmJobStatus.Failed);
+            // no sub-task is created.
+            if (task != null)
+                UpdateJobStatusHelper.CreateSubTask(task, reason, 100, SmJobStatus.Failed);
 
             // Error code 108 means the job is failed outright instead of queued: backup requests
             // get DoNotQueueBackupHandler handling, and the job is closed as Failed.
