@@ -236,12 +236,14 @@ namespace SnapMgrCoreService
                 SnapshotManagementServiceProvider snapshotProvider = new SnapshotManagementServiceProvider();
                 response = snapshotProvider.SetSnapshotLabel(request);   
             }
-            catch (PelnetiaException)
+            catch (PelnetiaException pelnetia)
             {
+                response.SnapshotSetAttributesResult.Message = pelnetia;
                 return response;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                response.SnapshotSetAttributesResult.Message = new PelnetiaException(ex.Message);
                 return response;
             }
             return response;
