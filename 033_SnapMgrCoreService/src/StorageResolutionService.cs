@@ -82,9 +82,16 @@ namespace SnapMgrCoreService
                     }
                 }
             }
+            catch (PelnetiaException pelnetia)
+            {
+                LogUtility.WriteLog("SDGetStorage failed" + pelnetia.Message);
+                response.Result = pelnetia;
+                return response;
+            }
             catch (Exception e)
             {
                 LogUtility.WriteLog("SDGetStorage failed" + e.Message);
+                response.Result = new PelnetiaException(e.Message);
                 return response;
             }
             // A reported error is only logged here. Both branches return the same response.
@@ -117,9 +124,16 @@ namespace SnapMgrCoreService
                     }
                 }
             }
+            catch ( PelnetiaException pelnetia )
+            {
+                LogUtility.WriteLog( "GetLunInfo failed" + pelnetia.Message );
+                response.Result = pelnetia;
+                return response;
+            }
             catch ( Exception e )
             {
                 LogUtility.WriteLog( "GetLunInfo failed" + e.Message );
+                response.Result = new PelnetiaException( e.Message );
                 return response;
             }
             // Provider errors are logged but not converted. The caller receives the response with
