@@ -30,8 +30,7 @@ namespace SnapMgrCoreService.Workflows.Activities
 
                 SmCreateCloneRequest cloneRequest = request as SmCreateCloneRequest;
 
-                // A request without a job gets request ID 0, but the task reset below still
-                // dereferences Job, so a null Job ends up in the catch block.
+                // A request without a job gets request ID 0, and the task reset below is skipped.
                 cloneRequest.RequestID = (cloneRequest.Job == null) ? 0 : cloneRequest.Job.Id;
                 SmClone clone = workflowContext.Get<SmClone>("CLONE");
 
@@ -41,7 +40,8 @@ namespace SnapMgrCoreService.Workflows.Activities
                 cloneRequest.Clones.Add(clone);
 
                 //notice that we reset the task list here
-                cloneRequest.Job.Tasks = null;
+                if (cloneRequest.Job != null)
+                    cloneRequest.Job.Tasks = null;
                 //hardcoding 100 retries, 40 seconds apart, for VSC to prepare
                 long maxTries = 100;
                 long counter = 0;
@@ -50,8 +50,8 @@ namespace SnapMgrCoreService.Workflows.Activities
                 string serverURL = string.Format("{0}",
                         ConfigurationManager.AppSettings["SMSServerURL"]);
 
-                // Retries only happen in the branch that has a non-null Result; the other branches
-                // re-invoke right away with no sleep and no counter step.
+                // Every branch that does not stop the loop sleeps and steps the counter before
+                // re-invoking the service.
                 while(true)
                 {                
                     
@@ -61,6 +61,20 @@ namespace SnapMgrCoreService.Workflows.Activities
                     SmCanCloneResponse response = RestAdapter.Invoke<SmCreateCloneRequest, SmCanCloneResponse>(cloneRequest,
                        "POST", hostUrl, false);
                     LogUtility.WriteLog("Invoking Service successfully : " + hostUrl);
+
+                    if (response == null || response.Result == null)
+                    {
+                        if (counter >= maxTries)
+                        {
+                            LogUtility.WriteLog("VSC not responding ...break with failure");
+                            result.Set(-1, "Can not perform clone, server is not responding");
+                            break;
+                        }
+                        counter++;
+                        LogUtility.WriteLog("Sleeping ...");
+                        Thread.Sleep(40000);
+                        LogUtility.WriteLog("Awake ...");
+                    }
 
                     if (response != null )
                     {
