@@ -122,7 +122,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                             // The flag is set before the check runs, so the lock is released in
                             // finally even when the check fails or throws.
                             cloneLockAcquired = true;
-                            result = CloneHelper.ExecuteActivity(workflowContext, canVirtualCloneActivity, request);
+                            result = CloneHelper.ExecuteActivity(workflowContext, canVirtualCloneActivity, canCloneRequest);
                             // A null result is logged but does not stop cloning.
                             if (result == null)
                             {
