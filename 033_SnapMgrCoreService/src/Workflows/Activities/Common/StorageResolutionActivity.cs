@@ -31,9 +31,13 @@ namespace SnapMgrCoreService.Workflows.Activities.Common
                 UpdateJobStatusHelper.RegisterHostPluginInteraction(request, SmPluginCode.SDW,
                     UpdateStatusMode.UpdateSync);
 
-                // Can return null when host disk discovery gives no response; the filter and the
-                // context entry then carry null.
+                // Can return null when host disk discovery gives no response; that ends the
+                // activity with a failed result.
                 var appFileStorageGroups = DiscoverStorageFootprint(workflowContext, request);
+                if (appFileStorageGroups == null)
+                {
+                    throw new Exception("Invalid host disk discover response.");
+                }
 
                 // Only groups whose footprint has a virtual resource need the hypervisor lookup;
                 // physical ones keep their footprint as discovered.
@@ -46,6 +50,11 @@ namespace SnapMgrCoreService.Workflows.Activities.Common
                         UpdateStatusMode.UpdateSync);
 
                     var response = DiscoverVirtualResources(appFileResults, workflowContext, request);
+                    if (response.Result != null && response.Result.Failed())
+                    {
+                        Result = response.Result;
+                        return Result;
+                    }
 
                     // Fills the groups in place, so the list stored next already carries the
                     // virtual disk layouts.
