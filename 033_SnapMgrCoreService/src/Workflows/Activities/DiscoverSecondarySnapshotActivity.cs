@@ -71,8 +71,8 @@ namespace SnapMgrCoreService.Workflows.Activities
                                 LogUtility.WriteLog(string.Format("DiscoverSecondarySnapshotActivity: SmSnapshotLocatorInfo:VersionUuid - {0}", snapshotLocatorInfo.VersionUuid));
                                 LogUtility.WriteLog(string.Format("DiscoverSecondarySnapshotActivity: SmSnapshotLocatorInfo:Volume - {0}", snapshotLocatorInfo.Volume));
 
-                                // The result is overwritten on each iteration, so a "not found"
-                                // failure set further down is lost if a later lookup succeeds.
+                                // The result is overwritten on each iteration; a "not found"
+                                // failure set further down returns at once.
                                 result = primaryStorageResource.GetSecondary(snapshotLocatorInfo.VersionUuid, primarySnapshotName, request.UserOperationContext,
                                     out secondaryLocators, request);
 
@@ -133,13 +133,13 @@ namespace SnapMgrCoreService.Workflows.Activities
                                             }
                                         }
 
-                                        // A missing match records a -1 result but does not return,
-                                        // so the loops go on and a later success can overwrite it.
+                                        // A missing match records a -1 result and returns it.
                                         if (!foundLocator)
                                         {
                                             string message = string.Format("Archived locator match is not found in discovered secondary snapshot locators. " +
                                                 "Please verify configured clone dataset archived locators with secondary mirror or vault relationships. {0}", verifyLocators.ToString());
                                             result.Set(-1, message);
+                                            return result;
                                         }
                                     }
                                 }
