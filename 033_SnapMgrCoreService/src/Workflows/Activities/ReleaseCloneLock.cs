@@ -33,7 +33,8 @@ namespace SnapMgrCoreService.Workflows.Activities
                 _GetStorageRequest.HostEx = request.HostEx;
                 _GetStorageRequest.clones = new List<SmClone>();                
                 // The task list is dropped from the job before it is sent to the service.
-                _GetStorageRequest.Job.Tasks = null;
+                if (_GetStorageRequest.Job != null)
+                    _GetStorageRequest.Job.Tasks = null;
 
                 // string.Format turns a missing SMSServerURL setting into an empty string instead
                 // of null.
