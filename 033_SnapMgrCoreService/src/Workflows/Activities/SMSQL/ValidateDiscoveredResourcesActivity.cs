@@ -96,8 +96,8 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL
             }
 
             /// <summary>
-            /// The hash uses culture-sensitive, case-sensitive string hashes while Equals ignores
-            /// case, so names that differ only in case can hash apart.
+            /// The hash uses culture-sensitive, case-insensitive string hashes for the filer and
+            /// volume names, matching Equals.
             /// </summary>
             public int GetHashCode(VolumeInfo VolumeInfo)
             {
@@ -105,10 +105,10 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL
                 if (Object.ReferenceEquals(VolumeInfo, null)) return 0;
 
                 //Get hash code for the FilerName field if it is not null. 
-                int hashVolume = VolumeInfo.szFilerName == null ? 0 : VolumeInfo.szFilerName.GetHashCode();
+                int hashVolume = VolumeInfo.szFilerName == null ? 0 : StringComparer.CurrentCultureIgnoreCase.GetHashCode(VolumeInfo.szFilerName);
 
                 //Get hash code for the VolumeName field if it is not null. 
-                int hashProductCode = VolumeInfo.szVolumeName == null ? 0 : VolumeInfo.szVolumeName.GetHashCode();
+                int hashProductCode = VolumeInfo.szVolumeName == null ? 0 : StringComparer.CurrentCultureIgnoreCase.GetHashCode(VolumeInfo.szVolumeName);
 
                 //Get hash code for the Storage field. 
                 int hashStorage = VolumeInfo.StorageType == null ? 0 : VolumeInfo.StorageType.ToString().GetHashCode();
