@@ -52,7 +52,8 @@ namespace SnapMgrCoreService.Workflows.Activities
                 _createCloneRequest.Clones = new List<SmClone>();
                 // Exactly one clone is sent per call.
                 _createCloneRequest.Clones.Add(_cloneCreated);                                
-                _createCloneRequest.Job.Tasks = null;
+                if (_createCloneRequest.Job != null)
+                    _createCloneRequest.Job.Tasks = null;
 
                 string baseProtocol = string.Format("{0}", System.Configuration.ConfigurationManager.AppSettings["SMSServerURL"]);
 
