@@ -102,12 +102,12 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
             LogUtility.WriteLog("RegisterScDbMetadata called");
 
             // Only the first component, first snapshot and first app file are checked. An empty
-            // SmSnapshots or AppFiles list throws ArgumentOutOfRangeException instead of
-            // returning.
+            // SmSnapshots or AppFiles list also returns without saving.
             if (String.IsNullOrWhiteSpace(backupInfo.PrimaryBackup.BackupName) || backupInfo.PrimaryBackup.BackupComponents == null ||
                 String.IsNullOrWhiteSpace(backupInfo.PrimaryBackup.ProtectionGroupName) || String.IsNullOrWhiteSpace(backupInfo.PrimaryBackup.BackupType) ||
                 backupInfo.PrimaryBackup.BackupType.Equals("Log Backup") || backupInfo.PrimaryBackup.BackupComponents.Count == 0 ||
-                backupInfo.PrimaryBackup.BackupComponents[0].SmSnapshots == null || backupInfo.PrimaryBackup.BackupComponents[0].SmSnapshots[0].AppFiles == null ||
+                backupInfo.PrimaryBackup.BackupComponents[0].SmSnapshots == null || backupInfo.PrimaryBackup.BackupComponents[0].SmSnapshots.Count == 0 ||
+                backupInfo.PrimaryBackup.BackupComponents[0].SmSnapshots[0].AppFiles == null || backupInfo.PrimaryBackup.BackupComponents[0].SmSnapshots[0].AppFiles.Count == 0 ||
                 String.IsNullOrWhiteSpace(backupInfo.PrimaryBackup.BackupComponents[0].SmSnapshots[0].AppFiles[0].Path))
             {
                 return;
