@@ -462,9 +462,9 @@ namespace SnapMgrCoreService.Workflows.Common.Restore
                                     sourceStorageResource.GetStorageVolume(),
                                     nfsSourceStorageResource.Files);
 
-                                // A failure is recorded only when there is both a non-zero error
-                                // and a message. Processing continues with the next scope.
-                                if (response.Result.SDError != 0 && !string.IsNullOrEmpty(response.Result.Message))
+                                // A failure is recorded whenever there is a non-zero error.
+                                // Processing continues with the next scope.
+                                if (response.Result.SDError != 0)
                                 {
                                     result.Update(response.Result.Message, -1);
 
