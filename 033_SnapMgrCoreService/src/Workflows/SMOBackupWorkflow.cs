@@ -49,11 +49,15 @@ namespace SnapMgrCoreService.Workflows
                             // resource list has no such check.
                             var correlatedNasDirToStorageSystemDirsMap = workflowContext.Get<Dictionary<SMCoreContracts.SDNASDir, SMCoreContracts.SDStorageSystemDirectory>>("CORRELATED_NAS_DIR_STORAGE_DIR");
                             var correlatedSnapshotPluginResources = workflowContext.Get< List<SMCoreContracts.SmObjectOperationResult>>("CORRELATED_SNAPSHOT_PLUGIN_RESOURCES");
-                            // Every correlated resource's file groups are attached to every
-                            // database component, not only to the component they belong to.
+                            // Only the file groups of the correlated resource matching this
+                            // database component are attached to it.
                             correlatedSnapshotPluginResources.ForEach(appResource =>
                             {
                                 var dbAppResource = appResource.Target as SmOracleDb;
+                                if (!string.Equals(dbAppResource.Host, dbComponentObject.Host, StringComparison.OrdinalIgnoreCase) || !string.Equals(dbAppResource.dbSid, dbComponentObject.dbSid, StringComparison.OrdinalIgnoreCase))
+                                {
+                                    return;
+                                }
                                 dbAppResource.AppFileStorageGroups.ForEach(appFileStorageGroup =>
                                 {
                                     var snapshotInfo = new SmSnapshotInfo
