@@ -27,7 +27,7 @@ namespace SnapMgrHelper
             }
             catch (Exception)
             {
-                return DateTime.Now;
+                return DateTime.MinValue;
             }
         }
     }
