@@ -435,9 +435,9 @@ namespace SnapMgrHelper
                 // port leaves "host:/" in the URL.
                 var url = String.Format("{0}://{1}:{2}/{3}/{4}", protocol, hostName, port, service, method);
                 LogUtility.WriteLog("Invoking URL: " + url);
-                // The last argument lands in the removeXMLNamespace slot, not
-                // dataContractDeserializer, so replies always go through XmlSerializer.
-                var retValue = InvokeXML<TReq, TRes>(request, "POST", url, xmlSerializer, dataContractDeserializer);
+                // The last argument is passed by name so it reaches the dataContractDeserializer
+                // parameter.
+                var retValue = InvokeXML<TReq, TRes>(request, "POST", url, xmlSerializer, dataContractDeserializer: dataContractDeserializer);
                 return retValue;
             }
             catch (Exception e)

@@ -5,6 +5,7 @@ using System.Net;
 using System.Threading;
 using Microsoft.Win32;
 using SMCoreContracts;
+using SnapMgrContracts;
 using SnapMgrContracts.Workflow;
 using SnapMgrCoreService;
 using SnapMgrCoreService.Logs;
@@ -42,6 +43,43 @@ namespace SnapManager.Tests.P033
                 // Only the plug-in's own answer carries its resource result (no SQL Server here, so it lists none).
                 Assert.Equal(SmPluginCode.SMSQL, Assert.Single(response.Resources).PluginCode);
             });
+        }
+
+        /// <summary>
+        /// SMCore hands a SQL schedule's enable or disable to the SQL plug-in (on the port written where PluginHelper
+        /// reads it) and reads its data-contract reply: the plug-in's refusal reaches the caller.
+        /// </summary>
+        [Fact]
+        public void TheSqlPluginsRefusalOfASchedulerTaskActionReachesTheCaller()
+        {
+            const string parameters = @"System\CurrentControlSet\Services\SMSQL\Parameters";
+            Registry.LocalMachine.CreateSubKey(parameters).SetValue("Port", 809);
+            var request = new SmSetSchedulerTaskActionRequest { TaskAction = SmSchedulerAction.Enable };
+            request.Scheduler.Add(new SmSchedule { AppType = true, TaskName = "ds_bkp" });
+            request.HostEx.HostName = Environment.MachineName;
+            request.UserOperationContext.User.Token = "token";
+            try
+            {
+                SnapManager.Tests.P007.SnapDriveServiceTests.RunMonoService("-m:SCSQLPluginService GaldaLorSnapManager014.exe", null, service =>
+                {
+                    // Asked again until the plug-in has opened its hosts (or has exited, or 60 s have passed).
+                    SmSetSchedulerTaskActionResponse response;
+                    DateTime giveUp = DateTime.Now.AddSeconds(60);
+                    do
+                    {
+                        Thread.Sleep(500);
+                        response = new ProtectionGroupService().SchedulerTaskAction(request);
+                    }
+                    while (!response.Result.Failed() && !service.HasExited && DateTime.Now < giveUp);
+
+                    // The request names no SQL instance for the schedule.
+                    Assert.Equal("Invalid Input: SchedulerSQLInstance is null", response.Result._message);
+                });
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(@"System\CurrentControlSet\Services\SMSQL", false);
+            }
         }
 
         /// <summary>
