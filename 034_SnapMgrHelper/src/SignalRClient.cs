@@ -49,7 +49,7 @@ namespace SnapMgrHelper
         /// </summary>
         ~SignalRClient()
         {
-            _hubConnection.Stop();
+            if (_hubConnection != null) _hubConnection.Stop();
         }
 
         #endregion
