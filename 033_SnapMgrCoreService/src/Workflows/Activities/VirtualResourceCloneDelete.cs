@@ -29,12 +29,12 @@ namespace SnapMgrCoreService.Workflows.Activities
                 LogUtility.WriteLog("Enter::VirtualResourceCloneDelete");
 
                 SmDeleteCloneRequest vcloneRequest = request as SmDeleteCloneRequest;
-                // A null Job gives RequestID 0 but then fails at Job.Tasks, so the error is caught
-                // and returned as -1.
+                // A null Job gives RequestID 0, and the task reset below is skipped.
                 vcloneRequest.RequestID = (request.Job == null) ? 0 : request.Job.Id;
                 // Tasks are cleared on the original request, so later steps in the workflow see
                 // them as null.
-                vcloneRequest.Job.Tasks = null;
+                if (vcloneRequest.Job != null)
+                    vcloneRequest.Job.Tasks = null;
                 string url = string.Format("{0}", ConfigurationManager.AppSettings["SMSServerURL"]);
                 string cloneUrl = RestAdapter.ConfigureURL(url, "HypervisorService.svc", "DeleteClone", "localhost");
                 LogUtility.WriteLog("Invoking Service URL - " + cloneUrl);
