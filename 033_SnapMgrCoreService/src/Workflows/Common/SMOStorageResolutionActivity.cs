@@ -60,6 +60,11 @@ namespace SnapMgrCoreService.Workflows.Common
                         UpdateStatusMode.UpdateSync);
 
                     var response = DiscoverVirtualResources(appFileResults, workflowContext, request);
+                    if (response.Result != null && response.Result.Failed())
+                    {
+                        Result = response.Result;
+                        return Result;
+                    }
 
                     UpdateStorageFootprint(appFileStorageGroups, response);
                 }
