@@ -141,7 +141,7 @@ public class SDCreateSnapshot1Response
 	{
 		if (ex is PelnetiaException)
 		{
-			Message = (SDMessage)(PelnetiaException)(ex as PelnetiaException);
+			Message = (SDMessage)(ex as PelnetiaException);
 			return;
 		}
 		Message = new PelnetiaException(ex);

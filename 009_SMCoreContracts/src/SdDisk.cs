@@ -287,7 +287,7 @@ namespace SMCoreContracts
         {
             // A null index hashes as 101; only the hash collides, since Equals still returns false
             // for null indexes.
-            return (int)((d.HostDiskIndex != null ? d.HostDiskIndex : new uint?(101))).GetHashCode();
+            return (d.HostDiskIndex != null ? d.HostDiskIndex : new uint?(101)).GetHashCode();
 
         }
     }
