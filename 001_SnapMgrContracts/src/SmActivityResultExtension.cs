@@ -14,9 +14,9 @@ namespace SnapMgrContracts
 
         public static string GetFormattedErrorMessage(this List<SmActivityResult> self)
         {
-            // Entries with error code 109 are left out. If none remain, the result is an empty
-            // string.
-            return string.Join(Environment.NewLine, self.Where(item => item._errorCode != 109).Select(item => string.Format("Activity '{0}' failed with error: {1}", item.ActivityName, item._message)));
+            // Entries with SM_NESTED_ACTIVITIES_FAILED are left out. If none remain, the result is an
+            // empty string.
+            return string.Join(Environment.NewLine, self.Where(item => item._errorCode != SmErrors.SM_NESTED_ACTIVITIES_FAILED).Select(item => string.Format("Activity '{0}' failed with error: {1}", item.ActivityName, item._message)));
         }
         
         public static SmJobStatus GetJobStatus(this List<SmActivityResult> self)
