@@ -69,8 +69,7 @@ namespace SnapMgrContracts
                 }
 
                 System.Globalization.CultureInfo culture = new System.Globalization.CultureInfo("en-US");
-                DateTime dt = System.Convert.ToDateTime(keyValue.Value, culture);
-                return dt;
+                return System.Convert.ToDateTime(keyValue.Value, culture);
             }
             catch (System.Exception )
             {
@@ -88,8 +87,7 @@ namespace SnapMgrContracts
             {
 
                 DateTime dt = GetTimeStamp(data);
-                string val = dt.ToString("MM-dd-yyyy_HH.mm.ss");
-                return val;
+                return dt.ToString("MM-dd-yyyy_HH.mm.ss");
 
             }
             catch (System.Exception )
