@@ -41,40 +41,40 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 // The 64-bit view is forced so the same keys are read whether this process runs as
                 // 32-bit or 64-bit.
                 RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                RegistryKey key2 = key.OpenSubKey(name);
-                if (key2 == null)
+                RegistryKey serverKey = key.OpenSubKey(name);
+                if (serverKey == null)
                 {
                     SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Failed to access registry path " + name.ToString(CultureInfo.CurrentCulture), new object[0]);
                     return null;
                 }
-                List<string> list2 = Enumerable.ToList<string>(key2.GetSubKeyNames());
+                List<string> subKeyNames = Enumerable.ToList<string>(serverKey.GetSubKeyNames());
                 list = new List<string>();
-                foreach (string str2 in list2)
+                foreach (string subKeyName in subKeyNames)
                 {
-                    RegistryKey key3 = key2.OpenSubKey(str2);
-                    if (key3 == null)
+                    RegistryKey subKey = serverKey.OpenSubKey(subKeyName);
+                    if (subKey == null)
                     {
                         continue;
                     }
-                    string[] valueNames = key3.GetValueNames();
+                    string[] valueNames = subKey.GetValueNames();
                     if (valueNames.Length <= 0)
                     {
                         continue;
                     }
-                    foreach (string str3 in valueNames)
+                    foreach (string valueName in valueNames)
                     {
                         // Only "SnapInfoDir", names beginning "SnapInfoDir__", and "InfoLogDirSIF"
                         // count; matching is case-sensitive.
-                        if (!str3.Equals("SnapInfoDir") && !str3.StartsWith("SnapInfoDir__") && !str3.Equals("InfoLogDirSIF"))
+                        if (!valueName.Equals("SnapInfoDir") && !valueName.StartsWith("SnapInfoDir__") && !valueName.Equals("InfoLogDirSIF"))
                         {
                             continue;
                         }
-                        object obj2 = key3.GetValue(str3, null);
-                        if (obj2 != null)
+                        object value = subKey.GetValue(valueName, null);
+                        if (value != null)
                         {
                             // A non-string value throws here, and the catch below then discards
                             // every path gathered so far.
-                            string item = (string)obj2;
+                            string item = (string)value;
                             list.Add(item);
                             SnapMgrHelper.LogManager.Log(eLogLevel.Info, item, new object[0]);
                         }
@@ -107,51 +107,51 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
             if ((lstSnapInfoDircetoryList != null) && (lstSnapInfoDircetoryList.Count != 0))
             {
                 dictionary = new Dictionary<string, List<string>>();
-                foreach (string str in lstSnapInfoDircetoryList)
+                foreach (string snapInfoDirectory in lstSnapInfoDircetoryList)
                 {
-                    List<string> list = MigrationUtility.GetDirectories(str, "FG__").ToList<string>();
-                    if (list.Count == 0)
+                    List<string> fgDirectories = MigrationUtility.GetDirectories(snapInfoDirectory, "FG__").ToList<string>();
+                    if (fgDirectories.Count == 0)
                     {
                         continue;
                     }
-                    foreach (string str2 in list)
+                    foreach (string fgDirectory in fgDirectories)
                     {
                         // Every subfolder of each "FG__" folder is treated as one backup set,
                         // keyed by its last path segment.
-                        List<string> directories = MigrationUtility.GetDirectories(str2, "*.*").ToList<string>();
-                        foreach (string str3 in directories)
+                        List<string> directories = MigrationUtility.GetDirectories(fgDirectory, "*.*").ToList<string>();
+                        foreach (string backupSetDirectory in directories)
                         {
-                            SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Getting files from Directory: " + str3, new object[0]);
-                            List<string> list3 = Directory.GetFiles(str3, "SnapInfo*.sml").ToList<string>();
+                            SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Getting files from Directory: " + backupSetDirectory, new object[0]);
+                            List<string> smlFiles = Directory.GetFiles(backupSetDirectory, "SnapInfo*.sml").ToList<string>();
                             // Derived before the empty check, but only used once files are found;
                             // "C:\SI\FG__x\Set1" gives "Set1".
-                            string item = str3.Substring(str3.LastIndexOf("\\") + 1);
-                            if (list3.Count <= 0)
+                            string backupSetName = backupSetDirectory.Substring(backupSetDirectory.LastIndexOf("\\") + 1);
+                            if (smlFiles.Count <= 0)
                             {
                                 continue;
                             }
-                            SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Files Found: " + list3.ToArray().AsDelimitedString<string>("|"), new object[0]);
-                            List<string> list4 = new List<string>();
-                            foreach (string str5 in list3)
+                            SnapMgrHelper.LogManager.Log(eLogLevel.Info, "Files Found: " + smlFiles.ToArray().AsDelimitedString<string>("|"), new object[0]);
+                            List<string> smlEntries = new List<string>();
+                            foreach (string smlFile in smlFiles)
                             {
-                                SnapMgrHelper.LogManager.Log(eLogLevel.Info, str5 + "|" + str, new object[0]);
+                                SnapMgrHelper.LogManager.Log(eLogLevel.Info, smlFile + "|" + snapInfoDirectory, new object[0]);
                                 // The root directory is appended after a "|" so consumers can tell
                                 // which SnapInfo root held the file; the same set name under
                                 // several roots merges into one entry.
-                                list4.Add(str5 + "|" + str);
+                                smlEntries.Add(smlFile + "|" + snapInfoDirectory);
                             }
-                            list3 = list4;
-                            if (dictionary.ContainsKey(item))
+                            smlFiles = smlEntries;
+                            if (dictionary.ContainsKey(backupSetName))
                             {
-                                List<string> collection = dictionary[item];
+                                List<string> collection = dictionary[backupSetName];
                                 // The stored list is extended in place, so the reassignment below
                                 // does not change the map.
-                                collection.AddRange(list3);
-                                dictionary[item] = collection;
+                                collection.AddRange(smlFiles);
+                                dictionary[backupSetName] = collection;
                             }
                             else
                             {
-                                dictionary.Add(item, list3);
+                                dictionary.Add(backupSetName, smlFiles);
                             }
                         }
                     }
