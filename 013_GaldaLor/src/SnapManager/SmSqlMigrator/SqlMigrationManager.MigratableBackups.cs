@@ -55,9 +55,8 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                             // StartTime was just assigned, so DateCreated is always formatted from
                             // the backup start date, and DateTime.Now is not reached.
                             DateTime d = sqlBackIt.StartTime != null ? sqlBackIt.StartTime.Value : DateTime.Now;
-                            var dt1 = d;
                             if (sqlBackIt.StartTime != null)
-                                sqlBackIt.DateCreated = dt1.ToString(SmSqlHelper.SMSQL_DATETIME_FORMAT);
+                                sqlBackIt.DateCreated = d.ToString(SmSqlHelper.SMSQL_DATETIME_FORMAT);
                             break;
                         case "BackupFinishDate":
                             sqlBackIt.EndTime =
