@@ -276,12 +276,12 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                         SnapMgrContracts.eLogLevel.Info,
                         "Dataset/Policies for which backups is to be found");
                     LogProposedDataSet(request.ProposedDatasets[0]);
-                    var datasetName1 = getStringDatasetFromProtectionGroup(
+                    var proposedDatasetName = getStringDatasetFromProtectionGroup(
                         request.ProposedDatasets[0], lstGaldalorManagedDBs);
-                    if (!string.IsNullOrEmpty(datasetName1))
+                    if (!string.IsNullOrEmpty(proposedDatasetName))
                     {
                         var indexOfDatset = -1;
-                        if (IsDatasetPresentInList(datasetName1, _dataset_BackupMapping.Keys, out indexOfDatset))
+                        if (IsDatasetPresentInList(proposedDatasetName, _dataset_BackupMapping.Keys, out indexOfDatset))
                         {
                             var strKey =
                                 _dataset_BackupMapping.Keys
@@ -290,7 +290,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                             SnapMgrHelper.LogManager.Log(
                                 SnapMgrContracts.eLogLevel.Info,
                                 "Backup Found for the Proposed dataset " +
-                                datasetName1);
+                                proposedDatasetName);
                             if (listOfBackups != null)
                             {
                                 SnapMgrHelper.LogManager.Log(
