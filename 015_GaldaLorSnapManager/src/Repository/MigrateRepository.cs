@@ -161,10 +161,10 @@ namespace GaldaLor.SnapManager.Repository
                 // Existing destination files are overwritten.
                 File.Copy(sourcePath, DestinationPath, true);
 
-                FileInfo file1 = new FileInfo(sourcePath);
-                FileInfo file2 = new FileInfo(DestinationPath);
+                FileInfo sourceFile = new FileInfo(sourcePath);
+                FileInfo destinationFile = new FileInfo(DestinationPath);
 
-                FileSecurity fileSecurity = file1.GetAccessControl();
+                FileSecurity fileSecurity = sourceFile.GetAccessControl();
                 // Protects the copied ACL from inheritance while keeping inherited rules as
                 // explicit ones, so the copy keeps the source's permissions regardless of the new
                 // folder.
@@ -172,9 +172,9 @@ namespace GaldaLor.SnapManager.Repository
 
                 LogUtility.WriteLog(eLogLevel.Verbose, "File Security details");
                 LogUtility.WriteLog(eLogLevel.Verbose, " File1 Access control details " + fileSecurity.ToString());
-                file2.SetAccessControl(fileSecurity);
-                FileSecurity securitySecurity = file2.GetAccessControl();
-                LogUtility.WriteLog(eLogLevel.Verbose, " File2 Access control details " + securitySecurity.ToString());
+                destinationFile.SetAccessControl(fileSecurity);
+                FileSecurity destinationSecurity = destinationFile.GetAccessControl();
+                LogUtility.WriteLog(eLogLevel.Verbose, " File2 Access control details " + destinationSecurity.ToString());
                 return true;
             }
             catch (Exception ex)
