@@ -43,36 +43,36 @@ namespace GaldaLor.SnapManager.SmSqlVdiCore
 
         public event EventHandler QuiesceDone;
 
-        protected void raise_QuiesceDone(Object value0, EventArgs value1)
+        protected void raise_QuiesceDone(Object sender, EventArgs args)
         {
             // Copying the delegate first keeps a handler removed on another thread from causing a
             // null call between the check and the call.
             EventHandler e = QuiesceDone;
             if (e != null)
             {
-                e(value0, value1);
+                e(sender, args);
             }
         }
 
         public event EventHandler UnQuiesceDone;
 
-        protected void raise_UnQuiesceDone(Object value0, EventArgs value1)
+        protected void raise_UnQuiesceDone(Object sender, EventArgs args)
         {
             EventHandler e = UnQuiesceDone;
             if (e != null)
             {
-                e(value0, value1);
+                e(sender, args);
             }
         }
 
         public event EventHandler PreRestoreDone;
 
-        protected void raise_PreRestoreDone(Object value0, EventArgs value1)
+        protected void raise_PreRestoreDone(Object sender, EventArgs args)
         {
             EventHandler e = PreRestoreDone;
             if (e != null)
             {
-                e(value0, value1);
+                e(sender, args);
             }
         }
 
