@@ -160,11 +160,11 @@ else if (szT == "bp".ToLower() || szT == "BackupPriority".ToLower())//Backup Pri
 if (sToken.Length > 1) szValue = string.Join("", sToken, 1, sToken.Length - 1);
 if (szValue != null && szValue.Contains(","))
 {
-string[] szT1 = szValue.Split(new char[] { ',' });
-int[] iValue = new int[szT1.Length];
-for (int j = 0; j < szT1.Length; j++)
+string[] priorityParts = szValue.Split(new char[] { ',' });
+int[] iValue = new int[priorityParts.Length];
+for (int j = 0; j < priorityParts.Length; j++)
 {
-iValue[j] = int.Parse(szT1[j]);
+iValue[j] = int.Parse(priorityParts[j]);
 }
 cgBackupRequesFromJob.m_nBackupPriority = iValue;
 }
