@@ -58,8 +58,7 @@ namespace SWInstallerHelper
                 suiteExtension.LogInfo("EsxServer::IsVmareBiosID() - Failed to get :" + e.Message);
                 // ManagementException is rethrown as COMException. IsGuestOS catches it, logs the
                 // message and leaves GUESTOSFOUND at "0".
-                COMException icme = new COMException(string.Format("Failed to get SerialNumber- {0}", e.Message));
-                throw icme;
+                throw new COMException(string.Format("Failed to get SerialNumber- {0}", e.Message));
             }
             suiteExtension.LogInfo("EsxServer::IsVmareBiosID: bVmwareFlag = " + bVmwareFlag);
 
@@ -102,8 +101,7 @@ namespace SWInstallerHelper
                 suiteExtension.LogInfo("EsxServer::IsVmareModelName() - Failed to get VMTOOLS registry:" + e.Message);
                 // A throw here skips the BIOS check, because the model check runs first in
                 // IsGuestOS.
-                COMException icme = new COMException(string.Format("Failed to get Model - {0}", e.Message)); 
-                throw icme;
+                throw new COMException(string.Format("Failed to get Model - {0}", e.Message));
             }
             
             suiteExtension.LogInfo("IsVmareModelName: bVmwareFlag = " + bVmwareFlag);
