@@ -288,14 +288,14 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                         response.Result.Message = SDResources.DELETESD_VSPHERE_ERROR;
                         // A status of -1 is reported as 102; any other failure status is reported
                         // as 103.
-                        response.Result.SDError = (int)result == -1 ? OperationFailedError : ResourcesInUseError;
+                        response.Result.SDError = result == VIR_API_STATUS.eError ? OperationFailedError : ResourcesInUseError;
                     }
                 }
                 else
                 {
                     response.Result = new SDMessage();
                     response.Result.Message = SDResources.GETSD_VSPHERE_ERROR;
-                    response.Result.SDError = (int)result == -1 ? OperationFailedError : ResourcesInUseError;
+                    response.Result.SDError = result == VIR_API_STATUS.eError ? OperationFailedError : ResourcesInUseError;
                 }
             }
             catch (Exception ex)
