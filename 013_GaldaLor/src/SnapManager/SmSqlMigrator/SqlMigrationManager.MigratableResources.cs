@@ -42,12 +42,12 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 LogUtility.SetJobContext(jobId);
                 LogUtility.WriteLog(eLogLevel.Verbose, "GetMigratableResources start");
 
-                SmCanMigrateResponse _tempResponse = null;
-                GetBaseSqlRegistry(out _tempResponse);
+                SmCanMigrateResponse registryResponse = null;
+                GetBaseSqlRegistry(out registryResponse);
 
                 // GetBaseSqlRegistry is expected to always set its out response; if it left it
                 // null this dereference would throw into the catch below.
-                if (_tempResponse.Result._errorCode != (int)SmSQLCoreHelper.SM_ERROR.NoError)
+                if (registryResponse.Result._errorCode != (int)SmSQLCoreHelper.SM_ERROR.NoError)
                 {
                     SmSqlHelper.ReturnErrorResult(response.Result, "GetMigratableBackups failed as can't find Migratable SMSQL Product Installed.");
                     return response;
@@ -82,7 +82,7 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 // null, and the list is created only when the cluster key exists.
                 List<string> sqlSnapInfoPaths = GetSnapInfoPaths(RegistryPath);
 
-                RegistryKey baseClusterSqlRegistry = GetBaseClusterSqlRegistry(out _tempResponse);
+                RegistryKey baseClusterSqlRegistry = GetBaseClusterSqlRegistry(out registryResponse);
 
                 if (baseClusterSqlRegistry != null)
                 {
@@ -162,9 +162,9 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                     if (response.MigratableResources != null && response.MigratableResources.Count > 0)
                     {
                         LogManager.Log(eLogLevel.Verbose, "List of Databases which are available for Migration");
-                        foreach (var tempVariable in response.MigratableResources)
+                        foreach (var migratableResource in response.MigratableResources)
                         {
-                            var db = (SmSqlDb)tempVariable;
+                            var db = (SmSqlDb)migratableResource;
                             if (db != null)
                             {
                                 LogManager.Log(eLogLevel.Verbose, (db.SQLInstance + "\\" + db.Name));
