@@ -217,7 +217,7 @@ namespace SmSqlSMO
             {
                 string resultMessage = string.Format("Database {0} is in simple recovery mode. Log backup is not supported in Simple recovery mode.", _database.Name);
 
-                SmSqlHelper.ReturnErrorResult(_databaseOpResult.Result, resultMessage, 10004);
+                SmSqlHelper.ReturnErrorResult(_databaseOpResult.Result, resultMessage, SmErrors.SM_SQL_LOG_NOT_REQUIRED);
 
                 return false;
             }
@@ -272,7 +272,7 @@ namespace SmSqlSMO
 			    }
                 // An error message containing ERR_AG_LOG_BACKUP is reported as 10004; every other
                 // failure is reported as -1.
-                _databaseOpResult.Result.Set(errorMessage.Contains(SmSqlErrorMsgs.ERR_AG_LOG_BACKUP) ? 10004 : -1, errorMessage);
+                _databaseOpResult.Result.Set(errorMessage.Contains(SmSqlErrorMsgs.ERR_AG_LOG_BACKUP) ? SmErrors.SM_SQL_LOG_NOT_REQUIRED : -1, errorMessage);
 			}
             finally
             {
