@@ -152,7 +152,7 @@ namespace GaldaLor.SnapManager
                     else
                     {
                         LogUtility.WriteLog(SnapMgrContracts.eLogLevel.Warning, "The SQL Instance " + instance.Name + " is either in stopped state or the user does not have required permission");
-                        instance.Reason = 10001;
+                        instance.Reason = SmErrors.SM_SQL_FAILED_TO_ENUMERATE_DB;
                     }
                 }
                 

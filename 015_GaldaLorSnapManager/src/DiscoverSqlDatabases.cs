@@ -131,7 +131,7 @@ namespace GaldaLor.SnapManager
                                 SmSqlHelper.ReturnErrorResult(null, "Failed to enumerate instance " + inst.Name, -1);
                                 // Marks the instance as failed so one bad instance does not stop
                                 // the others.
-                                inst.Reason = 10001;
+                                inst.Reason = SmErrors.SM_SQL_FAILED_TO_ENUMERATE_DB;
                             }
                         })
                         );

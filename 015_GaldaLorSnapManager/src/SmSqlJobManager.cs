@@ -87,7 +87,7 @@ namespace GaldaLor.SnapManager
                 SmSqlHelper.LogExceptionMessage(e);
                 SmSqlHelper.ReturnErrorResult(response.Result,
                     String.IsNullOrEmpty(e.Message) ? "IsConflictingJobRunning failed to execute" : e.Message,
-                    108);
+                    SmErrors.SM_DO_NOT_QUEUE);
                 response.CanExecute = false;
             }
             finally

@@ -99,7 +99,7 @@ namespace GaldaLor.SnapManager.Backup
                                     // Error code 10004 marks a database that was skipped; it is
                                     // not added to BackupList, so UnQuiesce gathers no metadata
                                     // for it and it is counted in skipCount.
-                                    if ( smOperationResult.Result._errorCode != 10004 )
+                                    if ( smOperationResult.Result._errorCode != SmErrors.SM_SQL_LOG_NOT_REQUIRED )
                                     {
                                         BackupList.Add (bkup.BkupComponentInfo);
                                         // Verification replaces the backup result, so a failed

@@ -450,7 +450,7 @@ namespace GaldaLor.SnapManager.Restore {
                     // Error code 10004 is reset for each component. ValidateDatabaseRestore raises
                     // it to 10003 only when a tail log backup applies, so the code left after the
                     // loop reflects the last component. Any exception replaces it with 10005.
-                    resp.Result._errorCode = 10004;
+                    resp.Result._errorCode = SmErrors.SM_SQL_LOG_NOT_REQUIRED;
                     SmSqlDb smsqlDb = obj.ComponentObject as SmSqlDb;
                     SmSqlRestoreConfiguration configuration = request.Configuration as SmSqlRestoreConfiguration;
                     if (smsqlDb == null || configuration == null) {
@@ -482,7 +482,7 @@ namespace GaldaLor.SnapManager.Restore {
                     ValidateDatabaseRestore(request, smsqlDb, resp);
                 });
             } catch (Exception e) {
-                SmSqlHelper.ReturnErrorResult(resp.Result, e.Message, 10005);
+                SmSqlHelper.ReturnErrorResult(resp.Result, e.Message, SmErrors.SM_SQL_RESTORE_VALIDATION_FAILED);
             }
             LogManager.Log(eLogLevel.Info, "ValidateRestore is complete...");
         }
@@ -531,7 +531,7 @@ namespace GaldaLor.SnapManager.Restore {
                 LogManager.Log(SnapMgrContracts.eLogLevel.Info, "Tail log backup is not taken for databases in Secondary Availability group replica...");
                 return;
             }
-            resp.Result._errorCode = 10003;
+            resp.Result._errorCode = SmErrors.SM_SQL_LOG_REQUIRED;
         }
 
         private static void ValidateSqlInstance(SmSqlDb smsqlDb) {
