@@ -759,7 +759,7 @@ namespace GaldaLor.SnapManager
                 SmSqlHelper.LogExceptionMessage(ex);
                 // This path reports error code 10002, whereas the other policy operations use
                 // GENERIC_NEGATIVE_ONE.
-                SmSqlHelper.ReturnErrorResult(response.Result, "CreatePolicy failed to execute", 10002);
+                SmSqlHelper.ReturnErrorResult(response.Result, "CreatePolicy failed to execute", SmErrors.SM_SQL_FAILED_TO_SCHEDULE);
             }
             finally
             {
