@@ -529,7 +529,7 @@ if (sqlDB != null)
 {
 hostResMapping.AppObjects.Add(sqlDB);
 LogManager.Log(eLogLevel.Verbose, string.Format("Adding Database {0} to the Dataset.", sqlDB.Name));
-((SmSqlDb)sqlDB).Host = System.Net.Dns.GetHostEntry("LocalHost").HostName;
+sqlDB.Host = System.Net.Dns.GetHostEntry("LocalHost").HostName;
 }
 }
 }
@@ -558,7 +558,7 @@ var galdalorManagedInstanceDB = allDatabases.Where(a => galdalorManagedDBList.An
 // matched on name and instance.
 if (galdalorManagedInstanceDB == null || galdalorManagedInstanceDB.Count != 0)
 {
-((SmSQLServerInstance)discoveredInstance).Host = System.Net.Dns.GetHostEntry("LocalHost").HostName;
+discoveredInstance.Host = System.Net.Dns.GetHostEntry("LocalHost").HostName;
 LogManager.Log(eLogLevel.Verbose, string.Format("Adding Instance {0} to the Dataset.", discoveredInstance.Name));
 hostResMapping.AppObjects.Add(discoveredInstance);
 dataset.Description = dataset.Description + discoveredInstance.Name + ",";
