@@ -394,11 +394,11 @@ currentTimeNow.Hour + "_" + currentTimeNow.Minute + "_" + currentTimeNow.Second 
                 string instanceName = string.Empty;
                 // The database name follows the last '|', or the last '\' when there is no '|'.
                 // Each entry must contain one of the two.
-                int f = protectionGroupDB.LastIndexOf("|", StringComparison.Ordinal);
-                if (f == -1)
-                    f = protectionGroupDB.LastIndexOf("\\", StringComparison.Ordinal);
-                DbAlone = protectionGroupDB.Substring(f + 1);
-                instanceName = protectionGroupDB.Substring(0, f);
+                int separatorIndex = protectionGroupDB.LastIndexOf("|", StringComparison.Ordinal);
+                if (separatorIndex == -1)
+                    separatorIndex = protectionGroupDB.LastIndexOf("\\", StringComparison.Ordinal);
+                DbAlone = protectionGroupDB.Substring(separatorIndex + 1);
+                instanceName = protectionGroupDB.Substring(0, separatorIndex);
 
                 // For an FCI instance on a cluster node, the mapping host becomes the cluster's
                 // FQDN. The "MigFCIAutoGen" name is what later name checks look for.
