@@ -434,15 +434,15 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                         // File group keys carry both the database suffix and the group index, e.g.
                         // "FileGroup Name-1-0=" for database 1, group 0.
                         FileGroupkey = "FileGroup Name" + keySuffix + "-" + i + "=";
-                        var ss = Lines.Where(x => x.StartsWith(FileGroupkey)).ToList();
-                        if (ss.Count > 0)
+                        var fileGroupLines = Lines.Where(x => x.StartsWith(FileGroupkey)).ToList();
+                        if (fileGroupLines.Count > 0)
                         {
-                            string[] dbFileNameArr = ss[0].Split('=');
+                            string[] dbFileNameArr = fileGroupLines[0].Split('=');
                             if (dbFileNameArr.Length == 2)
                             {
                                 filegroup.FilegroupName = dbFileNameArr[1];
                             }
-                            ss.Clear();
+                            fileGroupLines.Clear();
                         }
 
                         string dbFileKey = "Total Files" + keySuffix + "-" + i + "=";
