@@ -303,10 +303,9 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
 
             List<SmMigratableBackup> smMigratableBackupList = new List<SmMigratableBackup>();
 
-            var initiaProposedDatasets = InitialProposedDatasets;
-            if (initiaProposedDatasets != null && initiaProposedDatasets.Count > 0)
+            if (InitialProposedDatasets != null && InitialProposedDatasets.Count > 0)
             {
-                var datasetStringLst = GetStringDatasetForAllProposedDataset(initiaProposedDatasets, galdalorManagedDBList);
+                var datasetStringLst = GetStringDatasetForAllProposedDataset(InitialProposedDatasets, galdalorManagedDBList);
 
                 foreach (string dataset_BackupMapObj in dataset_BackupMapping.Keys)
                 {
