@@ -88,7 +88,7 @@ namespace GaldaLor.SnapManager.Clone
             }
             else
             {
-                targetInstance = (SmObject)sourcedb;
+                targetInstance = sourcedb;
             }
 
             var restoreManager = new RestoreManager();
