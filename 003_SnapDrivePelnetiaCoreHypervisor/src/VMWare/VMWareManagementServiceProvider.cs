@@ -346,7 +346,7 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                 string serverName = null;
                 uint vmfsDataStoreCount = 0;
                 VIR_API_STATUS result = SdHostInfo.EsxHost.GetNumberOfVmfsDataStores(serverName, out vmfsDataStoreCount);
-                // Only VIR_API_ERROR stops here; any other non-success status is treated as
+                // Only VIR_API_STATUS.eError stops here; any other non-success status is treated as
                 // success and the count is used as it stands.
                 if (result == VIR_API_STATUS.eError)
                 {
