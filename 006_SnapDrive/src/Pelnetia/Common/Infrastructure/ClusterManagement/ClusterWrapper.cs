@@ -1022,14 +1022,14 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.ClusterManagement
                     pipeLine.Invoke();
                     pipeLine.Dispose();
 
-                    Pipeline pipeLine1 = rs.CreatePipeline();
+                    Pipeline addVolumePipeline = rs.CreatePipeline();
                     Command addSharedVolumeCmd = new Command("Add-ClusterSharedVolume");
                     addSharedVolumeCmd.Parameters.Add("Name", resName);
-                    pipeLine1.Commands.Add(addSharedVolumeCmd);
+                    addVolumePipeline.Commands.Add(addSharedVolumeCmd);
 
-                    var ClusterResults = pipeLine1.Invoke();
-                    PipelineStateInfo psi = pipeLine1.PipelineStateInfo;
-                    pipeLine1.Dispose();
+                    var ClusterResults = addVolumePipeline.Invoke();
+                    PipelineStateInfo psi = addVolumePipeline.PipelineStateInfo;
+                    addVolumePipeline.Dispose();
 
                     // Success needs both a Completed pipeline and at least one returned object. A
                     // Completed run with no output is logged as no CSV added and returns false.
@@ -1111,7 +1111,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.ClusterManagement
                     pipeLine.Invoke();
                     pipeLine.Dispose();
 
-                    Pipeline pipeLine1 = rs.CreatePipeline();
+                    Pipeline removeVolumePipeline = rs.CreatePipeline();
                     Command removeClusterCSVCmd = new Command("Remove-ClusterSharedVolume");
                     removeClusterCSVCmd.Parameters.Add("Name", resName);
                     // The cluster name is optional here. Without it the cmdlet acts on the cluster
@@ -1120,11 +1120,11 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.ClusterManagement
                     {
                         removeClusterCSVCmd.Parameters.Add("Cluster", clusterName);
                     }
-                    pipeLine1.Commands.Add(removeClusterCSVCmd);
+                    removeVolumePipeline.Commands.Add(removeClusterCSVCmd);
 
-                    pipeLine1.Invoke();
-                    PipelineStateInfo psi = pipeLine1.PipelineStateInfo;
-                    pipeLine1.Dispose();
+                    removeVolumePipeline.Invoke();
+                    PipelineStateInfo psi = removeVolumePipeline.PipelineStateInfo;
+                    removeVolumePipeline.Dispose();
 
                     
                     // Only the pipeline state is checked. A Completed run counts as removed
