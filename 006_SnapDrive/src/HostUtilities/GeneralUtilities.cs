@@ -1494,16 +1494,16 @@ namespace SnapDrive.HostUtilities
         /// <returns>boolean value indicating if the given string is the same as microsoft cluster name</returns>
         public static bool IsThisLocalClusterName(string strName)
         {
-            string cluster_anme = string.Empty;
+            string clusterName = string.Empty;
             List<string> cluster_nodes = new List<string>();
-            ClusterWrapper cw1 = new ClusterWrapper(strName);
+            ClusterWrapper clusterWrapper = new ClusterWrapper(strName);
 
             PelnetiaLogger.LogTrace(string.Format("Checking if {0} is a cluster system...", strName));
-            bool bRet = cw1.IsClusterSystem(out cluster_anme, out cluster_nodes);
+            bool bRet = clusterWrapper.IsClusterSystem(out clusterName, out cluster_nodes);
 
             // True only when the name is this cluster's name and the local machine is one of its
             // nodes.
-            if (bRet == true &&  GeneralUtilities.IsHostTheSame(cluster_anme, strName))
+            if (bRet == true &&  GeneralUtilities.IsHostTheSame(clusterName, strName))
             {
                 // check whether the local host is one of the cluster nodes
                 foreach (string node in cluster_nodes)
@@ -1994,10 +1994,10 @@ namespace SnapDrive.HostUtilities
 
         public static bool IsCSVReparsepointOrFolderInCSVReparsepoint(string server, string path)
         {
-            string cluster_anme = string.Empty;
+            string clusterName = string.Empty;
             List<string> cluster_nodes = new List<string>();
-            ClusterWrapper cw1 = new ClusterWrapper(server);
-            bool bRet = cw1.IsClusterSystem(out cluster_anme, out cluster_nodes);
+            ClusterWrapper clusterWrapper = new ClusterWrapper(server);
+            bool bRet = clusterWrapper.IsClusterSystem(out clusterName, out cluster_nodes);
 
             // Both CSV checks run only on a cluster system; on a standalone server the result is
             // always false.
