@@ -448,15 +448,15 @@ namespace SnapDrive.Pelnetia.Common.Configuration
             var destPasswd = "1";
             try
             {
-                var tmp1 = Marshal.SecureStringToBSTR(settingToMatch.Credential.Password);
-                destPasswd = Marshal.PtrToStringBSTR(tmp1);
+                var destBstr = Marshal.SecureStringToBSTR(settingToMatch.Credential.Password);
+                destPasswd = Marshal.PtrToStringBSTR(destBstr);
                 // The unmanaged copy is zeroed and freed right after conversion, though the
                 // managed string copy remains.
-                Marshal.ZeroFreeBSTR(tmp1); 
+                Marshal.ZeroFreeBSTR(destBstr); 
                 
-                var tmp2 = Marshal.SecureStringToBSTR(Password);
-                srcPasswd = Marshal.PtrToStringBSTR(tmp2);
-                Marshal.ZeroFreeBSTR(tmp2); 
+                var srcBstr = Marshal.SecureStringToBSTR(Password);
+                srcPasswd = Marshal.PtrToStringBSTR(srcBstr);
+                Marshal.ZeroFreeBSTR(srcBstr); 
             }
             catch
             { 
@@ -511,13 +511,13 @@ namespace SnapDrive.Pelnetia.Common.Configuration
                     ConfigEncryption.EncryptionType.SdwPelnetia, 
                     settingToMatch.UserName, 
                     settingToMatch.Password);
-                var tmp1 = Marshal.SecureStringToBSTR(decryptPasswd);
-                destPasswd = Marshal.PtrToStringBSTR(tmp1);
-                Marshal.ZeroFreeBSTR(tmp1);
+                var destBstr = Marshal.SecureStringToBSTR(decryptPasswd);
+                destPasswd = Marshal.PtrToStringBSTR(destBstr);
+                Marshal.ZeroFreeBSTR(destBstr);
 
-                var tmp2 = Marshal.SecureStringToBSTR(Password);
-                srcPasswd = Marshal.PtrToStringBSTR(tmp2);
-                Marshal.ZeroFreeBSTR(tmp2);
+                var srcBstr = Marshal.SecureStringToBSTR(Password);
+                srcPasswd = Marshal.PtrToStringBSTR(srcBstr);
+                Marshal.ZeroFreeBSTR(srcBstr);
             }
             catch
             {
