@@ -724,10 +724,9 @@ namespace SnapDrive.Pelnetia.Core.Host
                     string accessPathBackSlash = PathUtils.AddSlashForMountPointPath(accessPath);
 
                     var fileSystemList = from fileSystem in hostFileSystemList
-                                         select fileSystem into tmp1
-                                         where ((tmp1.Partition != null && tmp1.Partition.AccessPaths != null &&
-                                                (tmp1.Partition.AccessPaths.Contains(accessPath, StringComparer.OrdinalIgnoreCase) || tmp1.Partition.AccessPaths.Contains(accessPathBackSlash, StringComparer.OrdinalIgnoreCase))))
-                                         select tmp1;
+                                         where ((fileSystem.Partition != null && fileSystem.Partition.AccessPaths != null &&
+                                                (fileSystem.Partition.AccessPaths.Contains(accessPath, StringComparer.OrdinalIgnoreCase) || fileSystem.Partition.AccessPaths.Contains(accessPathBackSlash, StringComparer.OrdinalIgnoreCase))))
+                                         select fileSystem;
 
                     if (fileSystemList != null && fileSystemList.Count() > 0)
                     {
@@ -816,11 +815,10 @@ namespace SnapDrive.Pelnetia.Core.Host
                 // Only the trailing-slash form is matched, and the match is case-sensitive. No
                 // match throws instead of returning null.
                 var partitions = from partition in partitionList
-                                 select partition into tmp1
                                  where
-                                     tmp1.AccessPaths != null &&
-                                     tmp1.AccessPaths.Contains(accessPathBackSlash)
-                                 select tmp1;
+                                     partition.AccessPaths != null &&
+                                     partition.AccessPaths.Contains(accessPathBackSlash)
+                                 select partition;
                 if (partitions == null || partitions.Count() <= 0)
                 {
                     PelnetiaException exception = new PelnetiaException("Error: Failed to get Partitions information");
@@ -849,9 +847,8 @@ namespace SnapDrive.Pelnetia.Core.Host
                     return partitionListWithAccessPath;
                 }
                 var partitions = from partition in partitionList
-                                 select partition into tmp1
-                                 where accessPathList.Contains(tmp1.DriveLetter.ToString())
-                                 select tmp1;
+                                 where accessPathList.Contains(partition.DriveLetter.ToString())
+                                 select partition;
 
                 if (partitions != null || partitions.Count() > 0)
                 {
