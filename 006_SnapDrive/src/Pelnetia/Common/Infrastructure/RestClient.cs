@@ -38,7 +38,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
             {
                 // Requests that are not SmRequest get no Token header; a SmRequest with a null
                 // UserOperationContext or User throws here and goes through the catch below.
-                SmRequest smRequest = (object) request as SmRequest;
+                SmRequest smRequest = request as SmRequest;
 
                 // The request body is written with the runtime type of the request, not TReq, so
                 // derived request types serialize their own members.
