@@ -565,23 +565,23 @@ namespace SnapDrive.Pelnetia.Core
                             GetIgroupRequest request = new GetIgroupRequest();
                             request.IgroupNames = new List<string>() { param.iGroupNames[0] };
                             request.StorageSystem = param.LunInfo.First().StorageSystemName;
-                            var response1 = igroupManager.GetIgroup(request);
+                            var igroupResponse = igroupManager.GetIgroup(request);
 
                             // When initiators are given, the named igroup is brought up to date by
                             // adding the ones it lacks.
                             if (param.InitiatorInfo != null && param.InitiatorInfo.Count() > 0)
                             {
-                                if (((IgroupResponse)response1).Result.SDError == 0 && response1.Igroups != null && response1.Igroups.Count > 0)
+                                if (((IgroupResponse)igroupResponse).Result.SDError == 0 && igroupResponse.Igroups != null && igroupResponse.Igroups.Count > 0)
                                 {
                                     // The current port set is recorded only here and in automatic
                                     // mode. ProcessPortSet uses it to decide whether to unbind
                                     // first.
-                                    if (response1.Igroups != null && string.IsNullOrEmpty(response1.Igroups.First().InitiatorGroupPortsetName) == false)
+                                    if (igroupResponse.Igroups != null && string.IsNullOrEmpty(igroupResponse.Igroups.First().InitiatorGroupPortsetName) == false)
                                     {
-                                        currentPortSet = response1.Igroups.First().InitiatorGroupPortsetName;
+                                        currentPortSet = igroupResponse.Igroups.First().InitiatorGroupPortsetName;
                                         PelnetiaLogger.LogTrace(string.Format("Current portset: {0}", currentPortSet));
                                     }
-                                    List<string> iGroupInititators = response1.Igroups.First().Initiators;
+                                    List<string> iGroupInititators = igroupResponse.Igroups.First().Initiators;
                                     // Initiators are compared without regard to case, so the same
                                     // name in a different case is not added again.
                                     List<string> effectiveInitiators = initiator.Where(inputInitiator => !iGroupInititators.Contains(inputInitiator, StringComparer.OrdinalIgnoreCase)).ToList();
@@ -602,12 +602,12 @@ namespace SnapDrive.Pelnetia.Core
                                 // With no initiators supplied and no raw device mapping, the
                                 // existing igroup must already hold an initiator from every node.
                                 // Nothing is added here.
-                                if (((IgroupResponse)response1).Result.SDError == 0 && response1.Igroups != null && response1.Igroups.Count > 0)
+                                if (((IgroupResponse)igroupResponse).Result.SDError == 0 && igroupResponse.Igroups != null && igroupResponse.Igroups.Count > 0)
                                 {
                                     // Names that are not valid iSCSI names have their colons
                                     // removed. This lets FC names stored in colon form match the
                                     // plain form the host reports.
-                                    List<string> Ininitiators = NormalizeInitiator(response1.Igroups.First().Initiators);
+                                    List<string> Ininitiators = NormalizeInitiator(igroupResponse.Igroups.First().Initiators);
                                     foreach (string node in host.Nodes)
                                     {
                                         List<Initiator> initList = HostServiceProviderFactory.InitiatorManager.GetHostInitiators(node);
@@ -620,18 +620,18 @@ namespace SnapDrive.Pelnetia.Core
                                             continue;
                                         }
                                         //Extract into a seperate list
-                                        List<string> initiatorstrings1 = new List<string>(initList.Select(hostInitiator => hostInitiator.NodeAddress));
+                                        List<string> hostInitiatorAddresses = new List<string>(initList.Select(hostInitiator => hostInitiator.NodeAddress));
                                         // Node and port addresses are both compared, so a match on
                                         // either one is enough for a node to pass.
-                                        initiatorstrings1.AddRange(initList.Select(hostInitiator => hostInitiator.PortAddress));
+                                        hostInitiatorAddresses.AddRange(initList.Select(hostInitiator => hostInitiator.PortAddress));
 
                                         //Checking to see if the host initiators is actually present in the current igroup.
                                         //This is being done as the host itself does not influence the igroup. 
-                                        if (Ininitiators.Count == 0 || !(Ininitiators.Intersect(initiatorstrings1)).Any())
+                                        if (Ininitiators.Count == 0 || !(Ininitiators.Intersect(hostInitiatorAddresses)).Any())
                                         {
-                                            string result5 = string.Format("Host Initiator(s) for node {0} are not present in the iGroup", node);
-                                            PelnetiaLogger.LogError(result5);
-                                            throw new PelnetiaException(result5);
+                                            string message = string.Format("Host Initiator(s) for node {0} are not present in the iGroup", node);
+                                            PelnetiaLogger.LogError(message);
+                                            throw new PelnetiaException(message);
                                         }
                                     }
                                 }
@@ -639,9 +639,9 @@ namespace SnapDrive.Pelnetia.Core
                                 {
                                     // Manual mode without initiators and without raw device
                                     // mapping needs the igroup to already exist.
-                                    string result4 = string.Format("No iGroup(s) present in the storage system");
-                                    PelnetiaLogger.LogError(result4);
-                                    throw new PelnetiaException(result4);
+                                    string message = string.Format("No iGroup(s) present in the storage system");
+                                    PelnetiaLogger.LogError(message);
+                                    throw new PelnetiaException(message);
                                 }
                             }
                             iGroup = param.iGroupNames[0];
@@ -706,12 +706,12 @@ namespace SnapDrive.Pelnetia.Core
                                         continue;
                                     }
                                     //Extract into a seperate list
-                                    List<string> initiatorstrings1 = new List<string>(initList.Select(hostInitiator => hostInitiator.NodeAddress));
-                                    initiatorstrings1.AddRange(initList.Select(hostInitiator => hostInitiator.PortAddress));
+                                    List<string> hostInitiatorAddresses = new List<string>(initList.Select(hostInitiator => hostInitiator.NodeAddress));
+                                    hostInitiatorAddresses.AddRange(initList.Select(hostInitiator => hostInitiator.PortAddress));
 
                                     //Checking to see if the host initiators is actually present in the current igroup.
                                     //This is being done as the host itself does not influence the igroup. 
-                                    if (iGroupInititators == null || iGroupInititators.Count <= 0 || !(iGroupInititators.Intersect(initiatorstrings1)).Any())
+                                    if (iGroupInititators == null || iGroupInititators.Count <= 0 || !(iGroupInititators.Intersect(hostInitiatorAddresses)).Any())
                                     {
                                         // iSCSI is tried first. FC is used only when the node
                                         // reports no iSCSI initiator.
@@ -729,9 +729,9 @@ namespace SnapDrive.Pelnetia.Core
                                             if (fcpInfo == null || fcpInfo.Count() < 1)
                                             {
                                                 //Not adding any Initiators to ig Group since its MSA.
-                                                string result1 = string.Format("No initiators found in node {0}", node);
-                                                PelnetiaLogger.LogError(result1);
-                                                throw new PelnetiaException(result1);
+                                                string message = string.Format("No initiators found in node {0}", node);
+                                                PelnetiaLogger.LogError(message);
+                                                throw new PelnetiaException(message);
                                             }
                                             // Only the first FC port's WWN is added, even when the
                                             // node has more than one HBA port.
