@@ -542,7 +542,7 @@ namespace SnapDrive.Pelnetia.Core
 
                         // The response is cast to IgroupResponse to reach its Result. An error
                         // code or an empty result both lead to creating the named igroup.
-                        if (((IgroupResponse)mountResponse).Result.SDError != 0 || mountResponse.Igroups == null || mountResponse.Igroups.Count < 1)
+                        if (mountResponse.Result.SDError != 0 || mountResponse.Igroups == null || mountResponse.Igroups.Count < 1)
                         {
                             // CreateiGroup throws on failure, so adding initiators only happens
                             // for an igroup that exists.
@@ -571,7 +571,7 @@ namespace SnapDrive.Pelnetia.Core
                             // adding the ones it lacks.
                             if (param.InitiatorInfo != null && param.InitiatorInfo.Count() > 0)
                             {
-                                if (((IgroupResponse)igroupResponse).Result.SDError == 0 && igroupResponse.Igroups != null && igroupResponse.Igroups.Count > 0)
+                                if (igroupResponse.Result.SDError == 0 && igroupResponse.Igroups != null && igroupResponse.Igroups.Count > 0)
                                 {
                                     // The current port set is recorded only here and in automatic
                                     // mode. ProcessPortSet uses it to decide whether to unbind
@@ -602,7 +602,7 @@ namespace SnapDrive.Pelnetia.Core
                                 // With no initiators supplied and no raw device mapping, the
                                 // existing igroup must already hold an initiator from every node.
                                 // Nothing is added here.
-                                if (((IgroupResponse)igroupResponse).Result.SDError == 0 && igroupResponse.Igroups != null && igroupResponse.Igroups.Count > 0)
+                                if (igroupResponse.Result.SDError == 0 && igroupResponse.Igroups != null && igroupResponse.Igroups.Count > 0)
                                 {
                                     // Names that are not valid iSCSI names have their colons
                                     // removed. This lets FC names stored in colon form match the
@@ -661,7 +661,7 @@ namespace SnapDrive.Pelnetia.Core
                             List<string> iGroupInititators = null;
                             // The port set name is stored here even when it is empty.
                             // ProcessPortSet treats empty as "not bound".
-                            if (((IgroupResponse)getIgroupResponse).Result.SDError == 0 && getIgroupResponse.Igroups != null && getIgroupResponse.Igroups.Count > 0)
+                            if (getIgroupResponse.Result.SDError == 0 && getIgroupResponse.Igroups != null && getIgroupResponse.Igroups.Count > 0)
                             {
                                 currentPortSet = getIgroupResponse.Igroups.First().InitiatorGroupPortsetName;
                                 PelnetiaLogger.LogTrace(string.Format("Current portset: {0}", currentPortSet));
