@@ -162,9 +162,9 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 }
                 string lunUrl = FlashRayHelper.ConstructURL("https://{0}/webmapi/luns", request.StorageSystem);
 
-                lunCreateInputType request2 = new lunCreateInputType();
+                lunCreateInputType lunCreateInput = new lunCreateInputType();
 
-                request2.name = SnapDrive.Pelnetia.Common.Infrastructure.Utils.PathUtils.GetLunNameFromLunPath(request.Path);
+                lunCreateInput.name = SnapDrive.Pelnetia.Common.Infrastructure.Utils.PathUtils.GetLunNameFromLunPath(request.Path);
                 // A size that contains a dot is parsed into a plain byte count; a size without a
                 // dot is passed on upper-cased so that its unit suffix, such as "g", reaches the
                 // array as "G".
@@ -173,14 +173,14 @@ namespace SnapDrive.Pelnetia.Core.Storage
                     long size = 0;
                     // size is passed in as zero and is not read again after the call.
                     ulong sizeInInt = (ulong)GeneralUtilities.ParseDataSize(request.Size, size);
-                    request2.size = sizeInInt.ToString();
+                    lunCreateInput.size = sizeInInt.ToString();
                 }
                 else
                 {
-                    request2.size = request.Size.ToUpper();
+                    lunCreateInput.size = request.Size.ToUpper();
                 }
 
-                string mapiRequest = JavaScriptSerializerHelper.GetMapiRequest(request2);
+                string mapiRequest = JavaScriptSerializerHelper.GetMapiRequest(lunCreateInput);
                 PelnetiaLogger.LogTrace(string.Format("mapiRequest: {0}", mapiRequest));
 
                 responseContentType httpResponseObj = FlashRayHelper.HttpPost(lunUrl, mapiRequest);
@@ -206,14 +206,14 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 PelnetiaLogger.LogTrace(string.Format("LUN uuid: {0}", uuidObj.uuid));
                 // The create call returns only a uuid, so the new volume is read back by name to
                 // fill in LunInfo.
-                GetLunRequest request3 = new GetLunRequest();
-                request3.StorageSystem = request.StorageSystem;
-                request3.LunName = request.Path;
-                GetLunResponse response3 = this.GetLUNs(request3);
+                GetLunRequest getLunRequest = new GetLunRequest();
+                getLunRequest.StorageSystem = request.StorageSystem;
+                getLunRequest.LunName = request.Path;
+                GetLunResponse getLunResponse = this.GetLUNs(getLunRequest);
                 // If the read-back fails, GetLUNs returns an error result with no Luns, and First
                 // throws; the general catch then reports a create failure even though the volume
                 // may already exist on the array.
-                response.LunInfo = response3.Luns.First();
+                response.LunInfo = getLunResponse.Luns.First();
                 response.LunInfo.FilerName = request.StorageSystem;
 
                 return response;
@@ -411,20 +411,20 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 }
                 string lunUrl = FlashRayHelper.ConstructURL("https://{0}/webmapi/luns/action/map", request.StorageSystem);
 
-                lunMapInputType request2 = new lunMapInputType();
+                lunMapInputType lunMapInput = new lunMapInputType();
 
-                request2.name = SnapDrive.Pelnetia.Common.Infrastructure.Utils.PathUtils.GetLunNameFromLunPath(request.Path);
-                request2.igroup = request.Igroup;
+                lunMapInput.name = SnapDrive.Pelnetia.Common.Infrastructure.Utils.PathUtils.GetLunNameFromLunPath(request.Path);
+                lunMapInput.igroup = request.Igroup;
                 // The mappings of every volume are read first, without a path, so that the chosen
                 // lun id is unused across the whole array.
-                GetLunMappingInfoRequest request3 = new GetLunMappingInfoRequest();
-                request3.StorageSystem = request.StorageSystem;
-                GetLunMappingInfoResponse response3 = this.GetLunMappingInfo(request3);
+                GetLunMappingInfoRequest mappingInfoRequest = new GetLunMappingInfoRequest();
+                mappingInfoRequest.StorageSystem = request.StorageSystem;
+                GetLunMappingInfoResponse mappingInfoResponse = this.GetLunMappingInfo(mappingInfoRequest);
                 // Another caller mapping at the same moment can take the same id between this read
                 // and the PUT below.
-                request2.lunid = FlashRayHelper.GetUnusedLunId(response3.LunMappingInfo);
+                lunMapInput.lunid = FlashRayHelper.GetUnusedLunId(mappingInfoResponse.LunMappingInfo);
 
-                string mapiRequest = JavaScriptSerializerHelper.GetMapiRequest(request2);
+                string mapiRequest = JavaScriptSerializerHelper.GetMapiRequest(lunMapInput);
                 PelnetiaLogger.LogTrace(string.Format("mapiRequest: {0}", mapiRequest));
 
                 responseContentType httpResponseObj = FlashRayHelper.HttpPut(lunUrl, mapiRequest);
@@ -453,11 +453,11 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                 // The mapped volume is read back by name so the response carries its current
                 // details.
-                GetLunRequest request4 = new GetLunRequest();
-                request4.StorageSystem = request.StorageSystem;
-                request4.LunName = request.Path;
-                GetLunResponse response4 = GetLUNs(request4);
-                response.LunInfo = new Lun(response4.Luns.First());
+                GetLunRequest getLunRequest = new GetLunRequest();
+                getLunRequest.StorageSystem = request.StorageSystem;
+                getLunRequest.LunName = request.Path;
+                GetLunResponse getLunResponse = GetLUNs(getLunRequest);
+                response.LunInfo = new Lun(getLunResponse.Luns.First());
                 response.LunInfo.FilerName = request.StorageSystem;
 
                 
@@ -510,14 +510,14 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                 string lunMapUrl = FlashRayHelper.ConstructURL("https://{0}/webmapi/luns/action/unmap", request.StorageSystem);
 
-                lunUnmapInputType request2 = new lunUnmapInputType();
+                lunUnmapInputType lunUnmapInput = new lunUnmapInputType();
 
                 // Unmap, like map, create, delete and resize, sends only the name taken from the
                 // path.
-                request2.name = PathUtils.GetLunNameFromLunPath(request.Path);
-                request2.igroup = request.Igroup;
+                lunUnmapInput.name = PathUtils.GetLunNameFromLunPath(request.Path);
+                lunUnmapInput.igroup = request.Igroup;
 
-                string mapiRequest = JavaScriptSerializerHelper.GetMapiRequest(request2);
+                string mapiRequest = JavaScriptSerializerHelper.GetMapiRequest(lunUnmapInput);
                 PelnetiaLogger.LogTrace(string.Format("mapiRequest: {0}", mapiRequest));
 
                 responseContentType httpResponseObj = FlashRayHelper.HttpPut(lunMapUrl, mapiRequest);
@@ -535,11 +535,11 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 PelnetiaLogger.LogTrace("Unmap LUN-successful");
                 // The volume is read back after unmapping so the response reflects its state on
                 // the array.
-                GetLunRequest request3 = new GetLunRequest();
-                request3.StorageSystem = request.StorageSystem;
-                request3.LunName = request.Path;
-                GetLunResponse response3 = GetLUNs(request3);
-                response.LunInfo = new Lun(response3.Luns.First());
+                GetLunRequest getLunRequest = new GetLunRequest();
+                getLunRequest.StorageSystem = request.StorageSystem;
+                getLunRequest.LunName = request.Path;
+                GetLunResponse getLunResponse = GetLUNs(getLunRequest);
+                response.LunInfo = new Lun(getLunResponse.Luns.First());
                 response.LunInfo.FilerName = request.StorageSystem;
 
 

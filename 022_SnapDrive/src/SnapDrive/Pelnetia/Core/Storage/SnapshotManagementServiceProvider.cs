@@ -2112,9 +2112,9 @@ namespace SnapDrive.Pelnetia.Core.Storage
                     }
 
                     // check if directory exists
-                    var request2 = new GetFileInfoRequest(request.StorageSystem, targetPath, request);
+                    var fileInfoRequest = new GetFileInfoRequest(request.StorageSystem, targetPath, request);
 
-                    var fileInfo = GetFileInfo(request2);
+                    var fileInfo = GetFileInfo(fileInfoRequest);
 
                     // DirectoryNotExist is the only condition that keeps the walk going. A null
                     // response or a folder that exists ends it, so only a contiguous run of
@@ -2150,11 +2150,11 @@ namespace SnapDrive.Pelnetia.Core.Storage
 
                         PelnetiaLogger.LogTrace(string.Format("sourceDirPath: {0} destDirPath: {1}", sourceDirPath, destDirPath));
 
-                        var request2 = new CreateCloneDirectoryRequest(request.Volume, sourceDirPath, destDirPath, request.SnapName, request.StorageSystem, true);
+                        var cloneDirectoryRequest = new CreateCloneDirectoryRequest(request.Volume, sourceDirPath, destDirPath, request.SnapName, request.StorageSystem, true);
                         // Only the folder is recreated, not its contents. The single file is
                         // restored afterwards by the caller.
-                        request2.WithContent = false;
-                        var response = CreateCloneDirectory(request2);
+                        cloneDirectoryRequest.WithContent = false;
+                        var response = CreateCloneDirectory(cloneDirectoryRequest);
 
                         if (response == null || response.Result.SDError != (int)SDAPIErrors.SDAPI_SUCCESS)
                         {

@@ -81,16 +81,16 @@ namespace SnapDrive.Pelnetia.Core.Storage
                         command.Parameters.Add("Controller", connection.StorageSystem);
 
                         PelnetiaLogger.LogTrace(String.Format("Command starts: Get-NcSystemOntapiVersion - {0}", request.ToString()));
-                        IEnumerable<System.Management.Automation.PSObject> response1 = connection.PSInvoker.RunCommand(command);
+                        IEnumerable<System.Management.Automation.PSObject> commandResults = connection.PSInvoker.RunCommand(command);
                         PelnetiaLogger.LogTrace(String.Format("Command completes: Get-NcSystemOntapiVersion"));
 
-                        if (response1 == null)
+                        if (commandResults == null)
                         {
                             throw new PelnetiaException(String.Format(SDResources.CIFSSERV_FAILEDTOGE_220, storageSystemId.Name));
                         }
 
                         
-                            foreach (System.Management.Automation.PSObject result in response1)
+                            foreach (System.Management.Automation.PSObject result in commandResults)
                             {
                                 // Only the first returned object is read; the loop exits after it,
                                 // and an empty result leaves both versions at their defaults with
