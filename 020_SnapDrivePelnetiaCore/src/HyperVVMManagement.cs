@@ -864,29 +864,29 @@ namespace SnapDrive.Pelnetia.Core
                 // than four segments is never a boot disk.
                 string[] splitCollection = instanceId.Split('\\');
                 int i = 0;
-                bool disk1 = false;
-                bool disk2 = false;
+                bool thirdSegmentIsZero = false;
+                bool fourthSegmentIsZero = false;
                 foreach (string split in splitCollection)
                 {
                     if (i == 2)
                     {
                         if (split.Equals("0"))
                         {
-                            disk1 = true;
+                            thirdSegmentIsZero = true;
                         }
                     }
                     else if (i == 3)
                     {
                         if (split.Equals("0"))
                         {
-                            disk2 = true;
+                            fourthSegmentIsZero = true;
                         }
                     }
                     i++;
                 }
-                if (disk1)
+                if (thirdSegmentIsZero)
                 {
-                    if (disk2)
+                    if (fourthSegmentIsZero)
                     {
                         bootDisk = true;
                     }

@@ -655,22 +655,22 @@ namespace SnapDrive.Pelnetia.Core.Restore
                                 {
                                     // This is the path relative to the source folder, used to
                                     // build the matching destination path.
-                                    string s1 = obj.Substring(sourceFilePath.Length);
+                                    string relativePath = obj.Substring(sourceFilePath.Length);
 
-                                    if (s1.StartsWith("\\"))
-                                        s1 = s1.TrimStart(new Char[] { '\\' });
+                                    if (relativePath.StartsWith("\\"))
+                                        relativePath = relativePath.TrimStart(new Char[] { '\\' });
 
-                                    var s2 = Path.Combine(destFilePath, s1);
+                                    var destPath = Path.Combine(destFilePath, relativePath);
 
                                     if (PathUtils.IsDirectory(obj))
                                     {
-                                        CommonUtilityExtensions.DirectoryCreateWithSourceACL(obj, s2, response.Message);
-                                        PelnetiaLogger.LogTrace(String.Format("Directory {0} is restored from {1}.", s2, obj));
+                                        CommonUtilityExtensions.DirectoryCreateWithSourceACL(obj, destPath, response.Message);
+                                        PelnetiaLogger.LogTrace(String.Format("Directory {0} is restored from {1}.", destPath, obj));
                                     }
                                     else
                                     {
                                         String sSrcDir = PathUtils.GetDirectoryName(obj);
-                                        String sDestDir = PathUtils.GetDirectoryName(s2);
+                                        String sDestDir = PathUtils.GetDirectoryName(destPath);
 
                                         // A file's parent folder is created with the source ACL
                                         // only if a folder entry has not already created it.
@@ -680,7 +680,7 @@ namespace SnapDrive.Pelnetia.Core.Restore
                                             PelnetiaLogger.LogTrace(String.Format("Directory {0} is restored from {1}.", sDestDir, sSrcDir));
                                         }
 
-                                        SubLunFileCloneRequest subLunRequest = new SubLunFileCloneRequest(obj, s2, srcLunPath, destLunPath, ((SmObject)sanResources.storageSystemLUN.Volume).Name, ((SDNetworkResourceId)sanResources.storageSystemLUN.StorageSystemId).Name);
+                                        SubLunFileCloneRequest subLunRequest = new SubLunFileCloneRequest(obj, destPath, srcLunPath, destLunPath, ((SmObject)sanResources.storageSystemLUN.Volume).Name, ((SDNetworkResourceId)sanResources.storageSystemLUN.StorageSystemId).Name);
                                         CreateCloneResponse responseSubLunClone = SubLunFileClone(subLunRequest, sisCloneMinFileSize, useCopyRestore);
 
                                         // Within a folder, a later failing file overwrites the
