@@ -125,7 +125,7 @@ namespace SnapDrive.Pelnetia.Common.Configuration
             // 3 of 3 or 0 of 3 leave the overall result as it was.
             if ((operationResults.Count > GetSuccessfulCount(operationResults)) && (0 != GetSuccessfulCount(operationResults)))
             {
-                overallResult.SDError = 105;
+                overallResult.SDError = (int)SMCoreContracts.SDAPIErrors.SDAPI_PARTIAL_SUCCESS;
                 overallResult.Message = s;
 
             }
@@ -219,7 +219,7 @@ namespace SnapDrive.Pelnetia.Common.Configuration
                 // failed setting untouched.
                 if (0 == overallResultStatus.SDError)
                 {
-					overallResultStatus.SDError = 105;
+					overallResultStatus.SDError = (int)SMCoreContracts.SDAPIErrors.SDAPI_PARTIAL_SUCCESS;
                 }
 
                 if (String.IsNullOrEmpty(overallResultStatus.Message))
