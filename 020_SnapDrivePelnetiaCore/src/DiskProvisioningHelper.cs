@@ -779,7 +779,7 @@ namespace SnapDrive.Pelnetia.Core
                     AddInitiatorToIgroupResponse igresponse = igroupManager.AddInitiatorToIgroup(request);
                     // Only the last failing result is kept, because each call overwrites
                     // response.Message.
-                    if (igresponse.Result.SDError != 0  && igresponse.Result.SDError != 1000)
+                    if (igresponse.Result.SDError != 0  && igresponse.Result.SDError != (int)SDAPIErrors.SDAPI_INITIATORS_EXISTS_IN_IGROUP)
                     {
                         response.Message = igresponse.Result;
                         PelnetiaLogger.LogError(igresponse.Result.Message);

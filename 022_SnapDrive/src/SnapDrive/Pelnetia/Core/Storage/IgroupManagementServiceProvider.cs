@@ -410,7 +410,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                                 // SDError is set to 1000 for every duplicate, so callers see this
                                 // code when at least one initiator was already present. Newly
                                 // added initiators in the same call still count as added.
-                                response.Result.SDError = 1000;
+                                response.Result.SDError = (int)SDAPIErrors.SDAPI_INITIATORS_EXISTS_IN_IGROUP;
                                
                                 existingInitiators.Add(initiator);                          
                                 // Skipping here also skips the success trace, so that trace
