@@ -210,8 +210,8 @@ namespace SnapDrive.Pelnetia.Common.Configuration
             if ((null != failedLegacyOperationResults) && (0 < failedLegacyOperationResults.Count))
             {
                 s = String.Format("{0}' of the requested settings for the operation ('{1}') failed for SnapCenter Plug-in for Microsoft Windows."
-                                            , (int)failedLegacyOperationResults.Count
-                                            , (String)SDResources.SDCONFIG_REMOVESTOR_502);
+                                            , failedLegacyOperationResults.Count
+                                            , SDResources.SDCONFIG_REMOVESTOR_502);
 
                 operationResults.AddRange(failedLegacyOperationResults);
 
