@@ -194,7 +194,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 }
                 // MountCloneInfo is cast to NFSMountInfo here. Any other type throws, and the
                 // catch below logs it.
-                if (((NFSMountInfo)(object)Request.MountCloneInfo).GetLifDetails && MountResults != null && MountResults.Count > 0)
+                if (((NFSMountInfo)Request.MountCloneInfo).GetLifDetails && MountResults != null && MountResults.Count > 0)
                 {
                     PelnetiaLogger.LogTrace(String.Format("MountResult Count {0}",MountResults.Count));
                     var networkInterfacesManagementServiceProvider = new NetworkInterfacesManagementServiceProvider();
