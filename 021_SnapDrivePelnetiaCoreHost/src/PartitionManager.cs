@@ -173,10 +173,10 @@ namespace SnapDrive.Pelnetia.Core.Host
                         response.Partition = StorageManagementHelper.GetPartition(partitionWmiObject);
                         ManagementBaseObject pAccessPath = partitionWmiObject.GetMethodParameters("AddAccessPath");
                         pAccessPath["AccessPath"] = request.DriveLetter;
-                        ManagementBaseObject result1 = partitionWmiObject.InvokeMethod("AddAccessPath", pAccessPath, methodOptions);
-                        if (result1 == null || (uint)result1["ReturnValue"] != 0)
+                        ManagementBaseObject addAccessPathResult = partitionWmiObject.InvokeMethod("AddAccessPath", pAccessPath, methodOptions);
+                        if (addAccessPathResult == null || (uint)addAccessPathResult["ReturnValue"] != 0)
                         {
-                            PelnetiaException ex = new PelnetiaException(string.Format("Failed to add access path during create partition. [Error Code: {0}]", result1 == null ? 0 : (uint)result1["ReturnValue"]));
+                            PelnetiaException ex = new PelnetiaException(string.Format("Failed to add access path during create partition. [Error Code: {0}]", addAccessPathResult == null ? 0 : (uint)addAccessPathResult["ReturnValue"]));
                             PelnetiaLogger.LogError(ex);
                             throw ex;
                         }

@@ -635,10 +635,10 @@ namespace SnapDrive.Pelnetia.Core.Host
                 PelnetiaLogger.LogTrace(string.Format("SDConnectiSCSITarget: Invoke 'Connect' with inParams '{0},{1},{2}'", methodParametersTargetClass["NodeAddress"], methodParametersTargetClass["TargetPortalAddress"], methodParametersTargetClass["TargetPortalPortNumber"]));
                 // As with New, the Connect return value is only logged. Success is judged by the
                 // session lookup that follows.
-                var outParams1 = iscsiTargetClass.InvokeMethod("Connect", methodParametersTargetClass, null);
-                if (outParams1 != null)
+                var connectOutParams = iscsiTargetClass.InvokeMethod("Connect", methodParametersTargetClass, null);
+                if (connectOutParams != null)
                 {
-                    PelnetiaLogger.LogTrace(string.Format("SDConnectiSCSITarget: ReturnValue:{0}", outParams1["ReturnValue"]));
+                    PelnetiaLogger.LogTrace(string.Format("SDConnectiSCSITarget: ReturnValue:{0}", connectOutParams["ReturnValue"]));
                 }
 
                 // The session is read back through the same storage management scope so the caller
