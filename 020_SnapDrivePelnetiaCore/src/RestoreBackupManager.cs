@@ -405,8 +405,8 @@ namespace SnapDrive.Pelnetia.Core
                     {
                         try
                         {
-                            var request1 = new SMCoreContracts.GetLunSignatureRequest(lunResource.storageSystemLUN.StorageSystemId.Name, lunResource.FilerDiskPath);
-                            RestoreBackupHelper.SetDiskSignatureAfterRestore(lunResource.storageSystemLUN.StorageSystemId.Name, lunResource.FilerDiskPath, request1, lunResource.SignatureOld);
+                            var signatureRequest = new SMCoreContracts.GetLunSignatureRequest(lunResource.storageSystemLUN.StorageSystemId.Name, lunResource.FilerDiskPath);
+                            RestoreBackupHelper.SetDiskSignatureAfterRestore(lunResource.storageSystemLUN.StorageSystemId.Name, lunResource.FilerDiskPath, signatureRequest, lunResource.SignatureOld);
                         }
                         catch (Exception ex)
                         {

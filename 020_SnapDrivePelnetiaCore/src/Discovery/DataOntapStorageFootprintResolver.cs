@@ -70,21 +70,21 @@ namespace SnapDrive.Pelnetia.Core.Discovery
                 // listing all its volume names.
                 var volList = from lun in sdStorageSystemLUNListByVol.Select(lun => lun.Volume) group lun by lun.Vserver;
                 // Materialised once so the parallel loop and the count work on the same list.
-                var volList1 = volList.ToList();
+                var volumeGroups = volList.ToList();
 
-                if ((volList1 == null) || (volList1.Count() < 0))
+                if ((volumeGroups == null) || (volumeGroups.Count() < 0))
                 {
                     PelnetiaLogger.LogError("Failed to get volumes grouped by vserver");
                     throw new PelnetiaException("Failed to get volumes grouped by vserver");
                 }
-                PelnetiaLogger.LogTrace(string.Format("volList.Count = {0}", volList1.Count()));
+                PelnetiaLogger.LogTrace(string.Format("volList.Count = {0}", volumeGroups.Count()));
 
                 // A concurrent bag is used because the parallel loop bodies add to it from several
                 // threads at once.
                 ConcurrentBag<SDStorageVolume> volumeInfo = new ConcurrentBag<SDStorageVolume>();
                 // One request per vserver runs in parallel; a failing request only logs, and
                 // whatever results it returned are still kept.
-                System.Threading.Tasks.Parallel.ForEach(volList1, volume =>
+                System.Threading.Tasks.Parallel.ForEach(volumeGroups, volume =>
                 {
                     GetVolumesRequest request = new GetVolumesRequest(volume.Key, volume.Select(vol => vol.Name).ToList());
                     request.GetFlexCloneLevel = getFlexCloneLevel;
