@@ -1,4 +1,4 @@
-// The SnapDrive core's part of the host File class (the core's file restore and space reclamation call it).
+// The NTFS side of the host File class: file restore and space reclamation call it.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

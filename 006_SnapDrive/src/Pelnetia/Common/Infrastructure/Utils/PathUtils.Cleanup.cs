@@ -1,4 +1,4 @@
-// The SnapDrive plug-in's part of PathUtils: the host path helpers that its clone and restore steps call.
+// PathUtils: the host path checks that clone and restore clean-up calls.
 using System;
 using System.Collections.Generic;
 using System.IO;

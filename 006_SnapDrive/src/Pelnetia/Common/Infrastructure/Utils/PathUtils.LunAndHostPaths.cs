@@ -1,4 +1,4 @@
-// The SnapDrive core's part of PathUtils: the LUN path and host path helpers that the core calls.
+// PathUtils: the LUN path and host path helpers.
 using System;
 using System.Collections.Generic;
 using System.IO;
