@@ -29,8 +29,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.WindowsStorageManagement
             // Backslashes are doubled first and quotes escaped second, so the backslashes added
             // for quotes are not doubled again.
             disk = disk.Replace(@"\", @"\\").Replace("\"", "\\\"");
-            var disk_get = string.Format(WmiQueriesSm.disk_get_diskid, disk);
-            return disk_get;
+            return string.Format(WmiQueriesSm.disk_get_diskid, disk);
         }
 
         public static string EscapeBackSlash(string value)
@@ -49,8 +48,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure.WindowsStorageManagement
         public static string partition_get_diskid_query(string disk)
         {
             disk = disk.Replace(@"\",@"\\").Replace("\"", "\\\"");
-            var disk_get = string.Format(WmiQueriesSm.partition_get_diskid, disk);
-            return disk_get;
+            return string.Format(WmiQueriesSm.partition_get_diskid, disk);
         }
     }
 }
