@@ -268,19 +268,19 @@ namespace SnapDrive.Service
             {
                 PelnetiaLogger.LogBeginFunction();
                 int controllerCount = StorageSystemManager.StorageSystems.Count();
-                int _8040arrayCount = StorageSystemManager.ESeriesStorageSystems.Count();
+                int eSeriesStorageCount = StorageSystemManager.ESeriesStorageSystems.Count();
                 int flashRayStorageCount = StorageSystemManager.FlashrayStorageSystems.Count();
 
                 ClusterHelper helper = new ClusterHelper();
-                string s;
-                List<string> l;
-                bool clustered = helper.IsClusterSystem(out s, out l);
+                string clusterName;
+                List<string> clusterNodes;
+                bool clustered = helper.IsClusterSystem(out clusterName, out clusterNodes);
                 // The node list is read only for a cluster. A non-clustered system reports 0.
-                int clusterSize = clustered ? l.Count() : 0;
+                int clusterSize = clustered ? clusterNodes.Count() : 0;
 
                 // Using EMS Stats to Track File system DSC
                 DataMiningHelper.InitializeFeatureTracking(ipOrDNS);
-                UsageManager.SendEmsMessage(ipOrDNS, null, controllerCount, clusterSize, _8040arrayCount, flashRayStorageCount);
+                UsageManager.SendEmsMessage(ipOrDNS, null, controllerCount, clusterSize, eSeriesStorageCount, flashRayStorageCount);
             }
             catch (Exception ex)
             {
