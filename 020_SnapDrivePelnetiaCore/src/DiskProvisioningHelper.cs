@@ -238,9 +238,9 @@ namespace SnapDrive.Pelnetia.Core
                         || string.IsNullOrEmpty(request.StorageCreateParams[0].LunInfo[0].LunName)
                         || request.StorageCreateParams[0].LunInfo[0].LunSize <= 0)
                     {
-                        var i = new PelnetiaException(SDResources.INVALID_INPUT_DISK);
-                        PelnetiaLogger.LogError(i);
-                        throw i;
+                        var exception = new PelnetiaException(SDResources.INVALID_INPUT_DISK);
+                        PelnetiaLogger.LogError(exception);
+                        throw exception;
                     }
 
                     // A missing RawDeviceMapping value counts as false.
@@ -261,9 +261,9 @@ namespace SnapDrive.Pelnetia.Core
                         // on the named host.
                         if (!isValid)
                         {
-                            var i = new PelnetiaException(SDResources.INVALID_INITIATOR_DISK);
-                            PelnetiaLogger.LogError(i);
-                            throw i;
+                            var exception = new PelnetiaException(SDResources.INVALID_INITIATOR_DISK);
+                            PelnetiaLogger.LogError(exception);
+                            throw exception;
                         }
                     }
                 }
@@ -279,16 +279,16 @@ namespace SnapDrive.Pelnetia.Core
                     // provisioned on it.
                     if (storageId == null)
                     {
-                        var i = new PelnetiaException(string.Format("Error: No storage connection is set for StorageSystem : {0}", request.StorageCreateParams[0].LunInfo[0].StorageSystemName));
-                        PelnetiaLogger.LogError(i);
-                        throw i;
+                        var exception = new PelnetiaException(string.Format("Error: No storage connection is set for StorageSystem : {0}", request.StorageCreateParams[0].LunInfo[0].StorageSystemName));
+                        PelnetiaLogger.LogError(exception);
+                        throw exception;
                     }
                     // The LUN name is checked in the format expected for the given storage system.
                     if (!PathUtils.IsLunPathValid(storageId, storageCreateParams.LunInfo[0].LunName))
                     {
-                        var i = new PelnetiaException("Error: The LUN path is specified in invalid format");
-                        PelnetiaLogger.LogError(i);
-                        throw i;
+                        var exception = new PelnetiaException("Error: The LUN path is specified in invalid format");
+                        PelnetiaLogger.LogError(exception);
+                        throw exception;
                     }
                 }
 
@@ -304,9 +304,9 @@ namespace SnapDrive.Pelnetia.Core
                     // A cluster with no listed nodes or no name is treated the same as no cluster.
                     if (!host.IsCluster || hostList == null || hostList.Count <= 0 || string.IsNullOrEmpty(host.ClusterName))
                     {
-                        var i = new PelnetiaException(string.Format("Shared disk cannot provisioned on {0} as it is not a cluster", System.Environment.MachineName));
-                        PelnetiaLogger.LogError(i);
-                        throw i;
+                        var exception = new PelnetiaException(string.Format("Shared disk cannot provisioned on {0} as it is not a cluster", System.Environment.MachineName));
+                        PelnetiaLogger.LogError(exception);
+                        throw exception;
                     }
                     host.Nodes.AddRange(hostList);
                     // The disk is placed on the node that owns the available storage group, so
@@ -349,9 +349,9 @@ namespace SnapDrive.Pelnetia.Core
                     {
                         if (storageCreateParams.FileSystemInfo.MountPaths[0].CaseInsensitiveContains(PathUtils.GetCsvPathFormat()))
                         {
-                            var i = new PelnetiaException("CSV reparsepoint or a folder in CSV is not allowed as input mountpoint");
-                            PelnetiaLogger.LogError(i);
-                            throw i;
+                            var exception = new PelnetiaException("CSV reparsepoint or a folder in CSV is not allowed as input mountpoint");
+                            PelnetiaLogger.LogError(exception);
+                            throw exception;
                         }
 
                         string errorMessage = string.Empty;
@@ -360,9 +360,9 @@ namespace SnapDrive.Pelnetia.Core
                         // shared disks.
                         if (!HostUtilities.GeneralUtilities.ValidateMountPointOK(host.TargetHost, true, ref storageCreateParams.FileSystemInfo.MountPaths[0], out errorMessage))
                         {
-                            var i = new PelnetiaException(errorMessage);
-                            PelnetiaLogger.LogError(i);
-                            throw i;
+                            var exception = new PelnetiaException(errorMessage);
+                            PelnetiaLogger.LogError(exception);
+                            throw exception;
                         }
                     }
                 }
@@ -389,9 +389,9 @@ namespace SnapDrive.Pelnetia.Core
                 if (request == null || request.StorageDisconnectParams == null || request.StorageDisconnectParams.Count() <= 0
                     || request.StorageDisconnectParams[0] == null || string.IsNullOrEmpty(request.StorageDisconnectParams[0].FileSystemName))
                 {
-                    var i = new PelnetiaException("Invalid input specified for disconnect disk");
-                    PelnetiaLogger.LogError(i);
-                    throw i;
+                    var exception = new PelnetiaException("Invalid input specified for disconnect disk");
+                    PelnetiaLogger.LogError(exception);
+                    throw exception;
                 }
             }
             finally
@@ -421,9 +421,9 @@ namespace SnapDrive.Pelnetia.Core
             // Without mapping data, the method stops before any mapping is removed.
             if (response == null || response.Result.SDError != 0)
             {
-                var i = new PelnetiaException("Failed to determine Lun Map");
-                PelnetiaLogger.LogError(i);
-                throw i;
+                var exception = new PelnetiaException("Failed to determine Lun Map");
+                PelnetiaLogger.LogError(exception);
+                throw exception;
             }
 
             // This acts as a running total. It keeps the last non-zero error code and joins every
@@ -455,18 +455,18 @@ namespace SnapDrive.Pelnetia.Core
             // failure stay removed.
             if (result.SDError != 0)
             {
-                PelnetiaException i = null;
+                PelnetiaException exception = null;
                 // When the failures carry no message text, a generic message is used instead.
                 if (!string.IsNullOrEmpty(result.Message))
                 {
-                    i = new PelnetiaException(string.Format("Failed to unmap the LUN. Error: {0}", result.Message));
+                    exception = new PelnetiaException(string.Format("Failed to unmap the LUN. Error: {0}", result.Message));
                 }
                 else
                 {
-                    i = new PelnetiaException("Failed to unmap the LUN");
+                    exception = new PelnetiaException("Failed to unmap the LUN");
                 }
-                PelnetiaLogger.LogError(i);
-                throw i;
+                PelnetiaLogger.LogError(exception);
+                throw exception;
             }
         }
 
@@ -961,9 +961,9 @@ namespace SnapDrive.Pelnetia.Core
             {
                 // The exception is stored in response.Message, which means PelnetiaException has to be
                 // assignable to that property.
-                PelnetiaException i = new PelnetiaException("An error occured while configuring portset for the Igroup", exception);
-                response.Message = i;
-                PelnetiaLogger.LogError(i);
+                PelnetiaException portsetException = new PelnetiaException("An error occured while configuring portset for the Igroup", exception);
+                response.Message = portsetException;
+                PelnetiaLogger.LogError(portsetException);
             }
             finally
             {
