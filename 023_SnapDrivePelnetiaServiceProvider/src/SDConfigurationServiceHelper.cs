@@ -81,8 +81,8 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                     // responses are merged.
                     if (response.Result.SDError != (int)SMCoreContracts.SDAPIErrors.SDAPI_SUCCESS && response.Result.SDError != (int)SMCoreContracts.SDAPIErrors.USER_SETTINGS_NOT_SUPPORTED)
                     {
-                        string messsage = SDResources.SDCONFIG_CLUSTERNODE_521;
-                        string msg = string.Format(messsage, taskinput.hostname);
+                        string messageFormat = SDResources.SDCONFIG_CLUSTERNODE_521;
+                        string msg = string.Format(messageFormat, taskinput.hostname);
                         // The node-specific text is appended to whatever message the node
                         // returned, so the merged response names every failing host.
                         response.Result.Message += msg;
@@ -158,8 +158,8 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                     // responses are merged.
                     if (response.Result.SDError != (int)SMCoreContracts.SDAPIErrors.SDAPI_SUCCESS && response.Result.SDError != (int)SMCoreContracts.SDAPIErrors.USER_SETTINGS_NOT_SUPPORTED)
                     {
-                        string messsage = SDResources.SDCONFIG_CLUSTERNODE_522;
-                        string msg = string.Format(messsage, taskinput.hostname);
+                        string messageFormat = SDResources.SDCONFIG_CLUSTERNODE_522;
+                        string msg = string.Format(messageFormat, taskinput.hostname);
                         // The node-specific text is appended to whatever message the node
                         // returned, so the merged response names every failing host.
                         response.Result.Message += msg;
