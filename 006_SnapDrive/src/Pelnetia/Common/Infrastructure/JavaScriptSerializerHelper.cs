@@ -18,8 +18,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
             JavaScriptSerializer js = new JavaScriptSerializer();
             js.RegisterConverters(new List<JavaScriptConverter>(new JavaScriptConverter[] { new XmlJavaScriptConverter<T>() }));
 
-            var obj = js.Serialize(data);
-            return obj;
+            return js.Serialize(data);
         }
 
         /// <summary>
