@@ -778,7 +778,7 @@ namespace SnapDrive.Pelnetia.Core
                                     virtualDiskAttributes.Location = diskID;
                                     virtualDisk.Name = "Disk " + diskID; ///Derived from location
                                     SDStorageResource sl = new SDStorageResource();
-                                    sl.ResourceName = (string)virtualDiskAttributes.Location;
+                                    sl.ResourceName = virtualDiskAttributes.Location;
                                     sl.ResourceType = ResourceType.SvReservedForFuture;
                                     virtualDiskAttributes.FullPath = sl;
                                     PelnetiaLogger.LogTrace(string.Format("ApplyVirtualDiskAttributes: PassThru virtualDiskAttributes.Location = '{0}'", virtualDiskAttributes.Location));
