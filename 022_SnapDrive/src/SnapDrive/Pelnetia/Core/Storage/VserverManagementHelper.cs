@@ -120,7 +120,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                 if (null == storageSystemId || !storageSystemId.IsValid)
                 {
                     // When the id itself is null, the message and log show an empty identity.
-                    object identity = null != storageSystemId ? (object)storageSystemId.Identity : null;
+                    object identity = null != storageSystemId ? storageSystemId.Identity : null;
                     response.Result.SDError = (int)SDMessageCode.AuthConfigCriticalError;
                     response.Result.Message = string.Format(SDResources.CIFSSERV_ERRORTHECR_227, identity);
                     PelnetiaLogger.LogCriticalError(string.Format("The credentials for Storagesystem {0} is not configured", identity));
