@@ -548,22 +548,22 @@ namespace SnapMgrCoreService
             try
             {
                 // Take the pre-R7.1 contract and convert it to the 7.1 contract
-                MountCloneRequest request7_1 = new MountCloneRequest();
-                request7_1.MountCloneInfo = request.MountRequest.MountCloneInfo;
-                request7_1.Resources = request.MountRequest.Resources;
-                request7_1.Snapshot = request.MountRequest.Snapshot;
-                request7_1.HostEx = request.HostEx;
+                MountCloneRequest mountCloneRequest = new MountCloneRequest();
+                mountCloneRequest.MountCloneInfo = request.MountRequest.MountCloneInfo;
+                mountCloneRequest.Resources = request.MountRequest.Resources;
+                mountCloneRequest.Snapshot = request.MountRequest.Snapshot;
+                mountCloneRequest.HostEx = request.HostEx;
                 if (request != null && request.Job != null)
                 {
-                    request7_1.Job = new SmJob();
-                    request7_1.Job = request.Job;
+                    mountCloneRequest.Job = new SmJob();
+                    mountCloneRequest.Job = request.Job;
                 }
                 
                 MountCloneResponse svcResponse = null;
                 LogUtility.WriteLog("Invoking Mount Clone Snapshot");
                 
                 SnapDrive.Pelnetia.Core.Storage.SnapshotManagementServiceProvider provider = new SnapDrive.Pelnetia.Core.Storage.SnapshotManagementServiceProvider();
-                svcResponse = provider.MountSnapshot(request7_1) as MountCloneResponse;
+                svcResponse = provider.MountSnapshot(mountCloneRequest) as MountCloneResponse;
                 LogUtility.WriteLog("Completed Mount Clone Snapshot");
 
                 if (svcResponse != null)
@@ -593,19 +593,19 @@ namespace SnapMgrCoreService
             SmUnmountResponse response = new SmUnmountResponse();
             try
             {
-                var request7_1 = new DismountCloneRequest();
-                request7_1.CloneResource = request.UnmountRequest.CloneResource;
-                request7_1.HostEx = request.HostEx;
+                var dismountCloneRequest = new DismountCloneRequest();
+                dismountCloneRequest.CloneResource = request.UnmountRequest.CloneResource;
+                dismountCloneRequest.HostEx = request.HostEx;
 
                 DismountCloneResponse unmountResponse = null;
                 LogUtility.WriteLog("Invoking Unmount Clone Snapshot");
                 SnapDrive.Pelnetia.Core.Storage.SnapshotManagementServiceProvider provider = new SnapDrive.Pelnetia.Core.Storage.SnapshotManagementServiceProvider();
                 if (request != null && request.Job != null)
                 {
-                    request7_1.Job = new SmJob();
-                    request7_1.Job = request.Job;
+                    dismountCloneRequest.Job = new SmJob();
+                    dismountCloneRequest.Job = request.Job;
                 }
-                unmountResponse = provider.DismountSnapshot(request7_1) as DismountCloneResponse;
+                unmountResponse = provider.DismountSnapshot(dismountCloneRequest) as DismountCloneResponse;
                 LogUtility.WriteLog("Completed Unmount Clone Snapshot");
 
                 if (unmountResponse != null)
