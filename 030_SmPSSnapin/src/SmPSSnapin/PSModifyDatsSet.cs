@@ -179,8 +179,8 @@ namespace SmPSSnapin
         /// </summary>
         private Boolean IsAlphaNumeric(string strToCheck)
         {
-            var objAlphaNimricPattern = new Regex("[^A-Za-z0-9-_]");
-            return !objAlphaNimricPattern.IsMatch(strToCheck);
+            var nonAlphaNumericPattern = new Regex("[^A-Za-z0-9-_]");
+            return !nonAlphaNumericPattern.IsMatch(strToCheck);
         }
 
         private void ModifyDataSet()
