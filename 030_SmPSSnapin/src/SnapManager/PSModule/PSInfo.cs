@@ -166,9 +166,7 @@ namespace SnapManager.PSModule
         /// </summary>
         public static void IsAlphaNumeric(string name)
         {
-            string s = name;
-            bool a = CheckAlphaNumeric(s);
-            if (!a)
+            if (!CheckAlphaNumeric(name))
             {
                 //If name is not alphanumeric then it will throw an exception
                 string message = SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(SnapMgrCoreResource.MessageConstants.IDS_CMDLET_INVALIDDATASET);
