@@ -392,10 +392,9 @@ namespace SnapDrive.Client.PSModule
                 {
                     case ConnectProtocol.Http:
                     case ConnectProtocol.Https:
-                        // The cast to object forces a reference comparison against null, so any ==
-                        // operator defined on PSCredential is not used. In the UseDefaultSetting
-                        // set, the credential was filled in earlier by GetDefaultSettings.
-                        if ((object)this.Credential == null)
+                        // In the UseDefaultSetting set, the credential was filled in earlier by
+                        // GetDefaultSettings.
+                        if (this.Credential == null)
                         {
                             bOperationSuccess = false;
                             message = SDResources.SETSDSTO_CREDENTIAL_86 + SDResources.SETSDSTO_PLEASEPLEA_87;
@@ -413,7 +412,7 @@ namespace SnapDrive.Client.PSModule
                         setting.MarshalClientServerCredential(this.Credential, 2, ConfigEncryption.EncryptPassword);
                         break;
                     default: // this really can't be .. should have been caught earlier...
-                        if ((object)this.Credential != null)
+                        if (this.Credential != null)
                         {
                             message = SDResources.SETSDSTO_CREDENTIAL_88 + SDResources.SETSDSTO_0REQUESTED_89 + SDResources.SETSDSTO_DEFAULTWIT_90;
                             errMsg = string.Format(message, this.Protocol);
@@ -846,7 +845,7 @@ namespace SnapDrive.Client.PSModule
         /// <param name="responseValidate">SDValidateStorageConnectionResponse</param>
         private void WriteValidateResponse(SDValidateStorageConnectionResponse responseValidate)
         {
-            if ((object)responseValidate == null || (object)responseValidate.Result == null)
+            if (responseValidate == null || responseValidate.Result == null)
             {
                 this.WriteWarning(SDResources.SETSDSTO_UNEXPECTED_109);
                 return;
@@ -860,7 +859,7 @@ namespace SnapDrive.Client.PSModule
         /// <param name="responseSet"></param>
         private void WriteSetResponse(SDSetStorageConnectionResponse responseSet)
         {
-            if ((object)responseSet == null || (object)responseSet.Result == null)
+            if (responseSet == null || responseSet.Result == null)
             {
                 this.WriteWarning(SDResources.SETSDSTO_UNEXPECTED_110);
                 return;
