@@ -409,7 +409,7 @@ namespace SnapDrive.Client.PSModule
                                    );
                         }
                         // move the credentials over to the new setting.
-                        setting.MarshalClientServerCredential(this.Credential, 2, ConfigEncryption.EncryptPassword);
+                        setting.MarshalClientServerCredential(this.Credential, SnapDrive.Pelnetia.Core.ConfigurationModeType.EncryptServerPassword, ConfigEncryption.EncryptPassword);
                         break;
                     default: // this really can't be .. should have been caught earlier...
                         if (this.Credential != null)
