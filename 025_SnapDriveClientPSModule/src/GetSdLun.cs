@@ -113,29 +113,29 @@ namespace SnapDrive.Client.PSModule
                     return;
                 }
 
-                GetLunRequest request2 = new GetLunRequest();
+                GetLunRequest lunRequest = new GetLunRequest();
 
                 if (!string.IsNullOrEmpty(this.StorageSystem))
                 {
-                    request2.StorageSystem = this.StorageSystem;
+                    lunRequest.StorageSystem = this.StorageSystem;
                 }
 
                 // Without LunPath, LunName stays unset and every LUN on the storage system is
                 // requested.
                 if (!string.IsNullOrEmpty(this.LunPath))
                 {
-                    request2.LunName = this.LunPath;
+                    lunRequest.LunName = this.LunPath;
                 }               
 
                 // Invoke the actual function.
                 this.WriteVerbose("Get LUN ...");
-                GetLunResponse response2 = null;
+                GetLunResponse lunResponse = null;
 
                 // Get the result
                 if (IsStandaloneMode())
                 {
                     this.WriteDebug("Standalone Mode. The SDW API will be invoked.");
-                    response2 = StorageServiceProviderFactory.GetLunManagementManager(request2.StorageSystem).GetLUNs(request2);
+                    lunResponse = StorageServiceProviderFactory.GetLunManagementManager(lunRequest.StorageSystem).GetLUNs(lunRequest);
 
                 }
                 else
@@ -143,17 +143,17 @@ namespace SnapDrive.Client.PSModule
                     this.WriteDebug("Webservice Mode. The Webservice API will be invoked");
                     using (var lunManagement = SdProxyFactory.GetSDLunManagementProxy(this.Host, 808))
                     {
-                        response2 = lunManagement.Proxy.GetLUNs(request2);
+                        lunResponse = lunManagement.Proxy.GetLUNs(lunRequest);
                     }
                 }
                 
                 // Each LUN is written separately, so the pipeline gets one object per LUN instead
                 // of one collection.
-                if (response2.Result.SDError == 0)
+                if (lunResponse.Result.SDError == 0)
                 {
-                    if (response2.Luns != null)
+                    if (lunResponse.Luns != null)
                     {
-                        foreach (LunBaseType lun in response2.Luns)
+                        foreach (LunBaseType lun in lunResponse.Luns)
                         {
                             this.WriteObject(lun);
                         }
@@ -164,7 +164,7 @@ namespace SnapDrive.Client.PSModule
                     this.bOperationSuccess = false;
                     // A failure reported by the service is non-terminating. The error id is the
                     // SDError code.
-                    this.WriteError(new ErrorRecord(new System.Exception(response2.Result.Message), response2.Result.SDError.ToString(), ErrorCategory.InvalidOperation, this));
+                    this.WriteError(new ErrorRecord(new System.Exception(lunResponse.Result.Message), lunResponse.Result.SDError.ToString(), ErrorCategory.InvalidOperation, this));
                 }
 
                 base.ProcessRecord();
