@@ -133,17 +133,17 @@ namespace SnapManager.Client.PSModule
 
                         // If no response comes back, isCluster stays false and the confirmation
                         // prompt is never shown, so the update proceeds as for a standalone host.
-                        SmIsHostClusterResponse response2 = ProxyFactory.HostProxyManager.IsHostCluster(clusterConfigRequest);
-                        if (response2 != null)
+                        SmIsHostClusterResponse clusterResponse = ProxyFactory.HostProxyManager.IsHostCluster(clusterConfigRequest);
+                        if (clusterResponse != null)
                         {
-                            isCluster = response2.ISCluster;
+                            isCluster = clusterResponse.ISCluster;
                             String confirmation = SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.IDS_SET_PLUGIN_CONFIGURATION_CONFIRM);
                             ShouldProcessReason shouldProcessReason;
                             // The prompt is shown only when the virtualization plugin is
                             // registered, because of short-circuit evaluation. Confirming then
                             // raises a terminating error, and declining falls through and still
                             // applies the configuration.
-                            if (response2.VirtualizationPluginStatus == VirtualizationPluginStatus.Configured 
+                            if (clusterResponse.VirtualizationPluginStatus == VirtualizationPluginStatus.Configured 
                                     && ShouldProcess(confirmation, confirmation, CmdletName, out shouldProcessReason))
                             {
                                 string errString = SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.IDS_REGISTER_SC_SERVER_ERR);
