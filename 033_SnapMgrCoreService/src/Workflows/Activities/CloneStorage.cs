@@ -43,10 +43,10 @@ namespace SnapMgrCoreService.Workflows.Activities
 
                 List<SDStorageFootprint> storageFootPrintResults;
                 string key;
-                foreach (MountResult result1 in mountResult)
+                foreach (MountResult mounted in mountResult)
                 {
                     storageFootPrintResults = new List<SDStorageFootprint>();
-                    key = result1.SnapshotName + "_" + result1.MountedResource.Source.ResourceName;
+                    key = mounted.SnapshotName + "_" + mounted.MountedResource.Source.ResourceName;
                     LogUtility.WriteLog("Querying resourcs " + key);
                     // A mounted resource with no footprint entry aborts the whole clone, since no
                     // source-to-clone mapping can be built for it.
@@ -62,7 +62,7 @@ namespace SnapMgrCoreService.Workflows.Activities
                         //we will need only 1 clone for this 
                         //while cloning i.e. lun sync  for clone device we will need
                         //we can get every filesystem but that seemed cumberson
-                        //we have avoided one more step by using the result1.Mounted.Clone to get the details from
+                        //we have avoided one more step by using the mounted.MountedResource.Clone to get the details from
                         //can be reused for other filesystems
                         HashSet<string> resourcesCloned = new HashSet<string>();
 
@@ -80,13 +80,13 @@ namespace SnapMgrCoreService.Workflows.Activities
                             resourcesCloned.Add(footprint.HostResource.ResourceName);
 
                             SmCloneComponentMapping map = new SmCloneComponentMapping();
-                            map.SnapshotName = result1.SnapshotName;
+                            map.SnapshotName = mounted.SnapshotName;
                             map.sourcestorageFootPrint = new SDStorageFootprint();
                             map.clonestorageFootPrint = new SDStorageFootprint();
 
                             map.sourcestorageFootPrint = footprint;
                             LogUtility.WriteLog("Updating clone component mapping ");
-                            map.clonestorageFootPrint.StorageSystemResource = result1.MountedResource.Clone;
+                            map.clonestorageFootPrint.StorageSystemResource = mounted.MountedResource.Clone;
                             clone.CloneComponents.CloneComponentMapping.Add(map);
 
                         }
