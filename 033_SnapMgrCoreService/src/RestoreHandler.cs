@@ -19,10 +19,10 @@ namespace SnapMgrCoreService
             if (recoveryRequest == null)
             {
                 request.Job.Status = SmJobStatus.Failed;
-                var response1 = new SmRecoveryResponse();
+                var failedResponse = new SmRecoveryResponse();
 
-                response1.Job = request.Job;
-                return response1;
+                failedResponse.Job = request.Job;
+                return failedResponse;
             }
 
             var workflow = new SmRestoreWorkflow();
