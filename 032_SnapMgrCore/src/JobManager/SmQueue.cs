@@ -149,9 +149,9 @@ namespace JobManager
                     if (messages.Count() > 1)
                     {
                         MemoryStream stream = new MemoryStream();
-                        messages.ToList().ForEach(item0 =>
+                        messages.ToList().ForEach(message =>
                         {
-                            item0.BodyStream.CopyTo(stream);
+                            message.BodyStream.CopyTo(stream);
                         });
                         stream.Position = 0;
                         item = dct.ReadObject(stream) as SmRequest; 
