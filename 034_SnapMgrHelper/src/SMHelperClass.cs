@@ -346,8 +346,8 @@ namespace SnapMgrHelper
                         string addr = address.ToString();
                         // An IPv6 address has its colons replaced by dashes and the IPV6Literal
                         // resource string appended, giving a name form instead of a raw address.
-                        string str2 = addr.Replace(':', '-');
-                        string fqip = string.Format("{0}.{1}", str2, SnapMgrResourceAccessor.GetString("IPV6Literal"));
+                        string dashedAddress = addr.Replace(':', '-');
+                        string fqip = string.Format("{0}.{1}", dashedAddress, SnapMgrResourceAccessor.GetString("IPV6Literal"));
 
                         return fqip;
                     }
