@@ -157,7 +157,7 @@ namespace SnapManager.PSModule
         /// </summary>
         public static bool IsSQLSchedulerPolicy(SmRequest request,string policyName, SmPolicyType policytype)
         {
-            bool flag = false;
+            bool isSqlScheduler = false;
             SnapMgrContracts.LogUtility.WriteLog("IsSQLSchedulerPolicy:Policy Name: " + policyName);
             SmGetPolicySchedulerDetailsRequest getPolicySchedularDetailRequest = new SmGetPolicySchedulerDetailsRequest();
             getPolicySchedularDetailRequest.Policies.Add(policyName);
@@ -172,15 +172,15 @@ namespace SnapManager.PSModule
                 string value = string.Empty;
                 if(resultMap.TryGetValue("IsSQLScheduler",out value))
                 {
-                    bool.TryParse(value, out flag);
+                    bool.TryParse(value, out isSqlScheduler);
                 }
-                LogUtility.WriteLog("IsSQLSchedulerPolicy:IS_SQL_SCHEDULER: " + flag);
+                LogUtility.WriteLog("IsSQLSchedulerPolicy:IS_SQL_SCHEDULER: " + isSqlScheduler);
             }
-            if(flag)
+            if(isSqlScheduler)
             {
-                flag = true;
+                isSqlScheduler = true;
             }
-            return flag;
+            return isSqlScheduler;
         }
 
         /// <summary>
