@@ -30,7 +30,7 @@ namespace SmJobsHelper
             {
                 // Null when the request is not an SmRequest, in which case no Token header is
                 // sent.
-                SmRequest r = request as SmRequest;
+                SmRequest smRequest = request as SmRequest;
                 var serializer = new DataContractJsonSerializer(request.GetType());
                 var ms = new MemoryStream();
                 serializer.WriteObject(ms, request);
@@ -41,11 +41,11 @@ namespace SmJobsHelper
                 var client = new WebClient();
                 client.Headers["Content-type"] = "application/json";
                 client.Headers["Accept"] = "application/xml";
-                if (r != null)
+                if (smRequest != null)
                 {
                     // Throws if UserOperationContext or User is null; the catch then turns that
                     // into an error response.
-                    client.Headers["Token"] = r.UserOperationContext.User.Token;
+                    client.Headers["Token"] = smRequest.UserOperationContext.User.Token;
                 }
                 client.Encoding = System.Text.Encoding.UTF8;
                 string httpResponse;
