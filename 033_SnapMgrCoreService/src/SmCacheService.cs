@@ -342,10 +342,10 @@ namespace SnapMgrCoreService
             // Open the key for SDW service. 
             string snapDriveServiceKeyPath = @"SYSTEM\CurrentControlSet\Services\SCWPluginService";  //SMW Plugin service key
 
-            RegistryKey snapDriveServiceKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
-            RegistryKey snapDriveServiceKey1 = snapDriveServiceKey.OpenSubKey(snapDriveServiceKeyPath);
+            RegistryKey localMachineKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
+            RegistryKey snapDriveServiceKey = localMachineKey.OpenSubKey(snapDriveServiceKeyPath);
 
-            if (snapDriveServiceKey1 != null)
+            if (snapDriveServiceKey != null)
             {
                 return true;
             }
