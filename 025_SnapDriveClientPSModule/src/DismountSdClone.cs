@@ -85,11 +85,11 @@ namespace SnapDrive.Client.PSModule
                 {
                     foreach (string cp in ClonePath)
                     {
-                        CloneResource resource2 = new CloneResource();
-                        resource2.Resource = new SDStorageResource();
-                        resource2.Resource.ResourceName = cp;
-                        resource2.Resource.ResourceType = ResourceType.RemoteSnapshot;
-                        request.CloneResource.Add(resource2);
+                        CloneResource resource = new CloneResource();
+                        resource.Resource = new SDStorageResource();
+                        resource.Resource.ResourceName = cp;
+                        resource.Resource.ResourceType = ResourceType.RemoteSnapshot;
+                        request.CloneResource.Add(resource);
                     }
                 }
 
