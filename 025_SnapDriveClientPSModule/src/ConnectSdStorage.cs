@@ -358,7 +358,7 @@ namespace SnapDrive.Client.PSModule
 
                     // The proxy is disposed as soon as the call returns, so it is created again
                     // for every record; 808 is the port passed to the proxy factory.
-                    using (var dispose = SdProxyFactory.GetSDProvision_v1_1_Proxy(this.Host, 808))
+                    using (var dispose = SdProxyFactory.GetSDProvision_v1_1_Proxy(this.Host, Port))
                     {
                         response = dispose.Proxy.SDProvisionConnectStorage(request);
                     }

@@ -119,7 +119,7 @@ namespace SnapDrive.Client.PSModule
             else
             {
                 WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                using (SdChannel<SDDebugSystemChannel> BPProxy = SdProxyFactory.GetSDDebugSystemProxy(Host, 808))
+                using (SdChannel<SDDebugSystemChannel> BPProxy = SdProxyFactory.GetSDDebugSystemProxy(Host, Port))
                 {
                     response = BPProxy.Proxy.DebugBestPractice(request);
                 }

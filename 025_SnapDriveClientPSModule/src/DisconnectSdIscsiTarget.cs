@@ -76,7 +76,7 @@ namespace SnapDrive.Client.PSModule
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
                     // The using block disposes the channel even when the call throws. The catch
                     // below then still reports the failure.
-                    using (SdChannel<IiSCSIManagementChannel> iscsiMgmtProxy = SdProxyFactory.GetIscsiManagementProxy(this.Host, 808))
+                    using (SdChannel<IiSCSIManagementChannel> iscsiMgmtProxy = SdProxyFactory.GetIscsiManagementProxy(this.Host, Port))
                     {
                         response = iscsiMgmtProxy.Proxy.SDDisconnectiSCSITarget(request);
                     }

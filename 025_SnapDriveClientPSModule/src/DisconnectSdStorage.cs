@@ -83,7 +83,7 @@ namespace SnapDrive.Client.PSModule
                 else
                 {
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                    using (SdChannel<SDProvision_v1_1Channel> provisioningProxy = SdProxyFactory.GetSDProvision_v1_1_Proxy(this.Host, 808))
+                    using (SdChannel<SDProvision_v1_1Channel> provisioningProxy = SdProxyFactory.GetSDProvision_v1_1_Proxy(this.Host, Port))
                     {
                         provisionResponse = provisioningProxy.Proxy.SDProvisionDisconnectStorage(provisionRequest);
                     }

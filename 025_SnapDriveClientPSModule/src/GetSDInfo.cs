@@ -142,7 +142,7 @@ namespace SnapDrive.Client.PSModule
             {
                 WriteDebug("Webservice Mode. The Webservice API will be invoked");
 
-                using (var sdAdminProxy = SdProxyFactory.GetSDAdminInfoProxy(Host, 808))
+                using (var sdAdminProxy = SdProxyFactory.GetSDAdminInfoProxy(Host, Port))
                 {
                     responseGet = sdAdminProxy.Proxy.SDAdminGetWebServicesInfo(requestADMIN_GET);
                 }

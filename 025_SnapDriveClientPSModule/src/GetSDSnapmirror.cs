@@ -90,7 +90,7 @@ namespace SnapDrive.Client.PSModule
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
                     // Port 808 and the address template are fixed here, so the remote mode reaches
                     // only that endpoint on Host.
-                    using (SdChannel<SMCoreContracts.SDSnapRemote_v1_3Channel> channel = SdProxyFactory.GetSnapRemoteProxy(Host, 808, "net.tcp://{0}:{1}/SnapDrive/SnapshotRemote"))
+                    using (SdChannel<SMCoreContracts.SDSnapRemote_v1_3Channel> channel = SdProxyFactory.GetSnapRemoteProxy(Host, Port, "net.tcp://{0}:{1}/SnapDrive/SnapshotRemote"))
                     {
                         response = channel.Proxy.SDSnapmirrorGetStatus(request);
                     }

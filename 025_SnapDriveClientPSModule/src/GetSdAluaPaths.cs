@@ -79,7 +79,7 @@ namespace SnapDrive.Client.PSModule
                 else
                 {
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                    using (var dispose = SdProxyFactory.GetSDAluaManagementProxy(this.Host, 808))
+                    using (var dispose = SdProxyFactory.GetSDAluaManagementProxy(this.Host, Port))
                     {
                         response = dispose.Proxy.GetSdAluaPaths(request);
                     }

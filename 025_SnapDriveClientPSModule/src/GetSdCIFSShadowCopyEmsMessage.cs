@@ -95,7 +95,7 @@ namespace SnapDrive.Client.PSModule
                     
                     // This proxy call passes no address template, unlike the mirror cmdlet, so the
                     // endpoint comes from the proxy factory.
-                    using (SdChannel<SnapDrive.Proxy.SDCIFSShadowCopyManagementChannel> channel = SdProxyFactory.GetShadowCopyManagementProxy(Host, 808))
+                    using (SdChannel<SnapDrive.Proxy.SDCIFSShadowCopyManagementChannel> channel = SdProxyFactory.GetShadowCopyManagementProxy(Host, Port))
                     {
                         response = channel.Proxy.GetCifsShadowCopyEmsMessage(request);
                     }

@@ -53,7 +53,7 @@ namespace SnapDrive.Client.PSModule
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
                     // 808 is the port passed to the proxy factory; the proxy is disposed once the
                     // call returns.
-                    using (var dispose = SdProxyFactory.GetVMWareManagementProxy(this.Host,808))
+                    using (var dispose = SdProxyFactory.GetVMWareManagementProxy(this.Host,Port))
                     {
                         response = dispose.Proxy.GetDatastores(request);
                     }

@@ -53,7 +53,7 @@ namespace SnapDrive.Client.PSModule
                 else
                 {
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                    using (SdChannel<IFCPManagementChannel> fcpMgmtProxy = SdProxyFactory.GetFcpManagementProxy(this.Host, 808))
+                    using (SdChannel<IFCPManagementChannel> fcpMgmtProxy = SdProxyFactory.GetFcpManagementProxy(this.Host, Port))
                     {
                         response = fcpMgmtProxy.Proxy.SDGetFCPInitiator(request);
                     }

@@ -100,7 +100,7 @@ namespace SnapDrive.Client.PSModule
                 else
                 {
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                    using (SdChannel<SDIgroup_Channel> igroupProxy = SdProxyFactory.GetSDIgroupProxy(this.Host, 808))
+                    using (SdChannel<SDIgroup_Channel> igroupProxy = SdProxyFactory.GetSDIgroupProxy(this.Host, Port))
                     {
                         response = igroupProxy.Proxy.GetIgroup(request);
                     }

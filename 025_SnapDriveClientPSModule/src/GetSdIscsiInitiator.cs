@@ -57,7 +57,7 @@ namespace SnapDrive.Client.PSModule
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
                     // The channel is disposed when the block exits, including when the call
                     // throws.
-                    using (SdChannel<IiSCSIManagementChannel> iscsiMgmtProxy = SdProxyFactory.GetIscsiManagementProxy(this.Host, 808))
+                    using (SdChannel<IiSCSIManagementChannel> iscsiMgmtProxy = SdProxyFactory.GetIscsiManagementProxy(this.Host, Port))
                     {
                         response = iscsiMgmtProxy.Proxy.SDGetiSCSIInitiator(request);
                     }

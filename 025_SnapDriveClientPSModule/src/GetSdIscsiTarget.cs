@@ -60,7 +60,7 @@ namespace SnapDrive.Client.PSModule
 				else
 				{
 					WriteDebug ("Webservice Mode. The Webservice API will be invoked");
-					using (SdChannel<IiSCSIManagementChannel> proxy = SdProxyFactory.GetIscsiManagementProxy (Host, 808))
+					using (SdChannel<IiSCSIManagementChannel> proxy = SdProxyFactory.GetIscsiManagementProxy (Host, Port))
 					{
 						result = proxy.Proxy.SDGetiSCSITarget (request);
 					}

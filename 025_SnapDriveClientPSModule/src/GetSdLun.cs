@@ -80,7 +80,7 @@ namespace SnapDrive.Client.PSModule
                     else
                     {
                         this.WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                        using (var storageResolution = SdProxyFactory.GetStorageResolutionProxy(this.Host, 808))
+                        using (var storageResolution = SdProxyFactory.GetStorageResolutionProxy(this.Host, Port))
                         {
                             response = storageResolution.Proxy.GetLunInfo(request);
                         }
@@ -141,7 +141,7 @@ namespace SnapDrive.Client.PSModule
                 else
                 {
                     this.WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                    using (var lunManagement = SdProxyFactory.GetSDLunManagementProxy(this.Host, 808))
+                    using (var lunManagement = SdProxyFactory.GetSDLunManagementProxy(this.Host, Port))
                     {
                         lunResponse = lunManagement.Proxy.GetLUNs(lunRequest);
                     }

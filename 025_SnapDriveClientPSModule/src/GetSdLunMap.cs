@@ -82,7 +82,7 @@ namespace SnapDrive.Client.PSModule
                 else
                 {
                     this.WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                    using (var lunManagement = SdProxyFactory.GetSDLunManagementProxy(this.Host, 808))
+                    using (var lunManagement = SdProxyFactory.GetSDLunManagementProxy(this.Host, Port))
                     {
                         response = lunManagement.Proxy.GetLunMappingInfo(request);
                     }

@@ -65,7 +65,7 @@ namespace SnapDrive.Client.PSModule
 				else
 				{
 					WriteDebug("Webservice Mode. The Webservice API will be invoked");
-					using (SdChannel<SDPortSetManangementChannel> proxy = SdProxyFactory.GetSDPortSetManagementProxy(Host, 808))
+					using (SdChannel<SDPortSetManangementChannel> proxy = SdProxyFactory.GetSDPortSetManagementProxy(Host, Port))
 					{
 						response = proxy.Proxy.ListInfoPortSet(request);
 					}

@@ -170,7 +170,7 @@ namespace SnapDrive.Client.PSModule
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
                      // The channel is disposed when the block ends, after the response has already
                      // been received.
-                     using (SnapDrive.Proxy.SdChannel<SMCoreContracts.SDSnapRemote_v1_3Channel> snapRemote = SdProxyFactory.GetSnapRemoteProxy(Host, 808, "net.tcp://{0}:{1}/SnapDrive/SnapshotRemote"))
+                     using (SnapDrive.Proxy.SdChannel<SMCoreContracts.SDSnapRemote_v1_3Channel> snapRemote = SdProxyFactory.GetSnapRemoteProxy(Host, Port, "net.tcp://{0}:{1}/SnapDrive/SnapshotRemote"))
                      {
                         WriteVerbose(SDResources.GET_SNAPMIRROR_POLICYRULES);
                         response = snapRemote.Proxy.SDRetentionPolicyRuleGet(snapPolicyReq);

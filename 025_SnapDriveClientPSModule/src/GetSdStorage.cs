@@ -156,7 +156,7 @@ namespace SnapDrive.Client.PSModule
                 this.WriteDebug("Webservice Mode. The Webservice API will be invoked");
                 // The using block disposes the proxy, and with it the channel, as soon as the
                 // single call returns, so the response must be fully read before the block exits.
-                using (var proxy = SdProxyFactory.GetStorageResolutionProxy(this.Host , 808))
+                using (var proxy = SdProxyFactory.GetStorageResolutionProxy(this.Host , Port))
 
                 {
                     this.WriteVerbose(Resources.SDResources.GETSDSTO_REQUESTING_13);
@@ -299,7 +299,7 @@ namespace SnapDrive.Client.PSModule
             else
             {
                 this.WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                using (var proxy = SdProxyFactory.GetStorageResolutionProxy(this.Host , 808))
+                using (var proxy = SdProxyFactory.GetStorageResolutionProxy(this.Host , Port))
 
                 {
                     response = proxy.Proxy.SDGetActiveStorages(request);

@@ -240,7 +240,7 @@ namespace SnapDrive.Client.PSModule
             else
             {
                 this.WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                using (var proxy = SdProxyFactory.GetConfigurationProxy(this.Host , 808))
+                using (var proxy = SdProxyFactory.GetConfigurationProxy(this.Host , Port))
 
                 {
                     response = proxy.Proxy.SDGetStorageConnection(request);

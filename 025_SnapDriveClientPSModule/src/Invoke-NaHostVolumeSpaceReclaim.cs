@@ -125,7 +125,7 @@ namespace SnapDrive.Client.PSModule
 				else 
 				{
 					WriteDebug ("Webservice Mode. The Webservice API will be invoked");
-					using (SdChannel<SDProvisioningManagementChannel> proxy = SdProxyFactory.GetProvisioningManagementProxy (Host, 808)) 
+					using (SdChannel<SDProvisioningManagementChannel> proxy = SdProxyFactory.GetProvisioningManagementProxy (Host, Port)) 
 					{
 						response = proxy.Proxy.StartSpaceReclaimation (request);
 					}

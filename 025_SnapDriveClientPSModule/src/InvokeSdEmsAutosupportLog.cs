@@ -157,7 +157,7 @@ namespace SnapDrive.Client.PSModule
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
                     // Unlike the other cmdlets, this call goes straight through the returned
                     // object rather than through a Proxy property.
-                    using (var adminProxy = SdProxyFactory.GetSDAdminProxy(Host, 808))
+                    using (var adminProxy = SdProxyFactory.GetSDAdminProxy(Host, Port))
                     {
                         response = adminProxy.SDAdminSendAutosupport(request);
                     }

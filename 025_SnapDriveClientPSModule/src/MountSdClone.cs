@@ -222,7 +222,7 @@ namespace SnapDrive.Client.PSModule
                         if (string.IsNullOrEmpty(this.SMSession))
                         {
                             this.WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                            using (var proxy = SnapDrive.Proxy.SdProxyFactory.GetSALSnapshotManagementProxy(this.Host, 808))
+                            using (var proxy = SnapDrive.Proxy.SdProxyFactory.GetSALSnapshotManagementProxy(this.Host, Port))
                             {
                                 mountCloneResponse = proxy.Proxy.MountSnapshot(mountCloneRequest);
                             }

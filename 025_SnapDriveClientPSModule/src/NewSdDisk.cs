@@ -374,7 +374,7 @@ namespace SnapDrive.Client.PSModule
                     else
                     {
                         WriteDebug("Webservice Mode. The Webservice API will be invoked.");
-                        using (var SDprovisionInstance = SnapDrive.Proxy.SdProxyFactory.GetSDProvision_v1_1_Proxy(Host, 808))
+                        using (var SDprovisionInstance = SnapDrive.Proxy.SdProxyFactory.GetSDProvision_v1_1_Proxy(Host, Port))
                         {
                             provisionCreteDiskResponse = SDprovisionInstance.Proxy.SDProvisionCreateStorage(celerraCreateDiskRequest);
                         }

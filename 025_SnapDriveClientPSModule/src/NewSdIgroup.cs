@@ -104,7 +104,7 @@ namespace SnapDrive.Client.PSModule
 				else
 				{
 					WriteDebug("Webservice Mode. The Webservice API will be invoked");
-					using (SdChannel<SDIgroup_Channel> proxy = SdProxyFactory.GetSDIgroupProxy(Host, 808))
+					using (SdChannel<SDIgroup_Channel> proxy = SdProxyFactory.GetSDIgroupProxy(Host, Port))
 					{
 						response = proxy.Proxy.CreateIgroup(request);
 					}

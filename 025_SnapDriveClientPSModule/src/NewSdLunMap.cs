@@ -98,7 +98,7 @@ namespace SnapDrive.Client.PSModule
                 else
                 {
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                    using (var dispose = SdProxyFactory.GetSDLunManagementProxy(this.Host,808))
+                    using (var dispose = SdProxyFactory.GetSDLunManagementProxy(this.Host,Port))
                     {
                         response = dispose.Proxy.CreateLUNMapping(request);
                     }

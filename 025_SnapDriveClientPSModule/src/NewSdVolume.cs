@@ -566,7 +566,7 @@ namespace SnapDrive.Client.PSModule
                     // The channel is disposed as soon as the using block ends, so the call has to
                     // finish and return its response inside the block. Only the returned response
                     // object is used after that point.
-                    using (SdChannel<SDProvisioningManagementChannel> sdProvisioningMgmtChannel = SdProxyFactory.GetProvisioningManagementProxy(this.Host, 808))
+                    using (SdChannel<SDProvisioningManagementChannel> sdProvisioningMgmtChannel = SdProxyFactory.GetProvisioningManagementProxy(this.Host, Port))
                     {
                         // Fault or communication exceptions from the proxy also end up in the
                         // catch below, not in the SDError branch.

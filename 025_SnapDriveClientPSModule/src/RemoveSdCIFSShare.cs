@@ -101,7 +101,7 @@ namespace SnapDrive.Client.PSModule
                     else
                     {
                         WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                        using (var sdCifsMgmt = SnapDrive.Proxy.SdProxyFactory.GetProvisioningManagementProxy(Host, 808))
+                        using (var sdCifsMgmt = SnapDrive.Proxy.SdProxyFactory.GetProvisioningManagementProxy(Host, Port))
                         {
                             getCifsRemoveSharesResponse = sdCifsMgmt.Proxy.RemoveCIFSShare(getCifsRemoveSharesRequest);
                         }

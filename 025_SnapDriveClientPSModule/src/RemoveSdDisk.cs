@@ -91,7 +91,7 @@ namespace SnapDrive.Client.PSModule
 				else
 				{
 					WriteDebug("Webservice Mode. The Webservice API will be invoked");
-					using (SdChannel<SDProvision_v1_1Channel> proxy = SdProxyFactory.GetSDProvision_v1_1_Proxy(Host, 808))
+					using (SdChannel<SDProvision_v1_1Channel> proxy = SdProxyFactory.GetSDProvision_v1_1_Proxy(Host, Port))
 					{
 						deleteFileSystemResponse = proxy.Proxy.SDProvisionDeleteStorage(request);
 					}

@@ -236,7 +236,7 @@ namespace SnapDrive.Client.PSModule
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
                     // The using block disposes the proxy as soon as the call returns, so the
                     // response must not depend on the open channel afterwards.
-                    using (SDSnapRemote_v1_3Proxy snapPro1_3 = SdProxyFactory.GetSdSnapRemoteProxy(this.Host, 808))
+                    using (SDSnapRemote_v1_3Proxy snapPro1_3 = SdProxyFactory.GetSdSnapRemoteProxy(this.Host, Port))
                     {
                         WriteVerbose(SDResources.REMOVE_SNAPMIRROR_POLICYRULES);
                         response = snapPro1_3.SDRetentionPolicyRuleRemove(rule_req);

@@ -297,7 +297,7 @@ namespace SnapDrive.Client.PSModule
             else
             {
                 WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                using (SdChannel<SDConfiguraitonChannel> configurationProxy = SdProxyFactory.GetConfigurationProxy(Host, 808))
+                using (SdChannel<SDConfiguraitonChannel> configurationProxy = SdProxyFactory.GetConfigurationProxy(Host, Port))
                 {
                     responseRemove = configurationProxy.Proxy.SDRemoveStorageConnection(request);
                 }

@@ -79,7 +79,7 @@ namespace SnapDrive.Client.PSModule
                 else
                 {
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                    using (var sdVolMgmt = SnapDrive.Proxy.SdProxyFactory.GetProvisioningManagementProxy(Host, 808))
+                    using (var sdVolMgmt = SnapDrive.Proxy.SdProxyFactory.GetProvisioningManagementProxy(Host, Port))
                     {
                         getVolRemoveVolResponse = sdVolMgmt.Proxy.RemoveVolume(getVolRemoveSharesRequest);
                     }

@@ -85,7 +85,7 @@ namespace SnapDrive.Client.PSModule
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
                     // Disposing the channel after the single call closes the connection before the
                     // response is inspected.
-                    using (SdChannel<SDAluaManagementChannel> client = SdProxyFactory.GetSDAluaManagementProxy(Host, 808))
+                    using (SdChannel<SDAluaManagementChannel> client = SdProxyFactory.GetSDAluaManagementProxy(Host, Port))
                     {
                         resp = client.Proxy.RepairSdAluaPaths(req);
                     }

@@ -157,7 +157,7 @@ namespace SnapDrive.Client.PSModule
                     this.WriteDebug("Webservice Mode. The Webservice API will be invoked");
                     // The proxy is disposed when the using block ends, so the call has to finish
                     // inside the block.
-                    using (var plugin = SdProxyFactory.GetSDPlugInProxy(this.Host, 808))
+                    using (var plugin = SdProxyFactory.GetSDPlugInProxy(this.Host, Port))
                     {
                         response = plugin.Proxy.Restore(request);
                     }

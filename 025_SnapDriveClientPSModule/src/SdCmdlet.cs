@@ -19,7 +19,7 @@ namespace SnapDrive.Client.PSModule
         private const string ConfigurationFileName = "SnapDriveConfiguration.xml";
         private const string SessionVariableName = "03A0AC92470A430DA37C9AB615AE89E8";
 
-        // The SnapDrive service port that the other commands pass to SdProxyFactory as 808.
+        // The port of the SnapDrive service that the commands pass to SdProxyFactory.
         protected const int Port = 808;
 
         private bool isIntegratedMode;

@@ -74,7 +74,7 @@ namespace SnapDrive.Client.PSModule
                     if (string.IsNullOrEmpty(this.SMSession))
                     {
                         this.WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                        using (var proxy = SnapDrive.Proxy.SdProxyFactory.GetSDAluaManagementProxy(this.Host, 808))
+                        using (var proxy = SnapDrive.Proxy.SdProxyFactory.GetSDAluaManagementProxy(this.Host, Port))
                         {
                             setSdAluaStateResponse = proxy.Proxy.SetSdAluaPaths(setSdAluaStateRequest);
                         }

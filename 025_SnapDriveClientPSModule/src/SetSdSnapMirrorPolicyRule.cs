@@ -271,7 +271,7 @@ namespace SnapDrive.Client.PSModule
                 else
                 {
                     this.WriteDebug("Webservice Mode. The Webservice API will be invoked");
-                    using (SDSnapRemote_v1_3Proxy sdsnapremote_v1_3Client = SdProxyFactory.GetSdSnapRemoteProxy(this.Host, 808))
+                    using (SDSnapRemote_v1_3Proxy sdsnapremote_v1_3Client = SdProxyFactory.GetSdSnapRemoteProxy(this.Host, Port))
                     {
                         this.WriteVerbose(SDResources.SET_SNAPMIRROR_POLICYRULES);
                         response = sdsnapremote_v1_3Client.SDRetentionPolicyRuleSet(request);

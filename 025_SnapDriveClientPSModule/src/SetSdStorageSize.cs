@@ -85,7 +85,7 @@ namespace SnapDrive.Client.PSModule
                     WriteDebug("Webservice Mode. The Webservice API will be invoked");
                     // The channel is disposed right after the call; the response is used
                     // afterwards.
-                    using (SdChannel<SDProvision_v1_1Channel> client = SdProxyFactory.GetSDProvision_v1_1_Proxy(Host, 808))
+                    using (SdChannel<SDProvision_v1_1Channel> client = SdProxyFactory.GetSDProvision_v1_1_Proxy(Host, Port))
                     {
                         resp = client.Proxy.SDProvisionExpandStorage(req);
                     }

@@ -56,7 +56,7 @@ namespace SnapDrive.Client.PSModule
 				else
 				{
 					WriteDebug("Webservice Mode. The Webservice API will be invoked");
-					using (SdChannel<VMWareManagementChannel> client = SdProxyFactory.GetVMWareManagementProxy(Host, 808))
+					using (SdChannel<VMWareManagementChannel> client = SdProxyFactory.GetVMWareManagementProxy(Host, Port))
 					{
 						resp = client.Proxy.SetVsphereConfigSetting(req);
 					}

@@ -52,7 +52,7 @@ namespace SnapDrive.Client.PSModule
                     // must be read inside it.
                     using (SdChannel<SMCoreContracts.SDCloneSplit_v10Channel> proxy = SdProxyFactory.GetSDCloneSplitProxy(
                                                                                         this.Host,
-                                                                                        808,
+                                                                                        Port,
                                                                                         "net.tcp://{0}:{1}/SnapDrive/SDCloneSplit"))
                     {
                         response = proxy.Proxy.SDCloneSplitStart(request);

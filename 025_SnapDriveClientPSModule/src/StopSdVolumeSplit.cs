@@ -87,7 +87,7 @@ namespace SnapDrive.Client.PSModule
                     this.WriteDebug("Webservice Mode. The Webservice API will be invoked");
                     using (SdChannel<SMCoreContracts.SDCloneSplit_v10Channel> proxy = SdProxyFactory.GetSDCloneSplitProxy(
                                                                                         this.Host,
-                                                                                        808,
+                                                                                        Port,
                                                                                         "net.tcp://{0}:{1}/SnapDrive/SDCloneSplit"))
                     {
                         // The response is taken inside the using block, before the channel is
