@@ -171,7 +171,7 @@ namespace SnapMgrCoreService
 
                 // The server looks connections up by host name, so the local host name is resolved
                 // before the call; errResult is not checked here.
-                request.HostEx.HostName = RemoteHostMgmtHelper.GetHostName("localhost", ref errResult, logEnabled:true,sWebServicePort:"8145");
+                request.HostEx.HostName = RemoteHostMgmtHelper.GetHostName("localhost", ref errResult, logEnabled:true,sWebServicePort:ApplicationTypeConstants.DEFAULT_PORT_HTTP_SMCORE);
                 // make the call to get the version
                 var smcGetSettingsResponse = RestAdapter.Invoke<SmGetStorageConnectionRequest, SmGetStorageConnectionResponse>(request, Constants.HTTP_POST, serviceUrl, true, true);
                 // When the call fails or returns no contexts, the empty response created above is

@@ -523,7 +523,7 @@ namespace SnapMgrHelper
                 if (string.IsNullOrEmpty(port))
                 {
                     LogUtility.WriteLog("Setting default port of Smcore as : 8145");
-                    port = "8145";
+                    port = ApplicationTypeConstants.DEFAULT_PORT_HTTP_SMCORE;
                 }
             }
 
@@ -576,7 +576,7 @@ namespace SnapMgrHelper
                 if (string.IsNullOrEmpty(port))
                 {
                     LogUtility.WriteLog("Setting default port of Smcore as : 8145");
-                    port = "8145";
+                    port = ApplicationTypeConstants.DEFAULT_PORT_HTTP_SMCORE;
                 }
             }
 

@@ -67,7 +67,7 @@ namespace SmPSSnapin
 
                 // Resolves the given host name through the helper, which fills rsltHost with the
                 // outcome. A non-zero code stops the cmdlet before discovery is requested.
-                request.HostEx.HostName = RemoteHostMgmtHelper.GetHostName(HostName, ref rsltHost, true, "8145");
+                request.HostEx.HostName = RemoteHostMgmtHelper.GetHostName(HostName, ref rsltHost, true, ApplicationTypeConstants.DEFAULT_PORT_HTTP_SMCORE);
                 if (rsltHost._errorCode != 0)
                 {
                     ThrowTerminatingError(new ErrorRecord(new Exception(rsltHost._message), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));

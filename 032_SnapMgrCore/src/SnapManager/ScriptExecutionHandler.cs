@@ -455,7 +455,7 @@ namespace SnapManager
             {
                 host = scriptInfo.strPostScriptHost;
             }
-            string url = string.Format("http://{0}:{1}//SMCoreConfigurationService//RunScripts", host, "8145");
+            string url = string.Format("http://{0}:{1}//SMCoreConfigurationService//RunScripts", host, ApplicationTypeConstants.DEFAULT_PORT_HTTP_SMCORE);
             SmRunScriptsResponse response = RestAdapter.Invoke<SmRunScriptsRequest, SmRunScriptsResponse>(scriptRequest, "POST", url, false, false);
             SnapMgrHelper.LogManager.LogReport("Completed Smcore RunScripts...", context);
             SnapMgrHelper.LogManager.Log("Completed Smcore RunScripts");

@@ -196,7 +196,7 @@ namespace SnapManager.PSModule
                 SMResult smResult = new SMResult();
                 // A failed local name lookup stops the scheduled run instead of sending a request
                 // with no host name.
-                string nodeName = SnapMgrHelper.RemoteHostMgmtHelper.GetHostName("localhost", ref smResult, true, "8145");
+                string nodeName = SnapMgrHelper.RemoteHostMgmtHelper.GetHostName("localhost", ref smResult, true, ApplicationTypeConstants.DEFAULT_PORT_HTTP_SMCORE);
                 if (smResult.Failed())
                 {
                     LogUtility.WriteLog("It's a scheduled request, Failed to get the host name: " + smResult._message);

@@ -122,7 +122,7 @@ namespace SnapManager.Client.PSModule
                     // The trimmed name is resolved before use; the cluster check and the SQL
                     // configuration both use the resolved name, while request.HostEx keeps the
                     // name as typed.
-                    string hName = RemoteHostMgmtHelper.GetHostName(HostName.Trim(), ref ret, true, "8145");
+                    string hName = RemoteHostMgmtHelper.GetHostName(HostName.Trim(), ref ret, true, ApplicationTypeConstants.DEFAULT_PORT_HTTP_SMCORE);
                     // When name resolution reports a nonzero error code the whole update is
                     // skipped silently, with no error record and no output.
                     if(ret._errorCode == 0)

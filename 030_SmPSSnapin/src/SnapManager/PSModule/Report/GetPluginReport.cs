@@ -81,7 +81,7 @@ namespace SnapManager.PSModule.Report
                 SMResult result = null;
                 // The lookup checks the host and fills result; a non-zero error code ends the
                 // command before anything is sent.
-                var resolvedHost = RemoteHostMgmtHelper.GetHostName(HostName, ref result, true, "8145");
+                var resolvedHost = RemoteHostMgmtHelper.GetHostName(HostName, ref result, true, SnapMgrContracts.ApplicationTypeConstants.DEFAULT_PORT_HTTP_SMCORE);
                 // If the lookup leaves result null, this line throws outside the try below and the
                 // error is not turned into a written error record.
                 if (result._errorCode != 0)
