@@ -135,15 +135,13 @@ namespace SnapMgrHelper.Event
         {
             // The three lookups must agree on the set of types. For BackupError, for
             // example, they give level Error, category 1 and event id 1003.
-            SmCoreContracts.SmEventTypeDetail d = new SmCoreContracts.SmEventTypeDetail
+            return new SmCoreContracts.SmEventTypeDetail
             {
                 Type = type,
                 Level = EventLevelMap[type],
                 WindowsCategoryId = EventCategoryMap[type],
                 WindowsEventId = EventIdMap[type]
             };
-
-            return d;
         }
 
 
