@@ -25,9 +25,7 @@ namespace SnapManager.SMSProxy
 
             if (null != request)
             {
-                // The request is cast to SmRequest so that the SmRequest overload of ConfigureURL
-                // is the one chosen.
-                url = RestAdapter.ConfigureURL((SmRequest)request, RepositorySVC, "ProtectSmRepository");                                
+                url = RestAdapter.ConfigureURL(request, RepositorySVC, "ProtectSmRepository");                                
             }            
             if (ServiceLocator.ServiceManager.UseWebService)
             {
@@ -47,7 +45,7 @@ namespace SnapManager.SMSProxy
             string url = string.Empty;
             if (null != request)
             {
-                url = RestAdapter.ConfigureURL((SmRequest)request, RepositorySVC, "RestoreSmRepositoryBackup");
+                url = RestAdapter.ConfigureURL(request, RepositorySVC, "RestoreSmRepositoryBackup");
             }
             if (ServiceLocator.ServiceManager.UseWebService)
             {
@@ -63,7 +61,7 @@ namespace SnapManager.SMSProxy
             string url = string.Empty;
             if (null != request)
             {
-                url = RestAdapter.ConfigureURL((SmRequest)request, RepositorySVC, "GetSmRepositoryBackups");
+                url = RestAdapter.ConfigureURL(request, RepositorySVC, "GetSmRepositoryBackups");
             }
             if (ServiceLocator.ServiceManager.UseWebService)
             {
