@@ -172,7 +172,7 @@ namespace SnapMgrCoreService
                                 // forwarded.
                                 request.RequestForward = true;
 
-                                string remoteUrl = RestAdapter.ConfigureURLSmCore((SmRequest)remoteRequest, "SMProtectionGroupService", SMAPIMethods.GetSchedulers);
+                                string remoteUrl = RestAdapter.ConfigureURLSmCore(remoteRequest, "SMProtectionGroupService", SMAPIMethods.GetSchedulers);
                                 LogUtility.WriteLog(string.Format("Remote URL for for getting scheduler information {0}", remoteUrl));
 
                                 SmGetSchedulerResponse remoteResponse = RestAdapter.Invoke<SmGetSchedulerRequest, SmGetSchedulerResponse>(remoteRequest, RestMethod.POST, remoteUrl);
