@@ -426,7 +426,7 @@ namespace SnapManager
                             {
                                 SDStorageSystemDirectory directory = resource as SDStorageSystemDirectory;
                                 SmSnapshotVolume snapshotVolume = new SmSnapshotVolume();
-                                snapshotVolume.VolumeName = ((SDStorageResource)directory).ResourceName;
+                                snapshotVolume.VolumeName = directory.ResourceName;
                                 snapshotVolume.SnapshotName = snapshot.SnapshotLocator.SnapshotName;
                                 snapshotVolumes.Add(snapshotVolume);
                             }
