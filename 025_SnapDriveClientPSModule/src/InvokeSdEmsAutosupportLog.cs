@@ -120,7 +120,7 @@ namespace SnapDrive.Client.PSModule
                         throw new PelnetiaException(SDResources.INVOKESD_NOVALIDCIF_304);
                     }
                     
-                    request.StorageResource = (SDStorageResource)storageResourceList[0];
+                    request.StorageResource = storageResourceList[0];
                 }  
                 
                 // A null value is allowed; the service then has to locate the system from
