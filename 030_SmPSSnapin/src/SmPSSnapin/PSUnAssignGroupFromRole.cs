@@ -134,15 +134,15 @@ namespace SmPSSnapin
             List<string> groups = Group.Split(',').ToList<String>();
             foreach (string groupname in groups)
             {
-                SmUserRoleInfo rfu = new SmUserRoleInfo();
+                SmUserRoleInfo userRoleInfo = new SmUserRoleInfo();
                 SmUser usr = new SmUser();
                 usr.Name = groupname.Trim();
                 usr.Domain = Domain;
 
-                rfu.Role = role;
-                rfu.User = usr;
+                userRoleInfo.Role = role;
+                userRoleInfo.User = usr;
 
-                request.UserRoleInfos.Add(rfu);
+                request.UserRoleInfos.Add(userRoleInfo);
             }
             request.UserOperationContext.User.Token = Token;
 
