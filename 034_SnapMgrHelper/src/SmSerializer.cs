@@ -182,8 +182,7 @@ namespace SnapMgrHelper
             string barrStr = System.Text.Encoding.Unicode.GetString(target);
             if (!string.IsNullOrEmpty(barrStr))
             {
-                T obj = ReadObject<T>(barrStr);
-                return obj;
+                return ReadObject<T>(barrStr);
             }
 
             return default(T);
