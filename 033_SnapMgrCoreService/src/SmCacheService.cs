@@ -221,7 +221,7 @@ namespace SnapMgrCoreService
             var secString = PasswordEncyrptionHelper.StringToSecureString(pass);
             var encrypted = PasswordEncyrptionHelper.EncryptPassword(storageSystem.UserName, secString);
             setting.Password = encrypted.Trim();
-            setting.EncryptionType = 2;
+            setting.EncryptionType = SnapDrive.Pelnetia.Core.ConfigurationModeType.EncryptServerPassword;
             setting.UserName = storageSystem.UserName;
             setting.Name = storageSystem.Name;
             // Convert.ToUInt16 throws OverflowException for ports above 65535 or below zero.
