@@ -355,7 +355,9 @@ namespace SnapDrive.Proxy
                 channel = (IClientChannel)duplexChannelFactory.CreateChannel();
             }
 
-            channel.OperationTimeout = TimeSpan.MaxValue;
+            // The longest wait that Mono's net.tcp channel can turn into a socket timeout (int milliseconds):
+            // TimeSpan.MaxValue becomes a negative one on x86-64, and every call fails.
+            channel.OperationTimeout = TimeSpan.FromMilliseconds(int.MaxValue);
             // Removing the handler before adding it means the handler is never attached twice to
             // the same channel.
             channel.Faulted -= OnChannelFaulted;
