@@ -80,6 +80,25 @@ namespace SnapManager.Tests.P013
         }
 
         [Fact]
+        public void AGroupsDatasetHoldsTheDatabasesOfEveryHostMapping()
+        {
+            Func<string, string, SmSqlDb> db = (instance, name) => new SmSqlDb { Name = name, SQLInstance = instance, Type = "SQL Database" };
+            var group = new SmProtectionGroup
+            {
+                HostResourceMaping = new List<SmHostResourceMapping>
+                {
+                    new SmHostResourceMapping { HostName = "NODE1", AppObjects = new List<SmObject> { db("INST1", "Sales") } },
+                    new SmHostResourceMapping { HostName = "NODE2", AppObjects = new List<SmObject> { db("INST2", "Stock") } }
+                }
+            };
+            var getDataset = typeof(SqlMigrationManager).GetMethod("getStringDatasetFromProtectionGroup", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            var dataset = getDataset.Invoke(new SqlMigrationManager(), new object[] { group, new List<SmSqlDb> { db("INST1", "Sales"), db("INST2", "Stock") } });
+
+            Assert.Equal("INST1\\Sales$INST2\\Stock", dataset);
+        }
+
+        [Fact]
         public void TheLogBackupsOfEveryComponentBecomeBackupsOfTheirOwn()
         {
             Func<string, SmSqlBackupComponentInfo> component = name => new SmSqlBackupComponentInfo

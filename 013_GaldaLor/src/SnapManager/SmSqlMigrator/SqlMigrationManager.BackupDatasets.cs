@@ -197,9 +197,6 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
 
             foreach (var hostResourceMap in smProtectionGroup.HostResourceMaping)
             {
-                // The string is cleared for each host mapping, so only the last mapping's
-                // databases reach the result.
-                dataset = string.Empty;
                 foreach (var appObject in hostResourceMap.AppObjects)
                 {
                     if (appObject.Type.ToLower() == "SQL Instance".ToLower())
