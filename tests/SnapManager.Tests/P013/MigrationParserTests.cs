@@ -80,6 +80,21 @@ namespace SnapManager.Tests.P013
         }
 
         [Fact]
+        public void AVerificationJobsServerInstanceAndMountPointRebuildItsVerificationServer()
+        {
+            var manager = new SqlMigrationManager();
+            var getPolicies = typeof(SqlMigrationManager).GetMethod("GetPoliciesFromJob", BindingFlags.Instance | BindingFlags.NonPublic);
+            var getServer = typeof(SqlMigrationManager).GetMethod("getVerificationServerDetail", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            var policy = getPolicies.Invoke(manager, new object[] { new[] { "new-verification", "-svr 'HOST1'", "-verInst 'HOST2\\INST2'", "-mpdir 'C:\\MP'" }, "SQLVERIFY" });
+            var server = (SmVerificationServer)getServer.Invoke(manager, new object[] { policy });
+
+            Assert.NotNull(server);
+            Assert.Equal(new[] { "HOST1", "HOST2\\INST2", "C:\\MP" }, new[] { server.Host, server.VerificationServerName, server.MountPointDir });
+            Assert.False(server.MountUseDrvAvail);
+        }
+
+        [Fact]
         public void AGroupsDatasetHoldsTheDatabasesOfEveryHostMapping()
         {
             Func<string, string, SmSqlDb> db = (instance, name) => new SmSqlDb { Name = name, SQLInstance = instance, Type = "SQL Database" };

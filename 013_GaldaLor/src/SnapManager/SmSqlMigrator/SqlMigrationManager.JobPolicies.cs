@@ -515,10 +515,9 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 VerPolicy.DBCC_PhyOnly = _VerificationSettings.DBCC_PhyOnly;
                 VerPolicy.DBCC_TabLock = _VerificationSettings.DBCC_TabLock;
             }
-            // The description packs "server|instance" for getVerificationServerDetail to split
-            // later. This gives two fields, while that method needs more than two to build a
-            // server.
-            Policy.Description = cgVerifyRequesFromJob.m_strServer + "|" + cgVerifyRequesFromJob.m_strVerifyServerInstance;
+            // The description packs "server|instance|mount point" for getVerificationServerDetail
+            // to split later, with a fourth field when the next available drive is used instead.
+            Policy.Description = cgVerifyRequesFromJob.m_strServer + "|" + cgVerifyRequesFromJob.m_strVerifyServerInstance + "|" + cgVerifyRequesFromJob.m_strMountPointDir + (cgVerifyRequesFromJob.m_bUseDrvAvail ? "|True" : "");
             System.DateTime now = System.DateTime.Now;
             // The time-stamp suffix keeps names unique between calls. Fields are not zero-padded,
             // so 1_2_3 and similar names can collide across different dates. Example: 2_5 at 1:23
@@ -546,16 +545,15 @@ namespace GaldaLor.SnapManager.SmSqlMigrator
                 string mangementGroup = string.Empty;
                 string mountPoint = string.Empty;
                 bool driveAvail = false;
-                // With three fields the middle field is taken as the mount point, which is the
-                // same field used as the server name. With four or more fields, drive availability
-                // is set instead and the mount point stays empty.
+                // With three fields the third field is the mount point. With four or more fields,
+                // drive availability is set instead and the mount point stays empty.
                 if (sValues.Length > 2)
                 {
                     verifyHost = sValues[0];
                     mangementGroup = sValues[1];
                     if (sValues.Length == 3)
                     {
-                        mountPoint = sValues[1];
+                        mountPoint = sValues[2];
                     }
                     else
                     {
