@@ -36,6 +36,9 @@ namespace GaldaLor.SnapManager.Backup
             // Quiesce finishes when every resource has reported, whether it froze or failed.
             BackupThreadsQuiesceCounter = new Counter(request.Resources.Count);
             BackupThreadsQuiesceCounter.ThresholdReached += this.QuiesceCompleted;
+            // Created before the threads start, since each thread calls Notify on it when it ends.
+            this.BackupThreadsCompleteCounter = new Counter(request.Resources.Count);
+            this.BackupThreadsCompleteCounter.ThresholdReached += this.UnQuiesceCompleted;
 
             var userDbCount = request.Resources.Count(res => !res.Target.Name.Equals(SmSqlHelper.MASTER_DATABASE, StringComparison.CurrentCultureIgnoreCase));
 
@@ -74,10 +77,6 @@ namespace GaldaLor.SnapManager.Backup
         public override void UnQuiesce(SmUnQuiesceRequest request)
         {
             LogManager.Log(eLogLevel.Verbose, "Fullbackup UnQuiesece is requested...");
-            // The counter is created here, but threads call Notify on it when they finish. A
-            // thread that finishes before UnQuiesce has run will see it null.
-            this.BackupThreadsCompleteCounter = new Counter(request.Resources.Count);
-            this.BackupThreadsCompleteCounter.ThresholdReached += this.UnQuiesceCompleted;
 
             this.StartUnquiesceEvent.Set();
 
