@@ -272,7 +272,7 @@ namespace GaldaLor.SnapManager.Verify
         // Do a full restore instead of attaching the cloned files
         SmSqlRestoreConfiguration sqlRestoreConfigFull = new SmSqlRestoreConfiguration()
         {
-          RecoveryModel = SmSqlRecoveryModel.NonOperational,
+          RecoveryModel = SmSqlRecoveryModel.Operational,
           RetainReplicationSettings = false,
         };
 
