@@ -58,11 +58,10 @@ namespace SnapManager
                 else
                 {
                     string script = System.Environment.ExpandEnvironmentVariables(request.Script);
-                    string arglist = String.Format("\"\"{0}\" {1}\"", script, request.Arguments);
                     Process psScript = new Process();
-                    psScript.StartInfo.FileName = "cmd.exe";
-                    LogManager.Log(string.Format("Script: {0}", arglist));
-                    psScript.StartInfo.Arguments = "/c " + arglist;
+                    psScript.StartInfo.FileName = script;
+                    LogManager.Log(string.Format("Script: {0}", script));
+                    psScript.StartInfo.Arguments = request.Arguments;
                     LogManager.Log(string.Format("Script Arguments: {0}", request.Arguments));
                       
                     psScript.StartInfo.UseShellExecute = false;

@@ -1,10 +1,12 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Reflection;
 using System.ServiceProcess;
 using SMCoreContracts;
 using SMCoreServiceHost;
+using SnapMgrContracts;
 using SnapMgrHelper;
 using Xunit;
 
@@ -83,6 +85,25 @@ namespace SnapManager.Tests.P033
             var reply = (HttpWebResponse)error.Response;
             Assert.Equal(HttpStatusCode.BadRequest, reply.StatusCode);
             Assert.Contains("request.LogSettings must not be null", new StreamReader(reply.GetResponseStream()).ReadToEnd());
+        }
+
+        [Fact]
+        public void RunScriptsStartsTheScriptWithEachOfItsArguments()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "SMCoreRunScripts");
+            Directory.CreateDirectory(folder);
+            string script = Path.Combine(folder, "pre.sh");
+            string output = Path.Combine(folder, "pre.out");
+            File.WriteAllText(script, "#!/bin/sh\nprintf '%s\\n' \"$@\" > " + output + "\n");
+            Process.Start("chmod", "+x " + script).WaitForExit();
+            File.Delete(output);
+
+            var request = new SmRunScriptsRequest { Script = script, Arguments = "R&D \"Q1 sales\"", WaitForScriptCompletion = true, TimeOut = 20000 };
+            var response = RestAdapter.Invoke<SmRunScriptsRequest, SmRunScriptsResponse>(request, "POST",
+                "http://localhost:8145/SMCoreConfigurationService/RunScripts");
+
+            Assert.False(response.Result.Failed(), response.Result.Message);
+            Assert.Equal(new[] { "R&D", "Q1 sales" }, File.ReadAllLines(output));
         }
     }
 }
