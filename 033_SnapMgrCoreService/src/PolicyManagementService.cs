@@ -95,11 +95,11 @@ namespace SnapMgrCoreService
                                 var remoteUrl = RestAdapter.ConfigureURLSmCore(remoteRequest, "SMCorePolicyService", "CreatePolicy", "");
                                 LogUtility.WriteLog(string.Format("Remote URL for for CreatePolicy {0}", remoteUrl));
                                 adapterResult = RestAdapter.Invoke<SmCreatePolicyRequest, SmCreatePolicyResponse>(remoteRequest, "POST", remoteUrl, false, false);
-                                if (adapterResult != null)
+                                if (adapterResult != null && !result.Result.Failed())
                                 {
-                                    // Each peer's result overwrites the previous one, so the
-                                    // response reports the last peer that answered, not the local
-                                    // outcome or an aggregate.
+                                    // A peer's result replaces only a successful one, so the
+                                    // response reports the first failure, local or a peer's, else
+                                    // the last peer that answered.
                                     result.Result = adapterResult.Result;
                                 }
                                 LogUtility.WriteLog(string.Format("End calling CreatePolicy for {0}", remoteUrl));
@@ -219,10 +219,10 @@ namespace SnapMgrCoreService
                                 var remoteUrl = RestAdapter.ConfigureURLSmCore(remoteRequest, "SMCorePolicyService", "ModifyPolicy", "");
                                 LogUtility.WriteLog(string.Format("Remote URL for for ModifyPolicy {0}", remoteUrl));
                                 adapterResult = RestAdapter.Invoke<SmModifyPolicyRequest, SmModifyPolicyResponse>(remoteRequest, "POST", remoteUrl, false, false);
-                                if (adapterResult != null)
+                                if (adapterResult != null && !result.Result.Failed())
                                 {
-                                    // The last responding peer's result replaces the earlier
-                                    // results.
+                                    // A peer's result replaces only a successful one, so the first
+                                    // failure is kept.
                                     result.Result = adapterResult.Result;
                                 }
                                 LogUtility.WriteLog(string.Format("End calling ModifyPolicy for {0}", remoteUrl));
@@ -336,10 +336,10 @@ namespace SnapMgrCoreService
                                 var remoteUrl = RestAdapter.ConfigureURLSmCore(remoteRequest, "SMCorePolicyService", "DeletePolicy", "");
                                 LogUtility.WriteLog(string.Format("Remote URL for for DeletePolicy {0}", remoteUrl));
                                 adapterResult = RestAdapter.Invoke<SmDeletePolicyRequest, SmDeletePolicyResponse>(remoteRequest, "POST", remoteUrl, false, false);
-                                if (adapterResult != null)
+                                if (adapterResult != null && !result.Result.Failed())
                                 {
-                                    // Like create and modify, the response holds only the last
-                                    // peer's result.
+                                    // Like create and modify, a peer's result replaces only a
+                                    // successful one.
                                     result.Result = adapterResult.Result;
                                 }
                                 LogUtility.WriteLog(string.Format("End calling DeletePolicy for {0}", remoteUrl));
