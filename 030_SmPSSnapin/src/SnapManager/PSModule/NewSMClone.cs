@@ -77,8 +77,8 @@ namespace SnapManager.PSModule
         public string CloneToInstance { get; set; }
 
         /// <summary>
-        /// Cannot be combined with AssignMountPointUnderPath. Leaving this switch off while setting
-        /// the path stops the command, and turning it on makes the path ignored.
+        /// Cannot be combined with AssignMountPointUnderPath. Turning this switch on while setting
+        /// the path stops the command.
         /// </summary>
         [Parameter(Position = 5, ParameterSetName = "CloneFromBackup", Mandatory = false, ValueFromPipeline = false, ValueFromPipelineByPropertyName = true, HelpMessage = "Use new drive.")]
         public SwitchParameter AutoAssignMountPoint { get; set; }
@@ -349,7 +349,7 @@ namespace SnapManager.PSModule
                 }
                 else
                 {
-                    if (this.AutoAssignMountPoint == false && !string.IsNullOrEmpty(AssignMountPointUnderPath))
+                    if (this.AutoAssignMountPoint == true && !string.IsNullOrEmpty(AssignMountPointUnderPath))
                     {
                         throw new Exception("Please select either of the option from AutoAssignMountPoint and AssignMountPointUnderPath");
                     }
