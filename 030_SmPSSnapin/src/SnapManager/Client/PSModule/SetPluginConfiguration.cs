@@ -140,11 +140,11 @@ namespace SnapManager.Client.PSModule
                             String confirmation = SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.IDS_SET_PLUGIN_CONFIGURATION_CONFIRM);
                             ShouldProcessReason shouldProcessReason;
                             // The prompt is shown only when the virtualization plugin is
-                            // registered, because of short-circuit evaluation. Confirming then
-                            // raises a terminating error, and declining falls through and still
-                            // applies the configuration.
+                            // registered, because of short-circuit evaluation. Declining, or
+                            // WhatIf, then raises a terminating error, and confirming falls through
+                            // and applies the configuration.
                             if (clusterResponse.VirtualizationPluginStatus == VirtualizationPluginStatus.Configured 
-                                    && ShouldProcess(confirmation, confirmation, CmdletName, out shouldProcessReason))
+                                    && !ShouldProcess(confirmation, confirmation, CmdletName, out shouldProcessReason))
                             {
                                 string errString = SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.IDS_REGISTER_SC_SERVER_ERR);
                                 ThrowTerminatingError(new ErrorRecord(new Exception(errString), SnapMgrCoreResource.SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.InvalidOperation, this));
