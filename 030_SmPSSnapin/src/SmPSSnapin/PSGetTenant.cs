@@ -60,9 +60,8 @@ namespace SmPSSnapin
             LogUtility.WriteLog("GetTenant Enter");
             SmGetTenantRequest request = new SmGetTenantRequest();
             SmTenant tenant = new SmTenant();
-            // This tenant object is filled with Name but is not attached to the request, so the
-            // request carries only the token.
             tenant.Name = this.Name;
+            request.Tenant = tenant;
             request.UserOperationContext.User.Token = Token;
             SmGetTenantResponse response = ProxyFactory.RbacProxy.GetTenant(request);
 
