@@ -318,8 +318,8 @@ namespace SnapDrive.Proxy
             // an identity that matches the SPN below.
             tcpb.Security.Mode = SecurityMode.Transport;
 
-            // The SPN is always "SnapDrive/localhost", even when the URL points to a remote host.
-            serviceName = string.Format("{0}/localhost", ProxyName);
+            // The SPN names the host of the URL, for example "SnapDrive/localhost".
+            serviceName = string.Format("{0}/{1}", ProxyName, new Uri(endpointURL).Host);
             var clientEndpoint = new EndpointAddress(new Uri(endpointURL), EndpointIdentity.CreateSpnIdentity(serviceName));
 
             if (null == context)
