@@ -234,8 +234,9 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                 }
 
                 // The unmanaged-disk path builds a new response that holds only the unmanaged
-                // disks. Licensing and mirror details are not gathered on this path, and a
-                // non-empty result has its status set to OK explicitly.
+                // disks. Licensing and mirror details are not gathered on this path, a
+                // non-empty result has its status set to OK explicitly, and an empty one keeps
+                // the status of the discovery.
                 if (request.GetUnmanagedDisks != null && request.GetUnmanagedDisks.Value == true
                      && (request.ExcludeSAN == null || request.ExcludeSAN == false))
                 {
@@ -248,6 +249,11 @@ namespace SnapDrive.Pelnetia.ServiceProviders
                         response.Result.SDError = (int)PelnetiaErrorCodes.SDHPF_S_OK;
                         response.Result.Message = String.Empty;
                         response.AddGraphs(unmgeDisks);
+                    }
+                    else
+                    {
+                        response = new SDGetActiveStoragesResponse(null);
+                        response.Result = unmgeresponse.Result;
                     }
                 }
                 else
