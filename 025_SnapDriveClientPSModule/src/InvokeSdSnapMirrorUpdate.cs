@@ -122,6 +122,10 @@ namespace SnapDrive.Client.PSModule
                 {
                     pRequestInput.SourceSnapshotName = this.Snapshot;
                 }
+                if (this.MaxTransferRate.HasValue)
+                {
+                    pRequestInput.MaxTransferRate = (int)this.MaxTransferRate.Value;
+                }
                 WriteVerbose(SnapDrive.Resources.SDResources.INVOKESD_UPDATINGSN_310);
                 SDSnapmirrorUpdateResponse pResponse = null;
                 // Both branches send the same request and expect the same response shape; only the
