@@ -110,7 +110,7 @@ namespace SnapDrive.Client.PSModule
                     SetHostName(request);
                     this.WriteDebug("SMS Web API mode. The Web API will be invoked.");
                     SMSWebAPIProxy<DeleteLunMappingRequest, DeleteLunMappingResponse> webAPI = new SMSWebAPIProxy<DeleteLunMappingRequest, DeleteLunMappingResponse>(this.SMSession);
-                    response = webAPI.GetIGroups(request);
+                    response = webAPI.DeleteLUNMapping(request);
                 }
                 else
                 {
