@@ -63,7 +63,7 @@ namespace SnapDrive.Client.PSModule
         {
             // Stays null until one of the two branches below assigns it. The result check after
             // them reads it directly.
-            SmRestoreResponse response = null;
+            SmResponse response = null;
             try
             {
                 // One request carries a single component, and every SnapInfo entry becomes one
@@ -150,7 +150,7 @@ namespace SnapDrive.Client.PSModule
                 {
                     this.WriteDebug("Standalone Mode. The SDW API will be invoked.");
                     SnapDrivePlugIn plugin = new SnapDrivePlugIn();
-                    response = plugin.Restore(request);
+                    response = this.InvokePhase(plugin, request);
                 }
                 else
                 {
@@ -159,7 +159,7 @@ namespace SnapDrive.Client.PSModule
                     // inside the block.
                     using (var plugin = SdProxyFactory.GetSDPlugInProxy(this.Host, Port))
                     {
-                        response = plugin.Proxy.Restore(request);
+                        response = this.InvokePhase(plugin.Proxy, request);
                     }
                 }
                 
@@ -188,6 +188,23 @@ namespace SnapDrive.Client.PSModule
                 // text. This ends the whole pipeline.
                 this.ThrowTerminatingError(new ErrorRecord(new System.Exception(ex.Message), SDResources.RESTOREB_ERRORRESTO_438, ErrorCategory.InvalidOperation, this));
             }
+        }
+
+        /// <summary>
+        /// Runs the phase that Context names: pre-restore, post-restore, or the restore itself
+        /// when Context is "restore" or not given.
+        /// </summary>
+        private SmResponse InvokePhase(SmcorePluginContracts.ISMCoreBase plugin, SmRestoreRequest request)
+        {
+            if (string.Equals(this.Context, "prerestore", StringComparison.OrdinalIgnoreCase))
+            {
+                return plugin.PreRestore(new SmPreRestoreRequest { BackupInfo = request.BackupInfo, RestoreContext = request.RestoreContext });
+            }
+            if (string.Equals(this.Context, "postrestore", StringComparison.OrdinalIgnoreCase))
+            {
+                return plugin.PostRestore(new SmPostRestoreRequest { BackupInfo = request.BackupInfo, RestoreContext = request.RestoreContext });
+            }
+            return plugin.Restore(request);
         }
 
         /// <summary>
