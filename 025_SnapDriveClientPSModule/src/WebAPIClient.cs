@@ -85,8 +85,7 @@ namespace SnapDrive.Client.PSModule
                 httpClient.DefaultRequestHeaders.AcceptEncoding.Add(StringWithQualityHeaderValue.Parse("defalte"));
                 httpClient.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue(new ProductHeaderValue("SnapDrive_HttpClient", "1.0")));
                 TResponse jsonResult = default(TResponse);
-                // This method sends the body with an HTTP PUT even though it is named PostAsync.
-                HttpResponseMessage response = await httpClient.PutAsJsonAsync(requestUri, request);
+                HttpResponseMessage response = await httpClient.PostAsJsonAsync(requestUri, request);
                 // Overwrites the reply's content type so ReadAsAsync picks the configured
                 // formatter whatever the server declared.
                 response.Content.Headers.ContentType = webUriConfiguration.MediaType;
