@@ -335,11 +335,6 @@ namespace SnapDrivePlugIn
                 JobWrapper.UpdateJobStatus(SmJobStatus.Running, SmTaskCode.DeleteClone);
 
                 SmDeleteCloneResponse response = CloneManager.DeleteClone(request);
-
-                // Whatever Result CloneManager returned is replaced with a fresh success result
-                // before Conclude sees it. Only an exception marks this operation as failed.
-                response.Result = new SMResult();
-                response.Result._errorCode = 0;
                 JobWrapper.Conclude(response, SmTaskCode.DeleteClone);
                 return response;
             }
