@@ -29,5 +29,26 @@ namespace SnapManager.Tests.P006
                 Assert.Equal(new[] { "N1", "N2" }, (string[])read[2].Value);
             }
         }
+
+        // Resource.SetPrivateProperties starts from a fixed buffer: a value longer than the room left must
+        // grow it before it is written, and come back whole.
+        [Fact]
+        public void AValueLongerThanTheBufferGrowsItBeforeItIsWritten()
+        {
+            var path = @"C:\Mounts\" + new string('L', 3000);
+            using (var list = new PropertyList(64))
+            {
+                list.SetProperties(new[]
+                {
+                    new ClusterProperty { Name = "DiskPath", PropertyFormat = CLUSTER_PROPERTY_FORMAT.FormatSz, PropertyType = CLUSTER_PROPERTY_TYPE.CLUSPROP_TYPE_LIST_VALUE, Value = path },
+                    new ClusterProperty { Name = "DiskSignature", PropertyFormat = CLUSTER_PROPERTY_FORMAT.Dword, PropertyType = CLUSTER_PROPERTY_TYPE.CLUSPROP_TYPE_LIST_VALUE, Value = 0x1A2B3C4Du }
+                });
+
+                var read = list.GetProperties();
+
+                Assert.Equal(path, read[0].Value);
+                Assert.Equal(0x1A2B3C4Du, read[1].Value);
+            }
+        }
     }
 }

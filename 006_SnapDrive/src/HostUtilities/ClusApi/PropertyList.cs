@@ -91,6 +91,7 @@ namespace SnapDrive.HostUtilities.ClusApi
 
         public unsafe void SetEndMarker()
         {
+            EnsureSpace(sizeof(uint));
             _helper.valuePtr->Syntax = 0;
         }
 
@@ -237,6 +238,20 @@ namespace SnapDrive.HostUtilities.ClusApi
         }
 
         /// <summary>
+        /// Grows the buffer, keeping its contents and the cursor's offset, when size bytes from the
+        /// cursor would run past its end.
+        /// </summary>
+        private unsafe void EnsureSpace(long size)
+        {
+            long offset = _helper.bytePtr - (byte*)Buffer;
+            if (offset + size > this.BufferSize)
+            {
+                this.Reallocate((uint)(offset + size + 1024), true);
+                _helper.bytePtr = (byte*)Buffer + offset;
+            }
+        }
+
+        /// <summary>
         /// Returns a value from the value under the cursor.
         /// To determine what type the value is check ValueType
         /// </summary>
@@ -294,8 +309,9 @@ namespace SnapDrive.HostUtilities.ClusApi
         /// <param name="value"></param>
         public unsafe void SetValue(CLUSTER_PROPERTY_FORMAT format, CLUSTER_PROPERTY_TYPE type, object value)
         {
-            // The header is written at the cursor before the data, without checking the space
-            // left.
+            // The buffer grows before the header and each value are written, so neither runs past
+            // its end; the header and a fixed-size value take at most 16 bytes.
+            EnsureSpace(8 + sizeof(long));
             _helper.valuePtr->ShortFormat = (UInt16)format;
             _helper.valuePtr->ShortType = (UInt16)type;
 
@@ -321,6 +337,7 @@ namespace SnapDrive.HostUtilities.ClusApi
                 case CLUSTER_PROPERTY_FORMAT.ExpandSz:
                 case CLUSTER_PROPERTY_FORMAT.ExpandedSz:
                     var sz = (string)value + '\0';
+                    EnsureSpace(8 + sz.Length * 2);
                     Marshal.Copy(sz.ToCharArray(), 0, (IntPtr)_helper.dataPtr, sz.Length);
                     // ByteLength counts UTF-16 bytes including the terminator; "ab" gives 6.
                     _helper.valuePtr->ByteLength = (uint)sz.Length * 2;
@@ -332,11 +349,13 @@ namespace SnapDrive.HostUtilities.ClusApi
                     // Entries are joined with nulls and end with a double null; {"a","b"} becomes
                     // a\0b\0\0, which is 10 bytes.
                     var multSz = string.Join("\0", (string[])value) + "\0\0";
+                    EnsureSpace(8 + multSz.Length * 2);
                     Marshal.Copy(multSz.ToCharArray(), 0, (IntPtr)_helper.dataPtr, multSz.Length);
                     _helper.valuePtr->ByteLength = (uint)multSz.Length * 2;
                     break;
                 default:
                     byte[] btvalue = (byte[])value;
+                    EnsureSpace(8 + btvalue.Length);
                     Marshal.Copy(btvalue, 0, (IntPtr)_helper.dataPtr, btvalue.Length);
                     _helper.valuePtr->ByteLength = (uint)btvalue.Length;
                     break;
