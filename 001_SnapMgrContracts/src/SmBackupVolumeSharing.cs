@@ -3,23 +3,26 @@ using System.Runtime.Serialization;
 
 namespace SnapMgrContracts
 {
-    /// <summary>
-    /// No member has DataMember, so DataContractSerializer writes none of these values.
-    /// </summary>
     [Serializable]
     [DataContract]
     public class SmBackupVolumeSharing
     {
+        [DataMember]
         public long Id { get; set; }
 
+        [DataMember]
         public long BackupId { get; set; }
 
+        [DataMember]
         public string Volume { get; set; }
 
+        [DataMember]
         public string Storage { get; set; }
 
+        [DataMember]
         public long ResourceId { get; set; }
 
+        [DataMember]
         public bool ResourceDeleted { get; set; }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization;
 using SMCoreContracts;
 using SnapMgrContracts;
 using Xunit;
@@ -71,6 +73,27 @@ namespace SnapManager.Tests.P001
 
             Assert.Equal("9001", helper.GetPort("P001-Host"));
             Assert.Equal(string.Empty, helper.GetPort(string.Empty));
+        }
+
+        [Fact]
+        public void AVolumeSharingRecordArrivesWithItsValuesAfterTheWire()
+        {
+            var sharing = new SmBackupVolumeSharing { Id = 3, BackupId = 42, Volume = "vol1", Storage = "svm1", ResourceId = 7, ResourceDeleted = true };
+
+            var received = RoundTrip(sharing);
+
+            Assert.Equal(new object[] { 3L, 42L, "vol1", "svm1", 7L, true },
+                new object[] { received.Id, received.BackupId, received.Volume, received.Storage, received.ResourceId, received.ResourceDeleted });
+        }
+
+        // As the services send a contract: written and read back by the data-contract serializer.
+        private static T RoundTrip<T>(T value)
+        {
+            var serializer = new DataContractSerializer(typeof(T));
+            var stream = new MemoryStream();
+            serializer.WriteObject(stream, value);
+            stream.Position = 0;
+            return (T)serializer.ReadObject(stream);
         }
     }
 }
