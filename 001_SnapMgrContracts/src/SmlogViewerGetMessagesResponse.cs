@@ -7,9 +7,6 @@ using System.Runtime.Serialization;
 
 namespace SnapMgrContracts
 {
-    /// <summary>
-    /// Messages has no DataMember, so it is not serialized and a received response holds null.
-    /// </summary>
     [DataContract]
     public class SmLogViewerGetMessagesResponse : SmResponse
     {
@@ -18,6 +15,7 @@ namespace SnapMgrContracts
             Messages = new List<SmLogMessage>();
         }
 
+        [DataMember]
         public List<SmLogMessage> Messages { get; set; }
     }
 

@@ -86,6 +86,17 @@ namespace SnapManager.Tests.P001
                 new object[] { received.Id, received.BackupId, received.Volume, received.Storage, received.ResourceId, received.ResourceDeleted });
         }
 
+        [Fact]
+        public void LogMessagesArriveWithTheLogViewerResponse()
+        {
+            var response = new SmLogViewerGetMessagesResponse();
+            response.Messages.Add(new SmLogMessage { Source = "SMCore", LogLevel = SmLogLevel.INFO, Message = "backup done" });
+
+            var received = RoundTrip(response);
+
+            Assert.Equal("backup done", Assert.Single(received.Messages).Message);
+        }
+
         // As the services send a contract: written and read back by the data-contract serializer.
         private static T RoundTrip<T>(T value)
         {
