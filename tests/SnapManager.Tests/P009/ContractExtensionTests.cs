@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using SMCoreContracts;
 using Xunit;
 
@@ -86,6 +88,24 @@ namespace SnapManager.Tests.P009
         {
             Assert.Equal(-1, new GetLunAttributeRequest { Job = null }.GetJobId());
             Assert.Equal(42, new GetLunAttributeRequest { Job = new SmJob { Id = 42 } }.GetJobId());
+        }
+
+        [Fact]
+        public void APartitionArrivesWithItsValuesAfterTheWire()
+        {
+            var partition = new Partition { DiskId = "disk-1", PartitionNumber = 2, DriveLetter = 'E', AccessPaths = new List<string> { @"E:\" }, Size = 1073741824 };
+            var serializer = new DataContractSerializer(typeof(Partition));
+            var stream = new MemoryStream();
+            serializer.WriteObject(stream, partition);
+            stream.Position = 0;
+
+            var received = (Partition)serializer.ReadObject(stream);
+
+            Assert.Equal("disk-1", received.DiskId);
+            Assert.Equal(2u, received.PartitionNumber);
+            Assert.Equal('E', received.DriveLetter);
+            Assert.Equal(new[] { @"E:\" }, received.AccessPaths);
+            Assert.Equal(1073741824ul, received.Size);
         }
     }
 }
