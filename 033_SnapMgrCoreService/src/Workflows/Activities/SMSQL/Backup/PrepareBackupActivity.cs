@@ -116,13 +116,12 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
         #endregion Overrides of SmActivity
 
         /// <summary>
-        /// Throws when the policy has no batch size; the exception becomes a failed result in
-        /// Execute.
+        /// Gives the default batch size when the policy has none.
         /// </summary>
         private int GetDatabasesPerGroupOrDefault(SmSqlPolicy sqlPolicy)
         {
             if (sqlPolicy.MaxDbConcurrentBackup == null)
-                throw new InvalidOperationException("Invalid MaxDbConcurrentBackup value");
+                return ApplicationTypeConstants.DEFAULT_DATABASES_PER_GROUP;
             return sqlPolicy.MaxDbConcurrentBackup.Value;
         }
     }
