@@ -59,6 +59,10 @@ namespace SnapMgrCoreService.Workflows.Activities.SMSQL.Backup
                             item.Result.Set(-1, "Live database DBCC checkdb failed, Unknown reason.");
                     });
                 }
+                else
+                {
+                    resources.CopyResults(response.LiveVerifyResults);
+                }
             }
             catch (Exception e)
             {
