@@ -63,8 +63,9 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
                                                          HostId = request.HostEx == null ? 0 : request.HostEx.HostId
                                                      }
                                              };
-                // With no PluginCode in the context, the hypervisor path is used.
-                var pluginCode = workflowContext.GetValueOrDefault<SmPluginCode>("PluginCode", SmPluginCode.VSC);
+                // An activity made for a plugin uses that plugin's code; otherwise the context's
+                // PluginCode is used, and with none the hypervisor path is used.
+                var pluginCode = SmActivityPluginCode != SmPluginCode.eManageddPlugIn_FilerPreserve ? SmActivityPluginCode : workflowContext.GetValueOrDefault<SmPluginCode>("PluginCode", SmPluginCode.VSC);
                 var pluginInfo = GetPluginInfo(request, pluginCode);
                 SmGetMetadataResponse getMetadataResponse = null;
 
