@@ -63,6 +63,10 @@ namespace SnapMgrCoreService.Workflows.Activities
                         workflowContext.Set("CloneResources", response.Clones);
                         workflowContext.Set((SmPluginCode.VSC).ToString(), true);
                 }
+                if (response != null && response.Result != null && response.Result._errorCode != 0)
+                {
+                    result.Set(response.Result._errorCode, response.Result._message);
+                }
             }
             catch (Exception exc)
             {
