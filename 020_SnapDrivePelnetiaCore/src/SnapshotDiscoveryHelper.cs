@@ -152,13 +152,13 @@ namespace SnapDrive.Pelnetia.Core
                 // Check if there were error or at least one resource was not discovered.
                 string unc = string.Empty;
                 ResourceLayOutState layOutState = resourceGraphInfo.GetResourceLayOutState(out unc);
-                // An error, a partial layout or any undiscovered UNC is only logged; the exception
-                // is never thrown, so the graph is still built from whatever was discovered.
+                // An error, a partial layout or any undiscovered UNC stops the work with an exception.
                 if (layOutState == ResourceLayOutState.error || layOutState == ResourceLayOutState.partial || !string.IsNullOrEmpty(unc))
                 {
                     PelnetiaException exc = new PelnetiaException(SnapDrive.Resources.SDResources.SNAPCONNECT_FAILED  + Environment.NewLine +
                                                         unc, SnapDrive.Resources.SDResources.BACKUPMA_PLEASEMAKE_349);
                     PelnetiaLogger.LogError(exc.Message);
+                    throw exc;
                 }
 
                 // Groups the discovered resources by storage system.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DataONTAP.StandIn;
 using SMCoreContracts;
 using SnapDrive.Pelnetia.Core;
 using Xunit;
@@ -32,6 +33,22 @@ namespace SnapManager.Tests.P020
                 grouped.StorageSystemResourceGraph["svm2"].ResourceGraph.Keys.Select(r => r.ResourceName));
             Assert.Equal(new[] { "svm1:vol_e", "svm1:vol_f", "svm2:vol_g" },
                 grouped.GetStorageVolumes().Select(v => v.Vserver + ":" + v.Name).OrderBy(s => s));
+        }
+
+        [Fact]
+        public void ShareThatIsNotFoundStopsTheGraphOfTheShares()
+        {
+            string name = CoreStorageSystems.UniqueName("p020-graph");
+            StorageSystem system = CoreStorageSystems.AddOntap(name);
+            string server = "CIFS" + name.Substring(name.Length - 8).ToUpperInvariant();
+            system.SetCifsServer(server, "example.local");
+            system.AddAggregate("aggr1", 1L << 40);
+            system.AddVolume("vol1", "aggr1", 10L << 30, "/vol1");
+            system.AddCifsShare("share1", "/vol1");
+            var shares = new[] { @"\\" + server + @"\share1", @"\\" + server + @"\share2" }
+                .Select(s => new SDStorageResource { ResourceType = ResourceType.SDSMBShare, ResourceName = s }).ToArray();
+
+            Assert.Throws<PelnetiaException>(() => SnapshotDiscoveryHelper.GetStorageSystemIndexedGraph(shares));
         }
     }
 }
