@@ -102,5 +102,19 @@ namespace SnapManager.Tests.P022
             IGroup igroup = Assert.Single(igroups.GetIgroup(new GetIgroupRequest(name, null, new List<string> { made })).Igroups);
             Assert.Equal(new[] { Host2 }, igroup.Initiators);
         }
+
+        [Fact]
+        public void BindingAnIgroupToAMissingPortSetReportsTheControllersError()
+        {
+            string name;
+            Storage.Connect("p022-map", out name);
+            IgroupManagement igroups = StorageServiceProviderFactory.GetIgroupManager(name);
+            igroups.CreateIgroup(new CreateIgroupRequest { StorageSystem = name, Name = "ig1", Protocol = "iscsi", Type = "windows" });
+
+            var bound = igroups.BindIgroupToPortset(new BindIgroupToPortSetRequest("ig1", "ps1", name));
+
+            Assert.NotEqual(0, bound.Result.SDError);
+            Assert.Contains("Port set \"ps1\" does not exist", bound.Result.Message);
+        }
     }
 }

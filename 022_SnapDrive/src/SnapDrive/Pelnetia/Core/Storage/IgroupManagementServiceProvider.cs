@@ -535,6 +535,7 @@ namespace SnapDrive.Pelnetia.Core.Storage
                             response.Result.SDError = (int)SDCIFSErrors.PORTSET_ALREADY_BINDED;
                             return response;
                         }
+                        throw ex;
                     }
 
                     PelnetiaLogger.LogTrace("Binding of IGroup to portset-successful");
