@@ -41,11 +41,9 @@ namespace SnapDrive.Pelnetia.Core.Storage
             {
                 lock (cacheLock)
                 {
-                    // Matches by prefix, ignoring case, so a cached key that starts with filerName
-                    // counts as a hit. Example: asking for "fs1" returns the entry cached under
-                    // "fs1.example.local".
+                    // Matches the whole name, ignoring case.
                     var info = from map in vserverNameToStorageSystemVersionMap
-                               where map.Key.StartsWith(filerName, StringComparison.OrdinalIgnoreCase) == true
+                               where map.Key.Equals(filerName, StringComparison.OrdinalIgnoreCase) == true
                                select map;
 
                     // Returns the first match found; which one comes first among several matching
