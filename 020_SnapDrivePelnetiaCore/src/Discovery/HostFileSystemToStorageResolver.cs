@@ -78,15 +78,14 @@ namespace SnapDrive.Pelnetia.Core.Discovery
                 // One call returns the Default-type graphs and, through out parameters, the
                 // other-type graphs with their OS type.
                 ontapResourceObjectGraphs = StorageResolverFactory.Resolver.GetResourceObjectGraphs(hostName, storageSystems, out nonOntapStorageSystemsOSType, out nonOntapResourceObjectGraphs);
-                // Volume details are filled in only when every system reported the Default OS
-                // type, and only on the Default-type graphs.
-                if (getDetailedInfo && nonOntapStorageSystemsOSType == StorageSystemOSType.DataOntap)
+                // Volume details are filled in only on the Default-type graphs.
+                if (getDetailedInfo)
                 {
                     StorageFootprintResolverStrategy.GetStorageFootprintResolver(StorageSystemOSType.DataOntap).SetStorageDetailInfo(ontapResourceObjectGraphs, getFlexCloneLevel);
                 }
-                // When another OS type was reported, the Default-type graphs are left out and only
-                // the other-type graphs are returned.
-                if (nonOntapStorageSystemsOSType == StorageSystemOSType.DataOntap)
+                // The Default-type graphs are taken first; the other-type graphs are added to them
+                // below.
+                if (ontapResourceObjectGraphs != null)
                 {
                     resourceObjectGraphs = ontapResourceObjectGraphs;
                 }
