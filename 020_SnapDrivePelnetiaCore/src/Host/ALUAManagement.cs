@@ -25,7 +25,7 @@ namespace SnapDrive.Pelnetia.Core.Host
         {
             // Returns the mounted disks that report ALUA support and whose path was nonoptimized,
             // after briefly adding and then removing LUN map reporting nodes with a disk rescan
-            // after each step. Each disk is then reported with the OPTIMIZED state.
+            // after each step. Each disk is then reported with the state read after the rescans.
             RepairSdAluaPathsResponse response = null;
             try
             {
@@ -165,9 +165,9 @@ namespace SnapDrive.Pelnetia.Core.Host
                     aluaDisk.Path = storageSystemLun.StorageSystemId.Name + ":" + storageSystemLun.LunPath;
                     aluaDisk.Igroup = storageSystemLun.IgroupName;
                     aluaDisk.TargetPortGroupId = targetPortGroupId;
-                    // The state is reported as OPTIMIZED without checking it again after the
-                    // rescans. It holds even when the add or remove step reported an error.
-                    aluaDisk.AsymmetricAccessState = TargetPortGroupAsymmetricAccessState.ActiveOptimized;
+                    // The state is read again after the rescans, so a path that is still
+                    // nonoptimized is reported as such.
+                    aluaDisk.AsymmetricAccessState = GetAluaStateFromDiskInstanceMap(GetDiskInstanceToAluaMap(), diskInstanceName);
 
                     response.AluaDisks.Add(aluaDisk);
                 }
