@@ -301,10 +301,10 @@ namespace SnapDrive.Pelnetia.Core.FeatureDiscovery
                     return false;
                 }
 
-                // Machines with no storage and null entries are skipped; the match is on the Vmdk
-                // storage type, not a VHD type.
+                // Machines with no storage and null entries are skipped; the match is on the VHD
+                // storage type.
                 var vhdFileSystems = from vm in hyperVDisks.Where((VirtualMachine vm)=> vm.Storage != null) from storageResource in vm.Storage
-                                        where storageResource != null && storageResource.VmDiskResourceType == VmStorageType.Vmdk
+                                        where storageResource != null && storageResource.VmDiskResourceType == VmStorageType.VHD
                                         select storageResource;
                 bool foundVHD = vhdFileSystems != null && vhdFileSystems.Count() > 0;
 
