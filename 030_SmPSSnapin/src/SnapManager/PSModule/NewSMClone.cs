@@ -361,9 +361,7 @@ namespace SnapManager.PSModule
                     backupInfo.PrimaryBackup = new SmBackup();
                     backupInfo.PrimaryBackup.BackupName = BackupName;
                     createCloneRequest.Backups = new List<SmBackupInfo>();
-                    // This overwrites the token set above with PSCmdLetBase.Token, so Auth never
-                    // reaches this request.
-                    createCloneRequest.UserOperationContext.User.Token = PSCmdLetBase.Token;
+                    createCloneRequest.UserOperationContext.User.Token = string.IsNullOrEmpty(PSCmdLetBase.Token) ? Auth: PSCmdLetBase.Token;
                     createCloneRequest.Backups.Add(backupInfo);
 
                     SmCloneConfiguration configuration = new SmCloneConfiguration();
@@ -486,9 +484,9 @@ namespace SnapManager.PSModule
             }
             bool bSecondaryFound = true;
             SmGetArchivedDetailsRequest getArchivedDetails = new SmGetArchivedDetailsRequest { PluginCode = SmPluginCode.SMSQL };
-            if (PSCmdLetBase.Token != null)
+            if (PSCmdLetBase.Token != null || Auth != null)
             {
-                getArchivedDetails.UserOperationContext.User.Token = PSCmdLetBase.Token;
+                getArchivedDetails.UserOperationContext.User.Token = string.IsNullOrEmpty(PSCmdLetBase.Token) ? Auth : PSCmdLetBase.Token;
             }
             foreach (var resource in DsResources)
             {
