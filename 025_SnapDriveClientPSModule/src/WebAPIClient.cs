@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Formatting;
 using System.Net.Http.Headers;
@@ -72,7 +73,7 @@ namespace SnapDrive.Client.PSModule
         public async static Task<TResponse> PostAsync<TRequest, TResponse>
                 (TRequest request, WebApiUrlConfiguration webUriConfiguration, string controller, string requestUri)
             {
-            using (HttpClient httpClient = new HttpClient())
+            using (HttpClient httpClient = new HttpClient(new HttpClientHandler { AutomaticDecompression = DecompressionMethods.GZip }))
                 {
                 // The controller sits between the base address and requestUri; the trailing slash
                 // makes a relative requestUri resolve below the controller instead of replacing
@@ -110,7 +111,7 @@ namespace SnapDrive.Client.PSModule
             {
             try
                 {
-                using (HttpClient httpClient = new HttpClient())
+                using (HttpClient httpClient = new HttpClient(new HttpClientHandler { AutomaticDecompression = DecompressionMethods.GZip }))
                     {
                     httpClient.BaseAddress = new Uri(webUriConfiguration.BaseAddress.ToString() + "/" + controller + "/");
                     //Add an Accept header for JSON format.
@@ -154,7 +155,7 @@ namespace SnapDrive.Client.PSModule
             {
             try
                 {
-                using (HttpClient httpClient = new HttpClient())
+                using (HttpClient httpClient = new HttpClient(new HttpClientHandler { AutomaticDecompression = DecompressionMethods.GZip }))
                     {
                     httpClient.BaseAddress = new Uri(string.Format("{0}{1}{2}{3}", webUriConfiguration.BaseAddress.ToString(), "/", controller, "/"));
                     //Add an Accept header for XML format.
