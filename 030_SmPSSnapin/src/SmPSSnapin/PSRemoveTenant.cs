@@ -12,6 +12,7 @@ namespace SmPSSnapin
     /// <summary>
     /// This class will remove an existing tenant.
     /// </summary>
+    [Cmdlet(VerbsCommon.Remove, "SmTenant", SupportsShouldProcess = true, ConfirmImpact = ConfirmImpact.High)]
     public class PSRemoveTenant : SnapManager.PSModule.PSCmdLetBase
     {
         #region Parameters
@@ -68,10 +69,9 @@ namespace SmPSSnapin
         {
             SnapMgrContracts.LogUtility.WriteLog("RemoveTenant Enter");
             SmDeleteTenantRequest request = new SmDeleteTenantRequest();
-            // The tenant built here is not attached to the request, so the request carries only
-            // the user token.
             SmTenant tenant = new SmTenant();
             tenant.Name = this.Name;
+            request.Tenant = tenant;
             request.UserOperationContext.User.Token = SnapManager.PSModule.PSCmdLetBase.Token;
             SmDeleteTenantResponse response = ProxyFactory.RbacProxy.DeleteTenant(request);
             // A null response is treated as success.
