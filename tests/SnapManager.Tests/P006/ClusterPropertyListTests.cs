@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Runtime.InteropServices;
 using SnapDrive.HostUtilities.ClusApi;
 using Xunit;
 
@@ -47,6 +48,34 @@ namespace SnapManager.Tests.P006
                 var read = list.GetProperties();
 
                 Assert.Equal(path, read[0].Value);
+                Assert.Equal(0x1A2B3C4Du, read[1].Value);
+            }
+        }
+
+        // The cluster pads every value to a DWORD boundary: after a five-byte binary value the next
+        // property starts three bytes on, and GetProperties must find it there.
+        [Fact]
+        public void APropertyAfterAnOddLengthBinaryValueIsReadFromTheAlignedOffset()
+        {
+            var bytes = new byte[]
+            {
+                2, 0, 0, 0,
+                3, 0, 4, 0, 4, 0, 0, 0, (byte)'A', 0, 0, 0,
+                1, 0, 1, 0, 5, 0, 0, 0, 1, 2, 3, 4, 5, 0, 0, 0,
+                0, 0, 0, 0,
+                3, 0, 4, 0, 4, 0, 0, 0, (byte)'B', 0, 0, 0,
+                2, 0, 1, 0, 4, 0, 0, 0, 0x4D, 0x3C, 0x2B, 0x1A,
+                0, 0, 0, 0,
+                0, 0, 0, 0
+            };
+            using (var list = new PropertyList(128))
+            {
+                Marshal.Copy(bytes, 0, list.Buffer, bytes.Length);
+
+                var read = list.GetProperties();
+
+                Assert.Equal(new[] { "A", "B" }, read.Select(p => p.Name).ToArray());
+                Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, (byte[])read[0].Value);
                 Assert.Equal(0x1A2B3C4Du, read[1].Value);
             }
         }

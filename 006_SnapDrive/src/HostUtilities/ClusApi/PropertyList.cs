@@ -52,9 +52,9 @@ namespace SnapDrive.HostUtilities.ClusApi
                 if (Syntax == 0)
                     return sizeof(uint);
                 const int TableSize = sizeof(uint) * 2;
-                // Header plus data plus ByteLength % 4 pad bytes; for ByteLength 6 this gives 8 +
-                // 6 + 2 = 16 bytes.
-                uint padding = ByteLength + (ByteLength % 4);
+                // Header plus data rounded up to a multiple of four; for ByteLength 5 this gives 8 +
+                // 5 + 3 = 16 bytes.
+                uint padding = (ByteLength + 3) / 4 * 4;
                 return TableSize + padding;
             }
 
