@@ -101,9 +101,8 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
             catch (Exception ex)
             {
                 PelnetiaLogger.LogTrace(ex.Message);
-                // Exceptions with an inner exception are logged and rethrown; "throw ex" resets
-                // the stack trace to this method. Exceptions without one are swallowed and the
-                // caller gets default(TRes), so null can mean either failure or an empty reply.
+                // The inner exception, if any, is logged too; every exception is rethrown, and
+                // "throw ex" resets the stack trace to this method.
                 if (ex.InnerException != null)
                 {
                     if (!string.IsNullOrEmpty(ex.InnerException.Message))
@@ -118,7 +117,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                 }
                 else
                 {
-                    return default(TRes);
+                    throw ex;
                 }
 
             }
