@@ -576,13 +576,14 @@ namespace SnapDrive.Pelnetia.Core.Hypervisor.VMWare
                 {
                     try
                     {
-                        // Errors from the delete are only logged, so the call still returns
-                        // success code 0 when unmapping fails.
+                        // An error from the delete is logged and reported in the response.
                         strategy.DeleteVirtualDisk(hostNames, request.fileSystem, request.lunPath, request.storageSystem);
                     }
                     catch (Exception ex)
                     {
                         PelnetiaLogger.LogError(ex.Message);
+                        response.Result = new PelnetiaException("Failed to unmap RDM.", ex);
+                        response.Result.SDError = OperationFailedError;
                     }
                 }
                 else
