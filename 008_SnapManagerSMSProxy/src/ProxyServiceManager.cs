@@ -50,16 +50,17 @@ namespace SnapManager.SMSProxy
         #region API
 
         /// <summary>
-        /// Builds a new ChannelFactory on every call, so nothing is cached between invocations.
+        /// Builds a new ChannelFactory on every call, so nothing is cached between invocations;
+        /// the caller closes the factory it gets back.
         /// </summary>
-        public static T GetChannelFactory<T>(string SVCName, WCFBinding bindingType)
+        public static T GetChannelFactory<T>(string SVCName, WCFBinding bindingType, out ChannelFactory<T> channelFactory)
         {
             var binding = ProxyHelper.GetBinding(bindingType);
 
             var endpointURL = GetURL(SVCName, binding.Scheme);
             var endpointAddress = new EndpointAddress(endpointURL);
 
-            var channelFactory = new ChannelFactory<T>(binding, endpointAddress);
+            channelFactory = new ChannelFactory<T>(binding, endpointAddress);
 
             return channelFactory.CreateChannel();
         }
@@ -113,7 +114,8 @@ namespace SnapManager.SMSProxy
                 return false;
             }
 
-            svcCallProxy = GetChannelFactory<T>(svcParams.SVCName, binding);
+            ChannelFactory<T> channelFactory;
+            svcCallProxy = GetChannelFactory<T>(svcParams.SVCName, binding, out channelFactory);
 
             try
             {
@@ -125,9 +127,10 @@ namespace SnapManager.SMSProxy
             }
             finally
             {
-                // Closes the channel even when the action threw, so each call owns and releases
-                // exactly one channel.
+                // Closes the channel and its factory even when the action threw, so each call owns
+                // and releases exactly one channel and one factory.
                 CloseChannel(svcCallProxy);
+                channelFactory.Close();
             }
 
             return true;

@@ -1,10 +1,13 @@
 using System;
 using System.IO;
 using System.Net;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.Text;
 using System.Threading;
 using SMCoreContracts;
 using SnapManager.SMSProxy;
+using SnapMgrContracts;
 using SnapMgrHelper;
 using Xunit;
 
@@ -118,6 +121,21 @@ namespace SnapManager.Tests.P008
                     RestAdapter.SetSMSBaseUrl(string.Empty);
                 }
             }
+        }
+
+        [Fact]
+        public void AServiceCallClosesTheFactoryOfItsChannel()
+        {
+            IChannel channel = null;
+            string errorMessage;
+
+            new ProxyServiceManager<IServiceManager>().InvokeService<IJobManagement>(service =>
+            {
+                channel = (IChannel)service;
+                service.GetJobStatus(new JobStatusRequest());
+            }, out errorMessage, WCFBinding.basicHttpBinding);
+
+            Assert.Equal(CommunicationState.Closed, channel.GetProperty<IChannelFactory>().State);
         }
 
         [Fact]
