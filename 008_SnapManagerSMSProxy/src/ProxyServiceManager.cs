@@ -70,7 +70,15 @@ namespace SnapManager.SMSProxy
             // The cast yields null when the channel does not implement IChannel, and the next line
             // would then throw NullReferenceException.
             var commChannel = channel as IChannel;
-            commChannel.Close();
+            // A faulted channel cannot be closed, only aborted.
+            if (commChannel.State == CommunicationState.Faulted)
+            {
+                commChannel.Abort();
+            }
+            else
+            {
+                commChannel.Close();
+            }
         }
 
         /// <summary>
