@@ -45,18 +45,23 @@ namespace SnapMgrCoreService
                     using (var sdwChannel = SdProxyFactory.GetConfigurationProxy("localhost", 808))
                     {
                         LogUtility.WriteLog("GetConfigurationProxy");
-                        // This replaces the local response, so only the second call's result
-                        // object is returned, with both error messages joined into it.
-                        response = sdwChannel.Proxy.SDSetStorageConnection(request);
-                        if (response != null && response.Result.SDError != 0)
+                        // The second call's response replaces the local one only when the local
+                        // save succeeded, so a local failure keeps its error code; both error
+                        // messages are joined into the returned response.
+                        var sdwResponse = sdwChannel.Proxy.SDSetStorageConnection(request);
+                        if (sdwResponse != null && sdwResponse.Result.SDError != 0)
                         {
-                            LogUtility.WriteLog(eLogLevel.Error, response.Result.Message);
-                            errMsg += response.Result.Message;
+                            LogUtility.WriteLog(eLogLevel.Error, sdwResponse.Result.Message);
+                            errMsg += sdwResponse.Result.Message;
+                        }
+                        if (response == null || response.Result.SDError == 0)
+                        {
+                            response = sdwResponse;
                         }
                     }
                 }
-                // If the second call returned null this throws, and the catch only logs, so the
-                // caller gets null back.
+                // If the second call returned null after a local success this throws, and the
+                // catch only logs, so the caller gets null back.
                 response.result.Message = errMsg;
                 LogUtility.WriteLog("Exit SetStorageConnection");
             }
