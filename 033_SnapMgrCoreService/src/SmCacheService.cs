@@ -262,13 +262,17 @@ namespace SnapMgrCoreService
                     using (var sdwChannel = SdProxyFactory.GetConfigurationProxy("localhost", 808))
                     {
                         LogUtility.WriteLog("GetConfigurationProxy");
-                        // Only the second call's response object is returned, carrying both
-                        // messages.
-                        response = sdwChannel.Proxy.SDRemoveStorageConnection(request);
-                        if (response != null && response.Result.SDError != 0)
+                        // As with setting, the second call's response replaces the local one
+                        // only when the local removal succeeded; it carries both messages.
+                        var sdwResponse = sdwChannel.Proxy.SDRemoveStorageConnection(request);
+                        if (sdwResponse != null && sdwResponse.Result.SDError != 0)
                         {
-                            LogUtility.WriteLog(response.Result.Message);
-                            errMsg += response.Result.Message;
+                            LogUtility.WriteLog(sdwResponse.Result.Message);
+                            errMsg += sdwResponse.Result.Message;
+                        }
+                        if (response == null || response.Result.SDError == 0)
+                        {
+                            response = sdwResponse;
                         }
                     }
                 }
