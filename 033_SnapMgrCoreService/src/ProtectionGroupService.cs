@@ -128,11 +128,10 @@ namespace SnapMgrCoreService
                     request.HostEx.ClusterHost = isRemoteHosts;
                     request.HostEx.ClusterName = tempClusterName;
                 }
-                else
+
                 {
-                    // This branch runs only when the cluster lookup does not. On an original
-                    // cluster request, local jobs come back only if the loop below reaches this
-                    // node.
+                    // This node's own jobs are listed on every request; on an original cluster
+                    // request the loop below adds those of the other nodes.
                     SmScheduleJobManager smScheduleJobMgr = new SmScheduleJobManager();
                     // An empty scheduler name means all jobs. A named job that is not found adds
                     // nothing and raises no error.
