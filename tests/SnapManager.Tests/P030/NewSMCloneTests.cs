@@ -18,17 +18,7 @@ namespace SnapManager.Tests.P030
         {
             using (var service = new HostService())
             {
-                var plugins = new SmDiscoverPluginResponse();
-                plugins.Plugins.Add(new SmPluginInfo { PluginCode = SmPluginCode.SMSQL, Port = 809 });
-                service.Replies["/SMCoreHostManagementService/DiscoverPlugin"] = SmSerializer.Serialize(plugins, true);
-                service.Replies["/SnapMgrCloneMgmtService/CreateClone"] = SmSerializer.Serialize(new SmCreateCloneResponse(), true);
-                server.Run(string.Format("Add-SmHost -HostName 127.0.0.1 -Port {0} -OSType Windows -DoNotAddClusterNodes -DiscoverPlugins", service.Port));
-                server.Run("Add-SmPolicy -PolicyName mntpol -PolicyType Backup -PluginPolicyType MSFT_SQL -SqlBackupType FullBackup");
-                server.Run("Add-SmBackupDataset -DatasetName mntds -Resources @{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales'} -Policies mntpol");
-                var register = new SmRegisterBackupRequest { BackupInfo = new SmBackupInfo { PrimaryBackup = new SmBackup { BackupName = "mnt_1", ProtectionGroupName = "mntds" } }, TargetServerUrl = server.Url };
-                register.UserOperationContext.User.Token = PSCmdLetBase.Token;
-                SmsRestHelper.Post<SmRegisterBackupRequest, SmRegisterBackupResponse>(register, "BackupMetadataService.svc", "RegisterBackups");
-                server.Run("Add-SmPolicy -PolicyName mntclone -PolicyType Clone -PluginPolicyType MSFT_SQL -BackupPolicyName mntpol");
+                AddBackupOfTheSalesDatabase(service, "mnt", new SmBackup { BackupName = "mnt_1" });
 
                 server.Run("New-SmClone -BackupName mnt_1 -Policy mntclone -Resources @{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales'} -CloneToInstance '127.0.0.1\\SQL1' -AssignMountPointUnderPath 'C:\\mnt'");
 
@@ -43,23 +33,13 @@ namespace SnapManager.Tests.P030
         {
             using (var service = new HostService())
             {
-                var plugins = new SmDiscoverPluginResponse();
-                plugins.Plugins.Add(new SmPluginInfo { PluginCode = SmPluginCode.SMSQL, Port = 809 });
-                service.Replies["/SMCoreHostManagementService/DiscoverPlugin"] = SmSerializer.Serialize(plugins, true);
-                service.Replies["/SnapMgrCloneMgmtService/CreateClone"] = SmSerializer.Serialize(new SmCreateCloneResponse(), true);
-                server.Run(string.Format("Add-SmHost -HostName 127.0.0.1 -Port {0} -OSType Windows -DoNotAddClusterNodes -DiscoverPlugins", service.Port));
-                server.Run("Add-SmPolicy -PolicyName authpol -PolicyType Backup -PluginPolicyType MSFT_SQL -SqlBackupType FullBackup");
-                server.Run("Add-SmBackupDataset -DatasetName authds -Resources @{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales'} -Policies authpol");
                 var component = new SmBackupComponentInfo { ComponentObject = new SmSqlDb { Name = "sales", SQLInstance = "127.0.0.1\\SQL1" } };
                 var snapshot = new SmSnapshotInfo { SnapshotLocator = new SmSnapshotLocator { SnapshotName = "auth_snap" } };
                 snapshot.SnapshotLocator.SnapshotInfos.Add(new SmSnapshotLocatorInfo { Storage = "svm1", Volume = "vol1", HasMirror = true });
                 component.SmSnapshots.Add(snapshot);
-                var backup = new SmBackup { BackupName = "auth_1", ProtectionGroupName = "authds" };
+                var backup = new SmBackup { BackupName = "auth_1" };
                 backup.BackupComponents.Add(component);
-                var register = new SmRegisterBackupRequest { BackupInfo = new SmBackupInfo { PrimaryBackup = backup }, TargetServerUrl = server.Url };
-                register.UserOperationContext.User.Token = PSCmdLetBase.Token;
-                SmsRestHelper.Post<SmRegisterBackupRequest, SmRegisterBackupResponse>(register, "BackupMetadataService.svc", "RegisterBackups");
-                server.Run("Add-SmPolicy -PolicyName authclone -PolicyType Clone -PluginPolicyType MSFT_SQL -BackupPolicyName authpol");
+                AddBackupOfTheSalesDatabase(service, "auth", backup);
 
                 // As a scheduled task runs it: no session, the token given with -Auth.
                 string token = PSCmdLetBase.Token;
@@ -76,6 +56,26 @@ namespace SnapManager.Tests.P030
                 Assert.Equal("authclone", service.Received<SmCreateCloneRequest>("/SnapMgrCloneMgmtService/CreateClone").Policy.Name);
                 server.Run("Remove-SmHost -HostNames 127.0.0.1");
             }
+        }
+
+        /// <summary>
+        /// A host whose SMCore finds the SQL plug-in and answers CreateClone, with a backup policy, a dataset of its
+        /// database SQL1\sales and a clone policy (named after the prefix), and the given backup of that dataset.
+        /// </summary>
+        private void AddBackupOfTheSalesDatabase(HostService service, string prefix, SmBackup backup)
+        {
+            var plugins = new SmDiscoverPluginResponse();
+            plugins.Plugins.Add(new SmPluginInfo { PluginCode = SmPluginCode.SMSQL, Port = 809 });
+            service.Replies["/SMCoreHostManagementService/DiscoverPlugin"] = SmSerializer.Serialize(plugins, true);
+            service.Replies["/SnapMgrCloneMgmtService/CreateClone"] = SmSerializer.Serialize(new SmCreateCloneResponse(), true);
+            server.Run(string.Format("Add-SmHost -HostName 127.0.0.1 -Port {0} -OSType Windows -DoNotAddClusterNodes -DiscoverPlugins", service.Port));
+            server.Run(string.Format("Add-SmPolicy -PolicyName {0}pol -PolicyType Backup -PluginPolicyType MSFT_SQL -SqlBackupType FullBackup", prefix));
+            server.Run(string.Format("Add-SmBackupDataset -DatasetName {0}ds -Resources @{{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales'}} -Policies {0}pol", prefix));
+            backup.ProtectionGroupName = prefix + "ds";
+            var register = new SmRegisterBackupRequest { BackupInfo = new SmBackupInfo { PrimaryBackup = backup }, TargetServerUrl = server.Url };
+            register.UserOperationContext.User.Token = PSCmdLetBase.Token;
+            SmsRestHelper.Post<SmRegisterBackupRequest, SmRegisterBackupResponse>(register, "BackupMetadataService.svc", "RegisterBackups");
+            server.Run(string.Format("Add-SmPolicy -PolicyName {0}clone -PolicyType Clone -PluginPolicyType MSFT_SQL -BackupPolicyName {0}pol", prefix));
         }
     }
 }
