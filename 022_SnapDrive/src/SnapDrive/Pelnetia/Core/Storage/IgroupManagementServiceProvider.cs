@@ -876,6 +876,10 @@ namespace SnapDrive.Pelnetia.Core.Storage
             catch (System.Exception e)
             {
                 PelnetiaLogger.LogCriticalError(e);                
+                var ex = new SMCoreContracts.PelnetiaException("Failed to remove Igroup", e);
+
+                response.Result = ex;
+                response.Result.SDError = (int)SDCIFSErrors.INVALID_IGROUP;
             }
             finally
             {
