@@ -619,7 +619,7 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                 }
 
                 // ERROR_SUCCESS is 0, the same as FileExists/DirectoryExists' "accessible" code. A
-                // 104 source is only logged here and nothing is set in sdMessage.
+                // 104 source is logged and set in sdMessage, as FileCopy does.
                 if (ret == (int)Win32ErrorCode.ERROR_SUCCESS)
                 {
                     errMessage = string.Empty;
@@ -680,6 +680,12 @@ namespace SnapDrive.Pelnetia.Common.Infrastructure
                 else
                 {
                     PelnetiaLogger.LogError(string.Format("{0} doesn't exist.", fromPath));
+
+                    if (sdMessage != null)
+                    {
+                        sdMessage.SDError = ret;
+                        sdMessage.Message += errMessage + Environment.NewLine;
+                    }
                 }
             }
             catch (Exception error)
