@@ -684,7 +684,7 @@ namespace SnapDrive.Pelnetia.Core
         /// <summary>
         /// Groups SMB resources by resolved CIFS server and then by share name, with share names
         /// compared without case. A resource already in its share list is not added twice. Any
-        /// parse or resolve error is logged, and the partial graph built so far is returned.
+        /// parse or resolve error is logged and thrown, so no resource is left out of the restore.
         /// </summary>
         public static Dictionary<SDNetworkResourceId, Dictionary<string, List<SDStorageResource>>> GetSortedResourceGraph(List<SDStorageResource> resourceList)
         {
@@ -722,6 +722,7 @@ namespace SnapDrive.Pelnetia.Core
             catch (Exception ex)
             {
                 PelnetiaLogger.LogTrace(string.Format("Catch error in GetSortedResourceGraph: {0}", ex.Message));
+                throw;
             }
             finally
             {
