@@ -65,6 +65,19 @@ namespace JobManager
             catch (Exception ex)
             {
                 SmExceptionHandler.HandleException(ex, "ExecuteAndUpdateQueue");
+                // A job whose run threw is taken off the queue like a finished one; left there as
+                // Running, the monitor would never pick it up again.
+                if (request != null && request.Job != null)
+                {
+                    try
+                    {
+                        _jobQ.Remove(request);
+                    }
+                    catch (Exception removeEx)
+                    {
+                        SmExceptionHandler.HandleException(removeEx, "ExecuteAndUpdateQueue");
+                    }
+                }
             }
             finally
             {

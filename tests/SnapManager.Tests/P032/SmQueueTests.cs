@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using JobManager;
 using SMCoreContracts;
 using Xunit;
@@ -67,6 +69,30 @@ namespace SnapManager.Tests.P032
 
             Assert.True(consumer.Remove(Request(9, null)));
             Assert.Empty(new SmQueue(QueueName).GetQueuedRequests());
+        }
+
+        private class ThrowingConsumer : ISmJobManagerConsumer
+        {
+            public readonly ManualResetEvent Executed = new ManualResetEvent(false);
+            public SmStatus CanExecute(SmRequest request) { return SmStatus.eSuccess; }
+            public SmResponse Execute(SmRequest request) { Executed.Set(); throw new InvalidOperationException("workflow failed"); }
+        }
+
+        [Fact]
+        public void JobWhoseRunThrowsLeavesTheQueue()
+        {
+            var consumer = new ThrowingConsumer();
+            var manager = new SmJobManager(QueueName, consumer);
+            manager.AddJob(Request(10, "backup"));
+
+            Assert.True(consumer.Executed.WaitOne(5000));
+            var queue = new SmQueue(QueueName);
+            for (int i = 0; i < 50 && queue.GetQueuedRequests().Any(); i++)
+            {
+                Thread.Sleep(100);
+            }
+            ((Timer)typeof(SmJobManager).GetField("_jobQMonitor", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager)).Dispose();
+            Assert.Empty(queue.GetQueuedRequests());
         }
     }
 }
