@@ -65,10 +65,9 @@ namespace SnapMgrContracts
         {
 
             // Replaces the third '/'-separated part. "/vol/vol1/lun1.lun" splits into "", "vol",
-            // "vol1", "lun1.lun", so replacing with "new" gives "/vol/new/lun1.lun/", because
-            // every part, the last included, is followed by '/'. Three parts suffice here, so
-            // "/vol/vol1" gives "/vol/new/". Fewer parts, or an empty argument, gives an empty
-            // string.
+            // "vol1", "lun1.lun", so replacing with "new" gives "/vol/new/lun1.lun", the parts
+            // joined by '/'. Three parts suffice here, so "/vol/vol1" gives "/vol/new". Fewer
+            // parts, or an empty argument, gives an empty string.
             String strRetVal = string.Empty;
             try
             {
@@ -87,7 +86,8 @@ namespace SnapMgrContracts
                 for (int i = 0; i < ret.Length; i++)
                 {
                     strRetVal += ret[i];
-                    strRetVal += '/';
+                    if (i < ret.Length - 1)
+                        strRetVal += '/';
                 }
             }
             catch (System.Exception )
@@ -587,7 +587,7 @@ namespace SnapMgrContracts
 
             // Needs at least four parts, so "/vol/vol1" gives an empty string here while
             // SmSnap.SetVol accepts it. "/vol/vol1/lun1.lun" with "new" gives
-            // "/vol/new/lun1.lun/", with a trailing '/'.
+            // "/vol/new/lun1.lun".
             String strRetVal = string.Empty;
 
             if (string.IsNullOrEmpty(lunpath) || string.IsNullOrEmpty(replaceVolume))
@@ -605,7 +605,8 @@ namespace SnapMgrContracts
             for (int i = 0; i < ret.Length; i++)
             {
                 strRetVal += ret[i];
-                strRetVal += '/';
+                if (i < ret.Length - 1)
+                    strRetVal += '/';
             }
             return strRetVal;
         }

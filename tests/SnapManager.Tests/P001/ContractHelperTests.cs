@@ -97,6 +97,13 @@ namespace SnapManager.Tests.P001
             Assert.Equal("backup done", Assert.Single(received.Messages).Message);
         }
 
+        [Fact]
+        public void ReplacingTheVolumeOfALunPathKeepsTheRestOfThePath()
+        {
+            Assert.Equal("/vol/new/lun1.lun", SmVolume.SetVol("/vol/vol1/lun1.lun", "new"));
+            Assert.Equal("/vol/new/lun1.lun", SmSnap.SetVol("/vol/vol1/lun1.lun", "new"));
+        }
+
         // As the services send a contract: written and read back by the data-contract serializer.
         private static T RoundTrip<T>(T value)
         {
