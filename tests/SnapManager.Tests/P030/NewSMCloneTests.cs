@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Management.Automation;
 using SMCoreContracts;
 using SnapManager.PSModule;
 using SnapManager.Tests.PSmServer;
@@ -56,6 +57,12 @@ namespace SnapManager.Tests.P030
                 Assert.Equal("authclone", service.Received<SmCreateCloneRequest>("/SnapMgrCloneMgmtService/CreateClone").Policy.Name);
                 server.Run("Remove-SmHost -HostNames 127.0.0.1");
             }
+        }
+
+        [Fact]
+        public void DeletingACloneThatDoesNotExistFails()
+        {
+            Assert.Throws<CmdletInvocationException>(() => server.Run("Delete-SmClone -CloneName nosuch"));
         }
 
         /// <summary>

@@ -41,8 +41,12 @@ namespace SnapManager.PSModule
                 SmClone tempClone = new SmClone();
                 tempClone.CloneName = CloneName;
                 cmdletRequest.clones.Add(tempClone);
-                // The returned response is ignored, so only an exception marks a failure.
-                ProxyFactory.CloneManagementProxy.DeleteClone(cmdletRequest);
+                // A failure that the service returns ends the command as an exception does.
+                SmDeleteCloneResponse response = ProxyFactory.CloneManagementProxy.DeleteClone(cmdletRequest);
+                if (response != null && response.Result._errorCode != 0)
+                {
+                    ThrowTerminatingError(new ErrorRecord(new Exception(response.Result._message), SnapMgrResourceAccessor.GetString(MessageConstants.OPERATION_FAILED), ErrorCategory.OpenError, this));
+                }
             }
             catch (Exception e)
             {
