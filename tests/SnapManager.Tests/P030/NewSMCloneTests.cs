@@ -65,6 +65,23 @@ namespace SnapManager.Tests.P030
             Assert.Throws<CmdletInvocationException>(() => server.Run("Delete-SmClone -CloneName nosuch"));
         }
 
+        [Fact]
+        public void DeletingARegisteredCloneIsHandedToItsHost()
+        {
+            using (var service = new HostService())
+            {
+                service.Replies["/SnapMgrCloneMgmtService/DeleteClone"] = SmSerializer.Serialize(new SmDeleteCloneResponse(), true);
+                server.Run(string.Format("Add-SmHost -HostName 127.0.0.1 -Port {0} -OSType Windows -DoNotAddClusterNodes", service.Port));
+                var register = new SmRegisterCloneRequest { clone = new SmClone { CloneName = "sales_del", CloneComponents = { Host = "127.0.0.1" } }, TargetServerUrl = server.Url };
+                SmsRestHelper.Post<SmRegisterCloneRequest, SmRegisterCloneResponse>(register, "CloneManagementService.svc", "RegisterClone");
+
+                server.Run("Delete-SmClone -CloneName sales_del");
+
+                Assert.Equal("sales_del", service.Received<SmDeleteCloneRequest>("/SnapMgrCloneMgmtService/DeleteClone").clones.Single().CloneName);
+                server.Run("Remove-SmHost -HostNames 127.0.0.1");
+            }
+        }
+
         /// <summary>
         /// A host whose SMCore finds the SQL plug-in and answers CreateClone, with a backup policy, a dataset of its
         /// database SQL1\sales and a clone policy (named after the prefix), and the given backup of that dataset.

@@ -41,6 +41,7 @@ namespace SnapManager.PSModule
                 SmClone tempClone = new SmClone();
                 tempClone.CloneName = CloneName;
                 cmdletRequest.clones.Add(tempClone);
+                cmdletRequest.UserOperationContext.User.Token = PSCmdLetBase.Token;
                 // A failure that the service returns ends the command as an exception does.
                 SmDeleteCloneResponse response = ProxyFactory.CloneManagementProxy.DeleteClone(cmdletRequest);
                 if (response != null && response.Result._errorCode != 0)
