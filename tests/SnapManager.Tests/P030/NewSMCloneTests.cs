@@ -60,6 +60,27 @@ namespace SnapManager.Tests.P030
         }
 
         [Fact]
+        public void ACloneOfAnArchivedBackupKeepsTheResourceNames()
+        {
+            using (var service = new HostService())
+            {
+                var component = new SmBackupComponentInfo { ComponentObject = new SmSqlDb { Name = "sales", SQLInstance = "127.0.0.1\\SQL1" } };
+                var snapshot = new SmSnapshotInfo { SnapshotLocator = new SmSnapshotLocator { SnapshotName = "arch_snap" } };
+                snapshot.SnapshotLocator.SnapshotInfos.Add(new SmSnapshotLocatorInfo { Storage = "svm1", Volume = "vol1", HasMirror = true });
+                component.SmSnapshots.Add(snapshot);
+                var backup = new SmBackup { BackupName = "arch_1" };
+                backup.BackupComponents.Add(component);
+                AddBackupOfTheSalesDatabase(service, "arch", backup);
+
+                server.Run("New-SmClone -BackupName arch_1 -Policy archclone -Resources @{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales'} -CloneToInstance '127.0.0.1\\SQL1' -ArchivedLocators @{Primary='svm1:vol1'; Secondary='svm2:vol1_mirror'}");
+
+                var forwarded = service.Received<SmCreateCloneRequest>("/SnapMgrCloneMgmtService/CreateClone");
+                Assert.Equal("127.0.0.1\\SQL1\\sales", ((SmCloneConfiguration)forwarded.CloneConfiguration).CloneConfigurationApplication.Resources.Single().AppObjects.Single().Name);
+                server.Run("Remove-SmHost -HostNames 127.0.0.1");
+            }
+        }
+
+        [Fact]
         public void DeletingACloneThatDoesNotExistFails()
         {
             Assert.Throws<CmdletInvocationException>(() => server.Run("Delete-SmClone -CloneName nosuch"));

@@ -496,10 +496,9 @@ namespace SnapManager.PSModule
                     {
                         if (appObject != null)
                         {
-                            // This overwrites each app object's name with the backup name,
-                            // changing objects shared with the clone request.
-                            appObject.Name = BackupName;
-                            getArchivedDetails.AppObjects.Add(appObject);
+                            // The query names the backup, on a copy of each app object, so that the
+                            // clone request keeps the resource names.
+                            getArchivedDetails.AppObjects.Add(new SmObject(BackupName, appObject.Type) { Id = appObject.Id, Host = appObject.Host, Auth = appObject.Auth });
                         }
                     }
                 }
