@@ -61,6 +61,15 @@ namespace SnapDrive.Client.PSModule
             try
             {
                 WriteDebug("Begin Dismount Clone ProcessRecord");
+                String resourcesToDismount = String.Concat(ClonePath.Select(cp => String.Format(resx.SDResources.DISMOUNT_RESOURCE, cp) + Environment.NewLine));
+                // Nothing is dismounted unless ShouldProcess agrees: -WhatIf or a declined prompt returns here.
+                ShouldProcessReason shouldProcessReason;
+                if (!ShouldProcess(resourcesToDismount, resourcesToDismount + resx.SDResources.REMOVESD_DOYOUWANTT_56, MyCmdletName, out shouldProcessReason))
+                {
+                    WriteDebug(String.Format("Should process returned false for reason: {0}", shouldProcessReason));
+                    return;
+                }
+
                 DismountCloneRequest request = new DismountCloneRequest();
                 request.CloneResource = new List<CloneResource>();
                 // Only the first path decides the resource type for the whole batch. The paths are
