@@ -32,5 +32,23 @@ namespace SnapManager.Tests.P033
                 Assert.Empty(smo.Requests);
             }
         }
+
+        [Fact]
+        public void TheStepFailsWhenThePluginSendsNoBackup()
+        {
+            var request = new SmCreateBackupRequest();
+            request.HostEx.HostPluginInfos.Add(new SmPluginInfo { PluginCode = SmPluginCode.SMO });
+            using (var smo = new HostService())
+            {
+                smo.Replies["/SMO/GetMetadata"] = SmSerializer.Serialize(new SmGetMetadataResponse(), true);
+                var context = new SmWorkflowContext();
+                context.Set("EndPointURL", string.Format("http://localhost:{0}/SMO", smo.Port));
+
+                SMResult result = GetMetadataActivity.GetMetadataActivityForThePluginCode(SmPluginCode.SMO).Execute(context, request);
+
+                Assert.True(result.Failed(), result.Message);
+                Assert.False(context.Contains("GET_METADATA"));
+            }
+        }
     }
 }

@@ -119,11 +119,12 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
                         break;
                 }
 
-                // This sets only a message, without a failure code.
+                // A missing response or backup fails the step.
                 if (getMetadataResponse == null || getMetadataResponse.Backup == null)
                 {
                     LogUtility.WriteLog("Get metadata returns null or empty");
                     Result._message = SnapMgrResourceAccessor.GetString("GET_METADATA");
+                    Result._errorCode = -1;
                     return Result;
                 }
                 // The start time is stamped locally when the metadata returns, overwriting
