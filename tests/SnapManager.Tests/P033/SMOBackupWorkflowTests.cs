@@ -1,6 +1,9 @@
 using System.Linq;
 using SMCoreContracts;
+using SnapManager.Tests.PSmServer;
 using SnapMgrCoreService.Workflows;
+using SnapMgrCoreService.Workflows.Common.Backup;
+using SnapMgrHelper;
 using Xunit;
 
 namespace SnapManager.Tests.P033
@@ -29,6 +32,23 @@ namespace SnapManager.Tests.P033
             Assert.False(result.Failed(), result.Message);
             var fileDiscovery = workflow.WorkflowContext.Get<SmDiscoverResourcesRequest>("SMO_DISCOVER_RESOURCES");
             Assert.Same(file, fileDiscovery.ResourceInfo.Single().Resources.Single());
+        }
+
+        [Fact]
+        public void PreparingTheBackupsFailsWhenTheOraclePluginSendsNoMetadata()
+        {
+            var request = new SmCreateBackupRequest();
+            using (var smo = new HostService())
+            {
+                smo.Replies["/SMO/GetMetadata"] = SmSerializer.Serialize(new SmGetMetadataResponse(), true);
+                request.HostEx.HostPluginInfos.Add(new SmPluginInfo { PluginCode = SmPluginCode.SMO, EndpointURI = string.Format("http://localhost:{0}/SMO", smo.Port) });
+                var workflow = SmBackupWorkflowFactory.Create(request);
+                workflow.Initialize(request);
+
+                SMResult result = workflow.Activities.OfType<MetadataObjectBuilderActivity>().Single().Execute(workflow.WorkflowContext, request);
+
+                Assert.True(result.Failed(), result.Message);
+            }
         }
     }
 }

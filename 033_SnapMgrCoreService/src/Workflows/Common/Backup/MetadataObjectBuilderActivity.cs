@@ -20,12 +20,16 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
         public MetadataObjectBuilderActivity()
         {
             Name = "Preparing Primary and co backups";
+            // Runs after the snapshot: a failure is a warning, so the post scripts still run.
+            ContinueOnError = true;
         }
 
         public MetadataObjectBuilderActivity(SmPluginCode primaryPluginCode, params SmPluginCode[] cobackupPluginCodes)
         {
             this.primaryPluginCode = primaryPluginCode;
             this.cobackupPluginCodes = cobackupPluginCodes;
+            // Runs after the snapshot: a failure is a warning, so the post scripts still run.
+            ContinueOnError = true;
         }
 
         public MetadataObjectBuilderActivity(SmPluginCode primaryPluginCode, PopulateDiscoverObjectGuidToComponentObject discoverObjectToComponentObjectDelegate, SetStorageDetailsToBackupComponents setStorageDetailsToBackupComponentsDelegate, params SmPluginCode[] cobackupPluginCodes)
@@ -109,8 +113,9 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
             }
             catch (Exception ex)
             {
-                // A failure is only logged. Result goes back unchanged, and "GET_METADATA" may
-                // still hold the last plugin response instead of the combined info.
+                // A failure fails the step; "GET_METADATA" may still hold the last plugin response
+                // instead of the combined info.
+                Result.Set(-1, ex.Message);
                 LogUtility.WriteLog("" + " Post GetMetadataActivity failed to execute " + ex.Message);
             }
 
