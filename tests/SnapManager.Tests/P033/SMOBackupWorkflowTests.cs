@@ -50,5 +50,24 @@ namespace SnapManager.Tests.P033
                 Assert.True(result.Failed(), result.Message);
             }
         }
+
+        [Fact]
+        public void PreparingTheBackupsFailsWhenTheVirtualizationCoBackupHasNoMetadata()
+        {
+            var request = new SmCreateBackupRequest { Policy = new SmPolicy { Name = "p1" }, ProtectionGroup = new SmProtectionGroup { Name = "ds1" } };
+            using (var smo = new HostService())
+            {
+                smo.Replies["/SMO/GetMetadata"] = SmSerializer.Serialize(new SmGetMetadataResponse { Backup = new SmBackup() }, true);
+                request.HostEx.HostPluginInfos.Add(new SmPluginInfo { PluginCode = SmPluginCode.SMO, EndpointURI = string.Format("http://localhost:{0}/SMO", smo.Port) });
+                var workflow = SmBackupWorkflowFactory.Create(request);
+                workflow.Initialize(request);
+                request.Job = new SmJob { Id = 1 };
+
+                SMResult result = workflow.Activities.OfType<MetadataObjectBuilderActivity>().Single().Execute(workflow.WorkflowContext, request);
+
+                Assert.True(result.Failed(), result.Message);
+                Assert.IsNotType<SmBackupInfo>(workflow.WorkflowContext.Get("GET_METADATA"));
+            }
+        }
     }
 }

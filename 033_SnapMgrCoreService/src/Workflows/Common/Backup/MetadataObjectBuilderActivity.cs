@@ -126,7 +126,13 @@ namespace SnapMgrCoreService.Workflows.Common.Backup
         {
             var getMetadataActivity = GetMetadataActivity.GetMetadataActivityForThePluginCode(smPluginCode);
 
-            getMetadataActivity.Execute(workflowContext, request);
+            // A failed step leaves the key holding the previous plugin's response, so its failure
+            // ends the build instead.
+            var result = getMetadataActivity.Execute(workflowContext, request);
+            if (result.Failed())
+            {
+                throw new Exception(result._message);
+            }
 
             // Each plugin's GetMetadataActivity writes its response to this same key, so it has to
             // be read straight after Execute, before the next plugin call overwrites it.
