@@ -95,11 +95,13 @@ namespace SnapMgrCoreService.Workflows.Activities.VSC.Backup
                         Result = operation.Result,
                         ComponentObject = operation.Target
                     };
-                    // When a host-resource mapping exists, every component is renamed to the first
-                    // app object of the first mapping, whatever its target. This also changes the
-                    // target object itself, because ComponentObject is the same instance as
-                    // operation.Target.
-                    if (bkpReq.ProtectionGroup != null && bkpReq.ProtectionGroup.HostResourceMaping != null && bkpReq.ProtectionGroup.HostResourceMaping.Count > 0)
+                    // Discovery asks for the first mapping's app objects. Only when that is one app
+                    // object and one object was discovered is the component known to be that app
+                    // object, and renamed to it; otherwise it keeps its discovered name. The rename
+                    // also changes the target object itself, because ComponentObject is the same
+                    // instance as operation.Target.
+                    if (bkpReq.ProtectionGroup != null && bkpReq.ProtectionGroup.HostResourceMaping != null && bkpReq.ProtectionGroup.HostResourceMaping.Count > 0
+                        && bkpReq.ProtectionGroup.HostResourceMaping[0].AppObjects.Count == 1 && resources.Sum(item => item.OperationResults.Count) == 1)
                     {
                         componentInfo.ComponentObject.Name = bkpReq.ProtectionGroup.HostResourceMaping[0].AppObjects[0].Name;
                     }
