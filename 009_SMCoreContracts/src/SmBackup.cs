@@ -43,6 +43,11 @@ namespace SMCoreContracts
     [Serializable]
     public class SmSnapshotInfo
     {
+        public SmSnapshotInfo()
+        {
+            SnapshotLocator = new SmSnapshotLocator();
+        }
+
         [DataMember(Order = 0)]
         public SmSnapshotLocator SnapshotLocator { get; set; }
 
@@ -257,6 +262,7 @@ namespace SMCoreContracts
     {
         public SmBackupInfo()
         {
+            PrimaryBackup = new SmBackup();
             CoBackups = new List<SmBackup>();
         }
 
