@@ -359,7 +359,7 @@ namespace SnapMgrCoreService
 
         /// <summary>
         /// Deletes one scheduler job per policy. It returns null for a null or empty list,
-        /// otherwise the result of the last job manager response.
+        /// otherwise the first failed job manager response, else the last one.
         /// </summary>
         private SMResult DeleteScheduler(SmDeletePolicyRequest request)
         {
@@ -381,10 +381,10 @@ namespace SnapMgrCoreService
                 schedulerRequest.Schedule = policy.Schedule;
                 SmScheduleJobManager schduleJobMgr = new SmScheduleJobManager();
                 SmDeleteScheduleJobResponse response = schduleJobMgr.DeleteJob(schedulerRequest);
-                if (response != null)
+                if (response != null && !result.Failed())
                 {
-                    // Earlier per-policy results are overwritten, so a failure is hidden if a
-                    // later deletion succeeds.
+                    // A later result replaces only a successful one, so the first failure is
+                    // kept.
                     result = response.Result;
                 }
             }
