@@ -179,8 +179,8 @@ namespace SnapMgrCoreService
                 request.HostEx.HostName = RemoteHostMgmtHelper.GetHostName("localhost", ref errResult, logEnabled:true,sWebServicePort:ApplicationTypeConstants.DEFAULT_PORT_HTTP_SMCORE);
                 // make the call to get the version
                 var smcGetSettingsResponse = RestAdapter.Invoke<SmGetStorageConnectionRequest, SmGetStorageConnectionResponse>(request, Constants.HTTP_POST, serviceUrl, true, true);
-                // When the call fails or returns no contexts, the empty response created above is
-                // returned with only the accumulated message set.
+                // When the call returns no contexts, the empty response created above is returned;
+                // a failed or missing answer is returned as a failure with the server's message.
                 if (smcGetSettingsResponse != null && smcGetSettingsResponse.Result._errorCode == (int)ErrorCode.OK && smcGetSettingsResponse.StorageContext.Count > 0)
                 {
                     foreach (var item in smcGetSettingsResponse.StorageContext)
@@ -200,6 +200,11 @@ namespace SnapMgrCoreService
                     // Errors from replaying individual connections are not fatal; they are
                     // collected and overwrite the server's message on return.
                     response = smcGetSettingsResponse;
+                }
+                else if (smcGetSettingsResponse == null || smcGetSettingsResponse.Result._errorCode != (int)ErrorCode.OK)
+                {
+                    response.Result = smcGetSettingsResponse != null ? smcGetSettingsResponse.Result : new SMResult("No response from " + serviceUrl);
+                    errMsg.Append(response.Result._message);
                 }
                 LogUtility.WriteLog("Invoking Service successfully : " + serviceUrl);
                 response.Result._message = errMsg.ToString();

@@ -105,5 +105,24 @@ namespace SnapManager.Tests.P033
             Assert.False(response.Result.Failed(), response.Result.Message);
             Assert.Equal(new[] { "R&D", "Q1 sales" }, File.ReadAllLines(output));
         }
+
+        [Fact]
+        public void StorageConnectionsThatTheServerRefusesComeBackAsItsError()
+        {
+            // The management server stand-in at the service's SMSServerURL, where this request holds no session.
+            var server = SmServer.Program.Start("http://localhost:8146", "smadmin", "Secret1!");
+            try
+            {
+                var response = RestAdapter.Invoke<SmGetStorageConnectionRequest, SmGetStorageConnectionResponse>(new SmGetStorageConnectionRequest(), "POST",
+                    "http://localhost:8145/SMCoreCacheService/GetStorageConnection", true);
+
+                Assert.True(response.Result.Failed());
+                Assert.Contains("No valid session", response.Result.Message);
+            }
+            finally
+            {
+                server.Close();
+            }
+        }
     }
 }
