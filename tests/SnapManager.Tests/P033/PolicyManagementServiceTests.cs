@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Microsoft.Win32.TaskScheduler;
 using SMCoreContracts;
 using SnapMgrCoreService;
@@ -15,14 +14,8 @@ namespace SnapManager.Tests.P033
         [Fact]
         public void ADeletionWhoseFirstTaskCannotBeDeletedFailsThoughTheLastIsDeleted()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "P033-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable(TaskService.FolderVariable, folder);
-            try
+            ProtectionGroupServiceTests.WithTheNightlyTask(() =>
             {
-                using (var service = new TaskService())
-                {
-                    service.RootFolder.RegisterTaskDefinition("SnapCenter_pg1_nightly", service.NewTask(), TaskCreation.Create, "user", "password", TaskLogonType.Password);
-                }
                 var request = new SmDeletePolicyRequest();
                 request.HostEx.HostName = Environment.MachineName;
                 // The first policy's schedule names no task.
@@ -36,15 +29,7 @@ namespace SnapManager.Tests.P033
                 {
                     Assert.Null(service.GetTask("SnapCenter_pg1_nightly"));
                 }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable(TaskService.FolderVariable, null);
-                if (Directory.Exists(folder))
-                {
-                    Directory.Delete(folder, true);
-                }
-            }
+            });
         }
     }
 }

@@ -15,14 +15,8 @@ namespace SnapManager.Tests.P033
         [Fact]
         public void ARequestForAClusterHostListsThisHostsOwnTasks()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "P033-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable(TaskService.FolderVariable, folder);
-            try
+            WithTheNightlyTask(() =>
             {
-                using (var service = new TaskService())
-                {
-                    service.RootFolder.RegisterTaskDefinition("SnapCenter_pg1_nightly", service.NewTask(), TaskCreation.Create, "user", "password", TaskLogonType.Password);
-                }
                 var request = new SmGetSchedulerRequest();
                 request.HostEx.HostName = Environment.MachineName;
                 request.HostEx.ClusterHost = true;
@@ -32,6 +26,21 @@ namespace SnapManager.Tests.P033
 
                 Assert.False(response.Result.Failed(), response.Result._message);
                 Assert.Equal("SnapCenter_pg1_nightly", Assert.Single(response.SchedulerInfo).SchedulerName);
+            });
+        }
+
+        /// <summary>Runs the test with the task SnapCenter_pg1_nightly registered in a Task Scheduler folder of its own.</summary>
+        internal static void WithTheNightlyTask(System.Action test)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "P033-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable(TaskService.FolderVariable, folder);
+            try
+            {
+                using (var service = new TaskService())
+                {
+                    service.RootFolder.RegisterTaskDefinition("SnapCenter_pg1_nightly", service.NewTask(), TaskCreation.Create, "user", "password", TaskLogonType.Password);
+                }
+                test();
             }
             finally
             {
