@@ -34,13 +34,7 @@ namespace SnapManager.Tests.P030
         {
             using (var service = new HostService())
             {
-                var component = new SmBackupComponentInfo { ComponentObject = new SmSqlDb { Name = "sales", SQLInstance = "127.0.0.1\\SQL1" } };
-                var snapshot = new SmSnapshotInfo { SnapshotLocator = new SmSnapshotLocator { SnapshotName = "auth_snap" } };
-                snapshot.SnapshotLocator.SnapshotInfos.Add(new SmSnapshotLocatorInfo { Storage = "svm1", Volume = "vol1", HasMirror = true });
-                component.SmSnapshots.Add(snapshot);
-                var backup = new SmBackup { BackupName = "auth_1" };
-                backup.BackupComponents.Add(component);
-                AddBackupOfTheSalesDatabase(service, "auth", backup);
+                AddArchivedBackupOfTheSalesDatabase(service, "auth");
 
                 // As a scheduled task runs it: no session, the token given with -Auth.
                 string token = PSCmdLetBase.Token;
@@ -64,13 +58,7 @@ namespace SnapManager.Tests.P030
         {
             using (var service = new HostService())
             {
-                var component = new SmBackupComponentInfo { ComponentObject = new SmSqlDb { Name = "sales", SQLInstance = "127.0.0.1\\SQL1" } };
-                var snapshot = new SmSnapshotInfo { SnapshotLocator = new SmSnapshotLocator { SnapshotName = "arch_snap" } };
-                snapshot.SnapshotLocator.SnapshotInfos.Add(new SmSnapshotLocatorInfo { Storage = "svm1", Volume = "vol1", HasMirror = true });
-                component.SmSnapshots.Add(snapshot);
-                var backup = new SmBackup { BackupName = "arch_1" };
-                backup.BackupComponents.Add(component);
-                AddBackupOfTheSalesDatabase(service, "arch", backup);
+                AddArchivedBackupOfTheSalesDatabase(service, "arch");
 
                 server.Run("New-SmClone -BackupName arch_1 -Policy archclone -Resources @{Host='127.0.0.1'; Type='SQL_Database'; Names='127.0.0.1\\SQL1\\sales'} -CloneToInstance '127.0.0.1\\SQL1' -ArchivedLocators @{Primary='svm1:vol1'; Secondary='svm2:vol1_mirror'}");
 
@@ -101,6 +89,20 @@ namespace SnapManager.Tests.P030
                 Assert.Equal("sales_del", service.Received<SmDeleteCloneRequest>("/SnapMgrCloneMgmtService/DeleteClone").clones.Single().CloneName);
                 server.Run("Remove-SmHost -HostNames 127.0.0.1");
             }
+        }
+
+        /// <summary>
+        /// As AddBackupOfTheSalesDatabase, with the backup <prefix>_1 whose snapshot of svm1:vol1 has a mirror.
+        /// </summary>
+        private void AddArchivedBackupOfTheSalesDatabase(HostService service, string prefix)
+        {
+            var component = new SmBackupComponentInfo { ComponentObject = new SmSqlDb { Name = "sales", SQLInstance = "127.0.0.1\\SQL1" } };
+            var snapshot = new SmSnapshotInfo { SnapshotLocator = new SmSnapshotLocator { SnapshotName = prefix + "_snap" } };
+            snapshot.SnapshotLocator.SnapshotInfos.Add(new SmSnapshotLocatorInfo { Storage = "svm1", Volume = "vol1", HasMirror = true });
+            component.SmSnapshots.Add(snapshot);
+            var backup = new SmBackup { BackupName = prefix + "_1" };
+            backup.BackupComponents.Add(component);
+            AddBackupOfTheSalesDatabase(service, prefix, backup);
         }
 
         /// <summary>
